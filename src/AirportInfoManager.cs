@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Util;
 
 /// <summary>
 /// Fills the airport info panel for the city and airport held in gl.SelectedCityforAirport and

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Etc.Gui;
 using Etc.Classes.Lang;
 
 /// <summary>

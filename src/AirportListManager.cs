@@ -31,7 +31,7 @@ public class AirportListManager : MonoBehaviour {
     /// Registers as an open subview while active; OnDisable unregisters it by the same instance id.
     /// </summary>
     private void OnEnable() {
-        g.game_main_vc.addSubViewId(gameObject.GetInstanceID(), (int)SubviewType.AirportListManager);
+        g.game_main_vc.addSubViewId(gameObject.GetInstanceID(), 1);
     }
 
     private void OnDisable() {

@@ -1,13 +1,8 @@
-using PathologicalGames;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Etc.Classes.Lang;
-using Etc.Model.KC;
-using Etc.UI;
 
-using Etc.Network;
-using Etc.Utils;
 using UnityEngine.EventSystems;
 
 public class AirportUIManager : BaseObject

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Etc.Classes;
 using Etc.Classes.Date;
 using UnityEngine;
 using UnityEngine.UI;

@@ -54,7 +54,7 @@ public class AllianceManage : NetworkObject
         // header is drawn on every show.
         updateView();
         Canvas canvas = this.transform.root.GetComponent<Canvas>();
-        scrollView.Init(canvas, this);
+        scrollView.Init(canvas, this, 16, 0);
     }
 
 	private void OnEnable()

@@ -43,7 +43,7 @@ public class AllianceMemberList : NetworkObject
 		updateText();
 
 		Canvas canvas = transform.root.GetComponent<Canvas>();
-		scrollView.Init(canvas, this, 16);
+		scrollView.Init(canvas, this, 16, 0);
 	}
 
 	/// <summary>

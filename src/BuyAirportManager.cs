@@ -1,6 +1,4 @@
-using Assets.Scripts;
 using Etc.Classes.Lang;
-using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
 

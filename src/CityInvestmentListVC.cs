@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Etc.Classes.Lang;
-using TMPro;
 /// <summary>
 /// 도시 이름, 월별 지출 , 지명도, 투자금액, 단계 
 /// 오름차순, 내림차순

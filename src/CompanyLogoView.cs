@@ -1,12 +1,9 @@
 using System.Security.Cryptography.X509Certificates;
 using UnityEngine;
-using DG;
 using DG.Tweening;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using GameCenter;
-using WELTAREL.Advertisement;
 /// <summary>
 /// Opening logo: the background goes from black to white in 0.5 s, the logo fades in over 1.5 s,
 /// then 0.8 s pass before Title loads. That is 2.8 s in all.

@@ -2,9 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-using BraveRia.Constant;
-using Src.Constant;
-using BraveRia.Controller;
 
 
 public class CompetitorListUnit : ScrollViewUnit

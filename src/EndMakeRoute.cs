@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Etc.Audios;
 using Etc.Classes.Lang;
 
 public class EndMakeRoute : NetworkObject

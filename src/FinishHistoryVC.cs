@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using WELTAREL.Lang;
 
 /// <summary>
 /// Lists this user's finished games. The request is sent from Awake, so the list only fills once

@@ -450,7 +450,7 @@ public class FuelTradeVC : NetworkObject
                 UpdateMoneyView();
                 if (parent_vc != null) parent_vc.SendMessage("UpdateView", SendMessageOptions.DontRequireReceiver);                
 
-                showDelayMessageBox(1);
+                showDelayMessageBox(1, 26);
             }
             else
                 showNetworkErrorMessage(content);
@@ -468,7 +468,7 @@ public class FuelTradeVC : NetworkObject
                 UpdateMoneyView();
                 if (parent_vc != null) parent_vc.SendMessage("UpdateView", SendMessageOptions.DontRequireReceiver);                
 
-                showDelayMessageBox(1);
+                showDelayMessageBox(1, 26);
 
             }
             else

@@ -1,9 +1,5 @@
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-#if UNITY_IOS
-using UnityEngine.SocialPlatforms.GameCenter;
-using GameCenter = UnityEngine.SocialPlatforms.GameCenter;
-#endif
 
 public class GameCenterMgr : MonoBehaviour {
 

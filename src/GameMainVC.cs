@@ -298,7 +298,7 @@ public class GameMainVC : NetworkObject
 					// Any open sub menu is closed before the content is refreshed.
 					if (slot_request_buttons[i].gameObject.activeSelf && slot_request_buttons[i].isShowSubButton)
 					{
-						slot_request_buttons[i].showSubButton(false);
+						slot_request_buttons[i].showSubButton(false, true);
 					}
 
 					int express_credit;
@@ -319,7 +319,7 @@ public class GameMainVC : NetworkObject
 				{
 					if (slot_request_buttons[i].gameObject.activeSelf)
 					{
-						slot_request_buttons[i].showSubButton(false);
+						slot_request_buttons[i].showSubButton(false, true);
 					}
 					slot_request_buttons[i].gameObject.SetActive(false);
 				}
@@ -353,7 +353,7 @@ public class GameMainVC : NetworkObject
 				{
 					if (plane_order_buttons[i].gameObject.activeSelf && plane_order_buttons[i].isShowSubButton)
 					{
-						plane_order_buttons[i].showSubButton(false);
+						plane_order_buttons[i].showSubButton(false, true);
 					}
 
 					int plane_cnt = 0;
@@ -384,7 +384,7 @@ public class GameMainVC : NetworkObject
 				{
 					if (plane_order_buttons[i].gameObject.activeSelf)
 					{
-						plane_order_buttons[i].showSubButton(false);
+						plane_order_buttons[i].showSubButton(false, true);
 					}
 					plane_order_buttons[i].gameObject.SetActive(false);
 				}
@@ -411,7 +411,7 @@ public class GameMainVC : NetworkObject
 		{
 			if (airport_build_button.isShowSubButton)
 			{
-				airport_build_button.showSubButton(false);
+				airport_build_button.showSubButton(false, true);
 			}
 
 			airport_build_button.gameObject.SetActive(true);

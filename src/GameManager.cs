@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Etc.Classes.Date;
-using Etc.Classes.Post;
-using Etc.Classes.Message;
 using System.Text.RegularExpressions;
 
 using Android_API;
@@ -646,13 +644,13 @@ public class GameManager : NetworkObject
         }
         else if (request_idx == (int)REQUEST.CHECK_SERVER_0)
         {
-            Global.IP = "http://203.0.113.75:8286/AT_Online3/";
+            if (System.Environment.GetEnvironmentVariable("GAME_SERVER") == null) Global.IP = "http://203.0.113.75:8286/AT_Online3/";
             
             RequestToServer("login/check_version_1.php", string.Empty, (int)REQUEST.CHECK_SERVER_1, (int)SERVER_NUMBER.SERVER1);
         }
         else if (request_idx == (int)REQUEST.CHECK_SERVER_1)
         {
-            Global.IP = "http://server2.example:8286/AT_Online3/";
+            if (System.Environment.GetEnvironmentVariable("GAME_SERVER") == null) Global.IP = "http://server2.example:8286/AT_Online3/";
             
             base.ResponseErrorFromServer(error, request_idx);
         }

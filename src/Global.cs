@@ -8,7 +8,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 using Etc.Classes.Lang;
-using Etc.Utils;
 
 public class Global : MonoBehaviour
 {
@@ -59,6 +58,10 @@ public class Global : MonoBehaviour
 	public const int HistoryNum = 60;
 
 	public const int GoodsNum = 11;
+
+	public const int MAX_CLASS = 3;
+
+	public const int MAX_SEAT_ADD_ON = 4;
 
 	public static string IP;
 
@@ -751,6 +754,13 @@ public class Global : MonoBehaviour
 		Platinum = 2
 	}
 
+	public enum SubBusinessType
+	{
+		Hotel = 0,
+		Limousine = 1,
+		Travel = 2
+	}
+
 	public void PlaySound_AccomplishQuest() { PlaySound((int)SOUND.ACCOMPLISH_QUEST); }
 	public void PlaySound_AfterOpeningNewRoute() { PlaySound((int)SOUND.AFTER_OPENING_NEW_ROUTE); }
 	public void PlaySound_AirplanePassingBy() { PlaySound((int)SOUND.AIRPLANE_PASSING_BY); }
@@ -810,7 +820,7 @@ public class Global : MonoBehaviour
 		else
 			Destroy(gameObject);
 
-		IP = DynamicIP;
+		IP = Environment.GetEnvironmentVariable("GAME_SERVER") ?? DynamicIP;
 
 		// Seeds the request counter at a random start in [0, 100000).
 		RequestID = UnityEngine.Random.Range(0, 100000);

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 
 
-using WELTAREL.Lang;
 
 public class HallOfFameUnit : ScrollViewUnit
 {

@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using WELTAREL.Lang;
 
 public class HallOfFameVC : NetworkObject
 {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Util;
 
 /// <summary>
 /// Places one dot and one name label per city on the flat map, then again on the 3D globe; both

@@ -1156,7 +1156,7 @@ public class MapManager2D : MonoBehaviour, ICameraManager, IMapManager
         // The slot text is 4 points smaller than the city name. The name also drops by 2 for
         // languages other than English, German and Spanish.
         int tmp_size_1 = (size - 4) + 5;
-        if (gl.Language != (int)Global.LANGUAGE.ENGLISH && gl.Language != (int)Global.LANGUAGE.GERMAN && gl.Language != (int)Global.LANGUAGE.SPANISH) { tmp_size -= 2; }
+        if (gl.Language != (int)LANG.ENGLISH && gl.Language != (int)LANG.GERMAN && gl.Language != (int)LANG.SPANISH) { tmp_size -= 2; }
         for (int i = 0; i < labels.Length; i++)
         {
             labels[i].cityName.fontSize = tmp_size;

@@ -1,14 +1,10 @@
 using UnityEngine;
-using TMPro;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Vectrosity;
 using UnityEngine.UI;
 using DG.Tweening;
-using DG.Tweening.Plugins;
-using DG.Tweening.Plugins.Core.PathCore;
-using DG.Tweening.Plugins.Options;
 
 /// <summary>
 /// Draws the globe's city markers, a pool of city labels and route arcs built with Vectrosity.
@@ -235,9 +231,9 @@ public class MapManager3D : MonoBehaviour, IMapManager {
 
     private void InitUserRoute() {
         Color line_color = Color.black;
-        if (gl.ShowCargoRoute == (int)Global.CLASSIFY.PASSENGER) {
+        if (gl.ShowCargoRoute == GameConstants.Passenger) {
             line_color = USER_PASSENGER_COLOR;
-        } else if (gl.ShowCargoRoute == (int)Global.CLASSIFY.CARGO) {
+        } else if (gl.ShowCargoRoute == GameConstants.Cargo) {
             line_color = USER_CARGO_COLOR;
         }
         for (int a = 0; a < gl.RouteNum [gl.CompanyIndex]; ++a) {
@@ -524,9 +520,9 @@ public class MapManager3D : MonoBehaviour, IMapManager {
         ShowTempRouteLine (false);
 
         Color line_color = Color.black;
-        if (gl.ShowCargoRoute == (int)Global.CLASSIFY.PASSENGER) {
+        if (gl.ShowCargoRoute == GameConstants.Passenger) {
             line_color = USER_PASSENGER_COLOR;
-        } else if (gl.ShowCargoRoute == (int)Global.CLASSIFY.CARGO) {
+        } else if (gl.ShowCargoRoute == GameConstants.Cargo) {
             line_color = USER_CARGO_COLOR;
         }
         for (int a = 0; a < route_ary_idx.Count; ++a) {
@@ -561,9 +557,9 @@ public class MapManager3D : MonoBehaviour, IMapManager {
 
         if (gl.ShowCargoRoute >= 2) 	return;
         Color line_color = Color.black;
-        if (gl.ShowCargoRoute == (int)Global.CLASSIFY.PASSENGER) {
+        if (gl.ShowCargoRoute == GameConstants.Passenger) {
             line_color = USER_PASSENGER_COLOR;
-        } else if (gl.ShowCargoRoute == (int)Global.CLASSIFY.CARGO) {
+        } else if (gl.ShowCargoRoute == GameConstants.Cargo) {
             line_color = USER_CARGO_COLOR;
         }
 
@@ -582,9 +578,9 @@ public class MapManager3D : MonoBehaviour, IMapManager {
         }
 
         Color other_color = Color.black;
-        if (gl.ShowCargoRoute == (int)Global.CLASSIFY.PASSENGER) {
+        if (gl.ShowCargoRoute == GameConstants.Passenger) {
             other_color = OTHER_PASSENGER_COLOR;
-        } else if (gl.ShowCargoRoute == (int)Global.CLASSIFY.CARGO) {
+        } else if (gl.ShowCargoRoute == GameConstants.Cargo) {
             other_color = OTHER_CARGO_COLOR;
         }
         // RouteSum stores each pair once with the smaller index first. Higher neighbours are read
@@ -675,13 +671,13 @@ public class MapManager3D : MonoBehaviour, IMapManager {
     /// </summary>
     public void RestoreColor(int idx) {
         if (gl.UserCity [gl.CompanyIndex, idx].branch > 0) {
-            ChangeCitySymbol (idx, (int)Global.SYMBOL_COLOR.SKY);
+            ChangeCitySymbol (idx, CityDotPointer2D.Type.WithBranch);
         } else if (gl.AirportInfo [idx, 0].own == gl.UserIDNum [gl.CompanyIndex] || gl.AirportInfo [idx, 1].own == gl.UserIDNum [gl.CompanyIndex] || gl.AirportInfo [idx, 2].own == gl.UserIDNum [gl.CompanyIndex]) {
-            ChangeCitySymbol (idx, (int)Global.SYMBOL_COLOR.YELLOW);
+            ChangeCitySymbol (idx, CityDotPointer2D.Type.WithBase);
         } else if (gl.City [idx].hub > 0) {
-            ChangeCitySymbol (idx, (int)Global.SYMBOL_COLOR.BLACK);
+            ChangeCitySymbol (idx, CityDotPointer2D.Type.Hub);
         } else {
-            ChangeCitySymbol (idx, (int)Global.SYMBOL_COLOR.WHITE);
+            ChangeCitySymbol (idx, CityDotPointer2D.Type.Common);
         }
         if (gl.AirportInfo [idx, 0].total_slot <= gl.AirportInfo [idx, 0].used_slot && gl.AirportInfo [idx, 1].total_slot <= gl.AirportInfo [idx, 1].used_slot && gl.AirportInfo [idx, 2].total_slot <= gl.AirportInfo [idx, 2].used_slot) {
             ChangeCitySymbolColor (idx, gl.Red);
@@ -728,12 +724,12 @@ public class MapManager3D : MonoBehaviour, IMapManager {
 
     /// <summary>
     /// Slot text is always 4 smaller than the size passed in. City names are 2 smaller except for
-    /// KOR, TH and VI. For example, size 20 gives names at 18 (or 20) and slots at 16.
+    /// Korean. For example, size 20 gives names at 18 (or 20) and slots at 16.
     /// </summary>
     public void ChangeCityLabelSize(int size) {
         int nameSize = size;
         int slotSize = size - 4;
-        if (SceneLoader.gl.Language != (int)Global.LANGUAGE.KOR && SceneLoader.gl.Language != (int)Global.LANGUAGE.TH && SceneLoader.gl.Language != (int)Global.LANGUAGE.VI) {
+        if (SceneLoader.gl.Language != (int)LANG.KOREAN) {
             nameSize -= 2;
         }
         for (int i = 0; i < labels.Length; ++i) {

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Text.RegularExpressions;
-using Etc.Audios;
 using Etc.Classes.Lang;
 
 public class MnABiddingVC : NetworkObject

@@ -4,13 +4,10 @@ using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using UnityEngine;
-using DG;
 using DG.Tweening;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using GameCenter;
-using WELTAREL.Advertisement;
 using GalroVo;
 /// <summary>
 /// Base for views that talk to the game server. Subclasses override ResponseFromServer and switch
@@ -39,7 +36,7 @@ public class NetworkObject : BaseObject
     protected virtual void ResponseErrorFromServer(string error, int request_idx)
     {
         string message_body = string.Format("[{0}]", error);
-        showMessageBox(gl.LANGUAGE.Error, (int)ERROR_MESSAGE.NETWORK_ERROR, message_body, false);
+        showMessageBox(2, (int)ERROR_MESSAGE.NETWORK_ERROR, message_body, false);
     }
 
     protected virtual void showNetworkErrorMessage(string error, bool delay = false)
@@ -47,11 +44,11 @@ public class NetworkObject : BaseObject
         string message_body = string.Format("[{0}]", error);
         if (delay)
         {
-            showDelayMessageBox(gl.LANGUAGE.Error, (int)ERROR_MESSAGE.NETWORK_ERROR_RECONNECT, message_body, false);
+            showDelayMessageBox(2, (int)ERROR_MESSAGE.NETWORK_ERROR_RECONNECT, message_body, false);
         }
         else
         {
-            showMessageBox(gl.LANGUAGE.Error, (int)ERROR_MESSAGE.NETWORK_ERROR_RECONNECT, message_body, false);
+            showMessageBox(2, (int)ERROR_MESSAGE.NETWORK_ERROR_RECONNECT, message_body, false);
         }
     }
 
@@ -137,7 +134,7 @@ public class NetworkObject : BaseObject
             // "turn_over" only shows a notice, and ResponseFromServer is not called for it.
             if (res.Equals("turn_over"))
             {
-                showMessageBox(gl.LANGUAGE.Notice, (int)NOTICE_MESSAGE.TURN_OVER);
+                showMessageBox(1, (int)NOTICE_MESSAGE.TURN_OVER);
             }
             else if (res.Equals("userinfo_mismatch"))
             {

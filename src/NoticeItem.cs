@@ -1,6 +1,5 @@
 using UnityEngine.UI;
 using Etc.Classes.Date;
-using Etc.Classes;
 using System;
 
 /// <summary>

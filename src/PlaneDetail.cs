@@ -140,7 +140,7 @@ public class PlaneDetail : NetworkObject
 	{
 		// Registers this view with the main screen's subview tracking while active. OnDisable
 		// unregisters it using the same instance id.
-		g.game_main_vc.addSubViewId(gameObject.GetInstanceID(), SubviewController.SubviewID.PlaneDetail);
+		g.game_main_vc.addSubViewId(gameObject.GetInstanceID(), 1);
 	}
 
 	void OnDisable()
@@ -166,7 +166,7 @@ public class PlaneDetail : NetworkObject
 		imageMaxPayload.enabled = false;
 		textMaxPayload.text = string.Empty;
 		
-		for(int i=0;i<gl.CLASSNUM;i++)
+		for(int i=0;i<Global.MAX_CLASS;i++)
 		{
 			this.imageSeat[i].enabled = false;
 			this.textSeatNum[i].text = string.Empty;
@@ -204,9 +204,9 @@ public class PlaneDetail : NetworkObject
 				imageMaxPayload.enabled = true;
 				textMaxPayload.text = gl.PlaneInfo[gl.BuyPlaneIdx].max_payload.ToString();
 				imagePayload.sprite = spritePayload[0];
-				int totalSeatNum = gl.BuyPlaneSeatNum[gl.CLASS_FIRST] + gl.BuyPlaneSeatNum[gl.CLASS_BUSINESS] + gl.BuyPlaneSeatNum[gl.CLASS_ECONO];
+				int totalSeatNum = gl.BuyPlaneSeatNum[2] + gl.BuyPlaneSeatNum[1] + gl.BuyPlaneSeatNum[0];
 				textTotalSeatNum.text = totalSeatNum.ToString();
-				for(int i=0;i<gl.CLASSNUM;i++)
+				for(int i=0;i<Global.MAX_CLASS;i++)
 				{
 					// Seat rows fill in class order and stop at the model's class count, so unused
 					// classes stay hidden.
@@ -280,9 +280,9 @@ public class PlaneDetail : NetworkObject
 				imageMaxPayload.enabled = true;
 				textMaxPayload.text = gl.PlaneInfo[gl.SelectedUsedPlane.model].max_payload.ToString();
 				imagePayload.sprite = spritePayload[0];
-				int totalSeatNum = gl.SelectedUsedPlane.seat_num[gl.CLASS_FIRST] + gl.SelectedUsedPlane.seat_num[gl.CLASS_BUSINESS] + gl.SelectedUsedPlane.seat_num[gl.CLASS_ECONO];
+				int totalSeatNum = gl.SelectedUsedPlane.seat_num[2] + gl.SelectedUsedPlane.seat_num[1] + gl.SelectedUsedPlane.seat_num[0];
 				textTotalSeatNum.text = totalSeatNum.ToString();
-				for(int i=0;i<gl.CLASSNUM;i++)
+				for(int i=0;i<Global.MAX_CLASS;i++)
 				{
 					if (i < gl.PlaneInfo[gl.SelectedUsedPlane.model].classnum)
 					{
@@ -347,7 +347,7 @@ public class PlaneDetail : NetworkObject
 			buttonNextOrSell.GetComponentInChildren<Text>().text = lang_mgr.getString("buy");
 
 			// The player cannot buy back his own plane
-			if(gl.CompanyName[gl.COMPANY_PLAYER].Equals(gl.SelectedUsedPlane.company))
+			if(gl.CompanyName[(int)COMPANY.USER].Equals(gl.SelectedUsedPlane.company))
 			{
 				SetGui.SetButtonDisable(buttonNextOrSell);
 			}
@@ -368,9 +368,9 @@ public class PlaneDetail : NetworkObject
 				imageMaxPayload.enabled = true;
 				textMaxPayload.text = gl.PlaneInfo[gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].model].max_payload.ToString();
 				imagePayload.sprite = spritePayload[0];
-				int totalSeatNum = gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].seat_num[gl.CLASS_FIRST] + gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].seat_num[gl.CLASS_BUSINESS] + gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].seat_num[gl.CLASS_ECONO];
+				int totalSeatNum = gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].seat_num[2] + gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].seat_num[1] + gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].seat_num[0];
 				textTotalSeatNum.text = totalSeatNum.ToString();
-				for(int i=0;i<gl.CLASSNUM;i++)
+				for(int i=0;i<Global.MAX_CLASS;i++)
 				{
 					if (i < gl.PlaneInfo[gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].model].classnum)
 					{
@@ -414,7 +414,7 @@ public class PlaneDetail : NetworkObject
 
 				buttonRouteManagement.gameObject.SetActive(true);
 				// Route management is enabled only for the player's own planes that have a route.
-				if (gl.CompanyIndex == gl.COMPANY_PLAYER && gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].route_idx >= 0)
+				if (gl.CompanyIndex == (int)COMPANY.USER && gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].route_idx >= 0)
 				{
 					SetGui.SetButtonEnable(buttonRouteManagement);
 				}
@@ -434,7 +434,7 @@ public class PlaneDetail : NetworkObject
 				textMonthlyCostOrRenovationTurn.color = ImageColor._Gray;
 
 				buttonRouteManagement.gameObject.SetActive(true);
-				if (gl.CompanyIndex == gl.COMPANY_PLAYER && gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].route_idx >= 0)
+				if (gl.CompanyIndex == (int)COMPANY.USER && gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].route_idx >= 0)
 				{
 					SetGui.SetButtonEnable(buttonRouteManagement);
 				}
@@ -446,7 +446,7 @@ public class PlaneDetail : NetworkObject
 			else {
 
 				buttonRouteManagement.gameObject.SetActive(true);
-				if (gl.CompanyIndex == gl.COMPANY_PLAYER && gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].route_idx >= 0) {
+				if (gl.CompanyIndex == (int)COMPANY.USER && gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].route_idx >= 0) {
 					SetGui.SetButtonEnable(buttonRouteManagement);
 				} else {
 					SetGui.SetButtonDisable(buttonRouteManagement);
@@ -628,13 +628,13 @@ public class PlaneDetail : NetworkObject
 		gl.IsRenovation = true;
 		
 		gl.BuyPlaneIdx = gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].model;
-		for(int i=0;i<gl.CLASSNUM;i++)
+		for(int i=0;i<Global.MAX_CLASS;i++)
 		{
 			gl.BuyPlaneSeatNum[i] = gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].seat_num[i];
 			gl.BuyPlanePitch[i] = gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].seat_pitch[i];
 			gl.BuyPlaneSeat[i] = gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].seat_classify[i];
 		}
-		for (int i = 0; i < gl.CLASSNUM; i++) {
+		for (int i = 0; i < Global.MAX_CLASS; i++) {
 			// seat_classify packs the seat type in the low three bits and the four option flags in
 			// the bits worth 8, 16, 32 and 64. For example, 77 = 64 + 8 + 5 gives type 5 with
 			// options 3 and 0 set.
@@ -679,16 +679,16 @@ public class PlaneDetail : NetworkObject
 			// that count exceeds a limit that rises with fleet size: 50, then 75 at 500 planes,
 			// then 100 at 1000 planes.
 			int unused_plane_count = 0;
-			for(int i=0;i<gl.PlaneNum[gl.COMPANY_PLAYER];i++)
+			for(int i=0;i<gl.PlaneNum[(int)COMPANY.USER];i++)
 			{
-				if(gl.Plane[gl.COMPANY_PLAYER, i].route_idx <= 0)
+				if(gl.Plane[(int)COMPANY.USER, i].route_idx <= 0)
 					unused_plane_count++;
 			}
 
 			int unused_plane_limit;
-			if(gl.PlaneNum[gl.COMPANY_PLAYER] >= 1000)
+			if(gl.PlaneNum[(int)COMPANY.USER] >= 1000)
 				unused_plane_limit = 100;
-			else if(gl.PlaneNum[gl.COMPANY_PLAYER] >= 500)
+			else if(gl.PlaneNum[(int)COMPANY.USER] >= 500)
 				unused_plane_limit = 75;
 			else
 				unused_plane_limit = 50;
@@ -699,7 +699,7 @@ public class PlaneDetail : NetworkObject
 				showMessageBox(InfoMessageController.TYPE_CORRECT, 192, unused_plane_limit.ToString(), false);
 			else if(gl.CompanyCash < gl.SelectedUsedPlane.sell_price)
 				showMessageBox(InfoMessageController.TYPE_CORRECT, 44);
-			else if(gl.PlaneNum[gl.COMPANY_PLAYER] >= 6000)
+			else if(gl.PlaneNum[(int)COMPANY.USER] >= 6000)
 				showMessageBox(InfoMessageController.TYPE_CORRECT, 73);
 			else
 				showMessageBox(InfoMessageController.TYPE_QUESTION, 42);	// buy this plane?
@@ -778,7 +778,7 @@ public class PlaneDetail : NetworkObject
 		case 64: // return leased plane
 			// The 0 in the third field goes to sell_plane.php in place of a price when a leased
 			// plane is returned.
-			string postData2 = string.Format("{0}` {1}` {2}` {3}` {4}", Global.GetRequestID(), gl.Plane[gl.COMPANY_PLAYER, gl.SelectedPlaneIndex].idx, 0, gl.UserID, gl.Passwd);
+			string postData2 = string.Format("{0}` {1}` {2}` {3}` {4}", Global.GetRequestID(), gl.Plane[(int)COMPANY.USER, gl.SelectedPlaneIndex].idx, 0, gl.UserID, gl.Passwd);
 			RequestToServer("plane/sell_plane.php", postData2, 0, 1);
 			break;
 		}
@@ -818,12 +818,12 @@ public class PlaneDetail : NetworkObject
 				showDelayMessageBox(InfoMessageController.TYPE_INFO, 65, null, true);
 				// Removal shifts every later plane down one slot and then shrinks the count. The
 				// index rebuild must come after both steps so idx lookups point at the new slots.
-				for(int i=gl.SelectedPlaneIndex; i<(gl.PlaneNum[gl.COMPANY_PLAYER]-1); i++)
+				for(int i=gl.SelectedPlaneIndex; i<(gl.PlaneNum[(int)COMPANY.USER]-1); i++)
 				{
 					gl.CopyPlaneData(i, i+1);
 				}
-				gl.PlaneNum[gl.COMPANY_PLAYER]--;
-				gl.ResetPlaneArrayIndex(gl.COMPANY_PLAYER);
+				gl.PlaneNum[(int)COMPANY.USER]--;
+				gl.ResetPlaneArrayIndex((int)COMPANY.USER);
 				g.game_main_vc.updateValueText();
 			}
 			else
@@ -836,7 +836,7 @@ public class PlaneDetail : NetworkObject
 			{
 				// Withdrawn planes go back into service (order_status 0), so the view is rebuilt
 				// to show the sell button and status again.
-				gl.Plane[gl.COMPANY_PLAYER, gl.SelectedPlaneIndex].order_status = 0;
+				gl.Plane[(int)COMPANY.USER, gl.SelectedPlaneIndex].order_status = 0;
 
 				updateView();
 				SetGui.SetButtonEnable(buttonNextOrSell);
@@ -846,12 +846,12 @@ public class PlaneDetail : NetworkObject
 			{
 				// The plane was bought by someone else while listed, so it is dropped from the
 				// fleet in the same way as a sale.
-				for(int i=gl.SelectedPlaneIndex; i<(gl.PlaneNum[gl.COMPANY_PLAYER]-1); i++)
+				for(int i=gl.SelectedPlaneIndex; i<(gl.PlaneNum[(int)COMPANY.USER]-1); i++)
 				{
 					gl.CopyPlaneData(i, i+1);
 				}
-				gl.PlaneNum[gl.COMPANY_PLAYER]--;
-				gl.ResetPlaneArrayIndex(gl.COMPANY_PLAYER);
+				gl.PlaneNum[(int)COMPANY.USER]--;
+				gl.ResetPlaneArrayIndex((int)COMPANY.USER);
 				showMessageBox(InfoMessageController.TYPE_CORRECT, 198, null, true);
 				g.game_main_vc.updateValueText();
 			}
@@ -870,39 +870,39 @@ public class PlaneDetail : NetworkObject
 				UpdateMoneyView();
 				// A new plane's idx is one more than the idx in the last slot, or 1 when the fleet
 				// is empty.
-				if (gl.PlaneNum[gl.COMPANY_PLAYER] == 0)
+				if (gl.PlaneNum[(int)COMPANY.USER] == 0)
 				{
-					gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]].idx = 1;
+					gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]].idx = 1;
 				}
 				else
 				{
-					gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]].idx = gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]-1].idx + 1;
+					gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]].idx = gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]-1].idx + 1;
 				}
 				// The bought plane arrives as ordered (order_status 1) with no route. Its seat
 				// pitch and seat classification start at 0.
-				gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]].order_status = 1;
-				gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]].model = gl.SelectedUsedPlane.model;
-				gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]].route_idx = -1;
-				gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]].satisfaction = gl.SelectedUsedPlane.satisfaction;
-				gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]].value = gl.SelectedUsedPlane.value;
-				gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]].lifetime_left = gl.SelectedUsedPlane.lifetime_left;
-				for(int i=0;i<gl.CLASSNUM;i++)
+				gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]].order_status = 1;
+				gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]].model = gl.SelectedUsedPlane.model;
+				gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]].route_idx = -1;
+				gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]].satisfaction = gl.SelectedUsedPlane.satisfaction;
+				gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]].value = gl.SelectedUsedPlane.value;
+				gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]].lifetime_left = gl.SelectedUsedPlane.lifetime_left;
+				for(int i=0;i<Global.MAX_CLASS;i++)
 				{
-					gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]].seat_num[i] = gl.SelectedUsedPlane.seat_num[i];
-					gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]].seat_pitch[i] = 0;
-					gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]].seat_classify[i] = 0;
+					gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]].seat_num[i] = gl.SelectedUsedPlane.seat_num[i];
+					gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]].seat_pitch[i] = 0;
+					gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]].seat_classify[i] = 0;
 				}
-				gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]].engine = gl.SelectedUsedPlane.engine;
-				gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]].coating = gl.SelectedUsedPlane.coating;
-				gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]].flight_range = gl.SelectedUsedPlane.flight_range;
-				gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]].fuel_efficiency = gl.SelectedUsedPlane.fuel_efficiency;
-				gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]].speed = gl.SelectedUsedPlane.speed;
+				gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]].engine = gl.SelectedUsedPlane.engine;
+				gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]].coating = gl.SelectedUsedPlane.coating;
+				gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]].flight_range = gl.SelectedUsedPlane.flight_range;
+				gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]].fuel_efficiency = gl.SelectedUsedPlane.fuel_efficiency;
+				gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]].speed = gl.SelectedUsedPlane.speed;
 				
 				// The idx-to-slot map is written before PlaneNum is incremented. At that moment
 				// PlaneNum is still the new plane's slot.
-				gl.PlaneArrayIndex[gl.COMPANY_PLAYER][gl.Plane[gl.COMPANY_PLAYER, gl.PlaneNum[gl.COMPANY_PLAYER]].idx] = gl.PlaneNum[gl.COMPANY_PLAYER];
+				gl.PlaneArrayIndex[(int)COMPANY.USER][gl.Plane[(int)COMPANY.USER, gl.PlaneNum[(int)COMPANY.USER]].idx] = gl.PlaneNum[(int)COMPANY.USER];
 
-				gl.PlaneNum[gl.COMPANY_PLAYER]++;
+				gl.PlaneNum[(int)COMPANY.USER]++;
 				g.game_main_vc.updateValueText();
 			}
 			else

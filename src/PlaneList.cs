@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 using Etc.Classes.Lang;
 
 using UnityEngine.UI;
-using TMPro;
 
 using DG.Tweening;
 

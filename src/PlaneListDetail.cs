@@ -367,7 +367,7 @@ public class PlaneListDetail : NetworkObject
 
     public void RenovationAll()
     {
-        showMessageBox((int)Global.MESSAGEBOX_TYPE.OK_CANCEL, 119);
+        showMessageBox(3, 119);
     }
 
     public void Back()
@@ -434,7 +434,7 @@ public class PlaneListDetail : NetworkObject
             }
             if (gl.SelectedModelIndex == -1) {
                 string message_text = "Total Cost: $" + Currency.currency(total_renovation_price);
-                showMessageBox((int)Global.MESSAGEBOX_TYPE.OK_CANCEL, 121, message_text, false);
+                showMessageBox(3, 121, message_text, false);
             } else {
                 gl.OrderMaxNum = total_item_num;
                 GetPlaneIndex();
@@ -461,7 +461,7 @@ public class PlaneListDetail : NetworkObject
                 Destroy(gameObject);
             }
         } else {
-            showMessageBox((int)Global.MESSAGEBOX_TYPE.OK_ONLY, 120);
+            showMessageBox(1, 120);
         }
     }
 
@@ -527,7 +527,7 @@ public class PlaneListDetail : NetworkObject
                 }
 
                 gl.CompanyCash -= total_renovation_price;
-                showDelayMessageBox((int)Global.MESSAGEBOX_TYPE.EFFECT_ONLY, 163);
+                showDelayMessageBox(1, 163);
 
                 UpdateView();
                 scrollView.UpdateScrollView();

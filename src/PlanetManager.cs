@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using System.Text.RegularExpressions;
 using Etc.Classes.Lang;
-using TMPro;
 
 public class PlanetManager : NetworkObject
 {

@@ -4,10 +4,7 @@ using System;
 using System.Text.RegularExpressions;
 
 using Etc.Classes.Lang;
-using Etc.Classes.StoreFacade;
 
-using BraveRia.Constant;
-using Src.Constant;
 
 
 public class Quest : NetworkObject

@@ -1,5 +1,4 @@
 using Etc.Classes.Lang;
-using information;
 using UnityEngine;
 using UnityEngine.UI;
 

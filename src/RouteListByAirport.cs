@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Xml.Serialization;
 
-using Etc;
 using Etc.Classes.Lang;
 
 public class RouteListByAirport : NetworkObject
@@ -52,10 +51,10 @@ public class RouteListByAirport : NetworkObject
 
         // For these two list types under this user and company condition, the saved list type is
         // reset to ALL before the list is built.
-        if ((gl.SaveRouteListType == (int)gl.RouteListTypes.MY_ROUTE || gl.SaveRouteListType == (int)gl.RouteListTypes.ITEMIZED_IN_BOARD) &&
-            gl.OtherUser.is_mna_user == true && gl.CompanyIndex == (int)gl.Corporation.PLAYER)
+        if ((gl.SaveRouteListType == GameConstants.RouteListType.Monopoly || gl.SaveRouteListType == GameConstants.RouteListType.Competition) &&
+            gl.OtherUser.is_mna_user == true && gl.CompanyIndex == 1)
         {
-            gl.SaveRouteListType = (int)gl.RouteListTypes.ALL;
+            gl.SaveRouteListType = GameConstants.RouteListType.All;
             gl.RouteListType = gl.SaveRouteListType;
         }
 
@@ -63,7 +62,7 @@ public class RouteListByAirport : NetworkObject
         // The ASCII font size applies to the three listed languages, and every other language uses
         // the smaller Unicode size.
         font_size = UNICODE_FONT_SIZE;
-        if (gl.Language == gl.EN || gl.Language == gl.VM || gl.Language == gl.KH)
+        if (gl.Language == (int)LANG.ENGLISH || gl.Language == (int)LANG.SPANISH || gl.Language == (int)LANG.GERMAN)
             font_size = ASCII_FONT_SIZE;
 
         FrameRouteMarking.SetActive(false);
@@ -120,19 +119,19 @@ public class RouteListByAirport : NetworkObject
                 }
                 if ((city0 == gl.SelectedCityforAirport && airport0 == gl.SelectedAirportforAirport) || (city1 == gl.SelectedCityforAirport && airport1 == gl.SelectedAirportforAirport))
                 {
-                    if (gl.RouteListType == gl.RT_ALL
-                        || (gl.RouteListType == gl.RT_ITEMIZED_IN_BOARD && (num0 > 1 || ((num0 == 0 && num1 > 0))))
-                        || (gl.RouteListType == gl.RT_ITEMIZED_IN_BOARD && num0 == 1 && (gl.Route[gl.CompanyIndex, i].cs == 0 || gl.Route[gl.CompanyIndex, i].cs == 3))
-                        || (gl.RouteListType == gl.RT_CODESHARE_SLAVE && num0 == 0 && num1 == 0)
-                        || (gl.RouteListType == gl.RT_CODESHARE_SLAVE && num0 == 1 && (gl.Route[gl.CompanyIndex, i].cs == 1 || gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4))
-                        || (gl.RouteListType == gl.RT_CODESHARE && (gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4))
-                        || (gl.RouteListType == gl.RT_STOP_OVER && gl.Route[gl.CompanyIndex, i].stop_over > 0)
-                        || (gl.RouteListType == gl.MAX_ROUTE_LIST_TYPE && gl.Route[gl.CompanyIndex, i].favorite > 0))
+                    if (gl.RouteListType == GameConstants.RouteListType.All
+                        || (gl.RouteListType == GameConstants.RouteListType.Competition && (num0 > 1 || ((num0 == 0 && num1 > 0))))
+                        || (gl.RouteListType == GameConstants.RouteListType.Competition && num0 == 1 && (gl.Route[gl.CompanyIndex, i].cs == 0 || gl.Route[gl.CompanyIndex, i].cs == 3))
+                        || (gl.RouteListType == GameConstants.RouteListType.Monopoly && num0 == 0 && num1 == 0)
+                        || (gl.RouteListType == GameConstants.RouteListType.Monopoly && num0 == 1 && (gl.Route[gl.CompanyIndex, i].cs == 1 || gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4))
+                        || (gl.RouteListType == GameConstants.RouteListType.Codeshare && (gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4))
+                        || (gl.RouteListType == GameConstants.RouteListType.Stopover && gl.Route[gl.CompanyIndex, i].stop_over > 0)
+                        || (gl.RouteListType == GameConstants.RouteListType.Favorite && gl.Route[gl.CompanyIndex, i].favorite > 0))
                     {
                         route[total_item_num] = i;
                         total_item_num++;
                         // Counts entries with cs == 2, and only when the codeshare list is shown.
-                        if (gl.RouteListType == gl.RT_CODESHARE && gl.Route[gl.CompanyIndex, i].cs == 2)
+                        if (gl.RouteListType == GameConstants.RouteListType.Codeshare && gl.Route[gl.CompanyIndex, i].cs == 2)
                             codeshare_slave_num++;
                     }
                 }
@@ -478,14 +477,14 @@ public class RouteListByAirport : NetworkObject
     public void Passenger()
     {
         gl.PlaySound_ClickButton();
-        gl.IsCargo = (int)gl.CargoType.PASSENGER;
+        gl.IsCargo = GameConstants.Passenger;
         ReInit();
     }
 
     public void Cargo()
     {
         gl.PlaySound_ClickButton();
-        gl.IsCargo = (int)gl.CargoType.CARGO;
+        gl.IsCargo = GameConstants.Cargo;
         ReInit();
     }
     /// <summary>
@@ -533,7 +532,7 @@ public class RouteListByAirport : NetworkObject
         // The fifth tab's icon follows gl.IsCargo, which is used here as an index of 0 or 1.
         buttonSort[4].transform.Find("Image").GetComponent<Image>().sprite = spriteClassify[gl.IsCargo];
 
-        if (gl.IsCargo == gl.PASSENGER)
+        if (gl.IsCargo == GameConstants.Passenger)
         {
             buttonPassenger.image.color = ImageColor._Blue;
             buttonCargo.image.color = ImageColor._White;

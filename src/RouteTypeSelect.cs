@@ -43,7 +43,7 @@ public class RouteTypeSelect : MonoBehaviour {
         if (gl.SelectedCity < 0) {
             return;
         }
-        if (gl.MapType == Global.MAP_TYPE.MAP_3D) {
+        if (gl.MapType == 0) {
             Vector3 city_position = SceneLoader.Mmgr.GetCityPosition(gl.SelectedCity);
             Vector2 pos;
             // A city on the far side of the globe faces away from the camera; parking the widget

@@ -1,9 +1,6 @@
-using GameCenter;
-using WELTAREL.GooglePlay;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using WELTAREL.Advertisement;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 /// <summary>

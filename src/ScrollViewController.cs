@@ -5,6 +5,11 @@ using System.Collections.Generic;
 
 public class ScrollViewController : MonoBehaviour {
 
+	/// <summary>
+	/// Number of pooled rows for a list kind, passed as Init's _unit_num.
+	/// </summary>
+	public enum VIEW_TYPE { MNA = 16 }
+
 	public RectTransform rectTrScrollLayer;
 	public GameObject prefabUnit;
 

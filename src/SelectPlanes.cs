@@ -97,11 +97,11 @@ public class SelectPlanes : NetworkObject
         }
 
         scrollView.Init(
-            _Canvas: this._Canvas,
-            parent: this,
-            item_num: 16,
-            total_item_num: total_item_num,
-            order: GetOrder(0)
+            this._Canvas,
+            this,
+            16,
+            total_item_num,
+            GetOrder(0)
         );
     }
 
@@ -499,8 +499,8 @@ public class SelectPlanes : NetworkObject
         // Otherwise SelectedPlaneIndex keeps the last plane that was shown.
         if (total_item_num > 0) {
             plane_model.loadModel(
-                modelIndex: gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].model,
-                isCompound: true
+                model: gl.Plane[gl.CompanyIndex, gl.SelectedPlaneIndex].model,
+                is_painting: true
             );
         }
         else {
@@ -572,7 +572,7 @@ public class SelectPlanes : NetworkObject
                     if (gl.Plane[0, available_plane_list[touched_idx]].model == 106) {
                         if (gl.SelectedPlaneNum != 0) {
                             showMessageBox(
-                                _Type: 1,
+                                message_group: 1,
                                 message_index: 102
                             );
                         }
@@ -593,7 +593,7 @@ public class SelectPlanes : NetworkObject
                     if (gl.Plane[0, available_plane_list[touched_idx]].model != 106) {
                         if (gl.SelectedPlaneNum != 0) {
                             showMessageBox(
-                                _Type: 1,
+                                message_group: 1,
                                 message_index: 103
                             );
                         }
@@ -751,9 +751,9 @@ public class SelectPlanes : NetworkObject
         // 가격
         bool[] is_class_available = new bool[3];
         int basic_fare = gl.GetBasicFare(
-            departCityIndex: gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0],
-            arriveCityIndex: gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1],
-            isCargo: gl.IsCargo
+            idx0: gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0],
+            idx1: gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1],
+            classify: gl.IsCargo
         );
         // When the supersonic model leads the selection, the base fare is multiplied by 2.5. For
         // example, 400 becomes 1000.
@@ -882,7 +882,7 @@ public class SelectPlanes : NetworkObject
         }
 
         showMessageBox(
-            _Type: 3,
+            message_group: 3,
             message_index: 191
         );
     }

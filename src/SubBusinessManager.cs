@@ -158,18 +158,18 @@ public class SubBusinessManager : NetworkObject
         {
             _price = (int)(_price * 0.9f);
             string _message = string.Format("{0} ${1}K", text_price, Currency.currency(_price));
-            showMessageBox((int)Global.MessageType.YESORNO, 105, _message, false);
+            showMessageBox(3, 105, _message, false);
         }
         else
         {
             if (_price > gl.CompanyCash)
             {
-                showMessageBox((int)Global.MessageType.OK, 44);
+                showMessageBox(2, 44);
             }
             else
             {
                 string _message = string.Format("{0} ${1}K", text_price, Currency.currency(_price));
-                showMessageBox((int)Global.MessageType.YESORNO, 30, _message, false);
+                showMessageBox(3, 30, _message, false);
             }
         }
     }

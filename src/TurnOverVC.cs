@@ -1,11 +1,9 @@
-using SimpleJSON;
 using System;
 using System.Collections;
 using Etc.Classes.Lang;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using LitJson;
 
 
 public class TurnOverVC : NetworkObject {

@@ -64,11 +64,11 @@ public class UpgradeAirportManager : NetworkObject
         
         if (gl.CompanyCash < upgradeCost)
         {
-            showMessageBox((int)Global.MessageType.OK, 44);
+            showMessageBox(2, 44);
         }
         else
         {
-            showMessageBox((int)Global.MessageType.YESORNO, 115);
+            showMessageBox(3, 115);
         }
     }
 

@@ -1,0 +1,78 @@
+using UnityEngine;
+
+/// <summary>
+/// Tutorial guide (SubView/TutorialVC), opened instead of the turn-over view while gl.TutorialOn.
+/// Screens call Next when the player does what step gl.TutorialIdx asks; each step shows its own
+/// panel, and the tutorial ends once the first route is opened.
+/// </summary>
+public class Tutorial : BaseObject
+{
+	/// <summary>
+	/// One panel per step, indexed by gl.TutorialIdx.
+	/// </summary>
+	public GameObject[] objSteps;
+
+	/// <summary>
+	/// Step reached when the route-open screen closes (EndMakeRoute advances 29 and 30).
+	/// </summary>
+	private const int END_STEP = 31;
+
+	/// <summary>
+	/// Destination city of the tutorial route: from step 14 only this city can be touched.
+	/// </summary>
+	public int EndIdx { get; private set; }
+
+	void Start()
+	{
+		SceneLoader.tutorialMgr = this;
+		EndIdx = findEndCity();
+		updateView();
+	}
+
+	void OnDestroy()
+	{
+		if (SceneLoader.tutorialMgr == this)
+		{
+			SceneLoader.tutorialMgr = null;
+		}
+	}
+
+	/// <summary>
+	/// The nearest existing city at least 150 km from the main city, the shortest route allowed.
+	/// </summary>
+	int findEndCity()
+	{
+		int end_idx = -1;
+		int min_distance = int.MaxValue;
+		for (int i = 0; i < Global.CityNum; i++)
+		{
+			int distance = gl.GetDistance(gl.MainCity[0], i);
+			if (gl.City[i].exist > 0 && distance >= 150 && distance < min_distance)
+			{
+				min_distance = distance;
+				end_idx = i;
+			}
+		}
+		return end_idx;
+	}
+
+	void updateView()
+	{
+		for (int i = 0; i < objSteps.Length; i++)
+		{
+			objSteps[i].SetActive(i == gl.TutorialIdx);
+		}
+	}
+
+	public void Next()
+	{
+		gl.TutorialIdx++;
+		if (gl.TutorialIdx >= END_STEP)
+		{
+			gl.TutorialOn = false;
+			Destroy(gameObject);
+			return;
+		}
+		updateView();
+	}
+}

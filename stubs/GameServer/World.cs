@@ -1,0 +1,302 @@
+// Stand-in for the game server (the real one is not here): the one seeded world it answers from, and the
+// replies of the login and load endpoints, field by field in the order the client's parsers read them.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace GameServer
+{
+	/// <summary>A plane of the player's fleet (load step 3).</summary>
+	public class Plane
+	{
+		public int Idx, Model, Value, LifetimeLeft, Satisfaction, FlightRange, Route;
+		public float Speed, FuelEfficiency;
+		public int[] Seats, Pitch;
+	}
+
+	/// <summary>A route of the player (load step 4). Planes hold plane idx values, -1 for an empty place.</summary>
+	public class Route
+	{
+		public int Idx, Classify, City0, City1, Schedule, StartTurn;
+		public int[] Planes, Fares;
+		public int Occupancy, Passengers, Profit;
+	}
+
+	/// <summary>An airport of the world (load step 6): a hub from Data/city, owned by the national operator or a company.</summary>
+	public class Airport
+	{
+		public int City, Index, Own, Level, Runways, TotalSlot, Passengers, CargoTon, SlotCost, LandingCost;
+		public string Name, Code;
+	}
+
+	/// <summary>A plane model's figures as the server sends them (load step 6).</summary>
+	public class Model
+	{
+		public int Idx, TimeTest, TimeProduction, TimeProdEnd, Price, MaxPayload, FlightRange, Preference;
+		public float Speed, FuelEfficiency;
+	}
+
+	/// <summary>The player's presence at an airport (load step 2): slots and facilities.</summary>
+	public class UserAirport
+	{
+		public int City, Index, OwnedSlot, Counter, Office, Lounge;
+	}
+
+	public class World
+	{
+		public const int CityNum = 487;
+		public const string Version = "1.0.3";
+		/// <summary>Real seconds between turn-overs; the turn number follows the clock from the server's start.</summary>
+		public int TurnSeconds = 600;
+
+		public string UserId = "tester0001", Password = "secret0001", Nickname = "Tester", CompanyName = "Blue Sky Air";
+		public int UserIdNum = 1, Channel = 1, PreChannel = 0, MainCity = 0, Country = 0, Logo = 0, Level = 5, Credit = 300;
+		public long Cash = 50000000, AirportValue = 1200000;
+		public long MaintenanceTime = 0;
+		public int StartTurn = 600, EndTurn = 720;
+		public DateTime Started = DateTime.UtcNow;
+		/// <summary>Fuel price per turn, newest first (K$ per megalitre).</summary>
+		public float[] FuelPrices = { 612.5f, 598.0f };
+		public int[] Colors = { 0xFFFFFF, 0xC85028, 0xC85028, 0xFFFFFF, 0x303030, 0xC85028, 0xFFFFFF, 0x808080 };
+
+		public List<Plane> Planes = new List<Plane> {
+			new Plane { Idx = 1, Model = 0, Value = 86000, LifetimeLeft = 240, Satisfaction = 80, Speed = 0.785f, FlightRange = 5765, FuelEfficiency = 42.0f, Seats = new[] { 150, 12, 0 }, Pitch = new[] { 31, 42, 0 }, Route = 1 },
+			new Plane { Idx = 2, Model = 1, Value = 0, LifetimeLeft = 200, Satisfaction = 78, Speed = 0.78f, FlightRange = 6150, FuelEfficiency = 41.0f, Seats = new[] { 144, 12, 0 }, Pitch = new[] { 31, 42, 0 }, Route = 1 },
+			new Plane { Idx = 3, Model = 2, Value = 312000, LifetimeLeft = 260, Satisfaction = 85, Speed = 0.84f, FlightRange = 13650, FuelEfficiency = 37.0f, Seats = new[] { 300, 42, 8 }, Pitch = new[] { 32, 60, 80 }, Route = 2 },
+			new Plane { Idx = 4, Model = 0, Value = 84000, LifetimeLeft = 230, Satisfaction = 80, Speed = 0.785f, FlightRange = 5765, FuelEfficiency = 42.0f, Seats = new[] { 162, 0, 0 }, Pitch = new[] { 30, 0, 0 }, Route = -1 },
+		};
+		public List<Route> Routes = new List<Route> {
+			new Route { Idx = 1, Classify = 0, City0 = 0, City1 = 1, Schedule = 14, Planes = new[] { 1, 2, -1, -1, -1 }, Fares = new[] { 250, 620, 0 }, Occupancy = 82, Passengers = 3900, Profit = 850, StartTurn = 540 },
+			new Route { Idx = 2, Classify = 0, City0 = 0, City1 = 4, Schedule = 4, Planes = new[] { 3, -1, -1, -1, -1 }, Fares = new[] { 980, 3200, 7800 }, Occupancy = 76, Passengers = 2300, Profit = 1400, StartTurn = 576 },
+		};
+		public List<Airport> Airports = new List<Airport> {
+			new Airport { City = 0, Index = 0, Own = 1, Name = "Incheon", Code = "ICN", Level = 6, Runways = 3, TotalSlot = 1200, Passengers = 71000, CargoTon = 2900, SlotCost = 40, LandingCost = 12 },
+			new Airport { City = 1, Index = 0, Own = 1, Name = "Haneda", Code = "HND", Level = 6, Runways = 4, TotalSlot = 1300, Passengers = 85000, CargoTon = 1200, SlotCost = 45, LandingCost = 14 },
+			new Airport { City = 2, Index = 0, Level = 6, Runways = 4, TotalSlot = 1250, Passengers = 62000, CargoTon = 1400, SlotCost = 50, LandingCost = 15 },
+			new Airport { City = 3, Index = 0, Level = 6, Runways = 4, TotalSlot = 1250, Passengers = 88000, CargoTon = 2200, SlotCost = 48, LandingCost = 15 },
+			new Airport { City = 4, Index = 0, Level = 7, Runways = 2, TotalSlot = 1300, Passengers = 80000, CargoTon = 1700, SlotCost = 60, LandingCost = 18 },
+			new Airport { City = 5, Index = 0, Level = 6, Runways = 4, TotalSlot = 1200, Passengers = 76000, CargoTon = 2100, SlotCost = 50, LandingCost = 15 },
+			new Airport { City = 6, Index = 0, Level = 5, Runways = 3, TotalSlot = 1000, Passengers = 44000, CargoTon = 500, SlotCost = 35, LandingCost = 11 },
+			new Airport { City = 7, Index = 0, Level = 6, Runways = 3, TotalSlot = 1100, Passengers = 68000, CargoTon = 2000, SlotCost = 42, LandingCost = 13 },
+		};
+		public List<UserAirport> UserAirports = new List<UserAirport> {
+			new UserAirport { City = 0, Index = 0, OwnedSlot = 30, Counter = 4, Office = 2, Lounge = 1 },
+			new UserAirport { City = 1, Index = 0, OwnedSlot = 20, Counter = 2, Office = 1 },
+			new UserAirport { City = 4, Index = 0, OwnedSlot = 6, Counter = 1, Office = 1 },
+		};
+		public List<Model> Models = new List<Model> {
+			new Model { Idx = 0, TimeTest = 450, TimeProduction = 459, TimeProdEnd = 720, Price = 106100, MaxPayload = 189, FlightRange = 5765, Speed = 0.785f, FuelEfficiency = 42.0f, Preference = 30 },
+			new Model { Idx = 1, TimeTest = 325, TimeProduction = 339, TimeProdEnd = 720, Price = 101000, MaxPayload = 180, FlightRange = 6150, Speed = 0.78f, FuelEfficiency = 41.0f, Preference = 31 },
+			new Model { Idx = 2, TimeTest = 517, TimeProduction = 531, TimeProdEnd = 780, Price = 375500, MaxPayload = 550, FlightRange = 13650, Speed = 0.84f, FuelEfficiency = 37.0f, Preference = 36 },
+			new Model { Idx = 3, TimeTest = 543, TimeProduction = 573, TimeProdEnd = 743, Price = 445600, MaxPayload = 853, FlightRange = 15200, Speed = 0.85f, FuelEfficiency = 35.0f, Preference = 40 },
+			new Model { Idx = 4, TimeTest = 400, TimeProduction = 406, TimeProdEnd = 599, Price = 250000, MaxPayload = 113, FlightRange = 8230, Speed = 0.855f, FuelEfficiency = 5.0f, Preference = 0 },
+		};
+
+		/// <summary>The turn now: one more every TurnSeconds since the server started.</summary>
+		public int Turn { get { return StartTurn + (int)((DateTime.UtcNow - Started).TotalSeconds / TurnSeconds); } }
+
+		public long NextTurnOverTime { get { return Packed(Started.AddSeconds((Turn - StartTurn + 1) * TurnSeconds)); } }
+
+		public long CompanyValue { get { return Cash + Planes.Sum(p => (long)p.Value) + AirportValue; } }
+
+		/// <summary>A time packed as the client keeps it: yyyyMMddHHmmss (UTC).</summary>
+		public static long Packed(DateTime t) { return long.Parse(t.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture)); }
+
+		public static long Now { get { return Packed(DateTime.UtcNow); } }
+
+		/// <summary>
+		/// Answers one request: endpoint is the trailing "dir/file.php", f the decoded body split on "` ".
+		/// Null means the server has no such page.
+		/// </summary>
+		public string Answer(string endpoint, string[] f)
+		{
+			switch (endpoint) {
+			case "login/check_version_1.php":
+				return Reply(Version, MaintenanceTime);
+			case "login/check_pre_channel.php":
+				return Auth(f, 0) && PreChannel > 0 ? "yes_pre_channel" : "no_pre_channel";
+			case "login/check_login_1.php":
+				if (!Auth(f, 2))
+					return Reply(0, "no_userid");
+				if (f[0] != "0")
+					return Reply(PreChannel, PreChannel > 0 ? "login_ok_ch_hb" : "login_ok");
+				return Reply(Channel, Channel == 0 ? "login_ok" : CompanyName.Length == 0 ? "login_ok_ch" : MainCity < 0 ? "login_ok_ch_co" : "login_ok_ch_hb");
+			case "login/get_server_time.php":
+				return Auth(f, 0) ? Reply(Now, "get_time_ok") : "userinfo_mismatch";
+			case "info/get_turn.php":
+				return Auth(f, 0) ? Reply(Turn, NextTurnOverTime, "get_turn_ok") : "userinfo_mismatch";
+			case "message/check_message.php":
+				return Auth(f, 0) ? Reply(0, 0, Now, Version, MaintenanceTime, 0, "mail_check_ok") : "userinfo_mismatch";
+			}
+			if (!endpoint.StartsWith("login/load_user_data"))
+				return null;
+			if (!Auth(f, 0))
+				return "userinfo_mismatch";
+			var r = new List<object>();
+			switch (endpoint) {
+			case "login/load_user_data1_1.php": UserData1(r, int.Parse(f[5])); break;
+			case "login/load_user_data2.php": UserData2(r); break;
+			case "login/load_user_data3.php": UserData3(r); break;
+			case "login/load_user_data4.php": UserData4(r); break;
+			case "login/load_user_data5.php": UserData5(r); break;
+			case "login/load_user_data6_2.php": UserData6(r); break;
+			case "login/load_user_data7.php": UserData7(r); break;
+			default: return null;
+			}
+			r.Add("load_ok");
+			return Reply(r.ToArray());
+		}
+
+		bool Auth(string[] f, int at)
+		{
+			return f.Length >= at + 2 && f[at] == UserId && f[at + 1] == Password;
+		}
+
+		/// <summary>Fields joined with "` ", numbers written with '.' decimals.</summary>
+		public static string Reply(params object[] fields)
+		{
+			return string.Join("` ", fields.Select(o => Convert.ToString(o, CultureInfo.InvariantCulture)));
+		}
+
+		int UsedSlot(UserAirport a)
+		{
+			return Routes.Where(r => r.City0 == a.City || r.City1 == a.City).Sum(r => r.Schedule);
+		}
+
+		/// <summary>
+		/// Step 1: the company, its settings and the game's constants. clientTurn is -1 on a first download,
+		/// else the client's turn, and the history columns it has not seen yet are sent.
+		/// </summary>
+		void UserData1(List<object> r, int clientTurn)
+		{
+			int turn = Turn;
+			r.AddRange(new object[] { Channel, 1, 0, UserIdNum, 0, 0, 1, turn, EndTurn, NextTurnOverTime, 0, Nickname, Cash, CompanyValue,
+				Level, Credit, CompanyName, Country, Logo, MainCity, 0, 0, 0, 0, 0 });
+			r.AddRange(Colors.Select(c => (object)((c >> 16) + (c >> 8 & 0xFF) * 256 + (c & 0xFF) * 65536)));
+			// service level, invest service, salary basis, salary rate, employee rate, holding fuel, average fuel
+			// price, fuel and maintenance savings, airport value, slot request max, order max, an unread int,
+			// daily credit, quests, M&A target, promotion cards, card turn, bonus credit end turn
+			r.AddRange(new object[] { 62.5f, 0, 3000, 100, 100, 0f, 0, 0, 0, AirportValue, 2, 2, 0, 0, 0L, 0, 0, 0, 0 });
+			r.Add(FuelPrices.Length);
+			foreach (float fuel in FuelPrices)
+				r.AddRange(new object[] { 250000, 41000, 900, 1.05f, fuel });
+			int passengers = Routes.Sum(x => x.Passengers);
+			int columns = clientTurn < 0 ? 1 : Math.Max(0, Math.Min(60, turn - clientTurn));
+			r.Add(columns);
+			for (int row = 0; row < 28; row++)
+				for (int c = 0; c < columns; c++)
+					r.Add(row == 0 ? (int)(CompanyValue / 1000000) : row == 1 ? passengers : row >= 4 && row <= 6 ? 1 : 0);
+			r.Add(0);   // cabin service sets: none set, the client keeps its defaults
+			r.Add(0);   // VIP grade: normal
+			r.AddRange(new object[] { 3600, 3000, 2400, 1800, 1200, 600 });
+			r.AddRange(new object[] { 1800, 1500, 1200, 900, 600, 300 });
+			// airport build turns, express credits, fuel tank/maintenance/lounge/competitor view credits,
+			// branch opening cost, routes and name value it needs, investment and name value constants
+			r.AddRange(new object[] { 12, 5, 10, 30, 30, 30, 10, 100000, 3, 10, 1.0f, 1.0f });
+		}
+
+		/// <summary>Step 2: the player's airports (slots, facilities) and city branches.</summary>
+		void UserData2(List<object> r)
+		{
+			r.Add(UserAirports.Count);
+			foreach (UserAirport a in UserAirports)
+				r.AddRange(new object[] { a.City, a.Index, a.OwnedSlot, UsedSlot(a), 0, a.Counter, 75.0f, a.Office, 60.0f, a.Lounge,
+					0, 0, 0, 0, 0, 0, 0, 0, 0, 0, -120, 0L });
+			r.Add(1);
+			r.AddRange(new object[] { MainCity, 1, 12.5f, 1, 0, 0 });
+		}
+
+		/// <summary>Step 3: the fleet, all delivered and flying.</summary>
+		void UserData3(List<object> r)
+		{
+			r.Add(Planes.Count);
+			foreach (Plane p in Planes)
+				r.AddRange(new object[] { p.Idx, p.Model, 0, p.Value, p.LifetimeLeft, p.Satisfaction, 0, 0, p.Speed, p.FlightRange, p.FuelEfficiency,
+					p.Seats[0], p.Seats[1], p.Seats[2], p.Pitch[0], p.Pitch[1], p.Pitch[2], 0, 0, 0, p.Route, 0, 0L, 0 });
+		}
+
+		/// <summary>Step 4: the routes, 80 fields each (no code shares).</summary>
+		void UserData4(List<object> r)
+		{
+			r.Add(Routes.Count);
+			foreach (Route x in Routes) {
+				r.AddRange(new object[] { x.Idx, x.Classify, 0, 0, x.City0, 0, x.City1, 0 });
+				r.AddRange(x.Planes.Cast<object>());
+				r.AddRange(x.Fares.Cast<object>());
+				r.AddRange(new object[] { x.Schedule, 0 });
+				r.AddRange(x.Fares.Cast<object>());
+				r.AddRange(new object[] { x.Schedule, 0, 70, 75 });
+				// fare and additional income, personnel, depreciation, flight, slot, fuel, maintenance expenses
+				int income = x.Profit * 3;
+				r.AddRange(new object[] { income, income / 20, income / 6, income / 8, income / 5, x.Schedule * 3, income / 6, income / 12 });
+				object[] occupancy = { x.Occupancy, x.Fares[1] > 0 ? x.Occupancy - 15 : 0, x.Fares[2] > 0 ? x.Occupancy - 25 : 0 };
+				r.AddRange(occupancy);
+				r.AddRange(occupancy);
+				r.AddRange(Enumerable.Repeat((object)x.Occupancy, 13));
+				r.AddRange(Enumerable.Repeat((object)x.Passengers, 13));
+				r.AddRange(Enumerable.Repeat((object)x.Profit, 13));
+				r.AddRange(new object[] { x.StartTurn, 0 });
+			}
+		}
+
+		/// <summary>Step 5: the time, every city's prices and rates (only the hubs' cities exist), no news, announcements, alarms, alliances or bids.</summary>
+		void UserData5(List<object> r)
+		{
+			r.Add(Now);
+			for (int i = 0; i < CityNum; i++)
+				r.AddRange(HasHub(i) ? new object[] { 20000, 5000, 3000 } : new object[] { 0, 0, 0 });
+			for (int i = 0; i < CityNum; i++)
+				r.AddRange(HasHub(i) ? new object[] { 1, i == MainCity ? 1 : 0, 8.0f, 6.0f, 1.0f } : new object[] { 0, 0, 0f, 0f, 0f });
+			r.AddRange(new object[] { 0, 0, 0, 0, 0 });
+		}
+
+		bool HasHub(int city)
+		{
+			return Airports.Any(a => a.City == city);
+		}
+
+		/// <summary>Step 6: every airport, the plane models, the three rankings, other companies' colours, used planes.</summary>
+		void UserData6(List<object> r)
+		{
+			r.Add(Airports.Count);
+			foreach (Airport a in Airports) {
+				bool owned = a.Own > 0 || a.Index > 0;
+				r.AddRange(new object[] { a.City, a.Index, a.Own });
+				if (owned)
+					r.AddRange(new object[] { a.Own == UserIdNum ? CompanyName : "National", a.Name, a.Code, 0 });
+				int used = UserAirports.Where(u => u.City == a.City && u.Index == a.Index).Sum(u => u.OwnedSlot);
+				r.AddRange(new object[] { 0, a.Level, a.Runways, a.TotalSlot, used, a.Passengers, a.CargoTon, Routes.Count(x => x.City0 == a.City || x.City1 == a.City) });
+				// slot, landing, office, counter, lounge, fuel tank, maintenance depot, warehouse costs
+				r.AddRange(new object[] { a.SlotCost, a.LandingCost, 300, 120, 200, 150, 250, 180 });
+				if (!owned)
+					continue;
+				r.Add(0);
+				if (a.Own == UserIdNum)
+					r.AddRange(new object[] { 330, 320, 130, 210, 190, used * a.SlotCost, 400, 250, 120, 0, 0, 0, 900 });
+				else
+					r.Add(0);
+			}
+			r.Add(Models.Count);
+			foreach (Model m in Models)
+				r.AddRange(new object[] { m.Idx, m.TimeTest, m.TimeProduction, m.TimeProdEnd, m.Price, 1, m.MaxPayload, m.FlightRange, m.Speed, m.FuelEfficiency, m.Preference });
+			long[] rankValue = { CompanyValue, Routes.Where(x => x.Classify == 0).Sum(x => x.Passengers), 0 };
+			for (int i = 0; i < 3; i++)
+				r.AddRange(new object[] { 1, UserIdNum, 1, CompanyName, Nickname, Routes.Count, Planes.Count, Country, Logo, 0, 0, rankValue[i], 1 });
+			r.AddRange(Enumerable.Repeat((object)0xFFFFFF, 19 * 8));
+			r.Add(0);
+		}
+
+		/// <summary>Step 7: for each city pair with routes, the companies and schedules (passenger, cargo).</summary>
+		void UserData7(List<object> r)
+		{
+			var pairs = Routes.GroupBy(x => (Math.Min(x.City0, x.City1), Math.Max(x.City0, x.City1))).ToList();
+			r.Add(pairs.Count);
+			foreach (var p in pairs) {
+				r.AddRange(new object[] { p.Key.Item1, p.Key.Item2 });
+				for (int c = 0; c < 2; c++)
+					r.AddRange(new object[] { p.Count(x => x.Classify == c), p.Where(x => x.Classify == c).Sum(x => x.Schedule) });
+			}
+		}
+	}
+}

@@ -1,0 +1,54 @@
+// Stand-in for UnityEngine.EventSystems (the engine is not here): the event system of a device with
+// no touches and no pointer. Nothing is ever under the pointer, so raycasts find nothing; the host or a
+// test that presses a button marks it selected with SetSelectedGameObject, as a touch on it would.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+	public class EventSystem : MonoBehaviour
+	{
+		static readonly List<EventSystem> enabledSystems = new List<EventSystem>();
+
+		/// <summary>The enabled event system, or null when none is.</summary>
+		public static EventSystem current
+		{
+			get { return enabledSystems.Count > 0 ? enabledSystems[0] : null; }
+		}
+
+		public int pixelDragThreshold = 10;
+
+		public GameObject currentSelectedGameObject { get; private set; }
+
+		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+
+		public bool IsPointerOverGameObject(int pointerId) { return false; }
+
+		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
+
+		void OnEnable() { enabledSystems.Add(this); }
+
+		void OnDisable() { enabledSystems.Remove(this); }
+	}
+
+	public class PointerEventData
+	{
+		public Vector2 position;
+
+		public PointerEventData(EventSystem eventSystem) { }
+	}
+
+	public struct RaycastResult
+	{
+		public GameObject gameObject;
+	}
+
+	public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+
+	public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+
+	public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }
+
+	public interface IDragHandler { void OnDrag(PointerEventData eventData); }
+
+	public interface IEndDragHandler { void OnEndDrag(PointerEventData eventData); }
+}

@@ -1,0 +1,42 @@
+// Stand-in for UnityEngine.Input (the engine is not here): a device with no touch screen, mouse or
+// keyboard attached, so there are no touches and no button or key is ever down.
+namespace UnityEngine
+{
+	public static class Input
+	{
+		static readonly Touch[] none = new Touch[0];
+
+		public static int touchCount { get { return none.Length; } }
+
+		public static Touch[] touches { get { return none; } }
+
+		/// <summary>Like the engine, fails for an index at or past touchCount.</summary>
+		public static Touch GetTouch(int index) { return none[index]; }
+
+		public static bool GetMouseButton(int button) { return false; }
+
+		public static bool GetKeyDown(KeyCode key) { return false; }
+
+		public static bool GetButtonDown(string buttonName) { return false; }
+
+		public static bool GetButtonUp(string buttonName) { return false; }
+	}
+
+	public struct Touch
+	{
+		public int fingerId { get; }
+		public Vector2 position { get; }
+		public Vector2 deltaPosition { get; }
+		public TouchPhase phase { get; }
+	}
+
+	public enum TouchPhase
+	{
+		Began, Moved, Ended
+	}
+
+	public enum KeyCode
+	{
+		Escape
+	}
+}
