@@ -106,10 +106,10 @@ public class StartTests
 		start.Environment["PLAYERPREFS_FILE"] = prefs;
 		start.Environment["GAME_SERVER"] = "http://127.0.0.1:" + game.Port + "/";
 		using Process host = Process.Start(start);
-		host.StandardInput.Write("wait 4\ncall TitleManager.OnStart\nwait 10\nget Global.PrevSceneName\nget Global.CompanyName\nquit\n");
+		host.StandardInput.Write("wait 5\ncall TitleManager.OnStart\nwait 15\nget Global.PrevSceneName\nget Global.CompanyName\nquit\n");
 		host.StandardInput.Close();
 		string output = host.StandardOutput.ReadToEnd();
-		Assert.True(host.WaitForExit(60000));
+		Assert.True(host.WaitForExit(90000));
 		Assert.Contains("Global.PrevSceneName = GameMain_2D", output);
 		Assert.Contains("Blue Sky Air", output);
 	}

@@ -12,7 +12,7 @@ namespace UnityEngine
 		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		static readonly object Skip = new object();
 
-		internal static Object Clone(Object original, Transform parent, bool worldPositionStays)
+		internal static Object Clone(Object original)
 		{
 			if (!Object.Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -33,7 +33,6 @@ namespace UnityEngine
 				root = CopyTree(source, null, map, pairs);
 				root.name = source.name + "(Clone)";
 				foreach (var (from, to) in pairs) CopyFields(from, to, map);
-				if (parent != null) root.transform.SetParent(parent, worldPositionStays);
 			}
 			finally { StandInEngine.building = wasBuilding; StandInEngine.buildingAsset = wasAsset; }
 			if (!wasBuilding && root.activeInHierarchy) StandInEngine.Activate(root);

@@ -1,7 +1,5 @@
 // Stand-in for UnityEngine.Component and UnityEngine.Behaviour (the engine is not here): a part attached to a
 // GameObject; Behaviour adds the enabled flag that drives OnEnable/OnDisable.
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -10,14 +8,11 @@ namespace UnityEngine
 
 		public GameObject gameObject => owner;
 		public Transform transform => owner?.transform;
-		public string tag { get => owner.tag; set => owner.tag = value; }
 		public override string name { get => owner != null ? owner.name : base.name; set { if (owner != null) owner.name = value; else base.name = value; } }
 
 		public bool CompareTag(string tag) => owner.CompareTag(tag);
-		public Component GetComponent(Type type) => owner.GetComponent(type);
 		public T GetComponent<T>() => owner.GetComponent<T>();
 		public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
-		public void SendMessage(string methodName) => owner.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
 		public void SendMessage(string methodName, SendMessageOptions options) => owner.SendMessage(methodName, options);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) => owner.SendMessage(methodName, value, options);

@@ -6,30 +6,26 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
-	public class WaitForSeconds : YieldInstruction
+	public class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public class WaitForEndOfFrame : YieldInstruction { }
+	public class WaitForEndOfFrame { }
 
 	/// <summary>A background operation; one made with new is already done (yielding it waits one frame).</summary>
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		public AsyncOperation() { isDone = true; }
 		internal AsyncOperation(bool done) { isDone = done; }
 
 		public bool isDone { get; internal set; }
-		public float progress => isDone ? 1f : 0f;
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal readonly MonoBehaviour owner;
-		internal readonly IEnumerator routine;
 		internal readonly string methodName;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		object waitFor;
@@ -40,7 +36,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
 			this.owner = owner;
-			this.routine = routine;
 			this.methodName = methodName;
 			stack.Push(routine);
 		}

@@ -16,8 +16,6 @@ namespace UnityEngine
 		bool selfActive = true;
 		readonly RectTransform rect;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -85,8 +83,6 @@ namespace UnityEngine
 			T[] all = GetComponentsInChildren<T>(includeInactive);
 			return all.Length > 0 ? all[0] : default(T);
 		}
-
-		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{

@@ -101,13 +101,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine co in coroutines) if (co.routine == routine) co.done = true;
-		}
-
 		/// <summary>Stops the coroutines this script started by that name.</summary>
 		public void StopCoroutine(string methodName)
 		{
@@ -124,8 +117,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time) { invokes.Add((methodName, Time.time + time)); }
 
 		public void CancelInvoke() { invokes.Clear(); }
-
-		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.name == methodName); }
 
 		/// <summary>Calls the invokes that are due.</summary>
 		internal void RunInvokes()

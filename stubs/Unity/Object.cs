@@ -61,21 +61,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>Copies a GameObject hierarchy, or a component's GameObject (answering the matching component).</summary>
-		public static Object Instantiate(Object original) => Cloner.Clone(original, null, false);
+		public static Object Instantiate(Object original) => Cloner.Clone(original);
 
-		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false);
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false);
-
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-			=> (T)Cloner.Clone(original, parent, worldPositionStays);
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			T copy = (T)Cloner.Clone(original, null, false);
-			Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return copy;
-		}
+		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original);
 	}
 }

@@ -7,8 +7,5 @@ namespace UnityEngine
 
 		/// <summary>An int from min (inclusive) to max (exclusive).</summary>
 		public static int Range(int min, int max) => max > min ? rng.Next(min, max) : min;
-
-		/// <summary>A float from min to max, both inclusive.</summary>
-		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
 	}
 }

@@ -20,13 +20,10 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
-	public interface IUserProfile
+	public interface ILocalUser
 	{
 		string id { get; }
-	}
 
-	public interface ILocalUser : IUserProfile
-	{
 		void Authenticate(Action<bool> callback);
 	}
 

@@ -57,13 +57,6 @@ namespace UnityEngine
 			return done();
 		}
 
-		/// <summary>Tells every live script the application was paused or resumed (OnApplicationPause).</summary>
-		public static void Pause(bool paused)
-		{
-			foreach (MonoBehaviour mb in behaviours.ToArray())
-				if (Object.Alive(mb) && mb.owner.activeInHierarchy) mb.Send("OnApplicationPause", paused);
-		}
-
 		/// <summary>One frame, without sleeping.</summary>
 		public static void Frame()
 		{

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
+	public enum Space { Self }
 
 	public class Transform : Component, IEnumerable
 	{
@@ -16,7 +16,7 @@ namespace UnityEngine
 		public Quaternion localRotation { get; set; } = Quaternion.identity;
 		public Vector3 localScale { get; set; } = Vector3.one;
 
-		public Transform parent { get => parentTransform; set => SetParent(value, true); }
+		public Transform parent => parentTransform;
 		public int childCount => children.Count;
 		public Transform root => parentTransform == null ? this : parentTransform.root;
 
@@ -102,16 +102,9 @@ namespace UnityEngine
 		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
 		public Vector3 forward => rotation * Vector3.forward;
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
 
-		/// <summary>Turns by Euler angles about this object's own axes (Self) or the world's.</summary>
-		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self)
-		{
-			Quaternion q = Quaternion.Euler(x, y, z);
-			if (relativeTo == Space.Self) localRotation = localRotation * q;
-			else rotation = q * rotation;
-		}
+		/// <summary>Turns by Euler angles about this object's own axes.</summary>
+		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => localRotation = localRotation * Quaternion.Euler(x, y, z);
 
 		/// <summary>Turns this object about a world axis through a world point.</summary>
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
@@ -122,7 +115,7 @@ namespace UnityEngine
 		}
 
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-			=> position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
+			=> position += TransformDirection(translation);
 
 		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
 

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.EventSystems (the engine is not here): the event system of a device with
-// no touches and no pointer. Nothing is ever under the pointer, so raycasts find nothing; the host or a
-// test that presses a button marks it selected with SetSelectedGameObject, as a touch on it would.
+// no touches and no pointer. Nothing is ever under the pointer, so raycasts find nothing and nothing is selected.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -17,9 +16,7 @@ namespace UnityEngine.EventSystems
 
 		public int pixelDragThreshold = 10;
 
-		public GameObject currentSelectedGameObject { get; private set; }
-
-		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+		public GameObject currentSelectedGameObject => null;
 
 		public bool IsPointerOverGameObject(int pointerId) { return false; }
 

@@ -82,7 +82,7 @@ namespace UnityEngine.UI
 
 	public class ScrollRect : MonoBehaviour
 	{
-		public enum MovementType { Unrestricted, Elastic, Clamped }
+		public enum MovementType { Elastic, Clamped }
 
 		public bool vertical = true;
 		public MovementType movementType = MovementType.Elastic;
