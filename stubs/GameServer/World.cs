@@ -43,7 +43,20 @@ namespace GameServer
 		public int City, Index, OwnedSlot, Counter, Office, Lounge;
 	}
 
-	public class World
+	/// <summary>Another company of the channel, with its own fleet, routes and airports.</summary>
+	public partial class Company
+	{
+		public int UserIdNum, Country, Logo, Level, MainCity;
+		public string UserId, Nickname, CompanyName;
+		public long Cash;
+		public List<Plane> Planes = new List<Plane>();
+		public List<Route> Routes = new List<Route>();
+		public List<UserAirport> UserAirports = new List<UserAirport>();
+
+		public long CompanyValue { get { return Cash + Planes.Sum(p => (long)p.Value); } }
+	}
+
+	public partial class World
 	{
 		public const int CityNum = 487;
 		public const string Version = "1.0.3";
@@ -93,6 +106,21 @@ namespace GameServer
 			new Model { Idx = 4, TimeTest = 400, TimeProduction = 406, TimeProdEnd = 599, Price = 250000, MaxPayload = 113, FlightRange = 8230, Speed = 0.855f, FuelEfficiency = 5.0f, Preference = 0 },
 		};
 
+		/// <summary>The other companies of the channel: a rival flying Seoul to Tokyo too, with a presence at Incheon.</summary>
+		public List<Company> Companies = new List<Company> {
+			new Company { UserIdNum = 2, UserId = "rival00002", Nickname = "Rival", CompanyName = "Red Crane Air", Country = 1, Logo = 3, Level = 4, MainCity = 1, Cash = 30000000,
+				Planes = new List<Plane> {
+					new Plane { Idx = 101, Model = 1, Value = 90000, LifetimeLeft = 220, Satisfaction = 74, Speed = 0.78f, FlightRange = 6150, FuelEfficiency = 41.0f, Seats = new[] { 156, 12, 0 }, Pitch = new[] { 31, 40, 0 }, Route = 101 },
+				},
+				Routes = new List<Route> {
+					new Route { Idx = 101, Classify = 0, City0 = 1, City1 = 0, Schedule = 10, Planes = new[] { 101, -1, -1, -1, -1 }, Fares = new[] { 240, 600, 0 }, Occupancy = 79, Passengers = 3100, Profit = 640, StartTurn = 560 },
+				},
+				UserAirports = new List<UserAirport> {
+					new UserAirport { City = 1, Index = 0, OwnedSlot = 24, Counter = 2, Office = 1 },
+					new UserAirport { City = 0, Index = 0, OwnedSlot = 12, Counter = 1, Office = 1 },
+				} },
+		};
+
 		/// <summary>The turn now: one more every TurnSeconds since the server started.</summary>
 		public int Turn { get { return StartTurn + (int)((DateTime.UtcNow - Started).TotalSeconds / TurnSeconds); } }
 
@@ -129,8 +157,10 @@ namespace GameServer
 			case "message/check_message.php":
 				return Auth(f, 0) ? Reply(0, 0, Now, Version, MaintenanceTime, 0, "mail_check_ok") : "userinfo_mismatch";
 			}
-			if (!endpoint.StartsWith("login/load_user_data"))
-				return null;
+			string area = AnswerPlayers(endpoint, f) ?? AnswerRoutes(endpoint, f) ?? AnswerPlanes(endpoint, f) ?? AnswerAirports(endpoint, f)
+				?? AnswerManagement(endpoint, f) ?? AnswerAlliances(endpoint, f) ?? AnswerCompanies(endpoint, f) ?? AnswerStore(endpoint, f);
+			if (area != null || !endpoint.StartsWith("login/load_user_data"))
+				return area;
 			if (!Auth(f, 0))
 				return "userinfo_mismatch";
 			var r = new List<object>();
