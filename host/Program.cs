@@ -5,6 +5,7 @@
 //   set Type.field value      an InputField's text, a Toggle, a Slider, or a plain field or property
 //   get Type.member           prints a value          show   prints the active objects with their texts
 //   wait seconds              lets frames run         quit
+//   key escape                presses the back key for one frame
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -44,6 +45,7 @@ static class Program
 					case "call": Call(words[1], words.Length > 2 ? words[2].Split(' ') : new string[0]); break;
 					case "set": Set(words[1], words[2]); break;
 					case "get": Console.WriteLine(words[1] + " = " + Format(Get(words[1]))); break;
+					case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
 					default: Console.WriteLine("unknown command: " + words[0]); break;
 				}
 			}

@@ -3,11 +3,16 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Main hub choice of a new company (SelectMainHub_3D/_2D scenes). PlanetManager hands it each
-/// touched city; Confirm takes the city as gl.MainCity[0] and lets GameManager load the company.
-/// The request that tells the server the hub is not in this tree.
+/// touched city; Confirm tells the server the hub, takes the city as gl.MainCity[0] and lets
+/// GameManager load the company.
 /// </summary>
-public class SelectMainHub : BaseObject
+public class SelectMainHub : NetworkObject
 {
+	enum REQUEST
+	{
+		SELECT_MAIN_HUB = 0,
+	}
+
 	public Text textCityName;
 	public Button buttonConfirm;
 
@@ -29,8 +34,23 @@ public class SelectMainHub : BaseObject
 
 	public void Confirm()
 	{
+		if (selected_city < 0)
+			return;
 		gl.PlaySound_ClickButton();
-		gl.MainCity[0] = selected_city;
-		g.game_mgr.NextFromSelectMainHubVC();
+		string content = string.Format("{0}` {1}` {2}` {3}", Global.GetRequestID(), selected_city, gl.UserID, gl.Passwd);
+		RequestToServer("initial_set/select_main_hub.php", content, (int)REQUEST.SELECT_MAIN_HUB);
+	}
+
+	protected override void ResponseFromServer(string content, int request_idx)
+	{
+		if (content.Equals("select_main_hub_ok"))
+		{
+			gl.MainCity[0] = selected_city;
+			g.game_mgr.NextFromSelectMainHubVC();
+		}
+		else
+		{
+			showNetworkErrorMessage(content);
+		}
 	}
 }

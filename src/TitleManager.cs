@@ -1,19 +1,29 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
+using System.Text.RegularExpressions;
 
 /// <summary>
 /// Title screen on the object "TitleVC": its start buttons begin the login that GameManager and
-/// Login carry out, and Login sends it updateView and loadRegisterNicknameVC.
+/// Login carry out, and Login sends it updateView and loadRegisterNicknameVC. Its nickname panel
+/// registers a new player.
 /// </summary>
-public class TitleManager : BaseObject
+public class TitleManager : NetworkObject
 {
+	enum REQUEST
+	{
+		REGISTER_USER = 0,
+	}
+
 	public Button buttonStart;
 	/// <summary>
 	/// Shown or hidden by GameManager from the check_pre_channel reply.
 	/// </summary>
 	public Button buttonPreGame;
 	public GameObject objRegisterNickname;
+	public InputField inputNickname;
+
+	private bool is_social_register;
 
 	void Start()
 	{
@@ -51,11 +61,52 @@ public class TitleManager : BaseObject
 
 	/// <summary>
 	/// Login calls this when no valid id is saved: the nickname registration panel opens, for a
-	/// social account when is_social is true (the registration request itself is not in this tree).
+	/// social account when is_social is true.
 	/// </summary>
 	public void loadRegisterNicknameVC(bool is_social)
 	{
+		is_social_register = is_social;
 		objRegisterNickname.SetActive(true);
+	}
+
+	/// <summary>
+	/// Confirm of the nickname panel: registers a new player (linked to the social account when the
+	/// panel was opened for one); the reply's id and password are saved and the login starts again.
+	/// </summary>
+	public void OnRegisterNickname()
+	{
+		string nickname = inputNickname.text.Trim();
+		if (nickname.Length == 0)
+		{
+			showMessageBox(2, 231);
+			return;
+		}
+		gl.PlaySound_ClickButton();
+		string content = string.Format("{0}` {1}", nickname, is_social_register ? Global.SocialID : string.Empty);
+		RequestToServer("login/register_user.php", content, (int)REQUEST.REGISTER_USER);
+	}
+
+	protected override void ResponseFromServer(string content, int request_idx)
+	{
+		string[] data = Regex.Split(content, "` ");
+		if (data[data.Length - 1].Equals("register_user_ok"))
+		{
+			gl.UserID = data[0];
+			gl.Passwd = data[1];
+			PlayerPrefs.SetString("CHECK_USER_ID", gl.UserID);
+			PlayerPrefs.SetString("CHECK_USER_PW", gl.Passwd);
+			PlayerPrefs.Save();
+			objRegisterNickname.SetActive(false);
+			requestLogin(0);
+		}
+		else if (content.Equals("existing_nickname"))
+		{
+			showMessageBox(2, 232);
+		}
+		else
+		{
+			showNetworkErrorMessage(content);
+		}
 	}
 
 	/// <summary>

@@ -1,14 +1,174 @@
 // Stand-in for the game server (the real one is not here): the endpoints of new players, channels, company and main-hub registration, Google Play links, withdrawal.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
 namespace GameServer
 {
+	/// <summary>A channel (game world) a player may join; a star channel takes only players with 10 or more stars.</summary>
+	public class GameChannel
+	{
+		public int Idx, Turn;
+		public bool Star;
+	}
+
 	public partial class World
 	{
+		/// <summary>The Google Play id linked to this player ("" for none), and the stars the player has earned.</summary>
+		public string SocialId = "";
+		public int Star = 0;
+
+		/// <summary>
+		/// The other accounts of the server. Each is a World that only holds that player's own fields (CopyPlayer); the
+		/// world's own fields hold the current player's, and a login with another account's id switches them over.
+		/// </summary>
+		public List<World> Accounts = new List<World>();
+
+		public List<GameChannel> Channels = new List<GameChannel> {
+			new GameChannel { Idx = 1, Turn = 600 },
+			new GameChannel { Idx = 2, Turn = 12 },
+			new GameChannel { Idx = 3, Turn = 0, Star = true },
+		};
+
+		/// <summary>The current player and the other accounts.</summary>
+		public IEnumerable<World> Players { get { return Accounts.Prepend(this); } }
+
+		static readonly Random random = new Random();
+
 		/// <summary>Answers this area's endpoints; null for any other.</summary>
 		string AnswerPlayers(string endpoint, string[] f)
 		{
+			World player;
 			switch (endpoint) {
+			case "login/register_user.php":
+				// nickname` social id ("" for none)
+				if (Players.Any(p => p.Nickname == f[0]))
+					return "existing_nickname";
+				player = (World)MemberwiseClone();
+				player.UserId = "user" + random.Next(1000000).ToString("D6");
+				player.Password = new string(Enumerable.Range(0, 10).Select(i => (char)('a' + random.Next(26))).ToArray());
+				player.Nickname = f[0];
+				player.UserIdNum = Players.Select(p => p.UserIdNum).Concat(Companies.Select(c => c.UserIdNum)).Max() + 1;
+				player.Star = 0;
+				player.SocialId = f.Length > 1 ? f[1] : "";
+				player.LeaveChannel();
+				Accounts.Add(player);
+				return Reply(player.UserId, player.Password, "register_user_ok");
+			case "initial_set/channel_info.php":
+			case "initial_set/channel_info_all.php":
+				if (!Auth(f, 0))
+					return "userinfo_mismatch";
+				var r = new List<object> { Channels.Count };
+				foreach (GameChannel c in Channels)
+					r.AddRange(new object[] { c.Idx, Players.Count(p => p.Channel == c.Idx), c.Idx == Channel ? Turn : c.Turn, c.Star ? 1 : 0 });
+				r.Add(Star);
+				r.Add("get_channel_info_ok");
+				return Reply(r.ToArray());
+			case "initial_set/select_channel_1.php":
+				// rid` channel` uid` pw
+				if (!Auth(f, 2))
+					return "userinfo_mismatch";
+				GameChannel chosen = Channels.Find(c => c.Idx.ToString() == f[1]);
+				if (chosen == null || chosen.Star && Star < 10)
+					return "not_allowed_channel";
+				Channel = chosen.Idx;
+				return "channel_sel_ok";
+			case "initial_set/register_company.php":
+				// company name` country` logo` uid` pw
+				if (!Auth(f, 3))
+					return "userinfo_mismatch";
+				if (Players.Any(p => p.CompanyName == f[0]) || Companies.Any(c => c.CompanyName == f[0]))
+					return "existing_company_name";
+				CompanyName = f[0];
+				Country = int.Parse(f[1]);
+				Logo = int.Parse(f[2]);
+				return "register_company_ok";
+			case "initial_set/select_main_hub.php":
+				// rid` city` uid` pw: the new company gets its starting cash and a first airport at its hub
+				if (!Auth(f, 2))
+					return "userinfo_mismatch";
+				int city = int.Parse(f[1]);
+				if (CompanyName.Length == 0 || MainCity >= 0 || city < 0 || city >= CityNum)
+					return "not_allowed_hub";
+				MainCity = city;
+				Cash = 30000000;
+				if (!HasHub(city))
+					Airports.Add(new Airport { City = city, Index = 0, Level = 4, Runways = 2, TotalSlot = 800, Passengers = 20000, CargoTon = 500, SlotCost = 30, LandingCost = 10 });
+				UserAirports.Add(new UserAirport { City = city, Index = 0, OwnedSlot = 10, Counter = 1, Office = 1 });
+				return "select_main_hub_ok";
+			case "account/check_account.php":
+				// 1` social id` uid` pw
+				player = Players.FirstOrDefault(p => p.SocialId == f[1]);
+				if (player != null)
+					return player.UserId == f[2] && player.Password == f[3] ? "check_account_ok" : Reply(player.CompanyName.Length > 0 ? player.CompanyName : player.Nickname, "exist_social_id");
+				return FindPlayer(f[2], f[3]) != null ? "empty_social" : "no_userid";
+			case "account/copy_social_account.php":
+				// 1` social id` uid` pw: this device takes over the linked account, which its password now opens
+				player = Players.FirstOrDefault(p => p.SocialId == f[1]);
+				if (player == null)
+					return "empty_social";
+				player.Password = f[3];
+				return Reply(player.UserId, "copy_account_ok");
+			case "account/register_social.php":
+				// 1` social id` flag (1: move the link from the account that holds it)` uid` pw
+				player = FindPlayer(f[3], f[4]);
+				if (player == null)
+					return "userinfo_mismatch";
+				World holder = Players.FirstOrDefault(p => p.SocialId == f[1]);
+				if (holder != null && holder != player && f[2] != "1")
+					return "exist_social_id";
+				if (holder != null)
+					holder.SocialId = "";
+				player.SocialId = f[1];
+				return "register_social_ok";
+			case "change_user_info/remove_userinfo_in_channel.php":
+				// a fixed word` uid` pw
+				if (!Auth(f, 1))
+					return "userinfo_mismatch";
+				LeaveChannel();
+				return "remove_ok";
 			}
 			return null;
+		}
+
+		World FindPlayer(string id, string pw)
+		{
+			return Players.FirstOrDefault(p => p.UserId == id && p.Password == pw);
+		}
+
+		/// <summary>Takes the player out of its channel with no company left: the next login answers login_ok.</summary>
+		void LeaveChannel()
+		{
+			Channel = PreChannel = 0;
+			CompanyName = "";
+			MainCity = -1;
+			Country = Logo = 0;
+			Level = 1;
+			Cash = AirportValue = 0;
+			Planes = new List<Plane>();
+			Routes = new List<Route>();
+			UserAirports = new List<UserAirport>();
+		}
+
+		/// <summary>Makes the account with this id and password the current player (true), keeping the one before in Accounts.</summary>
+		public bool SwitchPlayer(string id, string pw)
+		{
+			World player = Accounts.Find(p => p.UserId == id && p.Password == pw);
+			if (player == null)
+				return false;
+			Accounts.Remove(player);
+			Accounts.Add((World)MemberwiseClone());
+			CopyPlayer(player);
+			return true;
+		}
+
+		/// <summary>Takes over a player's own fields: the account, the company and what it owns.</summary>
+		public void CopyPlayer(World p)
+		{
+			UserId = p.UserId; Password = p.Password; Nickname = p.Nickname; SocialId = p.SocialId; Star = p.Star;
+			UserIdNum = p.UserIdNum; Channel = p.Channel; PreChannel = p.PreChannel;
+			CompanyName = p.CompanyName; MainCity = p.MainCity; Country = p.Country; Logo = p.Logo; Level = p.Level; Credit = p.Credit;
+			Cash = p.Cash; AirportValue = p.AirportValue; Planes = p.Planes; Routes = p.Routes; UserAirports = p.UserAirports;
 		}
 	}
 }

@@ -145,7 +145,7 @@ namespace GameServer
 			case "login/check_pre_channel.php":
 				return Auth(f, 0) && PreChannel > 0 ? "yes_pre_channel" : "no_pre_channel";
 			case "login/check_login_1.php":
-				if (!Auth(f, 2))
+				if (!Auth(f, 2) && !SwitchPlayer(f[2], f[3]))
 					return Reply(0, "no_userid");
 				if (f[0] != "0")
 					return Reply(PreChannel, PreChannel > 0 ? "login_ok_ch_hb" : "login_ok");

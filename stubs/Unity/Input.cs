@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Input (the engine is not here): a device with no touch screen, mouse or
-// keyboard attached, so there are no touches and no button or key is ever down.
+// keyboard attached, so there are no touches and no button is ever down; a key is down for one frame
+// only when a test or the host's `key` command presses it.
 namespace UnityEngine
 {
 	public static class Input
@@ -15,7 +16,17 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button) { return false; }
 
-		public static bool GetKeyDown(KeyCode key) { return false; }
+		static KeyCode pressed;
+		static int pressedFrame = -1;
+
+		/// <summary>Presses a key (a test's or the host's command): GetKeyDown answers true for it during the next frame only.</summary>
+		public static void PressKey(KeyCode key)
+		{
+			pressed = key;
+			pressedFrame = Time.frameCount + 1;
+		}
+
+		public static bool GetKeyDown(KeyCode key) { return key == pressed && Time.frameCount == pressedFrame; }
 
 		public static bool GetButtonDown(string buttonName) { return false; }
 

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms (the engine is not here): no game
-// service is reachable, so signing in always answers "not signed in" and the local user has no id.
+// service is reachable, so signing in answers "not signed in" and the local user has no id, unless the
+// setting GOOGLE_PLAY_ID (an environment variable) gives the id of a signed-in Google Play account.
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -11,9 +12,9 @@ namespace UnityEngine
 
 		sealed class LocalUser : ILocalUser
 		{
-			public string id { get { return "0"; } }
+			public string id { get { return Environment.GetEnvironmentVariable("GOOGLE_PLAY_ID") ?? "0"; } }
 
-			public void Authenticate(Action<bool> callback) { callback(false); }
+			public void Authenticate(Action<bool> callback) { callback(!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GOOGLE_PLAY_ID"))); }
 		}
 	}
 }
