@@ -1,0 +1,347 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using World = GameServer.World;
+
+/// <summary>A new player: registration, channel, company, main hub; the Google Play link; withdrawal; the back key.</summary>
+[Collection("game")]
+public class PlayersTests
+{
+	readonly GameFixture game;
+	readonly string seededId, seededPw;
+
+	public PlayersTests(GameFixture game)
+	{
+		this.game = game;
+		seededId = World.UserId;
+		seededPw = World.Password;
+	}
+
+	World World => game.Server.World;
+
+	static T Find<T>() where T : Object => GameFixture.Find<T>();
+
+	static bool RunUntil(System.Func<bool> done) => StandInEngine.RunUntil(done, 15);
+
+	static string Message => Find<MessageMgr>()?.textMessage.text;
+
+	/// <summary>From Title with no saved id: the nickname panel opens and a nickname is sent.</summary>
+	void OpenNicknamePanel()
+	{
+		game.LogOut();
+		g.gl.UserID = g.gl.Passwd = "";
+		PlayerPrefs.SetString("CHECK_USER_ID", "");
+		PlayerPrefs.SetString("CHECK_USER_PW", "");
+		Find<TitleManager>().OnStart();
+		Assert.True(RunUntil(() => Find<TitleManager>().objRegisterNickname.activeSelf), "no nickname panel");
+	}
+
+	/// <summary>A new player registers and logs in: the channel list is shown.</summary>
+	SelectChannel RegisterNewPlayer()
+	{
+		OpenNicknamePanel();
+		Find<TitleManager>().inputNickname.text = "Newbie";
+		Find<TitleManager>().OnRegisterNickname();
+		Assert.True(RunUntil(() => GameFixture.Scene == "SelectChannel" && Find<SelectChannel>()?.textChannel[0].text == "Ch.1"), "no channel list");
+		return Find<SelectChannel>();
+	}
+
+	/// <summary>A new player with a channel: the company registration form.</summary>
+	UserInfomationVC JoinChannel()
+	{
+		SelectChannel select = RegisterNewPlayer();
+		select.OnShowChannelInfo(0);
+		select.OnConfirmOk();
+		GameFixture.PressYes();
+		Assert.True(RunUntil(() => GameFixture.Scene == "RegisterCompany" && Find<UserInfomationVC>() != null), "no company form");
+		return Find<UserInfomationVC>();
+	}
+
+	/// <summary>Back on Title with the seeded player current and saved, and no other account.</summary>
+	void Restore()
+	{
+		if (Find<MessageMgr>() != null)
+			Find<MessageMgr>().closeMessage();
+		if (GameFixture.Scene == g.gl.GameMainSceneName)
+			game.LogOut();
+		else if (GameFixture.Scene != "Title")
+		{
+			g.gl.DataReInit();
+			SceneManager.LoadScene("Title");
+			Assert.True(RunUntil(() => GameFixture.Scene == "Title" && Find<TitleManager>() != null));
+			StandInEngine.Frame();
+		}
+		if (World.UserId != seededId)
+			World.SwitchPlayer(seededId, seededPw);
+		World.Accounts.Clear();
+		g.gl.UserID = seededId;
+		g.gl.Passwd = seededPw;
+		PlayerPrefs.SetString("CHECK_USER_ID", seededId);
+		PlayerPrefs.SetString("CHECK_USER_PW", seededPw);
+	}
+
+	[Fact]
+	public void NewPlayerRegistersANicknameAndLogsIn()
+	{
+		try
+		{
+			RegisterNewPlayer();
+			Assert.Equal(10, g.gl.UserID.Length);
+			Assert.Equal(g.gl.UserID, PlayerPrefs.GetString("CHECK_USER_ID"));
+			Assert.Equal(g.gl.Passwd, PlayerPrefs.GetString("CHECK_USER_PW"));
+			Assert.Equal(g.gl.UserID, World.UserId);
+			Assert.Equal("Newbie", World.Nickname);
+			Assert.Equal(0, World.Channel);
+		}
+		finally { Restore(); }
+	}
+
+	[Fact]
+	public void EmptyOrTakenNicknameIsRefused()
+	{
+		try
+		{
+			OpenNicknamePanel();
+			TitleManager title = Find<TitleManager>();
+			title.OnRegisterNickname();
+			StandInEngine.Frame();
+			Assert.Equal(g.gl.MessageContent[231], Message);
+			Find<MessageMgr>().closeMessage();
+
+			title.inputNickname.text = "Tester";
+			title.OnRegisterNickname();
+			Assert.True(RunUntil(() => Message == g.gl.MessageContent[232]), "a taken nickname was not refused");
+			Assert.Empty(World.Accounts);
+			Assert.Equal("", PlayerPrefs.GetString("CHECK_USER_ID"));
+		}
+		finally { Restore(); }
+	}
+
+	[Fact]
+	public void NewPlayerChoosesAChannel()
+	{
+		try
+		{
+			SelectChannel select = RegisterNewPlayer();
+			Assert.True(select.imageStar[2].gameObject.activeSelf);
+			select.OnRightPage();
+			Assert.False(select.buttonChannel[0].gameObject.activeSelf);
+			select.OnLeftPage();
+			Assert.Equal("Ch.1", select.textChannel[0].text);
+			select.OnShowChannelInfo(1);
+			Assert.Equal("Ch.2", select.textSelectedChannel.text);
+			select.OnConfirmCancel();
+			Assert.False(select.ConfirmVC.activeSelf);
+
+			select.OnShowChannelInfo(0);
+			select.OnConfirmOk();
+			Assert.True(RunUntil(() => Message == string.Format(g.gl.MessageContent[87], 1)), "no channel_sel_ok");
+			GameFixture.PressYes();
+			Assert.True(RunUntil(() => GameFixture.Scene == "RegisterCompany"));
+			Assert.Equal(1, World.Channel);
+			Assert.Equal(1, PlayerPrefs.GetInt("SAVE_CH"));
+		}
+		finally { Restore(); }
+	}
+
+	[Fact]
+	public void StarChannelNeedsTenStars()
+	{
+		try
+		{
+			SelectChannel select = RegisterNewPlayer();
+			select.OnShowChannelInfo(2);
+			StandInEngine.Frame();
+			Assert.Equal(g.gl.MessageContent[169], Message);
+			StandInEngine.Run(0.5f);
+			Assert.Equal(0, World.Channel);
+		}
+		finally { Restore(); }
+	}
+
+	[Fact]
+	public void NewCompanyIsRegistered()
+	{
+		try
+		{
+			UserInfomationVC form = JoinChannel();
+			form.SelectCountry();
+			StandInEngine.Frame();
+			// The newest row, as the host picks it (the list's own template row is never filled).
+			Object.FindObjectsOfType(typeof(SelectCountryUnit)).Cast<SelectCountryUnit>().Last().SelectUnit();
+			Find<SelectCountryVC>().Confirm();
+			int country = g.gl.CountryIndex[0];
+			Assert.Equal(g.gl.CountryName[country], form.textCountry.text);
+
+			form.inputCompanyName.text = "New Wings";
+			form.Confirm();
+			Assert.True(RunUntil(() => GameFixture.Scene == "SelectMainHub_3D"), "no main hub choice");
+			Assert.Equal("New Wings", World.CompanyName);
+			Assert.Equal(country, World.Country);
+		}
+		finally { Restore(); }
+	}
+
+	[Fact]
+	public void EmptyOrTakenCompanyNameIsRefused()
+	{
+		try
+		{
+			UserInfomationVC form = JoinChannel();
+			g.gl.CountryIndex[0] = 5;
+			form.Confirm();
+			StandInEngine.Frame();
+			Assert.Equal(g.gl.MessageContent[233], Message);
+			Find<MessageMgr>().closeMessage();
+
+			form.inputCompanyName.text = "Red Crane Air";
+			form.Confirm();
+			Assert.True(RunUntil(() => Message == g.gl.MessageContent[234]), "a taken name was not refused");
+			Assert.Equal("", World.CompanyName);
+		}
+		finally { Restore(); }
+	}
+
+	[Fact]
+	public void MainHubLoadsTheNewCompanyIntoTheMainScreen()
+	{
+		int airports = World.Airports.Count;
+		try
+		{
+			UserInfomationVC form = JoinChannel();
+			g.gl.CountryIndex[0] = 5;
+			form.inputCompanyName.text = "New Wings";
+			form.Confirm();
+			Assert.True(RunUntil(() => GameFixture.Scene == "SelectMainHub_3D" && Find<SelectMainHub>() != null && SceneLoader.Pmgr != null));
+
+			// Nothing is sent before a city is picked.
+			Find<SelectMainHub>().Confirm();
+			StandInEngine.Run(0.5f);
+			Assert.Equal(-1, World.MainCity);
+
+			SceneLoader.Pmgr.TouchCity(6);
+			Find<SelectMainHub>().Confirm();
+			Assert.True(RunUntil(() => GameFixture.Scene == "GameMain_3D" && g.game_main_vc != null && g.gl.CurrentTime > 0), "the new company was not loaded");
+			Assert.Equal(6, g.gl.MainCity[0]);
+			Assert.Equal("New Wings", g.gl.CompanyName[0]);
+			Assert.Equal(World.Cash, g.gl.CompanyCash);
+			Assert.Equal(10, g.gl.UserAirport[6, 0].owned_slot);
+			Assert.True(World.Airports.Any(a => a.City == 6));
+		}
+		finally
+		{
+			Restore();
+			World.Airports.RemoveRange(airports, World.Airports.Count - airports);
+		}
+	}
+
+	[Fact]
+	public void GooglePlayAccountIsLinked()
+	{
+		try
+		{
+			game.LogOut();
+			Global.SocialID = "gp-tester";
+			PlayerPrefs.SetInt("SOCIAL_REJECTED", 0);
+			Find<TitleManager>().OnStart();
+			Assert.True(RunUntil(() => Message == string.Format(g.gl.MessageContent[207], "GooglePlay")), "no link question");
+			GameFixture.PressYes();
+			Assert.True(RunUntil(() => GameFixture.Scene == g.gl.GameMainSceneName && g.game_main_vc != null), "no login after the link");
+			Assert.Equal("gp-tester", World.SocialId);
+		}
+		finally
+		{
+			Global.SocialID = "";
+			World.SocialId = "";
+			Restore();
+		}
+	}
+
+	[Fact]
+	public void GooglePlayAccountOfAnotherPlayerAsksToMerge()
+	{
+		try
+		{
+			game.LogOut();
+			World.Accounts.Add(new World { UserId = "other00001", Password = "other00001", Nickname = "Other", CompanyName = "Other Air", SocialId = "gp-other" });
+			Global.SocialID = "gp-other";
+			PlayerPrefs.SetInt("SOCIAL_REJECTED", 0);
+			Find<TitleManager>().OnStart();
+			Assert.True(RunUntil(() => Message != null && Message.Contains("Other Air")), "no merge question");
+			Find<MessageMgr>().buttonCancel.onClick.Invoke();
+			StandInEngine.Frame();
+			Assert.Equal(string.Format(g.gl.MessageContent[213], "GooglePlay"), Message);
+			GameFixture.PressYes();
+			Assert.True(RunUntil(() => Find<CopySocialAccount>() != null), "no CopySocialAccountVC");
+			Find<CopySocialAccount>().Cancel();
+			Assert.True(RunUntil(() => GameFixture.Scene == g.gl.GameMainSceneName && g.game_main_vc != null), "no login after keeping the account");
+			Assert.Equal("", World.SocialId);
+			Assert.Equal("gp-other", World.Accounts.Single().SocialId);
+		}
+		finally
+		{
+			Global.SocialID = "";
+			Restore();
+		}
+	}
+
+	[Fact]
+	public void WithdrawingAtTheGameEndLeavesTheChannel()
+	{
+		var saved = new World();
+		saved.CopyPlayer(World);
+		try
+		{
+			game.LogIn();
+			g.gl.IsEndTurn = true;
+			g.gl.IsEnding = false;
+			g.game_main_vc.disableButtonForEnding();
+			Assert.True(g.game_main_vc.buttonWithdraw.gameObject.activeSelf);
+			g.game_main_vc.WithdrawFromChannel();
+			GameFixture.PressYes();
+			Assert.True(RunUntil(() => Message == g.gl.MessageContent[117]), "no remove_ok");
+			Assert.Equal(-1, PlayerPrefs.GetInt("SAVE_CH"));
+			Assert.Equal(0, World.Channel);
+			GameFixture.PressYes();
+			Assert.True(RunUntil(() => GameFixture.Scene == "Title" && Find<TitleManager>() != null), "no logout");
+			StandInEngine.Frame();
+
+			Find<TitleManager>().OnStart();
+			Assert.True(RunUntil(() => GameFixture.Scene == "SelectChannel"), "the next login did not answer login_ok");
+		}
+		finally
+		{
+			Restore();
+			World.CopyPlayer(saved);
+		}
+	}
+
+	[Fact]
+	public void BackKeyOpensTheQuitDialogWhichQuits()
+	{
+		try
+		{
+			Input.PressKey(KeyCode.Escape);
+			StandInEngine.Frame();
+			Assert.NotNull(Find<QuitVC>());
+			Input.PressKey(KeyCode.Escape);
+			StandInEngine.Frame();
+			StandInEngine.Frame();
+			Assert.Null(Find<QuitVC>());
+			Assert.False(Input.GetKeyDown(KeyCode.Escape));
+
+			Input.PressKey(KeyCode.Escape);
+			StandInEngine.Frame();
+			Find<QuitVC>().OnTouchQuit();
+			Assert.True(StandInEngine.QuitRequested);
+		}
+		finally
+		{
+			StandInEngine.QuitRequested = false;
+			if (Find<QuitVC>() != null)
+				Object.Destroy(Find<QuitVC>().gameObject);
+			StandInEngine.Frame();
+		}
+	}
+}
