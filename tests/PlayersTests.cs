@@ -156,6 +156,9 @@ public class PlayersTests
 			Assert.Equal(g.gl.MessageContent[169], Message);
 			StandInEngine.Run(0.5f);
 			Assert.Equal(0, World.Channel);
+			Find<MessageMgr>().closeMessage();
+			select.OnBack();
+			Assert.True(RunUntil(() => GameFixture.Scene == "Title"));
 		}
 		finally { Restore(); }
 	}
