@@ -231,6 +231,12 @@ public class PlayersTests
 			Assert.Equal(World.Cash, g.gl.CompanyCash);
 			Assert.Equal(10, g.gl.UserAirport[6, 0].owned_slot);
 			Assert.True(World.Airports.Any(a => a.City == 6));
+
+			// The same class is the player's card in the game.
+			g.game_main_vc.UserInfomation();
+			StandInEngine.Frame();
+			Assert.Equal("New Wings", Find<UserInfomationVC>().textCompanyName.text);
+			Find<UserInfomationVC>().Close();
 		}
 		finally
 		{
@@ -257,6 +263,32 @@ public class PlayersTests
 		{
 			Global.SocialID = "";
 			World.SocialId = "";
+			Restore();
+		}
+	}
+
+	[Fact]
+	public void GooglePlayAccountIsLoadedOnADeviceWithoutId()
+	{
+		try
+		{
+			World.SocialId = "gp-tester";
+			OpenNicknamePanel();
+			Find<TitleManager>().objRegisterNickname.SetActive(false);
+			Global.SocialID = "gp-tester";
+			PlayerPrefs.SetInt("SOCIAL_REJECTED", 0);
+			Find<TitleManager>().OnStart();
+			Assert.True(RunUntil(() => Message != null && Message.Contains("Blue Sky Air")), "no question to load the linked company");
+			GameFixture.PressYes();
+			Assert.True(RunUntil(() => GameFixture.Scene == g.gl.GameMainSceneName && g.game_main_vc != null), "the linked company was not loaded");
+			Assert.Equal(seededId, PlayerPrefs.GetString("CHECK_USER_ID"));
+			Assert.Equal("Blue Sky Air", g.gl.CompanyName[0]);
+		}
+		finally
+		{
+			Global.SocialID = "";
+			World.SocialId = "";
+			World.Password = seededPw;
 			Restore();
 		}
 	}
