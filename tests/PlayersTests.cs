@@ -10,12 +10,14 @@ public class PlayersTests
 {
 	readonly GameFixture game;
 	readonly string seededId, seededPw;
+	readonly bool wasInMain;
 
 	public PlayersTests(GameFixture game)
 	{
 		this.game = game;
 		seededId = World.UserId;
 		seededPw = World.Password;
+		wasInMain = GameFixture.Scene == g.gl.GameMainSceneName;
 	}
 
 	World World => game.Server.World;
@@ -58,7 +60,7 @@ public class PlayersTests
 		return Find<UserInfomationVC>();
 	}
 
-	/// <summary>Back on Title with the seeded player current and saved, and no other account.</summary>
+	/// <summary>Back where the test began (Title or the main screen) with the seeded player current and saved, and no other account.</summary>
 	void Restore()
 	{
 		if (Find<MessageMgr>() != null)
@@ -72,6 +74,7 @@ public class PlayersTests
 			Assert.True(RunUntil(() => GameFixture.Scene == "Title" && Find<TitleManager>() != null));
 			StandInEngine.Frame();
 		}
+		Find<TitleManager>().objRegisterNickname.SetActive(false);
 		if (World.UserId != seededId)
 			World.SwitchPlayer(seededId, seededPw);
 		World.Accounts.Clear();
@@ -79,6 +82,8 @@ public class PlayersTests
 		g.gl.Passwd = seededPw;
 		PlayerPrefs.SetString("CHECK_USER_ID", seededId);
 		PlayerPrefs.SetString("CHECK_USER_PW", seededPw);
+		if (wasInMain)
+			game.LogIn();
 	}
 
 	[Fact]
@@ -104,6 +109,7 @@ public class PlayersTests
 		{
 			OpenNicknamePanel();
 			TitleManager title = Find<TitleManager>();
+			title.inputNickname.text = "";
 			title.OnRegisterNickname();
 			StandInEngine.Frame();
 			Assert.Equal(g.gl.MessageContent[231], Message);
@@ -240,8 +246,8 @@ public class PlayersTests
 		}
 		finally
 		{
-			Restore();
 			World.Airports.RemoveRange(airports, World.Airports.Count - airports);
+			Restore();
 		}
 	}
 
@@ -347,8 +353,8 @@ public class PlayersTests
 		}
 		finally
 		{
-			Restore();
 			World.CopyPlayer(saved);
+			Restore();
 		}
 	}
 
