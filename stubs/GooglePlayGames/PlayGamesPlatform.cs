@@ -1,5 +1,5 @@
 // Stand-in for the Google Play Games plugin (GooglePlayGames): there is no Play service here, so
-// activating the platform changes nothing and Social sign-in still answers "not signed in".
+// activating the platform changes nothing; Social sign-in answers "not signed in" unless GOOGLE_PLAY_ID is set.
 namespace GooglePlayGames
 {
 	public class PlayGamesPlatform
