@@ -10,6 +10,8 @@ public class RouteList: NetworkObject {
     // Private Variables
     private Etc.Classes.Lang.Lang lang_mgr;
     private int total_item_num;
+    /// <summary>How many routes the list shows (the first entries of route[]); SetAllRouteVC sets their fares.</summary>
+    public int TotalItemNum { get { return total_item_num; } }
     private int font_size;
     private const int ASCII_FONT_SIZE = 25;
     private const int UNICODE_FONT_SIZE = 22;

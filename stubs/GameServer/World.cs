@@ -16,7 +16,7 @@ namespace GameServer
 	}
 
 	/// <summary>A route of the player (load step 4). Planes hold plane idx values, -1 for an empty place.</summary>
-	public class Route
+	public partial class Route
 	{
 		public int Idx, Classify, City0, City1, Schedule, StartTurn;
 		public int[] Planes, Fares;
@@ -92,11 +92,14 @@ namespace GameServer
 			new Airport { City = 5, Index = 0, Level = 6, Runways = 4, TotalSlot = 1200, Passengers = 76000, CargoTon = 2100, SlotCost = 50, LandingCost = 15 },
 			new Airport { City = 6, Index = 0, Level = 5, Runways = 3, TotalSlot = 1000, Passengers = 44000, CargoTon = 500, SlotCost = 35, LandingCost = 11 },
 			new Airport { City = 7, Index = 0, Level = 6, Runways = 3, TotalSlot = 1100, Passengers = 68000, CargoTon = 2000, SlotCost = 42, LandingCost = 13 },
+			new Airport { City = 0, Index = 1, Name = "Gimpo", Code = "GMP", Level = 4, Runways = 2, TotalSlot = 600, Passengers = 24000, CargoTon = 300, SlotCost = 30, LandingCost = 9 },
 		};
 		public List<UserAirport> UserAirports = new List<UserAirport> {
 			new UserAirport { City = 0, Index = 0, OwnedSlot = 30, Counter = 4, Office = 2, Lounge = 1 },
 			new UserAirport { City = 1, Index = 0, OwnedSlot = 20, Counter = 2, Office = 1 },
 			new UserAirport { City = 4, Index = 0, OwnedSlot = 6, Counter = 1, Office = 1 },
+			new UserAirport { City = 7, Index = 0, OwnedSlot = 10, Counter = 1, Office = 1 },
+			new UserAirport { City = 0, Index = 1, OwnedSlot = 20, Counter = 1, Office = 1 },
 		};
 		public List<Model> Models = new List<Model> {
 			new Model { Idx = 0, TimeTest = 450, TimeProduction = 459, TimeProdEnd = 720, Price = 106100, MaxPayload = 189, FlightRange = 5765, Speed = 0.785f, FuelEfficiency = 42.0f, Preference = 30 },
@@ -191,7 +194,7 @@ namespace GameServer
 
 		int UsedSlot(UserAirport a)
 		{
-			return Routes.Where(r => r.City0 == a.City || r.City1 == a.City).Sum(r => r.Schedule);
+			return Routes.Where(r => r.Cs != 2).Sum(r => (r.City0 == a.City && r.Airport0 == a.Index ? r.Schedule : 0) + (r.City1 == a.City && r.Airport1 == a.Index ? r.Schedule : 0));
 		}
 
 		/// <summary>
@@ -217,7 +220,7 @@ namespace GameServer
 			for (int row = 0; row < 28; row++)
 				for (int c = 0; c < columns; c++)
 					r.Add(row == 0 ? (int)(CompanyValue / 1000000) : row == 1 ? passengers : row >= 4 && row <= 6 ? 1 : 0);
-			r.Add(0);   // cabin service sets: none set, the client keeps its defaults
+			CabinSetData(r);   // cabin service sets: those not sent keep the client's defaults
 			r.Add(0);   // VIP grade: normal
 			r.AddRange(new object[] { 3600, 3000, 2400, 1800, 1200, 600 });
 			r.AddRange(new object[] { 1800, 1500, 1200, 900, 600, 300 });
@@ -246,17 +249,20 @@ namespace GameServer
 					p.Seats[0], p.Seats[1], p.Seats[2], p.Pitch[0], p.Pitch[1], p.Pitch[2], 0, 0, 0, p.Route, 0, 0L, 0 });
 		}
 
-		/// <summary>Step 4: the routes, 80 fields each (no code shares).</summary>
+		/// <summary>Step 4: the routes, 80 fields each (83 with a code share).</summary>
 		void UserData4(List<object> r)
 		{
 			r.Add(Routes.Count);
 			foreach (Route x in Routes) {
-				r.AddRange(new object[] { x.Idx, x.Classify, 0, 0, x.City0, 0, x.City1, 0 });
+				r.AddRange(new object[] { x.Idx, x.Classify, x.Cs });
+				if (x.Cs > 0)
+					r.AddRange(new object[] { x.CsUserIdx, x.CsRouteIdx, x.CsCompanyName });
+				r.AddRange(new object[] { x.StopOver, x.City0, x.Airport0, x.City1, x.Airport1 });
 				r.AddRange(x.Planes.Cast<object>());
 				r.AddRange(x.Fares.Cast<object>());
-				r.AddRange(new object[] { x.Schedule, 0 });
+				r.AddRange(new object[] { x.Schedule, x.CabinSet });
 				r.AddRange(x.Fares.Cast<object>());
-				r.AddRange(new object[] { x.Schedule, 0, 70, 75 });
+				r.AddRange(new object[] { x.Schedule, x.CabinSet, 70, 75 });
 				// fare and additional income, personnel, depreciation, flight, slot, fuel, maintenance expenses
 				int income = x.Profit * 3;
 				r.AddRange(new object[] { income, income / 20, income / 6, income / 8, income / 5, x.Schedule * 3, income / 6, income / 12 });
@@ -266,7 +272,7 @@ namespace GameServer
 				r.AddRange(Enumerable.Repeat((object)x.Occupancy, 13));
 				r.AddRange(Enumerable.Repeat((object)x.Passengers, 13));
 				r.AddRange(Enumerable.Repeat((object)x.Profit, 13));
-				r.AddRange(new object[] { x.StartTurn, 0 });
+				r.AddRange(new object[] { x.StartTurn, x.Favorite });
 			}
 		}
 
@@ -317,10 +323,10 @@ namespace GameServer
 			r.Add(0);
 		}
 
-		/// <summary>Step 7: for each city pair with routes, the companies and schedules (passenger, cargo).</summary>
+		/// <summary>Step 7: for each city pair with routes (the player's or another company's), the companies and schedules (passenger, cargo).</summary>
 		void UserData7(List<object> r)
 		{
-			var pairs = Routes.GroupBy(x => (Math.Min(x.City0, x.City1), Math.Max(x.City0, x.City1))).ToList();
+			var pairs = Routes.Concat(Companies.SelectMany(c => c.Routes)).GroupBy(x => (Math.Min(x.City0, x.City1), Math.Max(x.City0, x.City1))).ToList();
 			r.Add(pairs.Count);
 			foreach (var p in pairs) {
 				r.AddRange(new object[] { p.Key.Item1, p.Key.Item2 });
