@@ -57,8 +57,11 @@ public class RoutesTests
 				test.World.Planes.ForEach(p => p.Route = planes[p.Idx]);
 				test.World.CabinSets = sets;
 			}
-			if (GameFixture.Find<MessageMgr>() != null)
+			while (GameFixture.Find<MessageMgr>() != null)
+			{
 				GameFixture.Find<MessageMgr>().closeMessage();
+				StandInEngine.Frame();
+			}
 			test.game.LogOut();
 			test.game.LogIn();
 		}
@@ -146,5 +149,138 @@ public class RoutesTests
 		game.LogIn();
 		Assert.Equal(routes + 1, gl.RouteNum[0]);
 		Assert.Equal(route.idx, gl.Plane[0, gl.getPlaneArrayIndex(4)].route_idx);
+	}
+
+	/// <summary>The map's route button on two cities: the route's screen if the player flies the pair already.</summary>
+	static RouteManagement OpenFromMap(int city0, int city1)
+	{
+		PlanetManager map = SceneLoader.Pmgr;
+		map.TouchCity(city0);
+		map.TouchCity(city1);
+		map.OnTouchReadyToMakeRoute(0);
+		RouteManagement screen = Screen<RouteManagement>();
+		Assert.Null(GameFixture.Find<MakeRoute>());
+		return screen;
+	}
+
+	[Fact]
+	public void RouteNeedsABranchInOneOfItsCities()
+	{
+		using Saved saved = Save();
+		PlanetManager map = SceneLoader.Pmgr;
+		map.TouchCity(1);
+		map.TouchCity(7);
+		map.OnTouchReadyToMakeRoute(0);
+		Assert.StartsWith(Msg(226), MessageText());
+		Assert.Null(GameFixture.Find<MakeRoute>());
+	}
+
+	[Fact]
+	public void ChangePlanesScheduleAndServiceSetOfARoute()
+	{
+		using Saved saved = Save();
+		RouteManagement screen = OpenFromMap(0, 1);
+		Assert.Equal(0, gl.SelectedRoute);
+		Global.route route = gl.Route[0, 0];
+
+		screen.SetAirplanes();
+		SelectPlanes planes = Screen<SelectPlanes>();
+		planes.CheckPlane(2);   // the route's two planes come first, then the idle one
+		planes.OnConfirm();
+		screen = Screen<RouteManagement>();
+		Assert.Equal(new[] { 1, 2, 4, -1, -1 }, route.plane_idx);
+		Assert.Equal(1, gl.Plane[0, gl.getPlaneArrayIndex(4)].route_idx);
+		Assert.Equal(new[] { 1, 2, 4, -1, -1 }, World.Routes[0].Planes);
+		Assert.Equal(1, World.Planes.Find(p => p.Idx == 4).Route);
+
+		int used = gl.UserAirport[0, 0].used_slot - route.schedule;
+		screen.SetSchedules();
+		ScheduleFareVC schedule = Screen<ScheduleFareVC>();
+		schedule.sliderSchedule.value = 10;
+		schedule.sliderFare[1].value = 100000;   // over the limit: lowered to 1.4 times the business basic fare
+		schedule.OnChangeValue();
+		schedule.Confirm();
+		screen = Screen<RouteManagement>();
+		Assert.Equal(10, route.schedule);
+		Assert.Equal(used + 10, gl.UserAirport[0, 0].used_slot);
+		Assert.Equal((int)(gl.GetBasicFare(0, 1, 0) * 2.5f * 1.4f), route.fare[1]);
+		Assert.Equal(10, World.Routes[0].Schedule);
+		Assert.Equal(route.fare[1], World.Routes[0].Fares[1]);
+
+		screen.SetService();
+		SelectServiceVC service = Screen<SelectServiceVC>();
+		service.SelectSet(3);
+		service.Next();
+		Screen<RouteManagement>();
+		Assert.Equal(3, route.cabin_service_set);
+		Assert.Equal(3, World.Routes[0].CabinSet);
+	}
+
+	[Fact]
+	public void CloseARouteFreesItsPlanesAndSlots()
+	{
+		using Saved saved = Save();
+		RouteManagement screen = OpenFromMap(0, 4);
+		int used = gl.UserAirport[4, 0].used_slot;
+		screen.CloseRoute();
+		Assert.StartsWith(Msg(34), MessageText());
+		GameFixture.PressYes();
+		Until(() => gl.RouteNum[0] == 1, "the route was not closed");
+		Assert.Equal(1, gl.Route[0, 0].idx);
+		Assert.Equal(-1, gl.Plane[0, gl.getPlaneArrayIndex(3)].route_idx);
+		Assert.Equal(used - 4, gl.UserAirport[4, 0].used_slot);
+		Assert.DoesNotContain(World.Routes, r => r.Idx == 2);
+		Assert.Equal(-1, World.Planes.Find(p => p.Idx == 3).Route);
+		Assert.StartsWith(Msg(35), MessageText());
+	}
+
+	[Fact]
+	public void SwapARoutesDirection()
+	{
+		using Saved saved = Save();
+		RouteManagement screen = OpenFromMap(0, 1);
+		screen.Swap();
+		Until(() => gl.Route[0, 0].city[0] == 1, "the cities were not swapped");
+		Assert.Equal(0, gl.Route[0, 0].city[1]);
+		Assert.Equal((1, 0), (World.Routes[0].City0, World.Routes[0].City1));
+	}
+
+	[Fact]
+	public void MoveARouteToTheCitysOtherAirport()
+	{
+		using Saved saved = Save();
+		RouteManagement screen = OpenFromMap(0, 1);
+		int used0 = gl.UserAirport[0, 0].used_slot, used1 = gl.UserAirport[0, 1].used_slot;
+		screen.SelectChangeAirport(0);   // the start's list of other airports
+		GameObject choice = screen.buttonChangeAirportIndex[0].gameObject;
+		Assert.True(choice.activeSelf);
+		Assert.Equal(("0", "1"), (choice.tag, choice.name));
+		EventSystem.current.SetSelectedGameObject(choice);
+		screen.SelectChangeAirport(2);
+		Assert.StartsWith(Msg(212), MessageText());
+		GameFixture.PressYes();
+		Until(() => gl.Route[0, 0].airport[0] == 1, "the route did not move");
+		Assert.Equal(used0 - 14, gl.UserAirport[0, 0].used_slot);
+		Assert.Equal(used1 + 14, gl.UserAirport[0, 1].used_slot);
+		Assert.Equal(1, World.Routes[0].Airport0);
+	}
+
+	[Fact]
+	public void MarkAFavouriteAndClearItFromTheList()
+	{
+		using Saved saved = Save();
+		RouteManagement screen = OpenFromMap(0, 1);
+		screen.TabFavorite();
+		Assert.True(screen.FrameRouteMarking.activeSelf);
+		screen.OnSetFavoriteMarking(2);
+		Until(() => gl.Route[0, 0].favorite == 2, "the mark was not set");
+		Assert.Equal(2, World.Routes[0].Favorite);
+		screen.Close();
+
+		g.game_main_vc.RouteList();
+		RouteList list = Screen<RouteList>();
+		list.TabFavorite(0, Vector2.zero);   // a marked route: the mark goes at once
+		Until(() => gl.Route[0, 0].favorite == 0, "the mark was not cleared");
+		Assert.Equal(0, World.Routes[0].Favorite);
 	}
 }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.EventSystems (the engine is not here): the event system of a device with
-// no touches and no pointer. Nothing is ever under the pointer, so raycasts find nothing and nothing is selected.
+// no touches and no pointer. Nothing is ever under the pointer, so raycasts find nothing; an object is selected only
+// when a press is made for the person (SetSelectedGameObject, as a pointer press on a button does).
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -16,7 +17,11 @@ namespace UnityEngine.EventSystems
 
 		public int pixelDragThreshold = 10;
 
-		public GameObject currentSelectedGameObject => null;
+		GameObject selected;
+
+		public GameObject currentSelectedGameObject => selected;
+
+		public void SetSelectedGameObject(GameObject selected) { this.selected = selected; }
 
 		public bool IsPointerOverGameObject(int pointerId) { return false; }
 
