@@ -227,6 +227,8 @@ public class CompetitorList : NetworkObject
 
     protected override void ChangeViewByMessageClose(int message_index)
     {
+        // The box of message 144 is closed as well; without it the box stays up after the view is gone.
+        base.ChangeViewByMessageClose(message_index);
         switch (message_index)
         {
             case 144: 

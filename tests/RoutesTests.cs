@@ -283,4 +283,125 @@ public class RoutesTests
 		Until(() => gl.Route[0, 0].favorite == 0, "the mark was not cleared");
 		Assert.Equal(0, World.Routes[0].Favorite);
 	}
+
+	[Fact]
+	public void BrowseRoutesSortFilterAndSetAllFares()
+	{
+		using Saved saved = Save();
+		g.game_main_vc.RouteList();
+		RouteList list = Screen<RouteList>();
+		Assert.Equal(2, list.TotalItemNum);
+		Assert.Equal("2 Routes", list.textRouteNum.text);
+		list.OnSelectRouteListType(5);   // favourites: none yet
+		Assert.Equal(0, list.TotalItemNum);
+		list.OnSelectRouteListType(0);
+		list.SortItem(1);
+		int fare_type = list.FareType;
+		list.Fare();
+		Assert.Equal((1 - fare_type, 1 - fare_type), (list.FareType, PlayerPrefs.GetInt("FARE_TYPE", 0)));
+		list.Fare();
+
+		list.SetAllRoute();
+		Assert.False(list.gameObject.activeSelf);
+		SetAllRouteVC all = Screen<SetAllRouteVC>();
+		all.sliderFareRate.value = 120;
+		all.Confirm();
+		Until(() => list.gameObject.activeSelf, "setting all fares did not return to the list");
+		Assert.Null(GameFixture.Find<SetAllRouteVC>());
+		int basic = gl.GetBasicFare(0, 4, 0);
+		Assert.Equal(new[] { (int)(basic * 1.2f), (int)(basic * 2.5f * 1.2f), (int)(basic * 5f * 1.2f) }, gl.Route[0, 1].fare);
+		Assert.Equal(gl.Route[0, 1].fare, World.Routes[1].Fares);
+		Assert.Equal(0, gl.Route[0, 0].fare[2]);   // route 1's planes have no first class
+
+		list.TabList(0);
+		RouteManagement screen = Screen<RouteManagement>();
+		Assert.Equal(0, gl.SelectedRoute);
+		screen.RouteTrend();
+		Assert.Equal(gl.Route[0, 0].occupancy_class[0] + "%", Screen<RouteTrend>().textEcoPer.text);
+		GameFixture.Find<RouteTrend>().Close();
+		screen.OnProfitDetail();
+		Screen<RouteProfitDetail>().OnClose();
+		screen.Back();
+		Until(() => list.gameObject.activeSelf, "back did not show the list");
+	}
+
+	[Fact]
+	public void CompetitorsOfARouteAndACodeShareWithTheRival()
+	{
+		using Saved saved = Save();
+		int routes = gl.RouteNum[0];
+		OpenFromMap(0, 1).ViewCompetitor();
+		CompetitorList competitors = Screen<CompetitorList>();
+		Until(() => gl.CompetitorRouteNum[0] == 2, "the competitors did not come");
+		Assert.Equal(gl.CompanyName[0], gl.CompetitorRoute[0, 0].company_name);
+		Assert.Equal("Red Crane Air", gl.CompetitorRoute[0, 1].company_name);
+		Assert.Equal(10, gl.CompetitorRoute[0, 1].schedule);
+		Assert.Equal(1, gl.CompetitorRoute[0, 1].model[0]);
+
+		competitors.SelectCodeShare(1);
+		Assert.StartsWith(Msg(143), MessageText());
+		GameFixture.PressYes();
+		Until(() => gl.RouteNum[0] == routes + 1, "no code-share route");
+		Global.route shared = gl.Route[0, routes];
+		Assert.Equal((1, 2), (shared.cs, shared.cs_user_idx));
+		Assert.Equal(new[] { 0, 1 }, shared.city);
+		GameServer.Route asked = World.Routes.Last();
+		Assert.Equal((1, 2, 101, "Red Crane Air"), (asked.Cs, asked.CsUserIdx, asked.CsRouteIdx, asked.CsCompanyName));
+		Assert.StartsWith(Msg(144), MessageText());
+
+		// A new login loads the code-share row with its partner.
+		GameFixture.PressYes();
+		game.LogOut();
+		game.LogIn();
+		Assert.Equal(routes + 1, gl.RouteNum[0]);
+		Assert.Equal("Red Crane Air", gl.Route[0, routes].cs_company_name);
+	}
+
+	[Fact]
+	public void CodeShareNeedsThePartnerOnThePair()
+	{
+		using Saved saved = Save();
+		int routes = World.Routes.Count;
+		OpenFromMap(0, 4).ViewCompetitor();
+		CompetitorList competitors = Screen<CompetitorList>();
+		Until(() => gl.CompetitorRouteNum[0] == 1, "the competitors did not come");   // only the player
+		competitors.SelectCodeShare(0);
+		GameFixture.PressYes();
+		Until(() => MessageText().Contains("no_partner_route"), "the code-share was not refused");
+		Assert.Equal(routes, World.Routes.Count);
+	}
+
+	[Fact]
+	public void EditACabinServiceSetFromARoutesService()
+	{
+		using Saved saved = Save();
+		OpenFromMap(0, 1).SetService();
+		SelectServiceVC service = Screen<SelectServiceVC>();
+		service.SelectSet(2);
+		int before = gl.ServiceSatisfaction[0];
+		service.ChangeSet();
+		CabinServiceVC cabin = Screen<CabinServiceVC>();
+		cabin.SelectSet(2);
+		cabin.SelectMeal(2);
+		cabin.PlusMealCount();
+		cabin.PlusMealCount();
+		cabin.SelectGoods(0);
+		cabin.SelectGoods(3);
+		cabin.inputFieldMemo.text = "Gold`class";
+		cabin.InputEndMemo();
+		cabin.Confirm();
+		Until(() => GameFixture.Find<CabinServiceVC>() == null, "the set was not saved");
+		Global.user_cabin_service set = gl.UserCabinService[2];
+		Assert.Equal(("Gold class", 2, 2, 1, 1), (set.description, set.meal_level, set.meal_count, set.supply_goods[0], set.supply_goods[3]));
+		Assert.Equal(set.cost[0] + 15, set.point);
+		Assert.True(set.point > 15);
+		Assert.True(gl.ServiceSatisfaction[0] > before, "the route's satisfaction with the set did not rise");
+		CabinSet saved_set = World.CabinSets[2];
+		Assert.Equal(("Gold class", 2, 2, 9, set.point), (saved_set.Memo, saved_set.MealLevel, saved_set.MealCount, saved_set.Goods, saved_set.Point));
+
+		game.LogOut();
+		game.LogIn();
+		Assert.Equal("Gold class", gl.UserCabinService[2].description);
+		Assert.Equal(1, gl.UserCabinService[2].supply_goods[3]);
+	}
 }
