@@ -30,6 +30,7 @@ public class RoutesTests
 		readonly RoutesTests test;
 		readonly List<GameServer.Route> routes;
 		readonly Dictionary<int, int> planes;
+		readonly List<UserAirport> airports;
 		readonly SortedDictionary<int, CabinSet> sets;
 
 		public Saved(RoutesTests test)
@@ -37,6 +38,7 @@ public class RoutesTests
 			this.test = test;
 			routes = test.World.Routes.Select(Copy).ToList();
 			planes = test.World.Planes.ToDictionary(p => p.Idx, p => p.Route);
+			airports = new List<UserAirport>(test.World.UserAirports);
 			sets = new SortedDictionary<int, CabinSet>(test.World.CabinSets);
 		}
 
@@ -55,6 +57,8 @@ public class RoutesTests
 				test.World.Routes.Clear();
 				test.World.Routes.AddRange(routes);
 				test.World.Planes.ForEach(p => p.Route = planes[p.Idx]);
+				test.World.UserAirports.Clear();
+				test.World.UserAirports.AddRange(airports);
 				test.World.CabinSets = sets;
 			}
 			while (GameFixture.Find<MessageMgr>() != null)
@@ -164,6 +168,55 @@ public class RoutesTests
 	}
 
 	[Fact]
+	public void OpenAStopOverRouteAsTwoLegs()
+	{
+		using Saved saved = Save();
+		// Sydney gets the player's slots, counter and office, and the long-range plane is freed.
+		lock (World)
+		{
+			World.UserAirports.Add(new UserAirport { City = 6, Index = 0, OwnedSlot = 10, Counter = 1, Office = 1 });
+			World.Routes.RemoveAll(r => r.Idx == 2);
+			World.Planes.Find(p => p.Idx == 3).Route = -1;
+		}
+		game.LogOut();
+		game.LogIn();
+		int routes = gl.RouteNum[0];
+		int used_at_singapore = gl.UserAirport[7, 0].used_slot;
+		PlanetManager map = SceneLoader.Pmgr;
+		map.TouchCity(0);
+		map.TouchCity(7);
+		map.OnTouchStopOver();
+		map.TouchCity(6);
+		map.OnTouchReadyToMakeRoute(0);
+		Screen<MakeRoute>();
+		Until(() => GameFixture.Find<MakeRoute>().buttonOpen.enabled, "MakeRoute did not allow opening");
+		GameFixture.Find<MakeRoute>().OpenRoute();
+		SelectPlanes planes = Screen<SelectPlanes>();
+		Assert.Equal(1, planes.total_item_num);   // only the long-range model may fly a stop-over
+		planes.CheckPlane(0);
+		planes.Next();
+		ScheduleFareVC schedule = Screen<ScheduleFareVC>();
+		schedule.sliderSchedule.value = 2;
+		schedule.SelectLeg(1);
+		schedule.sliderFare[2].value = 0;   // the second leg's first class, at its lowest
+		schedule.OnChangeValue();
+		schedule.Next();
+		Screen<SelectServiceVC>().Next();
+		Screen<EndMakeRoute>();
+
+		Assert.Equal(routes + 2, gl.RouteNum[0]);
+		Global.route first = gl.Route[0, routes], second = gl.Route[0, routes + 1];
+		Assert.Equal((1, 2), (first.stop_over, second.stop_over));
+		Assert.Equal((0, 7, 7, 6), (first.city[0], first.city[1], second.city[0], second.city[1]));
+		Assert.Equal((int)(gl.GetBasicFare(7, 6, 0) * 5f * 0.6f), second.fare[2]);
+		Assert.Equal(gl.GetBasicFare(0, 7, 0) * 5, first.fare[2]);
+		Assert.Equal(used_at_singapore + 4, gl.UserAirport[7, 0].used_slot);   // the middle stop lands and leaves
+		Assert.Equal(first.idx, gl.Plane[0, gl.getPlaneArrayIndex(3)].route_idx);
+		Assert.Equal(new[] { 1, 2 }, World.Routes.Skip(World.Routes.Count - 2).Select(r => r.StopOver));
+		GameFixture.Find<EndMakeRoute>().Close();
+	}
+
+	[Fact]
 	public void RouteNeedsABranchInOneOfItsCities()
 	{
 		using Saved saved = Save();
@@ -232,6 +285,27 @@ public class RoutesTests
 		Assert.DoesNotContain(World.Routes, r => r.Idx == 2);
 		Assert.Equal(-1, World.Planes.Find(p => p.Idx == 3).Route);
 		Assert.StartsWith(Msg(35), MessageText());
+	}
+
+	[Fact]
+	public void EndingACodeShareKeepsTheRoute()
+	{
+		using Saved saved = Save();
+		lock (World)
+		{
+			GameServer.Route shared = World.Routes[0];
+			(shared.Cs, shared.CsUserIdx, shared.CsRouteIdx, shared.CsCompanyName) = (4, 2, 101, "Red Crane Air");
+		}
+		game.LogOut();
+		game.LogIn();
+		Assert.Equal(4, gl.Route[0, 0].cs);
+		OpenFromMap(0, 1).CloseRoute();
+		Assert.StartsWith(Msg(129), MessageText());
+		GameFixture.PressYes();
+		Until(() => gl.Route[0, 0].cs == 0, "the code-share did not end");
+		Assert.Equal(2, gl.RouteNum[0]);
+		Assert.Equal(0, World.Routes[0].Cs);
+		Assert.Equal(2, World.Routes.Count);
 	}
 
 	[Fact]
