@@ -48,7 +48,9 @@ namespace GameServer
 			if (!Auth(f, f.Length - 2))
 				return "userinfo_mismatch";
 			int[] n = f.Select(s => int.TryParse(s, out int v) ? v : 0).ToArray();
-			Route route = endpoint.StartsWith("route/get_") ? null : Routes.Find(x => x.Idx == (endpoint.StartsWith("route/change_plane") || endpoint.StartsWith("route/close") || endpoint.StartsWith("route/change_service") ? n[1] : n[0]));
+			// The route a request is about: its idx comes after the request id where the client sends one.
+			bool rid = endpoint == "route/change_plane.php" || endpoint == "route/close_route.php" || endpoint == "route/change_service_set.php";
+			Route route = Routes.Find(x => x.Idx == n[rid ? 1 : 0]);
 			switch (endpoint) {
 			case "route/get_competitor.php":
 				return Reply(Competitors(n[0], n[1], n[2]).Concat(CodeShareTerms(n[0], n[1], n[2])).Append("load_competitor_ok").ToArray());
