@@ -99,6 +99,13 @@ public class RoutesTests
 
 	static string Msg(int idx) => gl.MessageContent[idx];
 
+	/// <summary>No box is up: no reply was refused or misread on the way.</summary>
+	static void NoMessageBox()
+	{
+		StandInEngine.Run(0.5f);
+		Assert.True(GameFixture.Find<MessageMgr>() == null, "a box is up: " + GameFixture.Find<MessageMgr>()?.textMessage.text);
+	}
+
 	[Fact]
 	public void OpenRouteFromTheMapThroughEveryStep()
 	{
@@ -146,6 +153,7 @@ public class RoutesTests
 		GameServer.Route opened = World.Routes.Last();
 		Assert.Equal((0, 7, 3, 2), (opened.City0, opened.City1, opened.Schedule, opened.CabinSet));
 		Assert.Equal(opened.Idx, World.Planes.Find(p => p.Idx == 4).Route);
+		NoMessageBox();
 		GameFixture.Find<EndMakeRoute>().Close();
 
 		// A new login loads it.
@@ -213,6 +221,7 @@ public class RoutesTests
 		Assert.Equal(used_at_singapore + 4, gl.UserAirport[7, 0].used_slot);   // the middle stop lands and leaves
 		Assert.Equal(first.idx, gl.Plane[0, gl.getPlaneArrayIndex(3)].route_idx);
 		Assert.Equal(new[] { 1, 2 }, World.Routes.Skip(World.Routes.Count - 2).Select(r => r.StopOver));
+		NoMessageBox();
 		GameFixture.Find<EndMakeRoute>().Close();
 	}
 
@@ -267,6 +276,7 @@ public class RoutesTests
 		Screen<RouteManagement>();
 		Assert.Equal(3, route.cabin_service_set);
 		Assert.Equal(3, World.Routes[0].CabinSet);
+		NoMessageBox();
 	}
 
 	[Fact]
@@ -317,6 +327,7 @@ public class RoutesTests
 		Until(() => gl.Route[0, 0].city[0] == 1, "the cities were not swapped");
 		Assert.Equal(0, gl.Route[0, 0].city[1]);
 		Assert.Equal((1, 0), (World.Routes[0].City0, World.Routes[0].City1));
+		NoMessageBox();
 	}
 
 	[Fact]
@@ -337,6 +348,7 @@ public class RoutesTests
 		Assert.Equal(used0 - 14, gl.UserAirport[0, 0].used_slot);
 		Assert.Equal(used1 + 14, gl.UserAirport[0, 1].used_slot);
 		Assert.Equal(1, World.Routes[0].Airport0);
+		NoMessageBox();
 	}
 
 	[Fact]
@@ -356,6 +368,7 @@ public class RoutesTests
 		list.TabFavorite(0, Vector2.zero);   // a marked route: the mark goes at once
 		Until(() => gl.Route[0, 0].favorite == 0, "the mark was not cleared");
 		Assert.Equal(0, World.Routes[0].Favorite);
+		NoMessageBox();
 	}
 
 	[Fact]
@@ -397,6 +410,7 @@ public class RoutesTests
 		Screen<RouteProfitDetail>().OnClose();
 		screen.Back();
 		Until(() => list.gameObject.activeSelf, "back did not show the list");
+		NoMessageBox();
 	}
 
 	[Fact]
@@ -477,5 +491,6 @@ public class RoutesTests
 		game.LogIn();
 		Assert.Equal("Gold class", gl.UserCabinService[2].description);
 		Assert.Equal(1, gl.UserCabinService[2].supply_goods[3]);
+		NoMessageBox();
 	}
 }
