@@ -8,7 +8,7 @@ using System.Linq;
 namespace GameServer
 {
 	/// <summary>A plane of the player's fleet (load step 3).</summary>
-	public class Plane
+	public partial class Plane
 	{
 		public int Idx, Model, Value, LifetimeLeft, Satisfaction, FlightRange, Route;
 		public float Speed, FuelEfficiency;
@@ -202,12 +202,12 @@ namespace GameServer
 		{
 			int turn = Turn;
 			r.AddRange(new object[] { Channel, 1, 0, UserIdNum, 0, 0, 1, turn, EndTurn, NextTurnOverTime, 0, Nickname, Cash, CompanyValue,
-				Level, Credit, CompanyName, Country, Logo, MainCity, 0, 0, 0, 0, 0 });
+				Level, Credit, CompanyName, Country, Logo, MainCity, 0, AutoChange ? 1 : 0, AutoChangePreviousLife, AutoChangeNewLife, AutoChangeNewSize });
 			r.AddRange(Colors.Select(c => (object)((c >> 16) + (c >> 8 & 0xFF) * 256 + (c & 0xFF) * 65536)));
 			// service level, invest service, salary basis, salary rate, employee rate, holding fuel, average fuel
 			// price, fuel and maintenance savings, airport value, slot request max, order max, an unread int,
 			// daily credit, quests, M&A target, promotion cards, card turn, bonus credit end turn
-			r.AddRange(new object[] { 62.5f, 0, 3000, 100, 100, 0f, 0, 0, 0, AirportValue, 2, 2, 0, 0, 0L, 0, 0, 0, 0 });
+			r.AddRange(new object[] { 62.5f, 0, 3000, 100, 100, 0f, 0, 0, 0, AirportValue, 2, OrderPlaneMax, 0, 0, 0L, 0, 0, 0, 0 });
 			r.Add(FuelPrices.Length);
 			foreach (float fuel in FuelPrices)
 				r.AddRange(new object[] { 250000, 41000, 900, 1.05f, fuel });
@@ -237,13 +237,14 @@ namespace GameServer
 			r.AddRange(new object[] { MainCity, 1, 12.5f, 1, 0, 0 });
 		}
 
-		/// <summary>Step 3: the fleet, all delivered and flying.</summary>
+		/// <summary>Step 3: the fleet; the orders whose delivery time has come are delivered first.</summary>
 		void UserData3(List<object> r)
 		{
+			DeliverDue();
 			r.Add(Planes.Count);
 			foreach (Plane p in Planes)
-				r.AddRange(new object[] { p.Idx, p.Model, 0, p.Value, p.LifetimeLeft, p.Satisfaction, 0, 0, p.Speed, p.FlightRange, p.FuelEfficiency,
-					p.Seats[0], p.Seats[1], p.Seats[2], p.Pitch[0], p.Pitch[1], p.Pitch[2], 0, 0, 0, p.Route, 0, 0L, 0 });
+				r.AddRange(new object[] { p.Idx, p.Model, p.OrderStatus, p.Value, p.LifetimeLeft, p.Satisfaction, p.Engine, p.Coating, p.Speed, p.FlightRange, p.FuelEfficiency,
+					p.Seats[0], p.Seats[1], p.Seats[2], p.Pitch[0], p.Pitch[1], p.Pitch[2], p.Classify[0], p.Classify[1], p.Classify[2], p.Route, p.SellPrice, p.DeliveryTime, p.RenovatedTurn });
 		}
 
 		/// <summary>Step 4: the routes, 80 fields each (no code shares).</summary>
@@ -314,7 +315,7 @@ namespace GameServer
 			for (int i = 0; i < 3; i++)
 				r.AddRange(new object[] { 1, UserIdNum, 1, CompanyName, Nickname, Routes.Count, Planes.Count, Country, Logo, 0, 0, rankValue[i], 1 });
 			r.AddRange(Enumerable.Repeat((object)0xFFFFFF, 19 * 8));
-			r.Add(0);
+			r.Add(Listings().Count());
 		}
 
 		/// <summary>Step 7: for each city pair with routes, the companies and schedules (passenger, cargo).</summary>

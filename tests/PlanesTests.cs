@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using WorldPlane = GameServer.Plane;
+
+/// <summary>
+/// Planes: ordering and delivery, pending orders, the used market, selling and lease returns, listing on the market,
+/// upgrades, renovation, the fleet screens and the auto-replace settings. Each test puts the server's world back
+/// and logs in again, so the client holds what a new login loads.
+/// </summary>
+[Collection("game")]
+public class PlanesTests
+{
+	readonly GameFixture game;
+
+	public PlanesTests(GameFixture game) { this.game = game; }
+
+	GameServer.World World => game.Server.World;
+
+	static T Find<T>() where T : UnityEngine.Object => GameFixture.Find<T>();
+
+	static WorldPlane Copy(WorldPlane p)
+	{
+		var c = (WorldPlane)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(p, null);
+		c.Seats = (int[])p.Seats.Clone();
+		c.Pitch = (int[])p.Pitch.Clone();
+		c.Classify = (int[])p.Classify.Clone();
+		return c;
+	}
+
+	/// <summary>Logs in, runs the test, then puts the world's planes, market, cash and settings back and logs in again.</summary>
+	void Run(Action test)
+	{
+		game.LogIn();
+		GameServer.World w = World;
+		List<WorldPlane> planes = w.Planes.ConvertAll(Copy), market = w.Market.ConvertAll(Copy);
+		long cash = w.Cash;
+		int credit = w.Credit, max = w.OrderPlaneMax, previous = w.AutoChangePreviousLife, life = w.AutoChangeNewLife, size = w.AutoChangeNewSize;
+		bool auto = w.AutoChange;
+		try
+		{
+			test();
+		}
+		finally
+		{
+			lock (w)
+			{
+				w.Planes.Clear();
+				w.Planes.AddRange(planes);
+				w.Market.Clear();
+				w.Market.AddRange(market);
+				w.Cash = cash;
+				w.Credit = credit;
+				w.OrderPlaneMax = max;
+				w.AutoChange = auto;
+				w.AutoChangePreviousLife = previous;
+				w.AutoChangeNewLife = life;
+				w.AutoChangeNewSize = size;
+			}
+			MessageMgr box;
+			while ((box = Find<MessageMgr>()) != null)
+			{
+				box.closeMessage();
+				StandInEngine.Frame();
+			}
+			game.LogOut();
+			game.LogIn();
+		}
+	}
+
+	static void Until(Func<bool> done, string what, float seconds = 10)
+	{
+		Assert.True(StandInEngine.RunUntil(done, seconds), what);
+	}
+
+	/// <summary>Frames until a message box shows message n of the message table, then presses its ok (yes) button.</summary>
+	static void ExpectMessage(int n)
+	{
+		Until(() => Find<MessageMgr>() != null, "no message box for msg " + n);
+		StandInEngine.Frame();
+		MessageMgr box = Find<MessageMgr>();
+		Assert.Equal(g.gl.MessageContent[n], box.textMessage.text.Split('\n')[0]);
+		// A plain notice's ok button is wired to closeMessage by the prefab, which the list does not do.
+		box.buttonOk.onClick.Invoke();
+		StandInEngine.Frame();
+		if (box != null)
+			box.closeMessage();
+		StandInEngine.Frame();
+	}
+
+	/// <summary>From the main screen to the last page of an order of one model from the shop's buy or lease tab.</summary>
+	static ConfirmBuyPlaneVC OpenOrder(int model, int tab)
+	{
+		g.game_main_vc.OrderPlane();
+		Until(() => g.order_plane_vc != null, "the plane shop did not open");
+		StandInEngine.Frame();
+		g.order_plane_vc.SelectTab(tab);
+		g.order_plane_vc.SelectModel(model);
+		StandInEngine.Frame();
+		Find<PlaneDetail>().NextOrSellThisPlane();
+		StandInEngine.Frame();
+		Find<SeatConfiguration>().Next();
+		StandInEngine.Frame();
+		if (tab == OrderPlaneVC.TAB_BUY)
+		{
+			Find<UpgradePlane>().OnSelectItem(3);
+			Find<UpgradePlane>().OnNextOrUpgrade();
+			StandInEngine.Frame();
+		}
+		Until(() => Find<ConfirmBuyPlaneVC>() != null, "the order's last page did not open");
+		StandInEngine.Frame();
+		return Find<ConfirmBuyPlaneVC>();
+	}
+
+	[Fact]
+	public void OrderedPlaneIsDeliveredWhenItsTimeComes()
+	{
+		Run(() =>
+		{
+			Global gl = g.gl;
+			int planes = gl.PlaneNum[0], level = gl.User.level, seconds = gl.PlaneDeliverSecondByLevel[level];
+			gl.PlaneDeliverSecondByLevel[level] = 3;
+			try
+			{
+				OpenOrder(0, OrderPlaneVC.TAB_BUY).Confirm();
+				Until(() => gl.PlaneNum[0] == planes + 1, "the order was not added");
+			}
+			finally { gl.PlaneDeliverSecondByLevel[level] = seconds; }
+			Global.plane p = gl.Plane[0, planes];
+			Assert.Equal(1, p.order_status);
+			Assert.Equal(1, p.coating);
+			Assert.Null(g.order_plane_vc);
+			Assert.Equal(World.Cash, gl.CompanyCash);
+			Assert.Equal(World.Credit, gl.Credit);
+			Assert.Equal(50000000 - 106100 - gl.BuyPlanePrice, gl.CompanyCash);
+			Assert.True(g.game_main_vc.plane_order_buttons[0].gameObject.activeSelf);
+			Assert.Equal(1, World.Planes.Last().OrderStatus);
+
+			// The countdown ends: order_done, msg 55, and the plane flies.
+			ExpectMessage(55);
+			Assert.Equal(0, p.order_status);
+			Assert.Equal(0, World.Planes.Last().OrderStatus);
+			game.LogOut();
+			game.LogIn();
+			Assert.Equal(planes + 1, gl.PlaneNum[0]);
+			Assert.Equal(0, gl.Plane[0, planes].order_status);
+			Assert.Equal(0, gl.Plane[0, planes].model);
+		});
+	}
+
+	[Fact]
+	public void OrderWithTooLittleCashIsRefused()
+	{
+		Run(() =>
+		{
+			Global gl = g.gl;
+			int planes = World.Planes.Count;
+			gl.CompanyCash = 1000;
+			OpenOrder(3, OrderPlaneVC.TAB_BUY).Confirm();
+			ExpectMessage(44);
+			StandInEngine.Run(0.5f);
+			Assert.Equal(planes, World.Planes.Count);
+			Assert.Equal(planes, gl.PlaneNum[0]);
+		});
+	}
+}
