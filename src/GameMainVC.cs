@@ -1474,9 +1474,8 @@ public class GameMainVC : NetworkObject
                     {
                         int delete_cnt = 0;
                         // Every plane in the cancelled order is removed by shifting later entries
-                        // down one slot. plane_idx is not stepped back after a shift, so the entry
-                        // moved into the current slot is not re-checked.
-                        for (int plane_idx = 0; plane_idx < gl.PlaneNum[0]; plane_idx++)
+                        // down one slot; the entry moved into the current slot is checked next.
+                        for (int plane_idx = 0; plane_idx < gl.PlaneNum[0] - delete_cnt; plane_idx++)
                         {
                             if (gl.Plane[0, plane_idx].delivery_time == gl.PlaneDeliveryTime[i])
                             {
@@ -1485,6 +1484,7 @@ public class GameMainVC : NetworkObject
                                 {
                                     gl.CopyPlaneData(j, j + 1);
                                 }
+                                plane_idx--;
                             }
                         }
                         gl.PlaneNum[0] -= delete_cnt;

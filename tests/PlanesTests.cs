@@ -82,7 +82,8 @@ public class PlanesTests
 		Until(() => Find<MessageMgr>() != null, "no message box for msg " + n);
 		StandInEngine.Frame();
 		MessageMgr box = Find<MessageMgr>();
-		Assert.Equal(g.gl.MessageContent[n], box.textMessage.text.Split('\n')[0]);
+		string text = g.gl.MessageContent[n];
+		Assert.StartsWith(text.Substring(0, text.IndexOf('{') < 0 ? text.Length : text.IndexOf('{')), box.textMessage.text);
 		// A plain notice's ok button is wired to closeMessage by the prefab, which the list does not do.
 		box.buttonOk.onClick.Invoke();
 		StandInEngine.Frame();
@@ -164,6 +165,48 @@ public class PlanesTests
 			StandInEngine.Run(0.5f);
 			Assert.Equal(planes, World.Planes.Count);
 			Assert.Equal(planes, gl.PlaneNum[0]);
+		});
+	}
+
+	[Fact]
+	public void PendingOrdersAreExpandedCancelledAndSpedUp()
+	{
+		Run(() =>
+		{
+			Global gl = g.gl;
+			int planes = gl.PlaneNum[0];
+			g.game_main_vc.ExpandPlaneOrder();
+			ExpectMessage(170);
+			Until(() => gl.User.order_plane_max == 2, "the order slot was not added");
+			Assert.Equal(200, gl.Credit);
+			Assert.Equal(2, World.OrderPlaneMax);
+
+			// A lease of two planes skips the upgrades; cancelling it gives the down payment back.
+			ConfirmBuyPlaneVC confirm = OpenOrder(1, OrderPlaneVC.TAB_LEASE);
+			confirm.PlusCount();
+			confirm.Confirm();
+			Until(() => gl.PlaneNum[0] == planes + 2, "the lease was not added");
+			Assert.Equal(0, gl.Plane[0, planes + 1].value);
+			Assert.Equal(50000000 - 2 * (20200 + gl.BuyPlanePrice), World.Cash);
+			g.game_main_vc.CancelPlaneOrder(0);
+			ExpectMessage(50);
+			Until(() => gl.PlaneNum[0] == planes, "the order was not cancelled");
+			ExpectMessage(157);
+			Assert.Equal(50000000, gl.CompanyCash);
+			Assert.Empty(gl.PlaneDeliveryTime);
+			Assert.Equal(planes, World.Planes.Count);
+
+			// Express delivery: 1 credit for each 100,000 K$ of the order, plus 1, and the plane comes at once.
+			OpenOrder(2, OrderPlaneVC.TAB_BUY).Confirm();
+			Until(() => gl.PlaneNum[0] == planes + 1, "the order was not added");
+			int credit = gl.Credit;
+			g.game_main_vc.ChangePlaneOrderExpress(0);
+			ExpectMessage(63);
+			Until(() => gl.Credit == credit - 4, "express was not charged");
+			ExpectMessage(55);
+			Assert.Equal(0, gl.Plane[0, planes].order_status);
+			Assert.Equal(0, World.Planes.Last().OrderStatus);
+			Assert.Equal(gl.Credit, World.Credit);
 		});
 	}
 }

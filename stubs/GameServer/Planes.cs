@@ -101,8 +101,8 @@ namespace GameServer
 				if (order.Count == 0 || Credit < credit)
 					return "lack_of_credit";
 				Credit -= credit;
-				long soon = Packed(DateTime.UtcNow.AddSeconds(1));
-				order.ForEach(p => p.DeliveryTime = soon);
+				// Due at once: the client's countdown of one second then asks for the delivery.
+				order.ForEach(p => p.DeliveryTime = Now);
 				return "order_change_express_ok";
 			}
 			case "plane/expand_order_slot.php":
