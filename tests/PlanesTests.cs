@@ -209,4 +209,51 @@ public class PlanesTests
 			Assert.Equal(gl.Credit, World.Credit);
 		});
 	}
+
+	[Fact]
+	public void UsedPlaneIsBoughtFromTheMarket()
+	{
+		Run(() =>
+		{
+			Global gl = g.gl;
+			int planes = gl.PlaneNum[0];
+			g.game_main_vc.OrderPlane();
+			Until(() => g.order_plane_vc != null, "the plane shop did not open");
+			StandInEngine.Frame();
+			g.order_plane_vc.SelectTab(OrderPlaneVC.TAB_USED);
+			UsedPlaneList list = Find<UsedPlaneList>();
+			int listing = -1;
+			Until(() => (listing = Array.FindIndex(list.usedPlane ?? new Global.used_plane[0], u => u.idx == 103)) >= 0, "the used planes were not listed");
+			Assert.Equal("Red Crane Air", list.usedPlane[listing].company);
+			list.TabList(listing);
+			StandInEngine.Frame();
+			Assert.Null(g.order_plane_vc);
+			PlaneDetail detail = Find<PlaneDetail>();
+
+			// Refused before anything is sent: more than 50 idle planes (msg 192), then too little cash (msg 44).
+			gl.PlaneNum[0] = 60;
+			detail.NextOrSellThisPlane();
+			gl.PlaneNum[0] = planes;
+			ExpectMessage(192);
+			gl.CompanyCash = 1000;
+			detail.NextOrSellThisPlane();
+			gl.CompanyCash = World.Cash;
+			ExpectMessage(44);
+			Assert.Equal(2, World.Market.Count);
+
+			detail.NextOrSellThisPlane();
+			ExpectMessage(42);
+			Until(() => gl.PlaneNum[0] == planes + 1, "the used plane did not join the fleet");
+			ExpectMessage(41);
+			Assert.Equal(50000000 - 170000, gl.CompanyCash);
+			Assert.Equal(gl.CompanyCash, World.Cash);
+			Assert.Equal(2, gl.Plane[0, planes].model);
+			Assert.Equal(gl.Plane[0, planes].idx, World.Planes.Last().Idx);
+			Assert.Single(World.Market);
+			Assert.Equal(30000000 + 170000, World.Companies[0].Cash);
+			World.Companies[0].Cash -= 170000;
+			// Back on the used tab, the plane is no longer listed.
+			Until(() => Find<UsedPlaneList>() != null && gl.MarketUsedPlaneNum == 1, "the market was not listed again");
+		});
+	}
 }
