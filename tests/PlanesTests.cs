@@ -256,4 +256,63 @@ public class PlanesTests
 			Until(() => Find<UsedPlaneList>() != null && gl.MarketUsedPlaneNum == 1, "the market was not listed again");
 		});
 	}
+
+	/// <summary>From the main screen through the fleet list and the model's planes to one plane's detail.</summary>
+	static PlaneDetail OpenFleetPlane(int idx)
+	{
+		Global gl = g.gl;
+		g.game_main_vc.PlaneList();
+		StandInEngine.Frame();
+		PlaneList list = Find<PlaneList>();
+		int model = gl.Plane[0, gl.PlaneArrayIndex[0][idx]].model;
+		int row = Enumerable.Range(0, 165).First(i => list.inventory[i, 0] == model && list.inventory[i, 1] > 0);
+		list.TabList(row);
+		StandInEngine.Frame();
+		Until(() => Find<PlaneListDetail>() != null && Find<PlaneListDetail>().buttonRenovationAll.activeSelf, "the model's planes were not listed");
+		PlaneListDetail detail = Find<PlaneListDetail>();
+		detail.TabList(Array.IndexOf(detail.planeArray, gl.PlaneArrayIndex[0][idx]));
+		StandInEngine.Frame();
+		Until(() => Find<PlaneDetail>() != null, "the plane's detail did not open");
+		return Find<PlaneDetail>();
+	}
+
+	[Fact]
+	public void FleetIsBrowsedDownToOnePlane()
+	{
+		Run(() =>
+		{
+			Global gl = g.gl;
+			g.game_main_vc.PlaneList();
+			StandInEngine.Frame();
+			PlaneList list = Find<PlaneList>();
+			Assert.Equal("4", list.textAllTotal.text);
+			Assert.Equal("1", list.textAllUnused.text);
+			Assert.Equal("1", list.textAllLease.text);
+			list.Cargo();
+			Assert.Equal("0", list.textAllTotal.text);
+			list.Passenger();
+			list.DetailAll();
+			StandInEngine.Frame();
+			Until(() => Find<PlaneListDetail>() != null && Find<PlaneListDetail>().buttonRenovationAll.activeSelf, "all planes were not listed");
+			PlaneListDetail all = Find<PlaneListDetail>();
+			all.SortItem(1);
+			all.Back();
+			StandInEngine.Frame();
+			Find<PlaneList>().Close();
+			StandInEngine.Frame();
+
+			PlaneDetail detail = OpenFleetPlane(3);
+			Assert.Equal("B777-300ER", detail.textPlaneName.text);
+			Assert.Equal("350", detail.textTotalSeatNum.text);
+			Assert.Equal(gl.Route[0, gl.getRouteArrayIndex(2)].city[0], gl.Route[0, gl.getRouteArrayIndex(gl.Plane[0, gl.SelectedPlaneIndex].route_idx)].city[0]);
+			Assert.True(detail.buttonRouteManagement.enabled);
+			detail.Back();
+			StandInEngine.Frame();
+			Until(() => Find<PlaneListDetail>() != null && Find<PlaneListDetail>().buttonRenovationAll.activeSelf, "back did not list the planes again");
+			Find<PlaneListDetail>().Back();
+			StandInEngine.Frame();
+			Assert.NotNull(Find<PlaneList>());
+			Find<PlaneList>().Close();
+		});
+	}
 }

@@ -93,6 +93,7 @@ namespace UnityEngine
 			if (v == null || v is string || v.GetType().IsValueType) return v;
 			if (v is Object o) return map.TryGetValue(o, out Object m) ? m : o;
 			Type t = v.GetType();
+			if (v is Array && !t.IsSZArray) return Skip;   // the inspector holds no multi-dimensional array
 			if (v is Array a)
 			{
 				Array copy = Array.CreateInstance(t.GetElementType(), a.Length);
