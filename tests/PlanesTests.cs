@@ -315,4 +315,48 @@ public class PlanesTests
 			Find<PlaneList>().Close();
 		});
 	}
+
+	/// <summary>Adds an idle plane of model 0 to the world's fleet; the test's next login loads it.</summary>
+	void AddIdlePlane(int idx, int value, int lifetime)
+	{
+		lock (World)
+			World.Planes.Add(new WorldPlane { Idx = idx, Model = 0, Value = value, LifetimeLeft = lifetime, Satisfaction = 600, Speed = 0.785f, FlightRange = 5765,
+				FuelEfficiency = 42.0f, Seats = new[] { 162, 0, 0 }, Pitch = new[] { 30, 0, 0 }, Route = -1 });
+	}
+
+	[Fact]
+	public void PlanesAreSoldInBulkAndALeaseIsReturned()
+	{
+		Run(() =>
+		{
+			AddIdlePlane(5, 50000, 200);
+			AddIdlePlane(6, 0, 200);
+			game.LogOut();
+			game.LogIn();
+			Global gl = g.gl;
+
+			// The leased plane goes back: msg 64, sell_plane with option 0, msg 65.
+			OpenFleetPlane(6).NextOrSellThisPlane();
+			ExpectMessage(64);
+			Until(() => !gl.PlaneArrayIndex[0].ContainsKey(6), "the lease was not returned");
+			ExpectMessage(65);
+			Assert.DoesNotContain(World.Planes, p => p.Idx == 6);
+			Assert.Equal(50000000, World.Cash);
+			Find<PlaneListDetail>().Close();
+
+			// Selling plane 4 in bulk also sells plane 5, idle with less lifetime left, for 60 % of their value.
+			OpenFleetPlane(4).NextOrSellThisPlane();
+			StandInEngine.Frame();
+			SellPlane sell = Find<SellPlane>();
+			sell.SellNow();
+			sell.SellNowOptionSelect();
+			sell.SellNowOptionOK();
+			Until(() => gl.PlaneNum[0] == 3, "the planes were not sold");
+			ExpectMessage(45);
+			Assert.Null(Find<SellPlane>());
+			Assert.Equal(50000000 + (long)(134000 * 0.6f), gl.CompanyCash);
+			Assert.Equal(gl.CompanyCash, World.Cash);
+			Assert.Equal(new[] { 1, 2, 3 }, World.Planes.Select(p => p.Idx));
+		});
+	}
 }
