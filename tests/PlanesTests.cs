@@ -359,4 +359,58 @@ public class PlanesTests
 			Assert.Equal(new[] { 1, 2, 3 }, World.Planes.Select(p => p.Idx));
 		});
 	}
+
+	[Fact]
+	public void PlaneIsListedOnTheMarketAndWithdrawn()
+	{
+		Run(() =>
+		{
+			AddIdlePlane(5, 50000, 1000);
+			AddIdlePlane(6, 50000, 2000);
+			game.LogOut();
+			game.LogIn();
+			Global gl = g.gl;
+
+			// Too young for the used market: msg 79, nothing is listed.
+			OpenFleetPlane(6).NextOrSellThisPlane();
+			StandInEngine.Frame();
+			Find<SellPlane>().RegisterOnMarket();
+			ExpectMessage(79);
+			Assert.Equal(0, World.Planes.Single(p => p.Idx == 6).OrderStatus);
+			Find<SellPlane>().Close();
+			Find<PlaneDetail>().Close();
+			StandInEngine.Frame();
+
+			OpenFleetPlane(5).NextOrSellThisPlane();
+			StandInEngine.Frame();
+			Find<SellPlane>().RegisterOnMarket();
+			StandInEngine.Frame();
+			SetSellPrice price = Find<SetSellPrice>();
+			price.Plus();
+			price.Minus();
+			price.Minus();
+			Assert.Equal(39800, gl.SellPriceOnUsedMarket);
+			price.OK();
+			Until(() => gl.Plane[0, gl.PlaneArrayIndex[0][5]].order_status == -12, "the plane was not listed");
+			ExpectMessage(46);
+			WorldPlane listed = World.Planes.Single(p => p.Idx == 5);
+			Assert.Equal(-12, listed.OrderStatus);
+			Assert.Equal(39800, listed.SellPrice);
+			Find<PlaneListDetail>().Close();
+
+			// Withdrawn: flying again.
+			OpenFleetPlane(5).NextOrSellThisPlane();
+			Until(() => gl.Plane[0, gl.PlaneArrayIndex[0][5]].order_status == 0, "the plane was not withdrawn");
+			Assert.Equal(0, listed.OrderStatus);
+
+			// Listed again and bought by another company before the withdrawal: sold_already removes it.
+			lock (World)
+				World.Planes.Remove(listed);
+			gl.Plane[0, gl.PlaneArrayIndex[0][5]].order_status = -12;
+			Find<PlaneDetail>().NextOrSellThisPlane();
+			Until(() => !gl.PlaneArrayIndex[0].ContainsKey(5), "the sold plane was not removed");
+			ExpectMessage(198);
+			Assert.Equal(5, gl.PlaneNum[0]);
+		});
+	}
 }
