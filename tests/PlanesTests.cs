@@ -413,4 +413,34 @@ public class PlanesTests
 			Assert.Equal(5, gl.PlaneNum[0]);
 		});
 	}
+
+	[Fact]
+	public void PlaneIsUpgradedForCredits()
+	{
+		Run(() =>
+		{
+			Global gl = g.gl;
+			OpenFleetPlane(1).Uprade();
+			StandInEngine.Frame();
+			UpgradePlane upgrade = Find<UpgradePlane>();
+			upgrade.OnSelectItem(2);
+			upgrade.OnSelectItem(3);
+			// Super engine (2 units) and coating (1) on a model of 106,100 K$ (3 credits a unit).
+			Assert.Equal(9, gl.BuyPlaneTotalCredit);
+			upgrade.OnNextOrUpgrade();
+			ExpectMessage(21);
+			Until(() => gl.Credit == 291, "the upgrade was not charged");
+			ExpectMessage(24);
+			Global.plane p = gl.Plane[0, gl.PlaneArrayIndex[0][1]];
+			WorldPlane w = World.Planes.Single(x => x.Idx == 1);
+			Assert.Equal((3, 1), (p.engine, p.coating));
+			Assert.Equal((3, 1), (w.Engine, w.Coating));
+			Assert.Equal(5765 + 2 * 576, p.flight_range);
+			Assert.Equal(p.flight_range, w.FlightRange);
+			Assert.InRange(p.speed, 0.863f, 0.864f);
+			Assert.InRange(p.fuel_efficiency, 50.39f, 50.41f);
+			Assert.Equal(291, World.Credit);
+			Assert.NotNull(Find<PlaneDetail>());
+		});
+	}
 }
