@@ -443,4 +443,54 @@ public class PlanesTests
 			Assert.NotNull(Find<PlaneDetail>());
 		});
 	}
+
+	[Fact]
+	public void PlanesAreRenovatedInBulkAndOneByOne()
+	{
+		Run(() =>
+		{
+			Global gl = g.gl;
+			g.game_main_vc.PlaneList();
+			StandInEngine.Frame();
+			Find<PlaneList>().DetailAll();
+			StandInEngine.Frame();
+			Until(() => Find<PlaneListDetail>() != null && Find<PlaneListDetail>().buttonRenovationAll.activeSelf, "all planes were not listed");
+			Find<PlaneListDetail>().RenovationAll();
+			ExpectMessage(119);
+			SetRenovation set = Find<SetRenovation>();
+			// Lifetime 240 up to 250 (in tenths on the slider): plane 1 only.
+			set.doubleHandlesSliderLifetime.MinValue = 24;
+			set.doubleHandlesSliderLifetime.MaxValue = 26;
+			set.updateDoubleHandlesSlider(1);
+			set.OnPlusMinusRepeat(6);
+			Assert.Equal("1", set.textTotalPlane.text);
+			set.OK();
+			long cash = gl.CompanyCash;
+			ExpectMessage(121);
+			Until(() => gl.CompanyCash < cash, "the renovation was not paid");
+			ExpectMessage(163);
+			Assert.Equal(gl.CompanyCash, World.Cash);
+			Assert.Equal(gl.TurnNum, gl.Plane[0, gl.PlaneArrayIndex[0][1]].renovated_turn);
+			Assert.Equal(new[] { 1 }, World.Planes.Where(p => p.RenovatedTurn > 0).Select(p => p.Idx));
+			Find<PlaneListDetail>().Close();
+
+			// One plane: a new cabin through the seat configuration and the confirmation page.
+			OpenFleetPlane(3).Renovate();
+			StandInEngine.Frame();
+			Find<SeatConfiguration>().MinusSeat(2);
+			int first = gl.BuyPlaneSeatNum[2];
+			Find<SeatConfiguration>().Next();
+			StandInEngine.Frame();
+			cash = gl.CompanyCash;
+			Find<ConfirmBuyPlaneVC>().Confirm();
+			Until(() => gl.CompanyCash < cash, "the cabin was not paid");
+			Until(() => Find<PlaneDetail>() != null, "the plane's detail did not come back");
+			WorldPlane w = World.Planes.Single(p => p.Idx == 3);
+			Assert.Equal(7, first);
+			Assert.Equal(first, w.Seats[2]);
+			Assert.Equal(first, gl.Plane[0, gl.SelectedPlaneIndex].seat_num[2]);
+			Assert.Equal((int)gl.BuyPlaneSatisfaction, w.Satisfaction);
+			Assert.Equal(gl.CompanyCash, World.Cash);
+		});
+	}
 }
