@@ -493,4 +493,34 @@ public class PlanesTests
 			Assert.Equal(gl.CompanyCash, World.Cash);
 		});
 	}
+
+	[Fact]
+	public void AutoReplaceSettingsAreSavedAndLoaded()
+	{
+		Run(() =>
+		{
+			// OptionVC's own prefab list belongs to the options screen; its handler alone opens this one.
+			var holder = new GameObject("OptionVC");
+			holder.SetActive(false);
+			holder.AddComponent<OptionVC>().OnTouchPlaneAutoReplace();
+			UnityEngine.Object.Destroy(holder);
+			StandInEngine.Frame();
+			PlaneAutoChangeVC vc = Find<PlaneAutoChangeVC>();
+			Assert.Equal("12", vc.textPreviousPlaneLife.text);
+			vc.toggleAutoChange.isOn = true;
+			vc.OnToggleAutoChange();
+			vc.OnPlusMinus(1);
+			vc.OnPlusMinus(2);
+			vc.OnPlusMinus(5);
+			vc.OnPlusMinus(5);
+			vc.OnPlusMinus(5);
+			vc.OK();
+			Until(() => Find<PlaneAutoChangeVC>() == null, "the settings were not saved");
+			Assert.True(g.gl.IsPlaneAutoChange);
+			Assert.Equal((true, 130, 2190, 2), (World.AutoChange, World.AutoChangePreviousLife, World.AutoChangeNewLife, World.AutoChangeNewSize));
+			game.LogOut();
+			game.LogIn();
+			Assert.Equal((true, 130, 2190, 2), (g.gl.IsPlaneAutoChange, g.gl.SetAutoChangePreviousPlaneLife, g.gl.SetAutoChangeNewPlaneLife, g.gl.SetAutoChangeNewPlaneSize));
+		});
+	}
 }
