@@ -165,6 +165,10 @@ public class PlanesTests
 			StandInEngine.Run(0.5f);
 			Assert.Equal(planes, World.Planes.Count);
 			Assert.Equal(planes, gl.PlaneNum[0]);
+			Find<ConfirmBuyPlaneVC>().Close();
+			StandInEngine.Frame();
+			g.order_plane_vc.Close();
+			Assert.False(gl.IsOrdering);
 		});
 	}
 
