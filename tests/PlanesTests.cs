@@ -37,7 +37,7 @@ public class PlanesTests
 		game.LogIn();
 		GameServer.World w = World;
 		List<WorldPlane> planes = w.Planes.ConvertAll(Copy), market = w.Market.ConvertAll(Copy);
-		long cash = w.Cash;
+		long cash = w.Cash, rivalCash = w.Companies[0].Cash;
 		int credit = w.Credit, max = w.OrderPlaneMax, previous = w.AutoChangePreviousLife, life = w.AutoChangeNewLife, size = w.AutoChangeNewSize;
 		bool auto = w.AutoChange;
 		try
@@ -53,6 +53,7 @@ public class PlanesTests
 				w.Market.Clear();
 				w.Market.AddRange(market);
 				w.Cash = cash;
+				w.Companies[0].Cash = rivalCash;
 				w.Credit = credit;
 				w.OrderPlaneMax = max;
 				w.AutoChange = auto;
@@ -255,7 +256,6 @@ public class PlanesTests
 			Assert.Equal(gl.Plane[0, planes].idx, World.Planes.Last().Idx);
 			Assert.Single(World.Market);
 			Assert.Equal(30000000 + 170000, World.Companies[0].Cash);
-			World.Companies[0].Cash -= 170000;
 			// Back on the used tab, the plane is no longer listed.
 			Until(() => Find<UsedPlaneList>() != null && gl.MarketUsedPlaneNum == 1, "the market was not listed again");
 		});
@@ -320,12 +320,15 @@ public class PlanesTests
 		});
 	}
 
-	/// <summary>Adds an idle plane of model 0 to the world's fleet; the test's next login loads it.</summary>
-	void AddIdlePlane(int idx, int value, int lifetime)
+	/// <summary>Adds idle planes 5 and 6 of model 0 to the world's fleet (value 0 is a lease) and logs in again to load them.</summary>
+	void AddIdlePlanes(int value5, int lifetime5, int value6, int lifetime6)
 	{
 		lock (World)
-			World.Planes.Add(new WorldPlane { Idx = idx, Model = 0, Value = value, LifetimeLeft = lifetime, Satisfaction = 600, Speed = 0.785f, FlightRange = 5765,
-				FuelEfficiency = 42.0f, Seats = new[] { 162, 0, 0 }, Pitch = new[] { 30, 0, 0 }, Route = -1 });
+			foreach (var (idx, value, lifetime) in new[] { (5, value5, lifetime5), (6, value6, lifetime6) })
+				World.Planes.Add(new WorldPlane { Idx = idx, Model = 0, Value = value, LifetimeLeft = lifetime, Satisfaction = 600, Speed = 0.785f,
+					FlightRange = 5765, FuelEfficiency = 42.0f, Seats = new[] { 162, 0, 0 }, Pitch = new[] { 30, 0, 0 }, Route = -1 });
+		game.LogOut();
+		game.LogIn();
 	}
 
 	[Fact]
@@ -333,10 +336,7 @@ public class PlanesTests
 	{
 		Run(() =>
 		{
-			AddIdlePlane(5, 50000, 200);
-			AddIdlePlane(6, 0, 200);
-			game.LogOut();
-			game.LogIn();
+			AddIdlePlanes(50000, 200, 0, 200);
 			Global gl = g.gl;
 
 			// The leased plane goes back: msg 64, sell_plane with option 0, msg 65.
@@ -369,10 +369,7 @@ public class PlanesTests
 	{
 		Run(() =>
 		{
-			AddIdlePlane(5, 50000, 1000);
-			AddIdlePlane(6, 50000, 2000);
-			game.LogOut();
-			game.LogIn();
+			AddIdlePlanes(50000, 1000, 50000, 2000);
 			Global gl = g.gl;
 
 			// Too young for the used market: msg 79, nothing is listed.

@@ -72,21 +72,20 @@ namespace GameServer
 			p.Speed = power ? m.Speed * 1.1f : m.Speed;
 		}
 
-		/// <summary>Answers this area's endpoints; null for any other.</summary>
+		/// <summary>Answers this area's endpoints; null for any other. Every body ends with uid and password.</summary>
 		string AnswerPlanes(string endpoint, string[] f)
 		{
-			int n = f.Length;
+			if (!endpoint.StartsWith("plane/"))
+				return null;
+			if (!Auth(f, f.Length - 2))
+				return "userinfo_mismatch";
 			switch (endpoint) {
 			case "plane/order_done.php":
-				if (!Auth(f, 0))
-					return "userinfo_mismatch";
 				DeliverDue();
 				return "order_done_ok";
 			case "plane/order_plane.php":
-				return Auth(f, n - 2) ? OrderPlanes(f) : "userinfo_mismatch";
+				return OrderPlanes(f);
 			case "plane/cancel_plane_order.php": {
-				if (!Auth(f, n - 2))
-					return "userinfo_mismatch";
 				List<Plane> order = Planes.FindAll(p => p.OrderStatus > 0 && p.DeliveryTime == long.Parse(f[0]));
 				Cash += order.Sum(p => p.PaidCash);
 				Credit += order.Sum(p => p.PaidCredit);
@@ -94,8 +93,6 @@ namespace GameServer
 				return Reply(Cash, Credit, "cancel_plane_order_ok");
 			}
 			case "plane/order_change_express.php": {
-				if (!Auth(f, n - 2))
-					return "userinfo_mismatch";
 				List<Plane> order = Planes.FindAll(p => p.OrderStatus > 0 && p.DeliveryTime == long.Parse(f[1]));
 				int credit = order.Sum(p => Models.First(m => m.Idx == p.Model).Price) / 100000 + 1;
 				if (order.Count == 0 || Credit < credit)
@@ -106,16 +103,12 @@ namespace GameServer
 				return "order_change_express_ok";
 			}
 			case "plane/expand_order_slot.php":
-				if (!Auth(f, n - 2))
-					return "userinfo_mismatch";
 				if (Credit < 100 || OrderPlaneMax >= 2)
 					return "lack_of_credit";
 				Credit -= 100;
 				OrderPlaneMax++;
 				return "expand_order_slot_ok";
 			case "plane/get_used_plane_list.php": {
-				if (!Auth(f, 0))
-					return "userinfo_mismatch";
 				var r = new List<object>();
 				List<Plane> listed = Listings().Take(100).ToList();
 				r.Add(listed.Count);
@@ -129,8 +122,6 @@ namespace GameServer
 				return Reply(r.ToArray());
 			}
 			case "plane/buy_used_plane.php": {
-				if (!Auth(f, n - 2))
-					return "userinfo_mismatch";
 				Plane p = Market.Find(x => x.Seller == int.Parse(f[1]) && x.Idx == int.Parse(f[2]));
 				if (p == null)
 					return "sold_already";
@@ -153,8 +144,6 @@ namespace GameServer
 				return "buy_used_plane_ok";
 			}
 			case "plane/sell_plane.php": {
-				if (!Auth(f, n - 2))
-					return "userinfo_mismatch";
 				Plane p = OwnPlane(f[1]);
 				if (p == null)
 					return "no_plane";
@@ -166,8 +155,6 @@ namespace GameServer
 				return "sell_plane_ok";
 			}
 			case "plane/register_used_plane_1.php": {
-				if (!Auth(f, n - 2))
-					return "userinfo_mismatch";
 				Plane p = OwnPlane(f[0]);
 				if (p == null || p.OrderStatus != 0)
 					return "no_plane";
@@ -176,8 +163,6 @@ namespace GameServer
 				return "register_used_plane_ok";
 			}
 			case "plane/withdraw_used_plane.php": {
-				if (!Auth(f, n - 2))
-					return "userinfo_mismatch";
 				// A listed plane that is no longer in the fleet was bought by another company.
 				Plane p = OwnPlane(f[0]);
 				if (p == null || p.OrderStatus >= 0)
@@ -187,8 +172,6 @@ namespace GameServer
 				return "withdraw_used_plane_ok";
 			}
 			case "plane/upgrade_plane.php": {
-				if (!Auth(f, n - 2))
-					return "userinfo_mismatch";
 				Plane p = OwnPlane(f[1]);
 				int engine = int.Parse(f[2]), coating = int.Parse(f[3]);
 				if (p == null)
@@ -204,10 +187,8 @@ namespace GameServer
 				return "upgrade_ok";
 			}
 			case "plane/renovate_plane.php":
-				return Auth(f, n - 2) ? Renovate(f) : "userinfo_mismatch";
+				return Renovate(f);
 			case "plane/renovate_plane_multi_1.php": {
-				if (!Auth(f, n - 2))
-					return "userinfo_mismatch";
 				int model = int.Parse(f[1]), minSat = int.Parse(f[2]), maxSat = int.Parse(f[3]), minLife = int.Parse(f[4]), maxLife = int.Parse(f[5]);
 				long price = long.Parse(f[6]);
 				List<Plane> chosen = Planes.FindAll(p => (model < 0 || p.Model == model) && p.OrderStatus == 0 && p.Value > 0
@@ -222,8 +203,6 @@ namespace GameServer
 				return "renovate_multi_ok";
 			}
 			case "plane/set_auto_change.php":
-				if (!Auth(f, n - 2))
-					return "userinfo_mismatch";
 				AutoChange = f[0] == "1";
 				AutoChangePreviousLife = int.Parse(f[1]);
 				AutoChangeNewLife = int.Parse(f[2]);
