@@ -34,10 +34,10 @@ namespace GameServer
 			return Market.Concat(Planes.Where(p => p.OrderStatus < 0));
 		}
 
-		/// <summary>Orders whose delivery time has come start flying.</summary>
+		/// <summary>Orders whose delivery time has come start flying; so does a bought used plane (no delivery time) at the next load.</summary>
 		void DeliverDue()
 		{
-			foreach (Plane p in Planes.Where(p => p.OrderStatus > 0 && p.DeliveryTime > 0 && p.DeliveryTime <= Now)) {
+			foreach (Plane p in Planes.Where(p => p.OrderStatus > 0 && p.DeliveryTime <= Now)) {
 				p.OrderStatus = 0;
 				p.DeliveryTime = 0;
 			}
@@ -132,7 +132,7 @@ namespace GameServer
 				Company seller = Companies.Find(c => c.UserIdNum == p.Seller);
 				if (seller != null)
 					seller.Cash += p.SellPrice;
-				// Handed over as the client shows it: ordered, with no delivery time, no route and a plain cabin.
+				// Handed over as the client shows it: ordered (it flies from the next delivery check), no route and a plain cabin.
 				p.Idx = NextPlaneIdx();
 				p.Seller = 0;
 				p.OrderStatus = 1;
