@@ -319,7 +319,7 @@ public class SeatDetail : BaseObject
         // including every pitch and option change.
         if (gl.IsRenovation)
         {
-            if (gl.IsSeatConfigurationFromPlaneDetail)
+            if (gl.IsSelectSeatFromPlaneDetail)
             {
                 if (gl.Plane[0, gl.SelectedPlaneIndex].lifetime_left > 30 * 60)
                     gl.BuyPlanePrice = (int)(gl.BuyPlanePrice * 0.4f);
