@@ -77,8 +77,8 @@ public class PlanesTests
 		Assert.True(StandInEngine.RunUntil(done, seconds), what);
 	}
 
-	/// <summary>Frames until a message box shows message n of the message table, then presses its ok (yes) button.</summary>
-	static void ExpectMessage(int n)
+	/// <summary>Frames until a message box shows message n of the message table, then presses its ok (yes) button, or closes it.</summary>
+	static void ExpectMessage(int n, bool yes = true)
 	{
 		Until(() => Find<MessageMgr>() != null, "no message box for msg " + n);
 		StandInEngine.Frame();
@@ -86,7 +86,8 @@ public class PlanesTests
 		string text = g.gl.MessageContent[n];
 		Assert.StartsWith(text.Substring(0, text.IndexOf('{') < 0 ? text.Length : text.IndexOf('{')), box.textMessage.text);
 		// A plain notice's ok button is wired to closeMessage by the prefab, which the list does not do.
-		box.buttonOk.onClick.Invoke();
+		if (yes)
+			box.buttonOk.onClick.Invoke();
 		StandInEngine.Frame();
 		if (box != null)
 			box.closeMessage();
@@ -154,15 +155,21 @@ public class PlanesTests
 	}
 
 	[Fact]
-	public void OrderWithTooLittleCashIsRefused()
+	public void OrderWithTooLittleCashOrCreditIsRefused()
 	{
 		Run(() =>
 		{
 			Global gl = g.gl;
 			int planes = World.Planes.Count;
 			gl.CompanyCash = 1000;
-			OpenOrder(3, OrderPlaneVC.TAB_BUY).Confirm();
+			ConfirmBuyPlaneVC confirm = OpenOrder(3, OrderPlaneVC.TAB_BUY);
+			confirm.Confirm();
 			ExpectMessage(44);
+			gl.CompanyCash = World.Cash;
+			// The coating costs 4 credits on this model; no (the store is another screen) leaves the order page.
+			gl.Credit = 3;
+			confirm.Confirm();
+			ExpectMessage(58, false);
 			StandInEngine.Run(0.5f);
 			Assert.Equal(planes, World.Planes.Count);
 			Assert.Equal(planes, gl.PlaneNum[0]);
