@@ -189,7 +189,7 @@ public class BuyAirportManager : NetworkObject
                 gl.AirportInfo[gl.SelectedCityforAirport, gl.SelectedAirportforAirport].own = int.Parse(splitData[0]);
                 gl.AirportInfo[gl.SelectedCityforAirport, gl.SelectedAirportforAirport].owner = splitData[1];
 
-                showDelayMessageBox(2, 190, null, false);
+                showMessageBox(2, 190);
 
                 _AirportUIManager.updateTotalView();
 

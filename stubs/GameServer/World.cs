@@ -24,7 +24,7 @@ namespace GameServer
 	}
 
 	/// <summary>An airport of the world (load step 6): a hub from Data/city, owned by the national operator or a company.</summary>
-	public class Airport
+	public partial class Airport
 	{
 		public int City, Index, Own, Level, Runways, TotalSlot, Passengers, CargoTon, SlotCost, LandingCost;
 		public string Name, Code;
@@ -38,7 +38,7 @@ namespace GameServer
 	}
 
 	/// <summary>The player's presence at an airport (load step 2): slots and facilities.</summary>
-	public class UserAirport
+	public partial class UserAirport
 	{
 		public int City, Index, OwnedSlot, Counter, Office, Lounge;
 	}
@@ -87,7 +87,7 @@ namespace GameServer
 			new Airport { City = 0, Index = 0, Own = 1, Name = "Incheon", Code = "ICN", Level = 6, Runways = 3, TotalSlot = 1200, Passengers = 71000, CargoTon = 2900, SlotCost = 40, LandingCost = 12 },
 			new Airport { City = 1, Index = 0, Own = 1, Name = "Haneda", Code = "HND", Level = 6, Runways = 4, TotalSlot = 1300, Passengers = 85000, CargoTon = 1200, SlotCost = 45, LandingCost = 14 },
 			new Airport { City = 2, Index = 0, Level = 6, Runways = 4, TotalSlot = 1250, Passengers = 62000, CargoTon = 1400, SlotCost = 50, LandingCost = 15 },
-			new Airport { City = 3, Index = 0, Level = 6, Runways = 4, TotalSlot = 1250, Passengers = 88000, CargoTon = 2200, SlotCost = 48, LandingCost = 15 },
+			new Airport { City = 3, Index = 0, Own = 2, Name = "Los Angeles", Code = "LAX", Level = 6, Runways = 4, TotalSlot = 1250, Passengers = 88000, CargoTon = 2200, SlotCost = 48, LandingCost = 15 },
 			new Airport { City = 4, Index = 0, Level = 7, Runways = 2, TotalSlot = 1300, Passengers = 80000, CargoTon = 1700, SlotCost = 60, LandingCost = 18 },
 			new Airport { City = 5, Index = 0, Level = 6, Runways = 4, TotalSlot = 1200, Passengers = 76000, CargoTon = 2100, SlotCost = 50, LandingCost = 15 },
 			new Airport { City = 6, Index = 0, Level = 5, Runways = 3, TotalSlot = 1000, Passengers = 44000, CargoTon = 500, SlotCost = 35, LandingCost = 11 },
@@ -207,7 +207,7 @@ namespace GameServer
 			// service level, invest service, salary basis, salary rate, employee rate, holding fuel, average fuel
 			// price, fuel and maintenance savings, airport value, slot request max, order max, an unread int,
 			// daily credit, quests, M&A target, promotion cards, card turn, bonus credit end turn
-			r.AddRange(new object[] { 62.5f, 0, 3000, 100, 100, 0f, 0, 0, 0, AirportValue, 2, 2, 0, 0, 0L, 0, 0, 0, 0 });
+			r.AddRange(new object[] { 62.5f, 0, 3000, 100, 100, 0f, 0, 0, 0, AirportValue, RequestSlotMax, 2, 0, 0, 0L, 0, PromotionCard, 0, 0 });
 			r.Add(FuelPrices.Length);
 			foreach (float fuel in FuelPrices)
 				r.AddRange(new object[] { 250000, 41000, 900, 1.05f, fuel });
@@ -223,7 +223,8 @@ namespace GameServer
 			r.AddRange(new object[] { 1800, 1500, 1200, 900, 600, 300 });
 			// airport build turns, express credits, fuel tank/maintenance/lounge/competitor view credits,
 			// branch opening cost, routes and name value it needs, investment and name value constants
-			r.AddRange(new object[] { 12, 5, 10, 30, 30, 30, 10, 100000, 3, 10, 1.0f, 1.0f });
+			r.AddRange(new object[] { AirportBuildTurns, SlotExpressCredit[0], SlotExpressCredit[1], FuelTankCredit, MaintenanceCredit, LoungeCredit, 10,
+				BranchOpenCost, RouteNumForBranchOpen, 10, 1.0f, 1.0f });
 		}
 
 		/// <summary>Step 2: the player's airports (slots, facilities) and city branches.</summary>
@@ -231,10 +232,11 @@ namespace GameServer
 		{
 			r.Add(UserAirports.Count);
 			foreach (UserAirport a in UserAirports)
-				r.AddRange(new object[] { a.City, a.Index, a.OwnedSlot, UsedSlot(a), 0, a.Counter, 75.0f, a.Office, 60.0f, a.Lounge,
-					0, 0, 0, 0, 0, 0, 0, 0, 0, 0, -120, 0L });
-			r.Add(1);
-			r.AddRange(new object[] { MainCity, 1, 12.5f, 1, 0, 0 });
+				r.AddRange(new object[] { a.City, a.Index, a.OwnedSlot, UsedSlot(a), a.RequestSlot, a.Counter, 75.0f, a.Office, 60.0f, a.Lounge,
+					a.FuelTank, a.MntDepot, a.Warehouse, a.Hotel, a.TravelAgency, a.Limousine, 0, 0, 0, a.Promotion, a.PromotionStartTurn, a.RequestTime });
+			r.Add(UserCities.Count);
+			foreach (UserCity c in UserCities)
+				r.AddRange(new object[] { c.City, c.Branch, c.NameValue, c.InvestLevel, 0, c.InvestCost });
 		}
 
 		/// <summary>Step 3: the fleet, all delivered and flying.</summary>
@@ -275,7 +277,7 @@ namespace GameServer
 		{
 			r.Add(Now);
 			for (int i = 0; i < CityNum; i++)
-				r.AddRange(HasHub(i) ? new object[] { 20000, 5000, 3000 } : new object[] { 0, 0, 0 });
+				r.AddRange(HasHub(i) ? new object[] { SubBusinessPrice[0], SubBusinessPrice[2], SubBusinessPrice[1] } : new object[] { 0, 0, 0 });
 			for (int i = 0; i < CityNum; i++)
 				r.AddRange(HasHub(i) ? new object[] { 1, i == MainCity ? 1 : 0, 8.0f, 6.0f, 1.0f } : new object[] { 0, 0, 0f, 0f, 0f });
 			r.AddRange(new object[] { 0, 0, 0, 0, 0 });
@@ -294,16 +296,16 @@ namespace GameServer
 				bool owned = a.Own > 0 || a.Index > 0;
 				r.AddRange(new object[] { a.City, a.Index, a.Own });
 				if (owned)
-					r.AddRange(new object[] { a.Own == UserIdNum ? CompanyName : "National", a.Name, a.Code, 0 });
-				int used = UserAirports.Where(u => u.City == a.City && u.Index == a.Index).Sum(u => u.OwnedSlot);
+					r.AddRange(new object[] { OwnerName(a.Own), a.Name, a.Code, 0 });
+				int used = AirportUsed(a);
 				r.AddRange(new object[] { 0, a.Level, a.Runways, a.TotalSlot, used, a.Passengers, a.CargoTon, Routes.Count(x => x.City0 == a.City || x.City1 == a.City) });
 				// slot, landing, office, counter, lounge, fuel tank, maintenance depot, warehouse costs
-				r.AddRange(new object[] { a.SlotCost, a.LandingCost, 300, 120, 200, 150, 250, 180 });
+				r.AddRange(new object[] { a.SlotCost, a.LandingCost, OfficeCost, CounterCost, LoungeCost, FuelTankCost, MntDepotCost, WarehouseCost });
 				if (!owned)
 					continue;
-				r.Add(0);
+				r.Add(a.Own == UserIdNum ? a.BuildEndTurn : 0);
 				if (a.Own == UserIdNum)
-					r.AddRange(new object[] { 330, 320, 130, 210, 190, used * a.SlotCost, 400, 250, 120, 0, 0, 0, 900 });
+					r.AddRange(new object[] { a.SlotCostNext, a.OfficeCostNext, a.CounterCostNext, a.LoungeCostNext, a.WarehouseCostNext, used * a.SlotCost, 400, 250, 120, 0, 0, 0, 900 });
 				else
 					r.Add(0);
 			}

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.EventSystems (the engine is not here): the event system of a device with
-// no touches and no pointer. Nothing is ever under the pointer, so raycasts find nothing and nothing is selected.
+// no touches and no pointer. Nothing is ever under the pointer, so raycasts find nothing; the selected object is
+// the one a click selected (SetSelectedGameObject), as pressing a button selects it.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -16,7 +17,9 @@ namespace UnityEngine.EventSystems
 
 		public int pixelDragThreshold = 10;
 
-		public GameObject currentSelectedGameObject => null;
+		public GameObject currentSelectedGameObject { get; private set; }
+
+		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 
 		public bool IsPointerOverGameObject(int pointerId) { return false; }
 
