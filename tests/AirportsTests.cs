@@ -124,6 +124,27 @@ public class AirportsTests
 	}
 
 	[Fact]
+	public void AtTheCitysNightHoursTheNightSceneShowsNightPlanes()
+	{
+		game.LogIn();
+		long saved = g.gl.CurrentTime;
+		float start = Time.realtimeSinceStartup;
+		// Seoul's hour is the UTC hour; 20:00 yesterday is night there.
+		g.gl.CurrentTime = long.Parse(DateTime.UtcNow.AddDays(-1).ToString("yyyyMMdd") + "200000");
+		try
+		{
+			OpenAirport(0, 0);
+			Assert.Equal("AirportNight", GameFixture.Scene);
+			Assert.NotNull(Find<NightPlane>());
+		}
+		finally
+		{
+			Back();
+			g.gl.CurrentTime = Etc.Classes.Date.DateFunc.getTimeSince(saved, (int)(Time.realtimeSinceStartup - start));
+		}
+	}
+
+	[Fact]
 	public void AirportListsOpenTheAirportsTheyList()
 	{
 		game.LogIn();
@@ -478,9 +499,15 @@ public class AirportsTests
 			Assert.Equal(World.Cash, g.gl.CompanyCash);
 			Back();
 
+			Find<PlanetManager>().OnStartPromotion(CityPanel(1));
+			Opened<Promotion>().OnBasicPromotion();
+			Ok(186);
+			Ok(26);
+			Assert.Equal(0, World.PromotionCard);
+
 			g.game_main_vc.Promotion();
 			CurrentPromotionVC current = Opened<CurrentPromotionVC>();
-			Assert.Equal(g.gl.City[0].name, current.textCityName[0].text);
+			Assert.Equal(new[] { g.gl.City[0].name, g.gl.City[1].name }, current.textCityName.Select(t => t.text));
 			current.Close();
 		});
 	}
