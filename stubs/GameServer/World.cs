@@ -40,7 +40,7 @@ namespace GameServer
 	/// <summary>The player's presence at an airport (load step 2): slots and facilities.</summary>
 	public class UserAirport
 	{
-		public int City, Index, OwnedSlot, Counter, Office, Lounge;
+		public int City, Index, OwnedSlot, Counter, Office, Lounge, FuelTank;
 	}
 
 	/// <summary>Another company of the channel, with its own fleet, routes and airports.</summary>
@@ -94,7 +94,7 @@ namespace GameServer
 			new Airport { City = 7, Index = 0, Level = 6, Runways = 3, TotalSlot = 1100, Passengers = 68000, CargoTon = 2000, SlotCost = 42, LandingCost = 13 },
 		};
 		public List<UserAirport> UserAirports = new List<UserAirport> {
-			new UserAirport { City = 0, Index = 0, OwnedSlot = 30, Counter = 4, Office = 2, Lounge = 1 },
+			new UserAirport { City = 0, Index = 0, OwnedSlot = 30, Counter = 4, Office = 2, Lounge = 1, FuelTank = 2 },
 			new UserAirport { City = 1, Index = 0, OwnedSlot = 20, Counter = 2, Office = 1 },
 			new UserAirport { City = 4, Index = 0, OwnedSlot = 6, Counter = 1, Office = 1 },
 		};
@@ -200,6 +200,7 @@ namespace GameServer
 		/// </summary>
 		void UserData1(List<object> r, int clientTurn)
 		{
+			ResolveBids();
 			int turn = Turn;
 			r.AddRange(new object[] { Channel, 1, 0, UserIdNum, 0, 0, 1, turn, EndTurn, NextTurnOverTime, 0, Nickname, Cash, CompanyValue,
 				Level, Credit, CompanyName, Country, Logo, MainCity, 0, 0, 0, 0, 0 });
@@ -207,16 +208,15 @@ namespace GameServer
 			// service level, invest service, salary basis, salary rate, employee rate, holding fuel, average fuel
 			// price, fuel and maintenance savings, airport value, slot request max, order max, an unread int,
 			// daily credit, quests, M&A target, promotion cards, card turn, bonus credit end turn
-			r.AddRange(new object[] { 62.5f, 0, 3000, 100, 100, 0f, 0, 0, 0, AirportValue, 2, 2, 0, 0, 0L, 0, 0, 0, 0 });
+			r.AddRange(new object[] { 62.5f, InvestService, SalaryBasis, SalaryRate, EmployeeRate, HoldingFuel, AveFuelPrice, 0, 0, AirportValue, 2, 2, 0, 0, PackedQuests, MnaUserIdx, 0, 0, 0 });
 			r.Add(FuelPrices.Length);
 			foreach (float fuel in FuelPrices)
 				r.AddRange(new object[] { 250000, 41000, 900, 1.05f, fuel });
-			int passengers = Routes.Sum(x => x.Passengers);
-			int columns = clientTurn < 0 ? 1 : Math.Max(0, Math.Min(60, turn - clientTurn));
+			int columns = Math.Max(0, Math.Min(60, clientTurn < 0 ? turn - StartTurn + HistoryTurns : turn - clientTurn));
 			r.Add(columns);
 			for (int row = 0; row < 28; row++)
 				for (int c = 0; c < columns; c++)
-					r.Add(row == 0 ? (int)(CompanyValue / 1000000) : row == 1 ? passengers : row >= 4 && row <= 6 ? 1 : 0);
+					r.Add(History(row, turn - c));
 			r.Add(0);   // cabin service sets: none set, the client keeps its defaults
 			r.Add(0);   // VIP grade: normal
 			r.AddRange(new object[] { 3600, 3000, 2400, 1800, 1200, 600 });
@@ -232,7 +232,7 @@ namespace GameServer
 			r.Add(UserAirports.Count);
 			foreach (UserAirport a in UserAirports)
 				r.AddRange(new object[] { a.City, a.Index, a.OwnedSlot, UsedSlot(a), 0, a.Counter, 75.0f, a.Office, 60.0f, a.Lounge,
-					0, 0, 0, 0, 0, 0, 0, 0, 0, 0, -120, 0L });
+					a.FuelTank, 0, 0, 0, 0, 0, 0, 0, 0, 0, -120, 0L });
 			r.Add(1);
 			r.AddRange(new object[] { MainCity, 1, 12.5f, 1, 0, 0 });
 		}
@@ -270,7 +270,7 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>Step 5: the time, every city's prices and rates (only the hubs' cities exist), no news, announcements, alarms, alliances or bids.</summary>
+		/// <summary>Step 5: the time, every city's prices and rates (only the hubs' cities exist), no news, announcements, alarms or alliances; an M&amp;A bid result once the bidding has ended.</summary>
 		void UserData5(List<object> r)
 		{
 			r.Add(Now);
@@ -278,7 +278,8 @@ namespace GameServer
 				r.AddRange(HasHub(i) ? new object[] { 20000, 5000, 3000 } : new object[] { 0, 0, 0 });
 			for (int i = 0; i < CityNum; i++)
 				r.AddRange(HasHub(i) ? new object[] { 1, i == MainCity ? 1 : 0, 8.0f, 6.0f, 1.0f } : new object[] { 0, 0, 0f, 0f, 0f });
-			r.AddRange(new object[] { 0, 0, 0, 0, 0 });
+			r.AddRange(new object[] { 0, 0, 0, 0 });
+			AddBidResult(r);
 		}
 
 		bool HasHub(int city)
