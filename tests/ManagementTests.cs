@@ -325,6 +325,7 @@ public class ManagementTests
 		game.LogIn();
 		GameServer.World world = game.Server.World;
 		long cash = world.Cash;
+		int end = world.MnaBidEndTurn;
 		try
 		{
 			MnABiddingVC bid = OpenBidding();
@@ -352,7 +353,7 @@ public class ManagementTests
 			CloseAll();
 			world.Started += TimeSpan.FromSeconds(world.TurnSeconds);
 			world.Cash = cash;
-			world.MnaBidEndTurn = 603;
+			world.MnaBidEndTurn = end;
 			world.MnaUserIdx = world.BidIdx = 0;
 			world.BidResult = null;
 			game.LogOut();
