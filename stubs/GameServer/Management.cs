@@ -103,7 +103,7 @@ namespace GameServer
 					long cost = (int)(amount * FuelTradePrice + 0.5f);
 					if (cost > Cash) return "lack_of_cash";
 					if (HoldingFuel + amount > FuelTanks * 80) return "lack_of_storage";
-					AveFuelPrice = (int)((HoldingFuel * AveFuelPrice + amount * FuelTradePrice + 0.5f) / (HoldingFuel + amount));
+					AveFuelPrice = (int)((HoldingFuel * AveFuelPrice + amount * FuelPrices[0] * 0.75f + 0.5f) / (HoldingFuel + amount));
 					HoldingFuel += amount;
 					Cash -= cost;
 				} else {
