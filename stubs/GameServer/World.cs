@@ -95,7 +95,7 @@ namespace GameServer
 			new Airport { City = 0, Index = 1, Name = "Gimpo", Code = "GMP", Level = 4, Runways = 2, TotalSlot = 600, Passengers = 24000, CargoTon = 300, SlotCost = 30, LandingCost = 9 },
 		};
 		public List<UserAirport> UserAirports = new List<UserAirport> {
-			new UserAirport { City = 0, Index = 0, OwnedSlot = 30, Counter = 4, Office = 2, Lounge = 1 },
+			new UserAirport { City = 0, Index = 0, OwnedSlot = 30, Counter = 4, Office = 2, Lounge = 1, FuelTank = 2 },
 			new UserAirport { City = 1, Index = 0, OwnedSlot = 20, Counter = 2, Office = 1 },
 			new UserAirport { City = 4, Index = 0, OwnedSlot = 6, Counter = 1, Office = 1 },
 			new UserAirport { City = 7, Index = 0, OwnedSlot = 10, Counter = 1, Office = 1 },
@@ -203,6 +203,7 @@ namespace GameServer
 		/// </summary>
 		void UserData1(List<object> r, int clientTurn)
 		{
+			ResolveBids();
 			int turn = Turn;
 			r.AddRange(new object[] { Channel, 1, 0, UserIdNum, 0, 0, 1, turn, EndTurn, NextTurnOverTime, 0, Nickname, Cash, CompanyValue,
 				Level, Credit, CompanyName, Country, Logo, MainCity, 0, AutoChange ? 1 : 0, AutoChangePreviousLife, AutoChangeNewLife, AutoChangeNewSize });
@@ -210,16 +211,15 @@ namespace GameServer
 			// service level, invest service, salary basis, salary rate, employee rate, holding fuel, average fuel
 			// price, fuel and maintenance savings, airport value, slot request max, order max, an unread int,
 			// daily credit, quests, M&A target, promotion cards, card turn, bonus credit end turn
-			r.AddRange(new object[] { 62.5f, 0, 3000, 100, 100, 0f, 0, 0, 0, AirportValue, RequestSlotMax, OrderPlaneMax, 0, 0, 0L, 0, PromotionCard, 0, 0 });
+			r.AddRange(new object[] { 62.5f, InvestService, SalaryBasis, SalaryRate, EmployeeRate, HoldingFuel, AveFuelPrice, 0, 0, AirportValue, RequestSlotMax, OrderPlaneMax, 0, 0, PackedQuests, MnaUserIdx, PromotionCard, 0, 0 });
 			r.Add(FuelPrices.Length);
 			foreach (float fuel in FuelPrices)
 				r.AddRange(new object[] { 250000, 41000, 900, 1.05f, fuel });
-			int passengers = Routes.Sum(x => x.Passengers);
-			int columns = clientTurn < 0 ? 1 : Math.Max(0, Math.Min(60, turn - clientTurn));
+			int columns = Math.Max(0, Math.Min(60, clientTurn < 0 ? turn - StartTurn + HistoryTurns : turn - clientTurn));
 			r.Add(columns);
 			for (int row = 0; row < 28; row++)
 				for (int c = 0; c < columns; c++)
-					r.Add(row == 0 ? (int)(CompanyValue / 1000000) : row == 1 ? passengers : row >= 4 && row <= 6 ? 1 : 0);
+					r.Add(History(row, turn - c));
 			CabinSetData(r);   // cabin service sets: those not sent keep the client's defaults
 			r.Add(0);   // VIP grade: normal
 			r.AddRange(new object[] { 3600, 3000, 2400, 1800, 1200, 600 });
@@ -279,7 +279,7 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>Step 5: the time, every city's prices and rates (only the hubs' cities exist), no news, announcements, alarms, alliances or bids.</summary>
+		/// <summary>Step 5: the time, every city's prices and rates (only the hubs' cities exist), no news, announcements, alarms or alliances; an M&amp;A bid result once the bidding has ended.</summary>
 		void UserData5(List<object> r)
 		{
 			r.Add(Now);
@@ -287,7 +287,8 @@ namespace GameServer
 				r.AddRange(HasHub(i) ? new object[] { SubBusinessPrice[0], SubBusinessPrice[2], SubBusinessPrice[1] } : new object[] { 0, 0, 0 });
 			for (int i = 0; i < CityNum; i++)
 				r.AddRange(HasHub(i) ? new object[] { 1, i == MainCity ? 1 : 0, 8.0f, 6.0f, 1.0f } : new object[] { 0, 0, 0f, 0f, 0f });
-			r.AddRange(new object[] { 0, 0, 0, 0, 0 });
+			r.AddRange(new object[] { 0, 0, 0, 0 });
+			AddBidResult(r);
 		}
 
 		bool HasHub(int city)
