@@ -4,14 +4,16 @@ using UnityEngine.UI;
 /// <summary>
 /// One post of the alliance board (SubView/Alliance/AlliancePostVC). Modes from AllianceBoardVC:
 /// 0 write a new post (post_idx -1), 1 the player's own post, 2 another member's post, 3 another
-/// member's post seen by a board admin. Own posts and admins can delete; writing needs the post
-/// request, which this tree does not have.
+/// member's post seen by a board admin. Own posts and admins can delete; a written post is sent
+/// and the board asked again.
 /// </summary>
-public class AlliancePostVC : BaseObject
+public class AlliancePostVC : NetworkObject
 {
 	public Text textCompanyName;
 	public Text textContent;
+	public InputField inputFieldContent;
 	public Button buttonDelete;
+	public Button buttonPost;
 
 	private AllianceBoardVC board_vc;
 	private int post_idx;
@@ -31,7 +33,24 @@ public class AlliancePostVC : BaseObject
 			textCompanyName.text = board_vc.post_list[post_idx].company_name;
 			textContent.text = board_vc.post_list[post_idx].content;
 		}
+		inputFieldContent.gameObject.SetActive(mode == 0);
+		buttonPost.gameObject.SetActive(mode == 0);
 		buttonDelete.gameObject.SetActive(mode == 1 || mode == 3);
+	}
+
+	/// <summary>
+	/// An empty post is refused (message 155) before the request.
+	/// </summary>
+	public void Post()
+	{
+		string content = inputFieldContent.text.Trim().Replace('`', ' ');
+		if (content.Length == 0)
+		{
+			showMessageBox(2, 155);
+			return;
+		}
+		string send_msg = string.Format("{0}` {1}` {2}` {3}", Global.GetRequestID(), content, gl.UserID, gl.Passwd);
+		RequestToServer("alliance/write_alliance_post.php", send_msg, 0);
 	}
 
 	/// <summary>
@@ -47,5 +66,18 @@ public class AlliancePostVC : BaseObject
 	{
 		gl.PlaySound_ClosingPage();
 		Destroy(gameObject);
+	}
+
+	protected override void ResponseFromServer(string content, int request_idx)
+	{
+		if (content.Equals("write_alliance_post_ok"))
+		{
+			board_vc.requestAllianceBoard();
+			Destroy(gameObject);
+		}
+		else
+		{
+			showNetworkErrorMessage(content, false);
+		}
 	}
 }

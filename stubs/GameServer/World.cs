@@ -108,7 +108,7 @@ namespace GameServer
 
 		/// <summary>The other companies of the channel: a rival flying Seoul to Tokyo too, with a presence at Incheon.</summary>
 		public List<Company> Companies = new List<Company> {
-			new Company { UserIdNum = 2, UserId = "rival00002", Nickname = "Rival", CompanyName = "Red Crane Air", Country = 1, Logo = 3, Level = 4, MainCity = 1, Cash = 30000000,
+			new Company { UserIdNum = 2, UserId = "rival00002", Nickname = "Rival", CompanyName = "Red Crane Air", Country = 1, Logo = 3, Level = 4, MainCity = 1, Cash = 30000000, AllianceId = 1,
 				Planes = new List<Plane> {
 					new Plane { Idx = 101, Model = 1, Value = 90000, LifetimeLeft = 220, Satisfaction = 74, Speed = 0.78f, FlightRange = 6150, FuelEfficiency = 41.0f, Seats = new[] { 156, 12, 0 }, Pitch = new[] { 31, 40, 0 }, Route = 101 },
 				},
@@ -119,6 +119,10 @@ namespace GameServer
 					new UserAirport { City = 1, Index = 0, OwnedSlot = 24, Counter = 2, Office = 1 },
 					new UserAirport { City = 0, Index = 0, OwnedSlot = 12, Counter = 1, Office = 1 },
 				} },
+			// Members of the seeded alliances (Alliances.cs): a sub master and an applicant of Sky Link, the master of Ocean Union.
+			new Company { UserIdNum = 3, UserId = "leaf000003", Nickname = "Leaf", CompanyName = "Green Leaf Air", Country = 2, Logo = 4, Level = 3, MainCity = 2, Cash = 12000000, AllianceId = 1 },
+			new Company { UserIdNum = 4, UserId = "wing000004", Nickname = "Wing", CompanyName = "Gold Wing Air", Country = 3, Logo = 6, Level = 2, MainCity = 3, Cash = 8000000, AllianceId = -1 },
+			new Company { UserIdNum = 5, UserId = "silver0005", Nickname = "Silver", CompanyName = "Silver Jet", Country = 4, Logo = 7, Level = 4, MainCity = 5, Cash = 25000000, AllianceId = 2 },
 		};
 
 		/// <summary>The turn now: one more every TurnSeconds since the server started.</summary>
@@ -155,7 +159,7 @@ namespace GameServer
 			case "info/get_turn.php":
 				return Auth(f, 0) ? Reply(Turn, NextTurnOverTime, "get_turn_ok") : "userinfo_mismatch";
 			case "message/check_message.php":
-				return Auth(f, 0) ? Reply(0, 0, Now, Version, MaintenanceTime, 0, "mail_check_ok") : "userinfo_mismatch";
+				return Auth(f, 0) ? Reply(0, 0, Now, Version, MaintenanceTime, AllianceId, "mail_check_ok") : "userinfo_mismatch";
 			}
 			string area = AnswerPlayers(endpoint, f) ?? AnswerRoutes(endpoint, f) ?? AnswerPlanes(endpoint, f) ?? AnswerAirports(endpoint, f)
 				?? AnswerManagement(endpoint, f) ?? AnswerAlliances(endpoint, f) ?? AnswerCompanies(endpoint, f) ?? AnswerStore(endpoint, f);
@@ -202,7 +206,7 @@ namespace GameServer
 		{
 			int turn = Turn;
 			r.AddRange(new object[] { Channel, 1, 0, UserIdNum, 0, 0, 1, turn, EndTurn, NextTurnOverTime, 0, Nickname, Cash, CompanyValue,
-				Level, Credit, CompanyName, Country, Logo, MainCity, 0, 0, 0, 0, 0 });
+				Level, Credit, CompanyName, Country, Logo, MainCity, AllianceId, 0, 0, 0, 0 });
 			r.AddRange(Colors.Select(c => (object)((c >> 16) + (c >> 8 & 0xFF) * 256 + (c & 0xFF) * 65536)));
 			// service level, invest service, salary basis, salary rate, employee rate, holding fuel, average fuel
 			// price, fuel and maintenance savings, airport value, slot request max, order max, an unread int,
@@ -270,7 +274,7 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>Step 5: the time, every city's prices and rates (only the hubs' cities exist), no news, announcements, alarms, alliances or bids.</summary>
+		/// <summary>Step 5: the time, every city's prices and rates (only the hubs' cities exist), no news, announcements, alarms or bids; the alliances.</summary>
 		void UserData5(List<object> r)
 		{
 			r.Add(Now);
@@ -278,7 +282,9 @@ namespace GameServer
 				r.AddRange(HasHub(i) ? new object[] { 20000, 5000, 3000 } : new object[] { 0, 0, 0 });
 			for (int i = 0; i < CityNum; i++)
 				r.AddRange(HasHub(i) ? new object[] { 1, i == MainCity ? 1 : 0, 8.0f, 6.0f, 1.0f } : new object[] { 0, 0, 0f, 0f, 0f });
-			r.AddRange(new object[] { 0, 0, 0, 0, 0 });
+			r.AddRange(new object[] { 0, 0, 0 });
+			AllianceData(r);
+			r.Add(0);
 		}
 
 		bool HasHub(int city)

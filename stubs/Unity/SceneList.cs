@@ -1,5 +1,5 @@
 // Stand-in for the engine's scene and prefab files (the engine is not here): builds objects from a plain list, one
-// object a line ("path #tag : Type, Type"; "Type.field = N" or "Type.field = value"), then does the inspector's
+// object a line ("path #tag (inactive) : Type, Type"; "Type.field = N" or "Type.field = value"), then does the inspector's
 // part: every inspector field of a script that the list left empty gets a blank placeholder (see DESIGN.md).
 // A value for a GameObject or component field is the path of an object in the same list (the component of the
 // field's type on it); an array field takes a length or a comma list whose blank items the fill makes up.
@@ -50,10 +50,13 @@ namespace UnityEngine
 				string comps = null, tag = null;
 				int colon = line.IndexOf(':');
 				if (colon >= 0) { comps = line.Substring(colon + 1); line = line.Substring(0, colon); }
+				bool inactive = line.Contains("(inactive)");
+				line = line.Replace("(inactive)", "");
 				int hash = line.IndexOf('#');
 				if (hash >= 0) { tag = line.Substring(hash + 1).Trim(); line = line.Substring(0, hash); }
 				GameObject go = Path(line.Trim(), byPath, roots);
 				if (!string.IsNullOrEmpty(tag)) go.tag = tag;
+				if (inactive) go.SetActive(false);
 				if (comps == null) continue;
 				foreach (string part in comps.Split(','))
 				{

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.EventSystems (the engine is not here): the event system of a device with
-// no touches and no pointer. Nothing is ever under the pointer, so raycasts find nothing and nothing is selected.
+// no touches and no pointer. Nothing is ever under the pointer, so raycasts find nothing; a clicked button is the one selected.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -16,7 +16,10 @@ namespace UnityEngine.EventSystems
 
 		public int pixelDragThreshold = 10;
 
-		public GameObject currentSelectedGameObject => null;
+		/// <summary>The button clicked last.</summary>
+		internal static GameObject selected;
+
+		public GameObject currentSelectedGameObject => selected;
 
 		public bool IsPointerOverGameObject(int pointerId) { return false; }
 

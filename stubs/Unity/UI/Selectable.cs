@@ -45,9 +45,23 @@ namespace UnityEngine.UI
 
 	public class Button : Selectable
 	{
-		public class ButtonClickedEvent : UnityEvent { }
+		/// <summary>A click selects its button in the event system, as a press does, then calls the listeners.</summary>
+		public class ButtonClickedEvent : UnityEvent
+		{
+			readonly Button owner;
 
-		public ButtonClickedEvent onClick = new ButtonClickedEvent();
+			internal ButtonClickedEvent(Button owner) { this.owner = owner; }
+
+			public new void Invoke()
+			{
+				EventSystems.EventSystem.selected = owner.gameObject;
+				base.Invoke();
+			}
+		}
+
+		public readonly ButtonClickedEvent onClick;
+
+		public Button() { onClick = new ButtonClickedEvent(this); }
 	}
 
 	public class Toggle : Selectable

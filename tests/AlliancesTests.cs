@@ -1,0 +1,347 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>Alliances from the main screen: the list, founding, joining, running one, its notice and its board.</summary>
+[Collection("game")]
+public class AlliancesTests
+{
+	readonly GameFixture game;
+
+	public AlliancesTests(GameFixture game) { this.game = game; }
+
+	World World => game.Server.World;
+
+	static void Until(Func<bool> done, string what) => Assert.True(StandInEngine.RunUntil(done, 10), what);
+
+	static T Opened<T>() where T : Object
+	{
+		Until(() => GameFixture.Find<T>() != null, "no " + typeof(T).Name);
+		return GameFixture.Find<T>();
+	}
+
+	/// <summary>The open message box's text, after checking it is the given message.</summary>
+	static void ShowsMessage(int index)
+	{
+		Assert.Equal(g.gl.MessageContent[index], Opened<MessageMgr>().textMessage.text);
+	}
+
+	static void CloseMessage()
+	{
+		Opened<MessageMgr>().closeMessage();
+		StandInEngine.Frame();
+	}
+
+	/// <summary>The result's notice, then the member detail, closed.</summary>
+	static void CloseDetail()
+	{
+		CloseMessage();
+		GameFixture.Find<AllianceMemberDetailVC>().Close();
+		StandInEngine.Frame();
+	}
+
+	/// <summary>Logs in, puts the player in alliance idx (negative: applying; 0: none) in the world and in Global,
+	/// and answers the undo: the world's alliances, memberships and credit as they were, the screens closed.</summary>
+	Action Start(int alliance_id, int master_id = 0)
+	{
+		game.LogIn();
+		var alliances = World.Alliances.Select(Copy).ToList();
+		var memberships = World.Companies.ToDictionary(c => c, c => c.AllianceId);
+		int credit = World.Credit;
+		lock (World) {
+			World.AllianceId = alliance_id;
+			if (master_id > 0)
+				World.Alliances.First(a => a.Idx == alliance_id).MasterId = master_id;
+		}
+		g.gl.User.alliance_id = alliance_id;
+		return () => {
+			foreach (Type t in new[] { typeof(MessageMgr), typeof(AllianceVC), typeof(AllianceStart), typeof(AllianceLogoSelect), typeof(AllianceJoin),
+				typeof(AllianceNoticeVC), typeof(AllianceMemberDetailVC), typeof(AllianceBoardVC), typeof(AlliancePostVC), typeof(SendMessageVC) })
+				foreach (Component c in Object.FindObjectsOfType(t).Cast<Component>())
+					Object.Destroy(c.transform.root.gameObject);
+			StandInEngine.Frame();
+			lock (World) {
+				World.Alliances = alliances;
+				World.Companies.RemoveAll(c => !memberships.ContainsKey(c));
+				foreach (Company c in World.Companies)
+					c.AllianceId = memberships[c];
+				World.AllianceId = 0;
+				World.Credit = credit;
+			}
+			g.gl.User.alliance_id = 0;
+			g.gl.Credit = credit;
+		};
+	}
+
+	static Alliance Copy(Alliance a) => new Alliance { Idx = a.Idx, Logo = a.Logo, MasterId = a.MasterId, SubMasterId = a.SubMasterId, SubMasterAuth = a.SubMasterAuth,
+		Language = a.Language, Option0 = a.Option0, OptionTurn = a.OptionTurn, Name = a.Name, Notice = a.Notice, Posts = a.Posts.ToList() };
+
+	/// <summary>From the main screen to the alliance list, answered.</summary>
+	static AllianceList OpenList()
+	{
+		g.gl.Alliance[0].master_company = null;
+		g.game_main_vc.Alliance();
+		AllianceList list = Opened<AllianceList>();
+		Until(() => g.gl.Alliance[0].master_company != null, "the alliance list was not answered");
+		return list;
+	}
+
+	static int ArrayIdx(string name) => Enumerable.Range(0, g.gl.AllianceNum).First(i => g.gl.Alliance[i].name == name);
+
+	static int MemberIdx(string company) => Enumerable.Range(0, g.gl.AllianceMemberNum).First(i => g.gl.AllianceMember[i].company_name == company);
+
+	[Fact]
+	public void BrowseShowsTheListAnAlliancesMembersAndItsNotice()
+	{
+		Action undo = Start(0);
+		int turn = g.gl.TurnNum;
+		try {
+			g.gl.TurnNum = 119;
+			g.game_main_vc.Alliance();
+			Opened<MessageMgr>();
+			Assert.Null(g.alliance_vc);
+			CloseMessage();
+			g.gl.TurnNum = turn;
+
+			AllianceList list = OpenList();
+			Assert.Equal(2, g.gl.AllianceNum);
+			Assert.Equal("Red Crane Air", g.gl.Alliance[ArrayIdx("Sky Link")].master_company);
+			Assert.Equal("2", list.textJoinableAllianceNum.text);
+
+			g.gl.AllianceMemberNum = 0;
+			list.SelectAllianceUnit(ArrayIdx("Sky Link"));
+			Until(() => g.gl.AllianceMemberNum == 3, "the member list was not answered");
+			Assert.Equal(-1, g.gl.AllianceMember[MemberIdx("Gold Wing Air")].alliance_id);
+			AllianceMemberList members = Opened<AllianceMemberList>();
+			Assert.False(list.gameObject.activeSelf);
+
+			members.ShowNotice();
+			Assert.Equal("Fly together, land together.", Opened<AllianceNoticeVC>().textNotice.text);
+			Assert.False(GameFixture.Find<AllianceNoticeVC>().buttonChange.gameObject.activeSelf);
+		} finally {
+			g.gl.TurnNum = turn;
+			undo();
+		}
+	}
+
+	[Fact]
+	public void FoundingMakesThePlayerMasterOfANewAlliance()
+	{
+		Action undo = Start(0);
+		try {
+			int credit = g.gl.Credit;
+			OpenList().StartAlliance();
+			AllianceStart start = Opened<AllianceStart>();
+
+			start.Found();
+			ShowsMessage(150);
+			CloseMessage();
+
+			start.SelectLogo();
+			AllianceLogoSelect select = Opened<AllianceLogoSelect>();
+			StandInEngine.Frame();
+			Object.FindObjectsOfType(typeof(Button)).Cast<Button>().First(b => b.name == "7").onClick.Invoke();
+			select.Confirm();
+			start.inputFieldName.text = "sky link";
+			start.Found();
+			Until(() => GameFixture.Find<MessageMgr>() != null, "a held name was not refused");
+			ShowsMessage(151);
+			CloseMessage();
+			Assert.Equal(2, World.Alliances.Count);
+
+			start.inputFieldName.text = "Blue Union";
+			start.Found();
+			Until(() => g.gl.User.alliance_id > 0, "the founding was not answered");
+			Alliance founded = World.Alliances.Last();
+			Assert.Equal(("Blue Union", 7, 1), (founded.Name, founded.Logo, founded.MasterId));
+			Assert.Equal(founded.Idx, g.gl.User.alliance_id);
+			Assert.Equal(credit - 40, g.gl.Credit);
+			Assert.Equal(credit - 40, World.Credit);
+			Until(() => GameFixture.Find<AllianceManage>() != null && GameFixture.Find<AllianceManage>().IsMaster, "the new alliance is not shown");
+
+			game.LogOut();
+			game.LogIn();
+			Assert.Equal(founded.Idx, g.gl.User.alliance_id);
+			Assert.Equal(1, g.gl.Alliance[ArrayIdx("Blue Union")].master_id);
+		} finally {
+			undo();
+		}
+	}
+
+	[Fact]
+	public void JoiningAppliesToAnAllianceThatIsNotFull()
+	{
+		Action undo = Start(0);
+		try {
+			int credit = g.gl.Credit;
+			lock (World)
+				for (int i = 0; i < 9; i++)
+					World.Companies.Add(new Company { UserIdNum = 50 + i, UserId = "fill0000" + i, Nickname = "Fill" + i, CompanyName = "Fill Air " + i, AllianceId = 2 });
+			AllianceList list = OpenList();
+			list.SelectAllianceUnit(ArrayIdx("Ocean Union"));
+			Until(() => g.gl.AllianceMemberNum == 10, "the member list was not answered");
+			Opened<AllianceMemberList>().JoinAlliance();
+			Opened<AllianceJoin>().Join();
+			ShowsMessage(153);
+			CloseMessage();
+			GameFixture.Find<AllianceJoin>().Close();
+
+			lock (World)
+				World.Companies.RemoveAll(c => c.UserIdNum >= 50);
+			GameFixture.Find<AllianceMemberList>().ReturnToAllianceList();
+			list.SelectAllianceUnit(ArrayIdx("Ocean Union"));
+			Until(() => g.gl.AllianceMemberNum == 1, "the member list was not answered");
+			Opened<AllianceMemberList>().JoinAlliance();
+			Opened<AllianceJoin>().Join();
+			GameFixture.PressYes();
+			Until(() => g.gl.User.alliance_id == -2, "the join was not answered");
+			Assert.Equal(-2, World.AllianceId);
+			Assert.Equal(credit - 20, g.gl.Credit);
+			Assert.Equal(credit - 20, World.Credit);
+		} finally {
+			undo();
+		}
+	}
+
+	[Fact]
+	public void TheMasterRunsTheAllianceAndDisbandsIt()
+	{
+		Action undo = Start(1, master_id: 1);
+		try {
+			int credit = g.gl.Credit;
+			g.game_main_vc.Alliance();
+			AllianceManage manage = Opened<AllianceManage>();
+			Until(() => g.gl.AllianceMemberNum == 4 && manage.IsMaster, "the alliance was not answered");
+			int a = manage.AllianceArrayIdx;
+
+			manage.ChangeAllowSameRoute();
+			GameFixture.PressYes();
+			Until(() => World.Alliances[0].Option0 == 1 && g.gl.Alliance[a].option[0] == 1, "the option was not changed");
+			manage.ChangeAllowSameRoute();
+			ShowsMessage(159);
+			CloseMessage();
+
+			manage.SelectLanguage(2);
+			Until(() => World.Alliances[0].Language == 2 && g.gl.Alliance[a].language == 2, "the language was not changed");
+
+			manage.selectMember(MemberIdx("Gold Wing Air"));
+			Opened<AllianceMemberDetailVC>().Approve();
+			GameFixture.PressYes();
+			Until(() => g.gl.AllianceMember[MemberIdx("Gold Wing Air")].alliance_id == 1, "the applicant was not approved");
+			Assert.Equal(1, World.Companies.First(c => c.UserIdNum == 4).AllianceId);
+			CloseDetail();
+
+			manage.selectMember(MemberIdx("Green Leaf Air"));
+			AllianceMemberDetailVC detail = Opened<AllianceMemberDetailVC>();
+			detail.ShowMemberPositionMenu();
+			detail.ChangeMemberPosition(1);
+			detail.Confirm();
+			Until(() => g.gl.Alliance[a].sub_master_id == 0, "the position was not changed");
+			Assert.Equal(0, World.Alliances[0].SubMasterId);
+
+			manage.selectMember(MemberIdx("Red Crane Air"));
+			Opened<AllianceMemberDetailVC>().Ban();
+			GameFixture.PressYes();
+			Until(() => g.gl.AllianceMemberNum == 3, "the member was not banned");
+			Assert.Equal(0, World.Companies[0].AllianceId);
+			CloseDetail();
+
+			manage.ShowNotice();
+			AllianceNoticeVC notice = Opened<AllianceNoticeVC>();
+			notice.inputFieldNotice.text = "Meet at Incheon.";
+			notice.Change();
+			Until(() => g.gl.Alliance[a].notice == "Meet at Incheon.", "the notice was not changed");
+			Assert.Equal("Meet at Incheon.", World.Alliances[0].Notice);
+			Assert.StartsWith("Meet at I", manage.textNotice.text);
+			notice.Close();
+
+			manage.mailToMember(MemberIdx("Green Leaf Air"));
+			Assert.Equal("Leaf", Opened<SendMessageVC>().textReceiver.text);
+			GameFixture.Find<SendMessageVC>().Close();
+
+			manage.Withdraw();
+			GameFixture.PressYes();
+			Until(() => g.gl.User.alliance_id == 0, "the alliance was not disbanded");
+			Assert.Equal(credit + 40, g.gl.Credit);
+			Assert.DoesNotContain(World.Alliances, x => x.Idx == 1);
+
+			game.LogOut();
+			game.LogIn();
+			Assert.Equal(0, g.gl.User.alliance_id);
+			Assert.Equal(1, g.gl.AllianceNum);
+		} finally {
+			undo();
+		}
+	}
+
+	[Fact]
+	public void AMemberWithdrawsWithTheDepositBack()
+	{
+		Action undo = Start(1);
+		try {
+			int credit = g.gl.Credit;
+			g.game_main_vc.Alliance();
+			AllianceManage manage = Opened<AllianceManage>();
+			Until(() => g.gl.AllianceMemberNum == 4, "the alliance was not answered");
+			Assert.False(manage.IsMaster);
+			manage.Withdraw();
+			GameFixture.PressYes();
+			Until(() => g.gl.User.alliance_id == 0, "the withdrawal was not answered");
+			Assert.Equal(0, World.AllianceId);
+			Assert.Equal(credit + 20, g.gl.Credit);
+			Assert.Equal(credit + 20, World.Credit);
+		} finally {
+			undo();
+		}
+	}
+
+	[Fact]
+	public void TheBoardIsReadWrittenAndCleared()
+	{
+		Action undo = Start(1, master_id: 1);
+		try {
+			g.game_main_vc.Alliance();
+			AllianceManage manage = Opened<AllianceManage>();
+			Until(() => manage.IsMaster, "the alliance was not answered");
+			manage.ShowBoard();
+			AllianceBoardVC board = Opened<AllianceBoardVC>();
+			Until(() => board.post_list != null && board.post_list.Count == 2, "the board was not answered");
+
+			board.SelectPost(0);
+			Assert.Equal("Who flies to Beijing?", Opened<AlliancePostVC>().textContent.text);
+			GameFixture.Find<AlliancePostVC>().Close();
+			StandInEngine.Frame();
+
+			board.Write();
+			AlliancePostVC post = Opened<AlliancePostVC>();
+			post.Post();
+			ShowsMessage(155);
+			CloseMessage();
+			Assert.Equal(2, World.Alliances[0].Posts.Count);
+			post.inputFieldContent.text = "Slots at Haneda to share.";
+			post.Post();
+			Until(() => board.post_list.Count == 3, "the post was not written or the board not asked again");
+			Assert.Equal(("Slots at Haneda to share.", "Blue Sky Air"), (board.post_list[0].content, board.post_list[0].company_name));
+			Assert.Equal(3, World.Alliances[0].Posts.Count);
+
+			board.DeletePost(0);
+			GameFixture.PressYes();
+			Until(() => board.post_list.Count == 2, "the post was not deleted");
+			Assert.DoesNotContain(World.Alliances[0].Posts, p => p.UserIdx == 1);
+
+			board.toggleCheckAll.isOn = true;
+			board.CheckAll();
+			board.DeleteCheckedPost();
+			GameFixture.PressYes();
+			Until(() => board.post_list.Count == 0, "the checked posts were not deleted");
+			Assert.Empty(World.Alliances[0].Posts);
+		} finally {
+			undo();
+		}
+	}
+}
