@@ -2,6 +2,7 @@
 // scene (CompanyLogo), runs frames until `quit`, Application.Quit or the end of standard input, and between frames
 // takes typed commands in the manner of a person pressing the buttons that a prefab would wire:
 //   call Type.Method [args]   a public handler on the newest active script of that type (or a Button field: its click)
+//   click name                the newest active button of that object name (a clone the code made, such as a grid's cell)
 //   set Type.field value      an InputField's text, a Toggle, a Slider, or a plain field or property
 //   get Type.member           prints a value          show   prints the active objects with their texts
 //   wait seconds              lets frames run         quit
@@ -42,6 +43,7 @@ static class Program
 					case "wait": StandInEngine.Run(float.Parse(words[1])); break;
 					case "show": foreach (Transform t in Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Where(t => t.parent == null)) Show(t, ""); break;
 					case "call": Call(words[1], words.Length > 2 ? words[2].Split(' ') : new string[0]); break;
+					case "click": Object.FindObjectsOfType(typeof(Button)).Cast<Button>().Last(b => b.name == words[1]).onClick.Invoke(); break;
 					case "set": Set(words[1], words[2]); break;
 					case "get": Console.WriteLine(words[1] + " = " + Format(Get(words[1]))); break;
 					default: Console.WriteLine("unknown command: " + words[0]); break;
