@@ -91,6 +91,23 @@ public class AlliancesTests
 		return list;
 	}
 
+	/// <summary>From the main screen to the player's own alliance, its members answered.</summary>
+	static AllianceManage OpenOwn()
+	{
+		g.gl.AllianceMemberNum = 0;
+		g.game_main_vc.Alliance();
+		AllianceManage manage = Opened<AllianceManage>();
+		Until(() => g.gl.AllianceMemberNum > 0, "the alliance was not answered");
+		return manage;
+	}
+
+	/// <summary>A new login, which loads the alliance state from the world.</summary>
+	void LogInAgain()
+	{
+		game.LogOut();
+		game.LogIn();
+	}
+
 	static int ArrayIdx(string name) => Enumerable.Range(0, g.gl.AllianceNum).First(i => g.gl.Alliance[i].name == name);
 
 	static int MemberIdx(string company) => Enumerable.Range(0, g.gl.AllianceMemberNum).First(i => g.gl.AllianceMember[i].company_name == company);
@@ -164,8 +181,7 @@ public class AlliancesTests
 			Assert.Equal(credit - 40, World.Credit);
 			Until(() => GameFixture.Find<AllianceManage>() != null && GameFixture.Find<AllianceManage>().IsMaster, "the new alliance is not shown");
 
-			game.LogOut();
-			game.LogIn();
+			LogInAgain();
 			Assert.Equal(founded.Idx, g.gl.User.alliance_id);
 			Assert.Equal(1, g.gl.Alliance[ArrayIdx("Blue Union")].master_id);
 		} finally {
@@ -214,9 +230,9 @@ public class AlliancesTests
 		Action undo = Start(1, master_id: 1);
 		try {
 			int credit = g.gl.Credit;
-			g.game_main_vc.Alliance();
-			AllianceManage manage = Opened<AllianceManage>();
-			Until(() => g.gl.AllianceMemberNum == 4 && manage.IsMaster, "the alliance was not answered");
+			AllianceManage manage = OpenOwn();
+			Assert.Equal(4, g.gl.AllianceMemberNum);
+			Assert.True(manage.IsMaster);
 			int a = manage.AllianceArrayIdx;
 
 			manage.ChangeAllowSameRoute();
@@ -270,8 +286,7 @@ public class AlliancesTests
 			Assert.Equal(credit + 40, g.gl.Credit);
 			Assert.DoesNotContain(World.Alliances, x => x.Idx == 1);
 
-			game.LogOut();
-			game.LogIn();
+			LogInAgain();
 			Assert.Equal(0, g.gl.User.alliance_id);
 			Assert.Equal(1, g.gl.AllianceNum);
 		} finally {
@@ -285,9 +300,7 @@ public class AlliancesTests
 		Action undo = Start(1);
 		try {
 			int credit = g.gl.Credit;
-			g.game_main_vc.Alliance();
-			AllianceManage manage = Opened<AllianceManage>();
-			Until(() => g.gl.AllianceMemberNum == 4, "the alliance was not answered");
+			AllianceManage manage = OpenOwn();
 			Assert.False(manage.IsMaster);
 			manage.Withdraw();
 			GameFixture.PressYes();
@@ -305,10 +318,7 @@ public class AlliancesTests
 	{
 		Action undo = Start(1, master_id: 1);
 		try {
-			g.game_main_vc.Alliance();
-			AllianceManage manage = Opened<AllianceManage>();
-			Until(() => manage.IsMaster, "the alliance was not answered");
-			manage.ShowBoard();
+			OpenOwn().ShowBoard();
 			AllianceBoardVC board = Opened<AllianceBoardVC>();
 			Until(() => board.post_list != null && board.post_list.Count == 2, "the board was not answered");
 
