@@ -225,11 +225,10 @@ public class AlliancesTests
 	}
 
 	[Fact]
-	public void TheMasterRunsTheAllianceAndDisbandsIt()
+	public void TheMasterRunsTheAlliance()
 	{
 		Action undo = Start(1, master_id: 1);
 		try {
-			int credit = g.gl.Credit;
 			AllianceManage manage = OpenOwn();
 			Assert.Equal(4, g.gl.AllianceMemberNum);
 			Assert.True(manage.IsMaster);
@@ -280,15 +279,34 @@ public class AlliancesTests
 			Assert.Equal("Leaf", Opened<SendMessageVC>().textReceiver.text);
 			GameFixture.Find<SendMessageVC>().Close();
 
+		} finally {
+			undo();
+		}
+	}
+
+	[Fact]
+	public void AMasterAloneDisbandsTheAlliance()
+	{
+		Action undo = Start(0);
+		try {
+			lock (World) {
+				World.Alliances.Add(new Alliance { Idx = 3, Name = "Solo Wings", Logo = 9, MasterId = 1, Notice = "" });
+				World.AllianceId = 3;
+			}
+			LogInAgain();
+			int credit = g.gl.Credit;
+			AllianceManage manage = OpenOwn();
+			Assert.True(manage.IsMaster && manage.buttonWithdraw.enabled);
 			manage.Withdraw();
 			GameFixture.PressYes();
 			Until(() => g.gl.User.alliance_id == 0, "the alliance was not disbanded");
 			Assert.Equal(credit + 40, g.gl.Credit);
-			Assert.DoesNotContain(World.Alliances, x => x.Idx == 1);
+			Assert.Equal(credit + 40, World.Credit);
+			Assert.DoesNotContain(World.Alliances, x => x.Idx == 3);
 
 			LogInAgain();
 			Assert.Equal(0, g.gl.User.alliance_id);
-			Assert.Equal(1, g.gl.AllianceNum);
+			Assert.Equal(2, g.gl.AllianceNum);
 		} finally {
 			undo();
 		}
