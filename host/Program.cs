@@ -2,7 +2,8 @@
 // scene (CompanyLogo), runs frames until `quit`, Application.Quit or the end of standard input, and between frames
 // takes typed commands in the manner of a person pressing the buttons that a prefab would wire:
 //   call Type.Method [args]   a public handler on the newest active script of that type (or a Button field, or
-//                             `Type.buttons i` for a Button array's element: it is pressed, so selected, and clicked)
+//                             `Type.buttons i` for a Button array's element: its click, which selects it)
+//   click name                the newest active button of that object name (a clone the code made, such as a grid's cell)
 //   set Type.field value      an InputField's text, a Toggle, a Slider, or a plain field or property
 //   get Type.member           prints a value          show   prints the active objects with their texts
 //   wait seconds              lets frames run         quit
@@ -44,6 +45,7 @@ static class Program
 					case "wait": StandInEngine.Run(float.Parse(words[1])); break;
 					case "show": foreach (Transform t in Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Where(t => t.parent == null)) Show(t, ""); break;
 					case "call": Call(words[1], words.Length > 2 ? words[2].Split(' ') : new string[0]); break;
+					case "click": Object.FindObjectsOfType(typeof(Button)).Cast<Button>().Last(b => b.name == words[1]).onClick.Invoke(); break;
 					case "set": Set(words[1], words[2]); break;
 					case "get": Console.WriteLine(words[1] + " = " + Format(Get(words[1]))); break;
 					case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
@@ -85,7 +87,6 @@ static class Program
 		if (field is Button[] buttons && args.Length == 1) field = buttons[int.Parse(args[0])];
 		if (field is Button button)
 		{
-			UnityEngine.EventSystems.EventSystem.current?.SetSelectedGameObject(button.gameObject);
 			button.onClick.Invoke();
 			return;
 		}

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -73,7 +72,7 @@ public class AirportsTests
 	}
 
 	/// <summary>Presses a button of the airport screen: it becomes the selected object, as a touch makes it.</summary>
-	static void Select(Button button) { EventSystem.current.SetSelectedGameObject(button.gameObject); }
+	static void Select(Button button) { button.onClick.Invoke(); }
 
 	static T Copy<T>(T x) => (T)typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(x, null);
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using GameServer;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>The routes: opening one, its planes, schedule, fares and service set, closing, swapping, moving, marking,
@@ -340,7 +339,7 @@ public class RoutesTests
 		GameObject choice = screen.buttonChangeAirportIndex[0].gameObject;
 		Assert.True(choice.activeSelf);
 		Assert.Equal(("0", "1"), (choice.tag, choice.name));
-		EventSystem.current.SetSelectedGameObject(choice);
+		screen.buttonChangeAirportIndex[0].onClick.Invoke();   // pressing the choice selects it
 		screen.SelectChangeAirport(2);
 		Assert.StartsWith(Msg(212), MessageText());
 		GameFixture.PressYes();

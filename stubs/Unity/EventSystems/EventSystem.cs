@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.EventSystems (the engine is not here): the event system of a device with
-// no touches and no pointer. Nothing is ever under the pointer, so raycasts find nothing; an object is selected only
-// when a press is made for the person (SetSelectedGameObject, as a pointer press on a button does).
+// no touches and no pointer. Nothing is ever under the pointer, so raycasts find nothing; a clicked button is the one selected.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -17,11 +16,10 @@ namespace UnityEngine.EventSystems
 
 		public int pixelDragThreshold = 10;
 
-		GameObject selected;
+		/// <summary>The button clicked last.</summary>
+		internal static GameObject selected;
 
 		public GameObject currentSelectedGameObject => selected;
-
-		public void SetSelectedGameObject(GameObject selected) { this.selected = selected; }
 
 		public bool IsPointerOverGameObject(int pointerId) { return false; }
 
