@@ -4,22 +4,61 @@ using UnityEngine.UI;
 /// <summary>
 /// Mail form (SubView/Message/SendMessageVC). Openers send it SetMessageInfo with the receiver's
 /// nickname and the message type (0 normal, 1 alliance); MoneyVC marks mail written from the rival
-/// view. Sending needs the mail request, which this tree does not have.
+/// view. Send posts the text to the receiver's mailbox; an empty text is refused first.
 /// </summary>
-public class SendMessageVC : BaseObject
+public class SendMessageVC : NetworkObject
 {
+	private enum REQUEST
+	{
+		SEND_MESSAGE
+	}
+
 	public Text textReceiver;
+	public InputField inputContent;
 
 	public bool IsFromOtherCompany { get; set; }
 
+	private string receiver = string.Empty;
+	private string message_type = "0";
+
 	public void SetMessageInfo(string[] info)
 	{
+		receiver = info[0];
+		message_type = info[1];
 		textReceiver.text = info[0];
+	}
+
+	public void Send()
+	{
+		if (inputContent.text.Trim().Length == 0)
+		{
+			showMessageBox(1, 51);
+			return;
+		}
+		gl.PlaySound_ClickButton();
+		string param = string.Join("` ", receiver, message_type, inputContent.text, gl.UserID, gl.Passwd);
+		RequestToServer("message/send_message.php", param, (int)REQUEST.SEND_MESSAGE, 1);
 	}
 
 	public void Close()
 	{
 		gl.PlaySound_ClosingPage();
 		Destroy(gameObject);
+	}
+
+	protected override void ResponseFromServer(string content, int request_idx)
+	{
+		if (request_idx == (int)REQUEST.SEND_MESSAGE)
+		{
+			if (content.Equals("send_message_ok"))
+			{
+				showMessageBox(1, 52);
+				Destroy(gameObject);
+			}
+			else
+			{
+				showNetworkErrorMessage(content);
+			}
+		}
 	}
 }

@@ -3,10 +3,16 @@ using UnityEngine;
 /// <summary>
 /// Tutorial guide (SubView/TutorialVC), opened instead of the turn-over view while gl.TutorialOn.
 /// Screens call Next when the player does what step gl.TutorialIdx asks; each step shows its own
-/// panel, and the tutorial ends once the first route is opened.
+/// panel, and the tutorial ends once the first route is opened: the server is told, so that the
+/// next login does not start it again.
 /// </summary>
-public class Tutorial : BaseObject
+public class Tutorial : NetworkObject
 {
+	private enum REQUEST
+	{
+		COMPLETE_TUTORIAL
+	}
+
 	/// <summary>
 	/// One panel per step, indexed by gl.TutorialIdx.
 	/// </summary>
@@ -70,9 +76,25 @@ public class Tutorial : BaseObject
 		if (gl.TutorialIdx >= END_STEP)
 		{
 			gl.TutorialOn = false;
-			Destroy(gameObject);
-			return;
+			gl.TutorialDone = 1;
+			g.game_main_vc.updateInstantButton();
+			RequestToServer("initial_set/complete_tutorial.php", gl.UserID + "` " + gl.Passwd, (int)REQUEST.COMPLETE_TUTORIAL, 0);
 		}
 		updateView();
+	}
+
+	protected override void ResponseFromServer(string content, int request_idx)
+	{
+		if (request_idx == (int)REQUEST.COMPLETE_TUTORIAL)
+		{
+			if (content.Equals("complete_tutorial_ok"))
+			{
+				Destroy(gameObject);
+			}
+			else
+			{
+				showNetworkErrorMessage(content);
+			}
+		}
 	}
 }

@@ -155,7 +155,7 @@ namespace GameServer
 			case "info/get_turn.php":
 				return Auth(f, 0) ? Reply(Turn, NextTurnOverTime, "get_turn_ok") : "userinfo_mismatch";
 			case "message/check_message.php":
-				return Auth(f, 0) ? Reply(0, 0, Now, Version, MaintenanceTime, 0, "mail_check_ok") : "userinfo_mismatch";
+				return Auth(f, 0) ? Reply(NewMail, 0, Now, Version, MaintenanceTime, 0, "mail_check_ok") : "userinfo_mismatch";
 			}
 			string area = AnswerPlayers(endpoint, f) ?? AnswerRoutes(endpoint, f) ?? AnswerPlanes(endpoint, f) ?? AnswerAirports(endpoint, f)
 				?? AnswerManagement(endpoint, f) ?? AnswerAlliances(endpoint, f) ?? AnswerCompanies(endpoint, f) ?? AnswerStore(endpoint, f);
@@ -201,7 +201,7 @@ namespace GameServer
 		void UserData1(List<object> r, int clientTurn)
 		{
 			int turn = Turn;
-			r.AddRange(new object[] { Channel, 1, 0, UserIdNum, 0, 0, 1, turn, EndTurn, NextTurnOverTime, 0, Nickname, Cash, CompanyValue,
+			r.AddRange(new object[] { Channel, TutorialDone, 0, UserIdNum, NewMail, 0, 1, turn, EndTurn, NextTurnOverTime, 0, Nickname, Cash, CompanyValue,
 				Level, Credit, CompanyName, Country, Logo, MainCity, 0, 0, 0, 0, 0 });
 			r.AddRange(Colors.Select(c => (object)((c >> 16) + (c >> 8 & 0xFF) * 256 + (c & 0xFF) * 65536)));
 			// service level, invest service, salary basis, salary rate, employee rate, holding fuel, average fuel
@@ -216,7 +216,7 @@ namespace GameServer
 			r.Add(columns);
 			for (int row = 0; row < 28; row++)
 				for (int c = 0; c < columns; c++)
-					r.Add(row == 0 ? (int)(CompanyValue / 1000000) : row == 1 ? passengers : row >= 4 && row <= 6 ? 1 : 0);
+					r.Add(row == 0 ? (int)(CompanyValue / 1000000) : row == 1 ? passengers : row >= 4 && row <= 6 ? RankOf(row - 4) : 0);
 			r.Add(0);   // cabin service sets: none set, the client keeps its defaults
 			r.Add(0);   // VIP grade: normal
 			r.AddRange(new object[] { 3600, 3000, 2400, 1800, 1200, 600 });
@@ -270,7 +270,7 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>Step 5: the time, every city's prices and rates (only the hubs' cities exist), no news, announcements, alarms, alliances or bids.</summary>
+		/// <summary>Step 5: the time, every city's prices and rates (only the hubs' cities exist), news, notices and alarms, no alliances or bids.</summary>
 		void UserData5(List<object> r)
 		{
 			r.Add(Now);
@@ -278,7 +278,8 @@ namespace GameServer
 				r.AddRange(HasHub(i) ? new object[] { 20000, 5000, 3000 } : new object[] { 0, 0, 0 });
 			for (int i = 0; i < CityNum; i++)
 				r.AddRange(HasHub(i) ? new object[] { 1, i == MainCity ? 1 : 0, 8.0f, 6.0f, 1.0f } : new object[] { 0, 0, 0f, 0f, 0f });
-			r.AddRange(new object[] { 0, 0, 0, 0, 0 });
+			NewsAndAlarms(r);
+			r.AddRange(new object[] { 0, 0 });
 		}
 
 		bool HasHub(int city)
@@ -310,9 +311,7 @@ namespace GameServer
 			r.Add(Models.Count);
 			foreach (Model m in Models)
 				r.AddRange(new object[] { m.Idx, m.TimeTest, m.TimeProduction, m.TimeProdEnd, m.Price, 1, m.MaxPayload, m.FlightRange, m.Speed, m.FuelEfficiency, m.Preference });
-			long[] rankValue = { CompanyValue, Routes.Where(x => x.Classify == 0).Sum(x => x.Passengers), 0 };
-			for (int i = 0; i < 3; i++)
-				r.AddRange(new object[] { 1, UserIdNum, 1, CompanyName, Nickname, Routes.Count, Planes.Count, Country, Logo, 0, 0, rankValue[i], 1 });
+			Ranks(r);
 			r.AddRange(Enumerable.Repeat((object)0xFFFFFF, 19 * 8));
 			r.Add(0);
 		}

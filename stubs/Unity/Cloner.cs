@@ -95,6 +95,7 @@ namespace UnityEngine
 			Type t = v.GetType();
 			if (v is Array a)
 			{
+				if (a.Rank > 1) return Skip;   // the inspector holds no multi-dimensional array
 				Array copy = Array.CreateInstance(t.GetElementType(), a.Length);
 				for (int i = 0; i < a.Length; i++)
 				{

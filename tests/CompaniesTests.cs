@@ -1,0 +1,324 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using GameServer;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>Other companies, rankings, alarms and notices, mail, news, the tutorial, notification settings and the player's card.</summary>
+[Collection("game")]
+public class CompaniesTests
+{
+	readonly GameFixture game;
+
+	public CompaniesTests(GameFixture game) { this.game = game; }
+
+	World world => game.Server.World;
+
+	/// <summary>Runs the opener, then frames until its screen is there.</summary>
+	static T Open<T>(Action opener) where T : Component
+	{
+		opener();
+		Assert.True(StandInEngine.RunUntil(() => GameFixture.Find<T>() != null, 5), typeof(T).Name + " did not open");
+		StandInEngine.Frame();
+		return GameFixture.Find<T>();
+	}
+
+	static void Close<T>() where T : Component
+	{
+		foreach (Object o in Object.FindObjectsOfType(typeof(T)))
+			Object.Destroy(((T)o).gameObject);
+		StandInEngine.Frame();
+	}
+
+	static void CloseMessageBox()
+	{
+		if (GameFixture.Find<MessageMgr>() != null) GameFixture.Find<MessageMgr>().closeMessage();
+		StandInEngine.Frame();
+	}
+
+	/// <summary>The ranking row (display position) of a company in the open RankVC.</summary>
+	static int RowOf(Rank rank, int userIdNum)
+	{
+		return Enumerable.Range(0, g.gl.RankUserNum[rank.rank_category]).First(i => g.gl.UserRank[rank.rank_category, rank.sortArray[i]].idx == userIdNum);
+	}
+
+	[Fact]
+	public void ViewingTheRivalFromTheRankingsLoadsItsCompanyAndPaidDetailCostsCredit()
+	{
+		game.LogIn();
+		Global gl = g.gl;
+		int credit = gl.Credit;
+		try
+		{
+			Rank rank = Open<Rank>(g.game_main_vc.Rank);
+			rank.SelectView(RowOf(rank, 2));
+			Assert.True(StandInEngine.RunUntil(() => gl.RouteNum[1] == 1 && GameFixture.Find<MessageMgr>() != null, 10), "get_other_company_data was not applied");
+			CloseMessageBox();
+			Assert.Null(GameFixture.Find<Rank>());
+			Assert.Equal("Red Crane Air", gl.CompanyName[1]);
+			Assert.Equal(2, gl.UserIDNum[1]);
+			Assert.Equal(new[] { 1, 0 }, gl.Route[1, 0].city);
+			Assert.Equal(1, gl.PlaneNum[1]);
+			Assert.Equal(101, gl.Plane[1, 0].idx);
+			Assert.Equal(1, gl.UserCity[1, 1].branch);
+
+			g.game_main_vc.ChangeCompany();
+			Assert.Equal(1, gl.CompanyIndex);
+
+			// Too little credit: msg 58 and no request.
+			gl.Credit = World.OtherCompanyViewCredit - 1;
+			g.game_main_vc.PlaneList();
+			GameFixture.PressYes();
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Find<MessageMgr>() != null, 3), "no msg 58");
+			Assert.Equal(gl.MessageContent[58], GameFixture.Find<MessageMgr>().textMessage.text);
+			CloseMessageBox();
+			Assert.False(gl.IsCompetitorDetail);
+			Assert.Equal(300, world.Credit);
+
+			gl.Credit = credit;
+			g.game_main_vc.PlaneList();
+			GameFixture.PressYes();
+			Assert.True(StandInEngine.RunUntil(() => gl.IsCompetitorDetail, 10), "allow_competitor_detail was not applied");
+			Assert.Equal(credit - World.OtherCompanyViewCredit, gl.Credit);
+			Assert.Equal(300 - World.OtherCompanyViewCredit, world.Credit);
+
+			g.game_main_vc.ChangeCompany();
+			Assert.Equal(0, gl.CompanyIndex);
+		}
+		finally
+		{
+			Close<PlaneList>();
+			g.game_main_vc.showCompanyChange(false);
+			CloseMessageBox();
+			world.Credit = 300;
+			gl.Credit = credit;
+		}
+	}
+
+	[Fact]
+	public void RankingsSortGraphFinishHistoryAndMail()
+	{
+		game.LogIn();
+		Global gl = g.gl;
+		try
+		{
+			Rank rank = Open<Rank>(g.game_main_vc.Rank);
+			Assert.Equal(1 + world.Companies.Count, gl.RankUserNum[0]);
+			Assert.Equal(1, RowOf(rank, 1) + 1);
+			rank.SortUnit(1);
+			Assert.Equal(1, rank.rank_category);
+
+			// Own graph is local; the rival's comes from get_other_rank_history.
+			rank.SelectUserRankGraph(RowOf(rank, 1));
+			Assert.Equal(5, gl.GraphIndex);
+			Assert.NotNull(GameFixture.Find<RankGraphVC>());
+			Close<RankGraphVC>();
+			rank.SelectUserRankGraph(RowOf(rank, 2));
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Find<RankGraphVC>() != null, 10), "get_other_rank_history was not applied");
+			Assert.Equal(6, gl.GraphIndex);
+			Assert.Equal(2, rank.selectedUserRankGraph[5]);
+			Close<RankGraphVC>();
+
+			rank.OnFinishHisotry();
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Find<FinishHistoryVC>()?.FinishHistory.Count == 1, 10), "get_finish_history was not applied");
+			Assert.Equal(world.FinishHistory[0].Value, GameFixture.Find<FinishHistoryVC>().FinishHistory[0].value);
+			GameFixture.Find<FinishHistoryVC>().Back();
+
+			rank.SelectMail(RowOf(rank, 2));
+			Assert.Equal("Rival", GameFixture.Find<SendMessageVC>().textReceiver.text);
+			Close<SendMessageVC>();
+
+			rank.CloseRank();
+			StandInEngine.Frame();
+			Assert.Null(g.rank_vc);
+			Assert.Null(GameFixture.Find<Rank>());
+		}
+		finally
+		{
+			Close<RankGraphVC>();
+			Close<FinishHistoryVC>();
+			Close<SendMessageVC>();
+			Close<Rank>();
+		}
+	}
+
+	[Fact]
+	public void AlarmsAreOpenedAndDeletedAndTheNoticesTabSavesTheTime()
+	{
+		game.LogIn();
+		Global gl = g.gl;
+		var alarms = world.Alarms.ToList();
+		try
+		{
+			AlarmVC vc = Open<AlarmVC>(g.game_main_vc.Alarm);
+			Assert.True(StandInEngine.RunUntil(() => vc.alarm_list != null && vc.alarm_list.Count == alarms.Count, 3), "the alarms were not listed");
+			// A new notice opens the notices tab, which saves the newest notice's time.
+			Assert.True(vc.frameNotice.activeSelf);
+			Assert.Equal(world.Announcements.Max(a => a.Time).ToString(), PlayerPrefs.GetString("ANNOUNCE_TIME"));
+			Assert.False(gl.IsNewAnnounce);
+
+			vc.SelectTab(0);
+			Assert.True(vc.frameAlarm.activeSelf);
+			int planeAlarm = vc.alarm_list.FindIndex(a => a.idx == 2);
+			// The plane list's own prefab belongs to the planes area; the jump's state is set before it opens.
+			Record.Exception(() => vc.OnGoAlarm(planeAlarm));
+			Assert.True(gl.IsPlaneListDetailFromAlarm);
+			Assert.Equal(gl.Alarm[planeAlarm].arg[0], gl.SelectedModelIndex);
+			Close<PlaneListDetail>();
+
+			int first = gl.Alarm[0].idx;
+			vc.OnDeleteAlarm(0);
+			Assert.True(StandInEngine.RunUntil(() => gl.AlarmNum == alarms.Count - 1, 10), "remove_alarm was not applied");
+			Assert.DoesNotContain(world.Alarms, a => a.Idx == first);
+			Assert.Equal(alarms.Count - 1, vc.alarm_list.Count);
+
+			vc.OnRemoveAll();
+			GameFixture.PressYes();
+			Assert.True(StandInEngine.RunUntil(() => gl.AlarmNum == 0, 10), "remove_alarm -1 was not applied");
+			Assert.Empty(world.Alarms);
+
+			vc.OnTouchClose();
+			StandInEngine.Frame();
+			Assert.Null(GameFixture.Find<AlarmVC>());
+		}
+		finally
+		{
+			Close<PlaneListDetail>();
+			Close<AlarmVC>();
+			world.Alarms = alarms;
+		}
+	}
+
+	[Fact]
+	public void MailIsFlaggedReadRepliedToAndSent()
+	{
+		game.LogIn();
+		Global gl = g.gl;
+		var mails = world.Mails.ToList();
+		try
+		{
+			world.Mails.Add(new Mail { Idx = 99, To = world.Nickname, From = "Rival", Text = "Shall we share the route?", Time = World.Now });
+			// The next second's check_message reports the new mail.
+			gl.IsNewMail = false;
+			FieldInfo timer = typeof(GameManager).GetField("mail_timer", BindingFlags.Instance | BindingFlags.NonPublic);
+			FieldInfo offset = typeof(GameManager).GetField("mail_check_time_offset", BindingFlags.Instance | BindingFlags.NonPublic);
+			timer.SetValue(g.game_mgr, (int)offset.GetValue(g.game_mgr) - 1);
+			Assert.True(StandInEngine.RunUntil(() => gl.IsNewMail, 5), "check_message did not report the mail");
+
+			MessageVC box = Open<MessageVC>(g.game_main_vc.Mail);
+			Assert.False(gl.IsNewMail);
+			Assert.True(StandInEngine.RunUntil(() => box.mail_list.Count == mails.Count(m => m.To == world.Nickname) + 1, 10), "get_message_list was not applied");
+			Assert.All(world.Mails.Where(m => m.To == world.Nickname), m => Assert.True(m.Read));
+			box.OnRead(0);
+			Assert.Equal("Shall we share the route?", box.textContent.text);
+
+			box.Reply();
+			SendMessageVC form = GameFixture.Find<SendMessageVC>();
+			Assert.Equal("Rival", form.textReceiver.text);
+			// An empty text is refused before the request.
+			form.Send();
+			Assert.NotNull(GameFixture.Find<MessageMgr>());
+			CloseMessageBox();
+			int count = world.Mails.Count;
+			StandInEngine.Run(0.5f);
+			Assert.Equal(count, world.Mails.Count);
+
+			form.inputContent.text = "Yes, let us talk.";
+			form.Send();
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Find<SendMessageVC>() == null, 10), "send_message was not applied");
+			Mail sent = world.Mails.Last();
+			Assert.Equal(("Rival", world.Nickname, "Yes, let us talk."), (sent.To, sent.From, sent.Text));
+			box.Close();
+		}
+		finally
+		{
+			CloseMessageBox();
+			Close<SendMessageVC>();
+			Close<MessageVC>();
+			world.Mails = mails;
+		}
+	}
+
+	[Fact]
+	public void NewsOfTheTurnOpensAtTheStartAndFromTheMainScreen()
+	{
+		game.LogOut();
+		PlayerPrefs.SetInt("NEWS_TURN", 0);
+		game.LogIn();
+		try
+		{
+			Open<News>(() => { });
+			Assert.Equal(g.gl.TurnNum, PlayerPrefs.GetInt("NEWS_TURN"));
+			Close<News>();
+
+			News news = Open<News>(g.game_main_vc.News);
+			Assert.Equal(world.News.Count, g.gl.NewsNum);
+			Assert.Contains("Red Crane Air", news.textContent.text);
+			news.Close();
+		}
+		finally
+		{
+			Close<News>();
+		}
+	}
+
+	[Fact]
+	public void ANewCompanyRunsTheTutorialAndItsEndIsSaved()
+	{
+		game.LogOut();
+		world.TutorialDone = 0;
+		try
+		{
+			game.LogIn();
+			Assert.True(g.gl.TutorialOn);
+			Tutorial tutorial = Open<Tutorial>(() => { });
+			Assert.Equal(13, g.gl.TutorialIdx);
+			while (g.gl.TutorialOn)
+				SceneLoader.tutorialMgr.Next();
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Find<Tutorial>() == null, 10), "complete_tutorial was not applied");
+			Assert.Equal(1, world.TutorialDone);
+
+			game.LogOut();
+			game.LogIn();
+			Assert.False(g.gl.TutorialOn);
+			Assert.Null(GameFixture.Find<Tutorial>());
+		}
+		finally
+		{
+			world.TutorialDone = 1;
+		}
+	}
+
+	[Fact]
+	public void NotificationSwitchesAreSavedAndTheCardShowsThePlayer()
+	{
+		game.LogIn();
+		Global gl = g.gl;
+		try
+		{
+			NotificationVC vc = Open<NotificationVC>(g.game_main_vc.NotificationSetting);
+			Assert.True(vc.togglePlane.isOn);
+			vc.togglePlane.isOn = false;
+			vc.Close();
+			Assert.Equal(0, gl.PushPlane);
+			Assert.Equal(0, PlayerPrefs.GetInt("PUSH_AIRPLANE", 1));
+			Assert.Equal(1, PlayerPrefs.GetInt("PUSH_TURNOVER", 0));
+
+			UserInfomationVC card = Open<UserInfomationVC>(g.game_main_vc.UserInfomation);
+			Assert.Equal(world.Nickname, card.textNickname.text);
+			Assert.Equal(world.CompanyName, card.textCompanyName.text);
+			Assert.Equal(gl.CountryName[world.Country], card.textCountry.text);
+			Assert.Equal("logo_" + world.Logo, card.imageLogo.sprite.name);
+			card.Close();
+		}
+		finally
+		{
+			Close<NotificationVC>();
+			Close<UserInfomationVC>();
+			gl.PushPlane = 1;
+			PlayerPrefs.SetInt("PUSH_AIRPLANE", 1);
+		}
+	}
+}
