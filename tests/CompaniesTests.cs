@@ -206,9 +206,11 @@ public class CompaniesTests
 			FieldInfo offset = typeof(GameManager).GetField("mail_check_time_offset", BindingFlags.Instance | BindingFlags.NonPublic);
 			timer.SetValue(g.game_mgr, (int)offset.GetValue(g.game_mgr) - 1);
 			Assert.True(StandInEngine.RunUntil(() => gl.IsNewMail, 5), "check_message did not report the mail");
+			Assert.True(g.game_main_vc.buttonMailInstant.gameObject.activeSelf);
 
 			MessageVC box = Open<MessageVC>(g.game_main_vc.Mail);
 			Assert.False(gl.IsNewMail);
+			Assert.False(g.game_main_vc.buttonMailInstant.gameObject.activeSelf);
 			Assert.True(StandInEngine.RunUntil(() => box.mail_list.Count == mails.Count(m => m.To == world.Nickname) + 1, 10), "get_message_list was not applied");
 			Assert.All(world.Mails.Where(m => m.To == world.Nickname), m => Assert.True(m.Read));
 			box.OnRead(0);
