@@ -96,6 +96,7 @@ namespace UnityEngine
 			if (v is Array && !t.IsSZArray) return Skip;   // the inspector holds no multi-dimensional array
 			if (v is Array a)
 			{
+				if (a.Rank > 1) return Skip;   // the inspector holds no multi-dimensional array
 				Array copy = Array.CreateInstance(t.GetElementType(), a.Length);
 				for (int i = 0; i < a.Length; i++)
 				{
