@@ -59,7 +59,7 @@ namespace GameServer
 	public partial class World
 	{
 		public const int CityNum = 487;
-		public const string Version = "1.0.3";
+		public string Version = "1.0.3";
 		/// <summary>Real seconds between turn-overs; the turn number follows the clock from the server's start.</summary>
 		public int TurnSeconds = 600;
 
@@ -207,7 +207,7 @@ namespace GameServer
 			// service level, invest service, salary basis, salary rate, employee rate, holding fuel, average fuel
 			// price, fuel and maintenance savings, airport value, slot request max, order max, an unread int,
 			// daily credit, quests, M&A target, promotion cards, card turn, bonus credit end turn
-			r.AddRange(new object[] { 62.5f, 0, 3000, 100, 100, 0f, 0, 0, 0, AirportValue, 2, 2, 0, 0, 0L, 0, 0, 0, 0 });
+			r.AddRange(new object[] { 62.5f, 0, 3000, 100, 100, 0f, 0, 0, 0, AirportValue, 2, 2, 0, 0, 0L, 0, PromotionCards, 0, 0 });
 			r.Add(FuelPrices.Length);
 			foreach (float fuel in FuelPrices)
 				r.AddRange(new object[] { 250000, 41000, 900, 1.05f, fuel });
@@ -218,7 +218,7 @@ namespace GameServer
 				for (int c = 0; c < columns; c++)
 					r.Add(row == 0 ? (int)(CompanyValue / 1000000) : row == 1 ? passengers : row >= 4 && row <= 6 ? 1 : 0);
 			r.Add(0);   // cabin service sets: none set, the client keeps its defaults
-			r.Add(0);   // VIP grade: normal
+			r.Add(Package);   // VIP grade: the store's package (Store.cs)
 			r.AddRange(new object[] { 3600, 3000, 2400, 1800, 1200, 600 });
 			r.AddRange(new object[] { 1800, 1500, 1200, 900, 600, 300 });
 			// airport build turns, express credits, fuel tank/maintenance/lounge/competitor view credits,

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's Android bridge (the engine is not here): there is no Android device and
 // no Java side, so objects construct fine, calls do nothing and static fields read as stand-in objects.
+// The one exception is the store billing the activity would reach: a stand-in that answers "not paid" (see Billing).
 namespace UnityEngine
 {
 	public class AndroidJavaObject
@@ -8,8 +9,8 @@ namespace UnityEngine
 
 		public AndroidJavaObject(string className) { this.className = className; }
 
-		/// <summary>No Java object to call: does nothing.</summary>
-		public void Call(string methodName, params object[] args) { }
+		/// <summary>No Java object to call: does nothing, but for the store billing calls, which Billing answers.</summary>
+		public void Call(string methodName, params object[] args) { Billing.Answer(methodName); }
 
 		/// <summary>An object-typed static reads as a stand-in for that field; any other type reads as its default.</summary>
 		public T GetStatic<T>(string fieldName)
@@ -33,5 +34,39 @@ namespace UnityEngine
 	public static class AndroidJNIHelper
 	{
 		public static bool debug { get; set; }
+	}
+
+	/// <summary>
+	/// Stand-in for the store billing that the activity's javaInAppInfo/javaInAppPurchase reach: there is no store,
+	/// so product info fails and every purchase answers "not paid" (unityInAppPurchaseFail, as a cancelled one).
+	/// Only a test's own call to PayOnce makes the next purchase pay: the plug-in's unityInAppPurchase callback
+	/// with the signature, signed data and payload it was given. Nothing public can set it.
+	/// </summary>
+	static class Billing
+	{
+		static string paid;
+
+		/// <summary>The next purchase (only that one) calls back paid with these values.</summary>
+		internal static void PayOnce(string signature, string signedData, string payload)
+		{
+			paid = signature + "`§" + signedData + "`§" + payload;
+		}
+
+		/// <summary>Calls back the object the plug-in reports to, "InAppVC", as the Java side would.</summary>
+		internal static void Answer(string methodName)
+		{
+			GameObject store = GameObject.Find("InAppVC");
+			if (store == null) return;
+			if (methodName == "javaInAppInfo")
+				store.SendMessage("unityInAppInfoFail", SendMessageOptions.DontRequireReceiver);
+			else if (methodName == "javaInAppPurchase" && paid == null)
+				store.SendMessage("unityInAppPurchaseFail", SendMessageOptions.DontRequireReceiver);
+			else if (methodName == "javaInAppPurchase")
+			{
+				string data = paid;
+				paid = null;
+				store.SendMessage("unityInAppPurchase", data, SendMessageOptions.DontRequireReceiver);
+			}
+		}
 	}
 }

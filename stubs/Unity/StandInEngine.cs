@@ -92,6 +92,13 @@ namespace UnityEngine
 			running.RemoveAll(c => c.done);
 		}
 
+		/// <summary>The device leaves (true) or returns to (false) the app: OnApplicationPause to every awake script.</summary>
+		public static void Pause(bool paused)
+		{
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+				if (Object.Alive(mb)) mb.Send("OnApplicationPause", paused);
+		}
+
 		static bool Runs(MonoBehaviour mb) => Object.Alive(mb) && mb.enabled && mb.owner.activeInHierarchy;
 
 		static void StepCoroutines(bool endOfFrame)
