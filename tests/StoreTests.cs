@@ -130,4 +130,189 @@ public class StoreTests
 			StandInEngine.Frame();
 		}
 	}
+
+	/// <summary>Opens the store from the main screen and frames until E91 has filled it.</summary>
+	InApp OpenStore()
+	{
+		g.game_main_vc.InApp();
+		string rate = Currency.currencyDollorK(World.CashPerCredit);
+		Assert.True(StandInEngine.RunUntil(() => GameFixture.Find<InApp>() != null && GameFixture.Find<InApp>().textExchangeRateValue.text == rate, 10),
+			"the store did not open with get_cash_credit");
+		return GameFixture.Find<InApp>();
+	}
+
+	/// <summary>Frames until the message box shows message index, then closes it.</summary>
+	static void ExpectMessage(int index)
+	{
+		Assert.True(StandInEngine.RunUntil(() => GameFixture.Find<MessageMgr>() != null, 10), "no message " + index);
+		Assert.StartsWith(g.gl.MessageContent[index], GameFixture.Find<MessageMgr>().textMessage.text);
+		GameFixture.Find<MessageMgr>().closeMessage();
+		StandInEngine.Frame();
+	}
+
+	/// <summary>Puts the player's credit, cash and cards back on the server and in the client, and closes the store.</summary>
+	void RestoreStore(int credit, int inAppSum, long cash = -1)
+	{
+		lock (World)
+		{
+			World.Credit = credit; World.InAppSum = inAppSum; World.PromotionCards = 0; World.Exchanged = 0;
+			if (cash >= 0) World.Cash = g.gl.CompanyCash = cash;
+		}
+		g.gl.Credit = credit;
+		g.gl.PromotionCard = 0;
+		GameFixture.Find<MessageMgr>()?.closeMessage();
+		GameFixture.Find<InApp>()?.OnClose();
+		StandInEngine.Frame();
+	}
+
+	[Fact]
+	public void BuyingCreditFailsUnpaidAndPaysOnceWhenTheTestSaysSo()
+	{
+		game.LogIn();
+		Global gl = g.gl;
+		int credit = World.Credit, inAppSum = World.InAppSum;
+		long cash = gl.CompanyCash;
+		try
+		{
+			InApp store = OpenStore();
+			Assert.Equal(credit, gl.Credit);
+			store.OnTabFrame(0);
+			Assert.True(store.frameInApp[0].activeSelf);
+
+			// The billing stand-in answers "not paid": a cancelled purchase, nothing credited.
+			store.OnBuyCredit(2);
+			ExpectMessage(84);
+			Assert.Equal(credit, World.Credit);
+			Assert.Equal(credit, gl.Credit);
+
+			// A purchase the server's billing side issued pays once: E92, E93, and E91 shows the credit.
+			var (signature, signedData) = World.IssuePurchase(2);
+			Billing.PayOnce(signature, signedData, "payload-0001");
+			store.OnBuyCredit(2);
+			Assert.True(StandInEngine.RunUntil(() => gl.Credit == credit + 750, 10), "the paid purchase was not credited");
+			Assert.Equal(credit + 750, World.Credit);
+			Assert.Equal(cash, gl.CompanyCash);
+			ExpectMessage(82);
+
+			store.OnBuyCredit(2);
+			ExpectMessage(84);
+			Assert.Equal(credit + 750, World.Credit);
+		}
+		finally
+		{
+			RestoreStore(credit, inAppSum);
+		}
+	}
+
+	[Fact]
+	public void AReceiptTheServerDidNotIssueIsRefusedAfterTheRetries()
+	{
+		game.LogIn();
+		int credit = World.Credit, inAppSum = World.InAppSum;
+		try
+		{
+			InApp store = OpenStore();
+			Billing.PayOnce("c2lnbmF0dXJl", "{\"orderId\":\"GPA.9999\",\"productId\":\"credit_4\",\"purchaseState\":0}", "payload-0002");
+			store.OnBuyCredit(4);
+			ExpectMessage(85);
+			Assert.Equal(credit, World.Credit);
+			Assert.Equal(credit, g.gl.Credit);
+		}
+		finally
+		{
+			RestoreStore(credit, inAppSum);
+		}
+	}
+
+	/// <summary>What the touch on the store's minus (1) or plus (2) button repeats: the stand-in device has no touches.</summary>
+	static void Step(InApp store, int button) =>
+		typeof(InApp).GetMethod(button == 1 ? "minusCredit" : "plusCredit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(store, null);
+
+	[Fact]
+	public void ExchangingCreditGivesCash()
+	{
+		game.LogIn();
+		Global gl = g.gl;
+		int credit = World.Credit, inAppSum = World.InAppSum;
+		long cash = World.Cash;
+		try
+		{
+			InApp store = OpenStore();
+			store.OnTabFrame(2);
+			Step(store, 2);
+			Step(store, 2);
+			Step(store, 1);
+			Step(store, 2);
+			Assert.Equal("4", store.textExchangeCredit.text);
+			store.OnExchange();
+			Assert.True(StandInEngine.RunUntil(() => gl.Credit == credit - 4, 10), "exchange_credit was not applied");
+			Assert.Equal(cash + 4 * World.CashPerCredit, gl.CompanyCash);
+			Assert.Equal(cash + 4 * World.CashPerCredit, World.Cash);
+			Assert.Equal(credit - 4, World.Credit);
+			ExpectMessage(66);
+			Assert.Equal("0", store.textExchangeCredit.text);
+			Assert.StartsWith((World.MaxExchange - 4) + " / ", store.textExchangeableCreditValue.text);
+		}
+		finally
+		{
+			RestoreStore(credit, inAppSum, cash);
+		}
+	}
+
+	[Fact]
+	public void BuyingPromotionCardsSpendsCreditAndANewLoginKeepsThem()
+	{
+		game.LogIn();
+		Global gl = g.gl;
+		int credit = World.Credit, inAppSum = World.InAppSum;
+		try
+		{
+			InApp store = OpenStore();
+			store.OnTabFrame(3);
+			store.OnPlusCard();
+			store.OnPlusCard();
+			store.OnBuyPromotionCard();
+			GameFixture.PressYes();
+			Assert.True(StandInEngine.RunUntil(() => gl.PromotionCard == 2, 10), "buy_promotion_card was not applied");
+			Assert.Equal(credit - 20, gl.Credit);
+			Assert.Equal(2, World.PromotionCards);
+			Assert.Equal(credit - 20, World.Credit);
+			ExpectMessage(26);
+			store.OnClose();
+			game.LogOut();
+			game.LogIn();
+			Assert.Equal(2, g.gl.PromotionCard);
+			Assert.Equal(credit - 20, g.gl.Credit);
+		}
+		finally
+		{
+			RestoreStore(credit, inAppSum);
+		}
+	}
+
+	[Fact]
+	public void TooLittleCreditForCardsAsksToBuyCredit()
+	{
+		game.LogIn();
+		int credit = World.Credit, inAppSum = World.InAppSum;
+		try
+		{
+			lock (World) World.Credit = 15;
+			InApp store = OpenStore();
+			store.OnTabFrame(3);
+			store.OnPlusCard();
+			store.OnPlusCard();
+			store.OnBuyPromotionCard();
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Find<MessageMgr>() != null, 5), "no message 58");
+			Assert.StartsWith(g.gl.MessageContent[58], GameFixture.Find<MessageMgr>().textMessage.text);
+			GameFixture.PressYes();
+			Assert.True(store.frameInApp[0].activeSelf);
+			Assert.Equal(0, World.PromotionCards);
+			Assert.Equal(15, World.Credit);
+		}
+		finally
+		{
+			RestoreStore(credit, inAppSum);
+		}
+	}
 }
