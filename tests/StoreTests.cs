@@ -315,4 +315,145 @@ public class StoreTests
 			RestoreStore(credit, inAppSum);
 		}
 	}
+
+	/// <summary>Opens the options from the main screen and frames until they have started.</summary>
+	static OptionVC OpenOptions()
+	{
+		g.game_main_vc.Option();
+		Assert.True(StandInEngine.RunUntil(() => GameFixture.Find<OptionVC>() != null && Private<bool>(GameFixture.Find<OptionVC>(), "isInit"), 5), "the options did not open");
+		return GameFixture.Find<OptionVC>();
+	}
+
+	/// <summary>Turns on toggle i of a group and the others off, as a toggle group does.</summary>
+	static void Pick(UnityEngine.UI.Toggle[] group, int i)
+	{
+		for (int k = 0; k < group.Length; k++) group[k].isOn = k == i;
+	}
+
+	[Fact]
+	public void OptionsChangeTheGameAndANewStartReadsThemBack()
+	{
+		game.LogIn();
+		Global gl = g.gl;
+		string prefsFile = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE");
+		string prefs = System.IO.File.ReadAllText(prefsFile);
+		int quality = QualitySettings.GetQualityLevel();
+		var saved = (gl.MusicOn, gl.MusicVolume, gl.SoundOn, gl.SoundVolume, gl.DistanceUnits, gl.IncrementRoutes, gl.ZoomSpeed, gl.CityLabelSize);
+		try
+		{
+			OptionVC options = OpenOptions();
+			Assert.Equal("Options", options.optionTitle.text);
+			options.OnTouchMusic();
+			Assert.Equal(0, gl.MusicOn);
+			options.musicVolumeSlider.value = 7;
+			options.OnMusicValueChanged();
+			Assert.Equal(1, gl.MusicOn);
+			Assert.Equal(0.7f, gl.MusicVolume, 3);
+			options.OnTouchSound();
+			Assert.Equal(0, gl.SoundOn);
+			Assert.Equal(0, options.soundVolumeSlider.value);
+			options.soundVolumeSlider.value = 3;
+			options.OnSoundValueChanged();
+			Assert.Equal(1, gl.SoundOn);
+			Pick(options.distanceToggle, 1);
+			options.OnDistanceValueChanged();
+			Pick(options.incrementToggle, 1);
+			options.OnIncrementValueChanged();
+			Pick(options.toggleNightEffect, 0);
+			options.OnNightEffectValueChanged();
+			options.OnClickGraphicQuality(2);
+			Assert.Equal(Color.white, options.graphicButton[2].GetComponentInChildren<UnityEngine.UI.Text>().color);
+			options.sliderZoomSpeed.value = 0.7f;
+			options.OnZoomSpeedChanged();
+			options.OnChangeCityLabelSize(1);
+			Assert.Equal("26", options.textCityLabelSize.text);
+			options.OnShowLanguageList();
+			Assert.True(options.objFrameLangs.activeSelf);
+			options.OnSelectLanguage((int)LANG.KOREAN);
+			Assert.False(options.objFrameLangs.activeSelf);
+			Pick(options.mapTypeToggle, 1);
+			options.OnMapTypeValueChanged();
+			options.OnTouchClose();
+
+			// The texts change language, the graphics level is applied and the next main scene is the flat map.
+			Assert.Equal("서울", gl.City[0].name);
+			Assert.Equal("비행기 구매", g.game_main_vc.buttonOrderPlane.GetComponentInChildren<UnityEngine.UI.Text>().text);
+			Assert.Equal(2, QualitySettings.GetQualityLevel());
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Scene == "GameMain_2D" && g.game_main_vc != null && SceneLoader.Mmgr is MapManager2D, 10),
+				"the map type did not reload the main scene flat");
+
+			// A new start (the example host, on a copy of the saved PlayerPrefs) reads them back.
+			string copy = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+			System.IO.File.Copy(prefsFile, copy);
+			var start = new System.Diagnostics.ProcessStartInfo("dotnet", System.IO.Path.Combine(AppContext.BaseDirectory, "host.dll"))
+			{
+				RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = AppContext.BaseDirectory,
+			};
+			start.Environment["PLAYERPREFS_FILE"] = copy;
+			start.Environment["GAME_SERVER"] = "http://127.0.0.1:" + game.Port + "/";
+			using (var host = System.Diagnostics.Process.Start(start))
+			{
+				host.StandardInput.Write("wait 4\nget Global.MusicVolume\nget Global.SoundVolume\nget Global.DistanceUnits\nget Global.IncrementRoutes\n" +
+					"get Global.ZoomSpeed\nget Global.CityLabelSize\nget Global.Language\nget Global.GameMainSceneName\nquit\n");
+				host.StandardInput.Close();
+				string output = host.StandardOutput.ReadToEnd();
+				Assert.True(host.WaitForExit(60000));
+				foreach (string line in new[] { "MusicVolume = 0.7", "SoundVolume = 0.3", "DistanceUnits = 1", "IncrementRoutes = 1", "ZoomSpeed = 0.7",
+					"CityLabelSize = 26", "Language = 1", "GameMainSceneName = GameMain_2D" })
+					Assert.Contains("Global." + line, output);
+			}
+		}
+		finally
+		{
+			(gl.MusicOn, gl.MusicVolume, gl.SoundOn, gl.SoundVolume, gl.DistanceUnits, gl.IncrementRoutes, gl.ZoomSpeed, gl.CityLabelSize) = saved;
+			QualitySettings.SetQualityLevel(quality);
+			if (GameFixture.Find<OptionVC>() == null && g.game_main_vc != null)
+			{
+				OptionVC options = OpenOptions();
+				Pick(options.toggleNightEffect, 1);
+				options.OnNightEffectValueChanged();
+				options.OnSelectLanguage((int)LANG.ENGLISH);
+				Pick(options.mapTypeToggle, 0);
+				options.OnMapTypeValueChanged();
+				options.OnTouchClose();
+				StandInEngine.RunUntil(() => GameFixture.Scene == "GameMain_3D" && g.game_main_vc != null, 10);
+			}
+			System.IO.File.WriteAllText(prefsFile, prefs);
+		}
+	}
+
+	[Fact]
+	public void HudButtonsChangeWhichRoutesTheMapShows()
+	{
+		game.LogIn();
+		Global gl = g.gl;
+		var map = (MapManager3D)SceneLoader.Mmgr;
+		bool other = gl.ShowOtherRoute;
+		try
+		{
+			g.game_main_vc.ShowOtherRoute();
+			Assert.Equal(!other, gl.ShowOtherRoute);
+			Assert.Equal(!other, map.trOtherUserLineContainer.gameObject.activeSelf);
+			Assert.Equal(other ? 0 : 1, PlayerPrefs.GetInt("SHOW_OTHER_ROUTE"));
+
+			// Passengers, cargo, none: the player's two routes carry passengers.
+			Assert.Equal(0, gl.ShowCargoRoute);
+			StandInEngine.Frame();
+			Assert.True(map.trUserLineContainer.childCount > 0);
+			g.game_main_vc.RouteClassify();
+			StandInEngine.Frame();
+			Assert.Equal(1, gl.ShowCargoRoute);
+			Assert.Equal(0, map.trUserLineContainer.childCount);
+			g.game_main_vc.RouteClassify();
+			g.game_main_vc.RouteClassify();
+			StandInEngine.Frame();
+			Assert.Equal(0, gl.ShowCargoRoute);
+			Assert.True(map.trUserLineContainer.childCount > 0);
+		}
+		finally
+		{
+			if (gl.ShowOtherRoute != other) g.game_main_vc.ShowOtherRoute();
+			while (gl.ShowCargoRoute != 0) g.game_main_vc.RouteClassify();
+		}
+	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.PlayerPrefs (the engine is not here): keys kept in a UTF-8 text file, one
 // "KEY<TAB>int|float|string<TAB>value" a line; the file is PLAYERPREFS_FILE or playerprefs.txt in the working
-// folder, read on first use and written by Save().
+// folder, read on first use and written by Save() and by each Set (the engine writes them on quit, so a new
+// start sees every key set before it).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -41,9 +42,9 @@ namespace UnityEngine
 
 		public static string GetString(string key, string defaultValue = "") => Get(key, "string") ?? defaultValue;
 
-		public static void SetInt(string key, int value) { Entries[key] = ("int", value.ToString(CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string key, float value) { Entries[key] = ("float", value.ToString("R", CultureInfo.InvariantCulture)); }
-		public static void SetString(string key, string value) { Entries[key] = ("string", value ?? ""); }
+		public static void SetInt(string key, int value) { Entries[key] = ("int", value.ToString(CultureInfo.InvariantCulture)); Save(); }
+		public static void SetFloat(string key, float value) { Entries[key] = ("float", value.ToString("R", CultureInfo.InvariantCulture)); Save(); }
+		public static void SetString(string key, string value) { Entries[key] = ("string", value ?? ""); Save(); }
 
 		/// <summary>Writes every key to the file.</summary>
 		public static void Save()
