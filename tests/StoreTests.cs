@@ -456,4 +456,52 @@ public class StoreTests
 			while (gl.ShowCargoRoute != 0) g.game_main_vc.RouteClassify();
 		}
 	}
+
+	[Fact]
+	public void TheEndTurnLeadsThroughTheGameCompleteAndTheEndingBackToTheMainScreen()
+	{
+		game.LogIn();
+		Global gl = g.gl;
+		DateTime started = World.Started;
+		int endTurn = World.EndTurn, checkEnding = PlayerPrefs.GetInt("CHECK_ENDING");
+		CloseTurnSummary();
+		try
+		{
+			lock (World) World.EndTurn = World.Turn + 1;
+			MoveTurn(1);
+			StandInEngine.Pause(true);
+			StandInEngine.Pause(false);
+			Assert.True(StandInEngine.RunUntil(() => gl.TurnNum == World.EndTurn && SceneLoader.iTurnOverVC != null, 15), "the end turn was not loaded");
+			Assert.True(gl.IsEndTurn);
+			Assert.True(gl.IsEnding);
+
+			// Closing the last turn summary goes to the night airport and the game's summary.
+			SceneLoader.iTurnOverVC.OnTouchDestroy();
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Scene == "AirportNight" && GameFixture.Find<GameCompleteVC>() != null, 10),
+				"the end did not reach AirportNight's GameCompleteVC");
+			Assert.Equal(1, PlayerPrefs.GetInt("CHECK_ENDING"));
+			StandInEngine.Frame();
+			GameCompleteVC complete = GameFixture.Find<GameCompleteVC>();
+			Assert.Equal("Blue Sky Air", complete.textCompany.text);
+			Assert.True(g.airport_camera_control._endingParticle.activeSelf);
+
+			// Ok: the ending credits in the day airport, listing the fleet, then Next: the main screen, the game over.
+			complete.Ok();
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Scene == "Airport" && g.ending_vc != null && g.ending_vc.isEnding, 10),
+				"Ok did not reach the ending in Airport");
+			Assert.Contains(g.ending_vc.EndingCreditList, row => row.type == 1 && row.arg == 0 && row.arg_2 == 2);
+			Assert.Equal(gl.RouteNum[0], g.ending_vc.EndingCreditList.FindAll(row => row.type == 3).Count);
+			g.ending_vc.Next();
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Scene == gl.GameMainSceneName && g.game_main_vc != null, 10),
+				"Next did not return to the main scene");
+			Assert.False(gl.IsEnding);
+			Assert.True(gl.IsEndTurn);
+		}
+		finally
+		{
+			lock (World) World.EndTurn = endTurn;
+			PlayerPrefs.SetInt("CHECK_ENDING", checkEnding);
+			RestoreTurn(started);
+		}
+	}
 }
