@@ -1,7 +1,7 @@
 // The example host: it does the engine host's part and nothing else. It starts the stand-in engine on the first
 // scene (CompanyLogo), runs frames until `quit`, Application.Quit or the end of standard input, and between frames
 // takes typed commands in the manner of a person pressing the buttons that a prefab would wire:
-//   call Type.Method [args]   a public handler on the newest active script of that type (or a Button field: its click)
+//   call Type.Method [args]   a public handler on the newest active script of that type (or a Button field: a tap and its click)
 //   set Type.field value      an InputField's text, a Toggle, a Slider, or a plain field or property
 //   get Type.member           prints a value          show   prints the active objects with their texts
 //   wait seconds              lets frames run         quit
@@ -78,7 +78,7 @@ static class Program
 	static void Call(string path, string[] args)
 	{
 		var (type, target, member) = Resolve(path);
-		if (type.GetField(member, Members)?.GetValue(target) is Button button) { button.onClick.Invoke(); return; }
+		if (type.GetField(member, Members)?.GetValue(target) is Button button) { StandInEngine.Tap(button.gameObject); button.onClick.Invoke(); return; }
 		MethodInfo method = type.GetMethods(Members).FirstOrDefault(m => m.Name == member && m.GetParameters().Length == args.Length)
 			?? throw new Exception("no method " + path + " with " + args.Length + " arguments");
 		if (!method.IsStatic && target == null) throw new Exception("no active " + type.Name);

@@ -224,9 +224,8 @@ public class StoreTests
 		}
 	}
 
-	/// <summary>What the touch on the store's minus (1) or plus (2) button repeats: the stand-in device has no touches.</summary>
-	static void Step(InApp store, int button) =>
-		typeof(InApp).GetMethod(button == 1 ? "minusCredit" : "plusCredit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(store, null);
+	/// <summary>A tap on the store's minus (1) or plus (2) button: its touch steps the credit to exchange.</summary>
+	static void Step(InApp store, int button) => StandInEngine.Tap((button == 1 ? store.buttonMinus : store.buttonPlus).gameObject);
 
 	[Fact]
 	public void ExchangingCreditGivesCash()

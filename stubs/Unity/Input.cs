@@ -1,17 +1,21 @@
-// Stand-in for UnityEngine.Input (the engine is not here): a device with no touch screen, mouse or
-// keyboard attached, so there are no touches and no button or key is ever down.
+// Stand-in for UnityEngine.Input (the engine is not here): a device with no mouse or keyboard attached, so no
+// button or key is ever down, and a touch screen that only a tap on a UI object (StandInEngine.Tap) touches.
 namespace UnityEngine
 {
 	public static class Input
 	{
 		static readonly Touch[] none = new Touch[0];
+		static Touch[] current = none;
 
-		public static int touchCount { get { return none.Length; } }
+		public static int touchCount { get { return current.Length; } }
 
-		public static Touch[] touches { get { return none; } }
+		public static Touch[] touches { get { return current; } }
 
 		/// <summary>Like the engine, fails for an index at or past touchCount.</summary>
-		public static Touch GetTouch(int index) { return none[index]; }
+		public static Touch GetTouch(int index) { return current[index]; }
+
+		/// <summary>One finger's touch in this phase, or (null) none.</summary>
+		internal static void Touching(TouchPhase? phase) { current = phase == null ? none : new[] { new Touch(phase.Value) }; }
 
 		public static bool GetMouseButton(int button) { return false; }
 
@@ -28,6 +32,8 @@ namespace UnityEngine
 		public Vector2 position { get; }
 		public Vector2 deltaPosition { get; }
 		public TouchPhase phase { get; }
+
+		internal Touch(TouchPhase phase) : this() { this.phase = phase; }
 	}
 
 	public enum TouchPhase

@@ -92,6 +92,21 @@ namespace UnityEngine
 			running.RemoveAll(c => c.done);
 		}
 
+		/// <summary>
+		/// A finger taps a UI object: it is selected and the pointer is over it while the touch begins (one frame) and
+		/// ends (one frame), as a script's Update sees them; the caller then fires the click, as a release does.
+		/// </summary>
+		public static void Tap(GameObject target)
+		{
+			EventSystems.EventSystem.selected = EventSystems.EventSystem.pointerOver = target;
+			Input.Touching(TouchPhase.Began);
+			Frame();
+			Input.Touching(TouchPhase.Ended);
+			Frame();
+			Input.Touching(null);
+			EventSystems.EventSystem.pointerOver = null;
+		}
+
 		/// <summary>The device leaves (true) or returns to (false) the app: OnApplicationPause to every awake script.</summary>
 		public static void Pause(bool paused)
 		{

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.EventSystems (the engine is not here): the event system of a device with
-// no touches and no pointer. Nothing is ever under the pointer, so raycasts find nothing and nothing is selected.
+// Stand-in for UnityEngine.EventSystems (the engine is not here): the event system of a device whose only touches
+// are taps on UI objects (StandInEngine.Tap): the tapped object is selected, and the pointer is over it during the
+// tap. Raycasts find nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -16,9 +17,12 @@ namespace UnityEngine.EventSystems
 
 		public int pixelDragThreshold = 10;
 
-		public GameObject currentSelectedGameObject => null;
+		/// <summary>Set by a tap: the object last tapped, and the one under the finger while it touches.</summary>
+		internal static GameObject selected, pointerOver;
 
-		public bool IsPointerOverGameObject(int pointerId) { return false; }
+		public GameObject currentSelectedGameObject => selected;
+
+		public bool IsPointerOverGameObject(int pointerId) { return pointerOver != null; }
 
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
 
