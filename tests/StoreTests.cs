@@ -69,10 +69,11 @@ public class StoreTests
 			Assert.True(turnOver.image_level_up[1].gameObject.activeSelf);
 
 			// Closing it sends the level-up (E28): the level and the reward reach the client and the server.
-			long clientCash = gl.CompanyCash;
+			long clientCash = gl.CompanyCash, clientValue = gl.CompanyValue[0];
 			turnOver.OnTouchDestroy();
 			Assert.True(StandInEngine.RunUntil(() => gl.User.level == 5, 10), "company_level_up was not applied");
 			Assert.Equal(clientCash + TurnOverVCReward, gl.CompanyCash);
+			Assert.Equal(clientValue + TurnOverVCReward, gl.CompanyValue[0]);
 			Assert.Equal(5, World.Level);
 			Assert.Equal(cash + TurnOverVCReward, World.Cash);
 		}
@@ -150,31 +151,42 @@ public class StoreTests
 		StandInEngine.Frame();
 	}
 
-	/// <summary>Puts the player's credit, cash and cards back on the server and in the client, and closes the store.</summary>
-	void RestoreStore(int credit, int inAppSum, long cash = -1)
+	/// <summary>
+	/// Logs in, opens the store (with the server's credit set to credit, if given) and runs the test in it; then puts
+	/// the player's credit, cash and cards back on the server and in the client, and closes the store.
+	/// </summary>
+	void InStore(Action<InApp> test, int? credit = null)
 	{
-		lock (World)
+		game.LogIn();
+		int savedCredit = World.Credit, inAppSum = World.InAppSum;
+		long cash = World.Cash;
+		try
 		{
-			World.Credit = credit; World.InAppSum = inAppSum; World.PromotionCards = 0; World.Exchanged = 0;
-			if (cash >= 0) World.Cash = g.gl.CompanyCash = cash;
+			if (credit != null) lock (World) World.Credit = credit.Value;
+			test(OpenStore());
 		}
-		g.gl.Credit = credit;
-		g.gl.PromotionCard = 0;
-		GameFixture.Find<MessageMgr>()?.closeMessage();
-		GameFixture.Find<InApp>()?.OnClose();
-		StandInEngine.Frame();
+		finally
+		{
+			lock (World)
+			{
+				World.Credit = g.gl.Credit = savedCredit; World.InAppSum = inAppSum; World.PromotionCards = 0; World.Exchanged = 0;
+				World.Cash = g.gl.CompanyCash = cash;
+			}
+			g.gl.PromotionCard = 0;
+			GameFixture.Find<MessageMgr>()?.closeMessage();
+			GameFixture.Find<InApp>()?.OnClose();
+			StandInEngine.Frame();
+		}
 	}
 
 	[Fact]
 	public void BuyingCreditFailsUnpaidAndPaysOnceWhenTheTestSaysSo()
 	{
-		game.LogIn();
-		Global gl = g.gl;
-		int credit = World.Credit, inAppSum = World.InAppSum;
-		long cash = gl.CompanyCash;
-		try
+		InStore(store =>
 		{
-			InApp store = OpenStore();
+			Global gl = g.gl;
+			int credit = World.Credit;
+			long cash = World.Cash;
 			Assert.Equal(credit, gl.Credit);
 			store.OnTabFrame(0);
 			Assert.True(store.frameInApp[0].activeSelf);
@@ -197,31 +209,21 @@ public class StoreTests
 			store.OnBuyCredit(2);
 			ExpectMessage(84);
 			Assert.Equal(credit + 750, World.Credit);
-		}
-		finally
-		{
-			RestoreStore(credit, inAppSum);
-		}
+		});
 	}
 
 	[Fact]
 	public void AReceiptTheServerDidNotIssueIsRefusedAfterTheRetries()
 	{
-		game.LogIn();
-		int credit = World.Credit, inAppSum = World.InAppSum;
-		try
+		InStore(store =>
 		{
-			InApp store = OpenStore();
+			int credit = World.Credit;
 			Billing.PayOnce("c2lnbmF0dXJl", "{\"orderId\":\"GPA.9999\",\"productId\":\"credit_4\",\"purchaseState\":0}", "payload-0002");
 			store.OnBuyCredit(4);
 			ExpectMessage(85);
 			Assert.Equal(credit, World.Credit);
 			Assert.Equal(credit, g.gl.Credit);
-		}
-		finally
-		{
-			RestoreStore(credit, inAppSum);
-		}
+		});
 	}
 
 	/// <summary>A tap on the store's minus (1) or plus (2) button: its touch steps the credit to exchange.</summary>
@@ -230,13 +232,11 @@ public class StoreTests
 	[Fact]
 	public void ExchangingCreditGivesCash()
 	{
-		game.LogIn();
-		Global gl = g.gl;
-		int credit = World.Credit, inAppSum = World.InAppSum;
-		long cash = World.Cash;
-		try
+		InStore(store =>
 		{
-			InApp store = OpenStore();
+			Global gl = g.gl;
+			int credit = World.Credit;
+			long cash = World.Cash;
 			store.OnTabFrame(2);
 			Step(store, 2);
 			Step(store, 2);
@@ -251,22 +251,16 @@ public class StoreTests
 			ExpectMessage(66);
 			Assert.Equal("0", store.textExchangeCredit.text);
 			Assert.StartsWith((World.MaxExchange - 4) + " / ", store.textExchangeableCreditValue.text);
-		}
-		finally
-		{
-			RestoreStore(credit, inAppSum, cash);
-		}
+		});
 	}
 
 	[Fact]
 	public void BuyingPromotionCardsSpendsCreditAndANewLoginKeepsThem()
 	{
-		game.LogIn();
-		Global gl = g.gl;
-		int credit = World.Credit, inAppSum = World.InAppSum;
-		try
+		InStore(store =>
 		{
-			InApp store = OpenStore();
+			Global gl = g.gl;
+			int credit = World.Credit;
 			store.OnTabFrame(3);
 			store.OnPlusCard();
 			store.OnPlusCard();
@@ -282,22 +276,14 @@ public class StoreTests
 			game.LogIn();
 			Assert.Equal(2, g.gl.PromotionCard);
 			Assert.Equal(credit - 20, g.gl.Credit);
-		}
-		finally
-		{
-			RestoreStore(credit, inAppSum);
-		}
+		});
 	}
 
 	[Fact]
 	public void TooLittleCreditForCardsAsksToBuyCredit()
 	{
-		game.LogIn();
-		int credit = World.Credit, inAppSum = World.InAppSum;
-		try
+		InStore(store =>
 		{
-			lock (World) World.Credit = 15;
-			InApp store = OpenStore();
 			store.OnTabFrame(3);
 			store.OnPlusCard();
 			store.OnPlusCard();
@@ -308,11 +294,7 @@ public class StoreTests
 			Assert.True(store.frameInApp[0].activeSelf);
 			Assert.Equal(0, World.PromotionCards);
 			Assert.Equal(15, World.Credit);
-		}
-		finally
-		{
-			RestoreStore(credit, inAppSum);
-		}
+		}, 15);
 	}
 
 	/// <summary>Opens the options from the main screen and frames until they have started.</summary>
