@@ -55,7 +55,7 @@ namespace UnityEngine
 		/// <summary>Calls back the object the plug-in reports to, "InAppVC", as the Java side would.</summary>
 		internal static void Answer(string methodName)
 		{
-			GameObject store = GameObject.Find("InAppVC");
+			GameObject store = methodName.StartsWith("javaInApp") ? GameObject.Find("InAppVC") : null;
 			if (store == null) return;
 			if (methodName == "javaInAppInfo")
 				store.SendMessage("unityInAppInfoFail", SendMessageOptions.DontRequireReceiver);
