@@ -56,8 +56,10 @@ public class StoreTests
 		{
 			lock (World) World.Level = 4;
 			MoveTurn(1);
-			// The timer asks get_turn once the turn-over time plus its offset has passed: make that the next second.
+			// The timer asks get_turn once the turn-over time plus its offset has passed: make that the next second
+			// (and the mail check, which sets the clock, a minute and more away).
 			int offset = Private<int>(g.game_mgr, "turn_over_time_offset");
+			SetPrivate(g.game_mgr, "mail_timer", 0);
 			gl.NextTurnOverTime = DateFunc.getTimeSince(gl.CurrentTime, 1 - offset);
 			Assert.True(StandInEngine.RunUntil(() => gl.TurnNum == turn + 1 && SceneLoader.iTurnOverVC != null, 10),
 				"the newer turn was not reloaded into a new turn summary");
