@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.EventSystems (the engine is not here): the event system of a device whose only touches
-// are taps on UI objects (StandInEngine.Tap): the tapped object is selected, and the pointer is over it during the
-// tap. Raycasts find nothing.
+// are taps on UI objects (StandInEngine.Tap): the tapped object is selected, and during the tap the pointer is over
+// it and a raycast finds it. Otherwise raycasts find nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -24,7 +24,11 @@ namespace UnityEngine.EventSystems
 
 		public bool IsPointerOverGameObject(int pointerId) { return pointerOver != null; }
 
-		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
+		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+		{
+			raycastResults.Clear();
+			if (pointerOver != null) raycastResults.Add(new RaycastResult { gameObject = pointerOver });
+		}
 
 		void OnEnable() { enabledSystems.Add(this); }
 
