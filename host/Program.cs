@@ -2,7 +2,7 @@
 // scene (CompanyLogo), runs frames until `quit`, Application.Quit or the end of standard input, and between frames
 // takes typed commands in the manner of a person pressing the buttons that a prefab would wire:
 //   call Type.Method [args]   a public handler on the newest active script of that type (or a Button field, or
-//                             `Type.buttons i` for a Button array's element: its click, which selects it)
+//                             `Type.buttons i` for a Button array's element: a tap and its click, which selects it)
 //   click name                the newest active button of that object name (a clone the code made, such as a grid's cell)
 //   set Type.field value      an InputField's text, a Toggle, a Slider, or a plain field or property
 //   get Type.member           prints a value          show   prints the active objects with their texts
@@ -85,11 +85,7 @@ static class Program
 		var (type, target, member) = Resolve(path);
 		object field = type.GetField(member, Members)?.GetValue(target);
 		if (field is Button[] buttons && args.Length == 1) field = buttons[int.Parse(args[0])];
-		if (field is Button button)
-		{
-			button.onClick.Invoke();
-			return;
-		}
+		if (field is Button button) { StandInEngine.Tap(button.gameObject); button.onClick.Invoke(); return; }
 		MethodInfo method = type.GetMethods(Members).FirstOrDefault(m => m.Name == member && m.GetParameters().Length == args.Length)
 			?? throw new Exception("no method " + path + " with " + args.Length + " arguments");
 		if (!method.IsStatic && target == null) throw new Exception("no active " + type.Name);

@@ -59,7 +59,7 @@ namespace GameServer
 	public partial class World
 	{
 		public const int CityNum = 487;
-		public const string Version = "1.0.3";
+		public string Version = "1.0.3";
 		/// <summary>Real seconds between turn-overs; the turn number follows the clock from the server's start.</summary>
 		public int TurnSeconds = 600;
 
@@ -225,7 +225,7 @@ namespace GameServer
 				for (int c = 0; c < columns; c++)
 					r.Add(row >= 4 && row <= 6 ? RankOf(row - 4) : History(row, turn - c));
 			CabinSetData(r);   // cabin service sets: those not sent keep the client's defaults
-			r.Add(0);   // VIP grade: normal
+			r.Add(Package);   // VIP grade: the store's package (Store.cs)
 			r.AddRange(new object[] { 3600, 3000, 2400, 1800, 1200, 600 });
 			r.AddRange(new object[] { 1800, 1500, 1200, 900, 600, 300 });
 			// airport build turns, express credits, fuel tank/maintenance/lounge/competitor view credits,

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.EventSystems (the engine is not here): the event system of a device with
-// no touches and no pointer. Nothing is ever under the pointer, so raycasts find nothing; a clicked button is the one selected.
+// Stand-in for UnityEngine.EventSystems (the engine is not here): the event system of a device whose only touches
+// are taps on UI objects (StandInEngine.Tap): the tapped object, or a clicked button, is selected, and during the tap
+// the pointer is over it and a raycast finds it. Otherwise raycasts find nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -16,14 +17,18 @@ namespace UnityEngine.EventSystems
 
 		public int pixelDragThreshold = 10;
 
-		/// <summary>The button clicked last.</summary>
-		internal static GameObject selected;
+		/// <summary>Set by a tap or a click: the object last tapped or clicked; and the one under the finger while a tap touches.</summary>
+		internal static GameObject selected, pointerOver;
 
 		public GameObject currentSelectedGameObject => selected;
 
-		public bool IsPointerOverGameObject(int pointerId) { return false; }
+		public bool IsPointerOverGameObject(int pointerId) { return pointerOver != null; }
 
-		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
+		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+		{
+			raycastResults.Clear();
+			if (pointerOver != null) raycastResults.Add(new RaycastResult { gameObject = pointerOver });
+		}
 
 		void OnEnable() { enabledSystems.Add(this); }
 
