@@ -287,13 +287,14 @@ public class AirportsTests
 			Assert.Equal(5, g.gl.UserAirport[0, 0].counter);
 			Assert.Equal(5, World.UserAirports[0].Counter);
 
+			int tanks = g.gl.UserAirport[0, 0].fuel_tank;
 			Select(g.airport_ui_manager.buttonTank);
 			g.airport_ui_manager.RequestSub();
 			sub = Opened<RequestSubManager>();
 			sub.OnPlus();
 			sub.RequestSub();
 			Ok(26);
-			Assert.Equal(1, g.gl.UserAirport[0, 0].fuel_tank);
+			Assert.Equal(tanks + 1, g.gl.UserAirport[0, 0].fuel_tank);
 			Assert.Equal(300 - 30, g.gl.Credit);
 			Assert.Equal(300 - 30, World.Credit);
 		});
@@ -315,6 +316,7 @@ public class AirportsTests
 			g.gl.Route[0, 0].classify = 1;
 			try
 			{
+				Select(g.airport_ui_manager.buttonCargo);
 				g.airport_ui_manager.BuildSub();
 				Opened<BuildSubManager>().Build();
 				Ok(59);

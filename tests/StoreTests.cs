@@ -40,6 +40,8 @@ public class StoreTests
 		lock (World) World.Started = started;
 		GameFixture.Find<MessageMgr>()?.closeMessage();
 		game.LogOut();
+		// A turn never goes back in the game: forget the history column of the undone turn, as a new start would.
+		Array.Clear(g.gl.UserHistory);
 		game.LogIn();
 	}
 
