@@ -177,17 +177,26 @@ public class PlayersTests
 			UserInfomationVC form = JoinChannel();
 			form.SelectCountry();
 			StandInEngine.Frame();
-			// The newest row, as the host picks it (the list's own template row is never filled).
-			Object.FindObjectsOfType(typeof(SelectCountryUnit)).Cast<SelectCountryUnit>().Last().SelectUnit();
+			// The list scrolled to Japan, and the row that shows it picked.
+			Find<SelectCountryVC>().scrollView.SetContentOffset(1);
+			Object.FindObjectsOfType(typeof(SelectCountryUnit)).Cast<SelectCountryUnit>().First(u => u.textCountryName.text == "Japan").SelectUnit();
 			Find<SelectCountryVC>().Confirm();
-			int country = g.gl.CountryIndex[0];
-			Assert.Equal(g.gl.CountryName[country], form.textCountry.text);
+			Assert.Equal(1, g.gl.CountryIndex[0]);
+			Assert.Equal("Japan", form.textCountry.text);
+
+			// A logo button clicked (it becomes the selected object that OnSelectLogo reads), then confirmed.
+			form.SelectLogo();
+			StandInEngine.Frame();
+			Object.FindObjectsOfType(typeof(UnityEngine.UI.Button)).Cast<UnityEngine.UI.Button>().Last(b => b.name == "7").onClick.Invoke();
+			Find<SelectCompanyLogo>().Confirm();
+			Assert.Equal("logo_7", form.imageLogo.sprite.name);
 
 			form.inputCompanyName.text = "New Wings";
 			form.Confirm();
 			Assert.True(RunUntil(() => GameFixture.Scene == "SelectMainHub_3D"), "no main hub choice");
 			Assert.Equal("New Wings", World.CompanyName);
-			Assert.Equal(country, World.Country);
+			Assert.Equal(1, World.Country);
+			Assert.Equal(7, World.Logo);
 		}
 		finally { Restore(); }
 	}
@@ -212,17 +221,22 @@ public class PlayersTests
 		finally { Restore(); }
 	}
 
-	[Fact]
-	public void MainHubLoadsTheNewCompanyIntoTheMainScreen()
+	/// <summary>On the globe (MAP_TYPE 0) and on the flat map (1), each with its own hub scene, map manager and main scene.</summary>
+	[Theory]
+	[InlineData(0, "SelectMainHub_3D", "GameMain_3D")]
+	[InlineData(1, "SelectMainHub_2D", "GameMain_2D")]
+	public void MainHubLoadsTheNewCompanyIntoTheMainScreen(int mapType, string hubScene, string mainScene)
 	{
 		int airports = World.Airports.Count;
+		var map = (g.gl.MapType, g.gl.GameMainSceneName);
 		try
 		{
 			UserInfomationVC form = JoinChannel();
+			(g.gl.MapType, g.gl.GameMainSceneName) = (mapType, mainScene);
 			g.gl.CountryIndex[0] = 5;
 			form.inputCompanyName.text = "New Wings";
 			form.Confirm();
-			Assert.True(RunUntil(() => GameFixture.Scene == "SelectMainHub_3D" && Find<SelectMainHub>() != null && SceneLoader.Pmgr != null));
+			Assert.True(RunUntil(() => GameFixture.Scene == hubScene && Find<SelectMainHub>() != null && SceneLoader.Pmgr != null));
 
 			// Nothing is sent before a city is picked.
 			Find<SelectMainHub>().Confirm();
@@ -231,7 +245,7 @@ public class PlayersTests
 
 			SceneLoader.Pmgr.TouchCity(6);
 			Find<SelectMainHub>().Confirm();
-			Assert.True(RunUntil(() => GameFixture.Scene == "GameMain_3D" && g.game_main_vc != null && g.gl.CurrentTime > 0), "the new company was not loaded");
+			Assert.True(RunUntil(() => GameFixture.Scene == mainScene && g.game_main_vc != null && g.gl.CurrentTime > 0), "the new company was not loaded");
 			Assert.Equal(6, g.gl.MainCity[0]);
 			Assert.Equal("New Wings", g.gl.CompanyName[0]);
 			Assert.Equal(World.Cash, g.gl.CompanyCash);
@@ -247,6 +261,7 @@ public class PlayersTests
 		finally
 		{
 			World.Airports.RemoveRange(airports, World.Airports.Count - airports);
+			(g.gl.MapType, g.gl.GameMainSceneName) = map;
 			Restore();
 		}
 	}
