@@ -166,10 +166,12 @@ public class PlanesTests
 			confirm.Confirm();
 			ExpectMessage(44);
 			gl.CompanyCash = World.Cash;
-			// The coating costs 4 credits on this model; no (the store is another screen) leaves the order page.
+			// The coating costs 4 credits on this model; yes opens the store over the order page.
 			gl.Credit = 3;
 			confirm.Confirm();
-			ExpectMessage(58, false);
+			ExpectMessage(58);
+			Until(() => Find<InApp>() != null, "yes did not open the store");
+			Find<InApp>().OnClose();
 			StandInEngine.Run(0.5f);
 			Assert.Equal(planes, World.Planes.Count);
 			Assert.Equal(planes, gl.PlaneNum[0]);
@@ -317,6 +319,17 @@ public class PlanesTests
 			Assert.Equal("350", detail.textTotalSeatNum.text);
 			Assert.Equal(gl.Route[0, gl.getRouteArrayIndex(2)].city[0], gl.Route[0, gl.getRouteArrayIndex(gl.Plane[0, gl.SelectedPlaneIndex].route_idx)].city[0]);
 			Assert.True(detail.buttonRouteManagement.enabled);
+
+			// The plane's route, and back to the plane.
+			detail.GoRoute();
+			StandInEngine.Frame();
+			RouteManagement route = Find<RouteManagement>();
+			Assert.StartsWith(gl.City[gl.Route[0, gl.getRouteArrayIndex(gl.Plane[0, gl.SelectedPlaneIndex].route_idx)].city[0]].name, route.textStartCity.text);
+			Assert.Null(Find<PlaneDetail>());
+			route.Back();
+			StandInEngine.Frame();
+			detail = Find<PlaneDetail>();
+			Assert.Equal("B777-300ER", detail.textPlaneName.text);
 			detail.Back();
 			StandInEngine.Frame();
 			Until(() => Find<PlaneListDetail>() != null && Find<PlaneListDetail>().buttonRenovationAll.activeSelf, "back did not list the planes again");
@@ -507,11 +520,9 @@ public class PlanesTests
 	{
 		Run(() =>
 		{
-			// OptionVC's own prefab list belongs to the options screen; its handler alone opens this one.
-			var holder = new GameObject("OptionVC");
-			holder.SetActive(false);
-			holder.AddComponent<OptionVC>().OnTouchPlaneAutoReplace();
-			UnityEngine.Object.Destroy(holder);
+			g.game_main_vc.Option();
+			Until(() => Find<OptionVC>() != null, "the options did not open");
+			Find<OptionVC>().OnTouchPlaneAutoReplace();
 			StandInEngine.Frame();
 			PlaneAutoChangeVC vc = Find<PlaneAutoChangeVC>();
 			Assert.Equal("12", vc.textPreviousPlaneLife.text);
@@ -524,6 +535,7 @@ public class PlanesTests
 			vc.OnPlusMinus(5);
 			vc.OK();
 			Until(() => Find<PlaneAutoChangeVC>() == null, "the settings were not saved");
+			Find<OptionVC>().OnTouchClose();
 			Assert.True(g.gl.IsPlaneAutoChange);
 			Assert.Equal((true, 130, 2190, 2), (World.AutoChange, World.AutoChangePreviousLife, World.AutoChangeNewLife, World.AutoChangeNewSize));
 			game.LogOut();
