@@ -59,6 +59,9 @@ public class ConfirmBuyPlaneVC : NetworkObject
 			gl.BuyPlaneCredit = 0;
 			buttonPlus.gameObject.SetActive(false);
 			buttonMinus.gameObject.SetActive(false);
+			// A new cabin keeps the plane's own upgrades.
+			textUpgrade.text = gl.IsSelectSeatFromPlaneDetail ? string.Format("{0} / {1}", gl.Plane[0, gl.SelectedPlaneIndex].engine,
+				gl.Plane[0, gl.SelectedPlaneIndex].coating) : string.Empty;
 		}
 		else
 		{
@@ -69,8 +72,8 @@ public class ConfirmBuyPlaneVC : NetworkObject
 				gl.BuyPlaneCoating = 0;
 				gl.BuyPlaneCredit = 0;
 			}
+			textUpgrade.text = string.Format("{0} / {1}", gl.BuyPlaneEngine, gl.BuyPlaneCoating);
 		}
-		textUpgrade.text = string.Format("{0} / {1}", gl.BuyPlaneEngine, gl.BuyPlaneCoating);
 		updateView();
 	}
 
