@@ -39,6 +39,26 @@ public class AirportsTests
 		return Array.FindIndex(planet.city_info, c => c.gameObject.activeSelf && c.CityIdx == city);
 	}
 
+	/// <summary>Two cities on the map, then the route button: MakeRoute for a pair the company does not fly, else RouteManagement.</summary>
+	static T RouteScreen<T>(int city0, int city1) where T : UnityEngine.Object
+	{
+		PlanetManager planet = Find<PlanetManager>();
+		if (g.gl.CityInfoOn) planet.OnTouchRouteInfoClear(0);
+		planet.TouchCity(city0);
+		planet.TouchCity(city1);
+		planet.OnTouchReadyToMakeRoute(0);
+		return Opened<T>();
+	}
+
+	/// <summary>Frames until the airport scene shows the given airport.</summary>
+	static void Arrived(int city, int airport)
+	{
+		Assert.True(StandInEngine.RunUntil(() => GameFixture.Scene.StartsWith("Airport") && g.airport_ui_manager != null, 10), "the airport scene did not load");
+		StandInEngine.Frame();
+		Assert.Equal((city, airport), (g.gl.SelectedCityforAirport, g.gl.SelectedAirportforAirport));
+		Assert.Equal(g.gl.AirportInfo[city, airport].name + "(" + g.gl.AirportInfo[city, airport].code + ")", Find<AirportInfoManager>().textAirportName.text);
+	}
+
 	static void Back()
 	{
 		if (g.airport_ui_manager == null) return;
@@ -172,6 +192,37 @@ public class AirportsTests
 	}
 
 	[Fact]
+	public void RouteScreensAndAnAlarmOpenTheirAirports()
+	{
+		Job(() =>
+		{
+			// MakeRoute's airport button: Back returns to MakeRoute.
+			RouteScreen<MakeRoute>(0, 7).AirportFromMakeRoute(1);
+			Arrived(7, 0);
+			Back();
+			Opened<MakeRoute>().Close();
+
+			RouteManagement route = RouteScreen<RouteManagement>(0, 1);
+			route.SelectStartAirport();
+			Arrived(0, 0);
+			Back();
+			route = Opened<RouteManagement>();
+			route.SelectEndAirport();
+			Arrived(1, 0);
+			Back();
+			Opened<RouteManagement>().Close();
+
+			// The seeded alarm of too few counters at Incheon.
+			g.game_main_vc.Alarm();
+			AlarmVC alarms = Opened<AlarmVC>();
+			Assert.True(StandInEngine.RunUntil(() => alarms.alarm_list != null && alarms.alarm_list.Count > 0, 10), "no alarms came");
+			alarms.SelectTab(0);
+			alarms.OnGoAlarm(alarms.alarm_list.FindIndex(a => a.idx == 7));
+			Arrived(0, 0);
+		});
+	}
+
+	[Fact]
 	public void SlotRequestIsGrantedWhenItsCountdownEnds()
 	{
 		Job(() =>
@@ -197,14 +248,16 @@ public class AirportsTests
 	{
 		Job(() =>
 		{
-			OpenAirport(0, 0);
-			g.airport_ui_manager.Slot();
+			// From MakeRoute's slot button of the route's first airport, which shows the new free slots.
+			MakeRoute route = RouteScreen<MakeRoute>(0, 7);
+			route.OnRequestSlot(0);
 			SlotManager slots = Opened<SlotManager>();
 			slots.MaxSlot();
 			slots.UrgentRequestSlot();
 			Ok(77);
 			Ok(56);
 			Assert.Equal(55, g.gl.UserAirport[0, 0].owned_slot);
+			Assert.Equal((55 - g.gl.UserAirport[0, 0].used_slot).ToString(), route.make_route_unit[0].textSlotValue.text);
 			Assert.Equal(World.Credit, g.gl.Credit);
 			Assert.Equal(300 - 10, World.Credit);
 		});
@@ -277,15 +330,18 @@ public class AirportsTests
 	{
 		Job(() =>
 		{
-			OpenAirport(0, 0);
-			Select(g.airport_ui_manager.buttonCounter);
-			g.airport_ui_manager.RequestSub();
+			// The counter from MakeRoute's counter button of the route's first airport, the fuel tank from the airport.
+			MakeRoute route = RouteScreen<MakeRoute>(0, 7);
+			route.OnRequestSub(1);
 			RequestSubManager sub = Opened<RequestSubManager>();
 			sub.OnPlus();
 			sub.RequestSub();
 			Ok(26);
 			Assert.Equal(5, g.gl.UserAirport[0, 0].counter);
 			Assert.Equal(5, World.UserAirports[0].Counter);
+			route.Close();
+
+			OpenAirport(0, 0);
 
 			int tanks = g.gl.UserAirport[0, 0].fuel_tank;
 			Select(g.airport_ui_manager.buttonTank);
@@ -352,7 +408,8 @@ public class AirportsTests
 			OpenAirport(2, 0);
 			g.airport_ui_manager.BuyAirport();
 			BuyAirportManager buy = Opened<BuyAirportManager>();
-			Assert.True(StandInEngine.RunUntil(() => buy.buttonBuy.interactable, 10), "no price came");
+			// The button starts enabled: the price is in once its text is.
+			Assert.True(StandInEngine.RunUntil(() => buy.textCash.text != "", 10), "no price came");
 			buy.BuyAirport();
 			Ok(124);
 			Assert.True(StandInEngine.RunUntil(() => g.gl.AirportInfo[2, 0].own == 1, 10), "the airport was not bought");
@@ -366,7 +423,7 @@ public class AirportsTests
 			OpenAirport(4, 0);
 			g.airport_ui_manager.BuyAirport();
 			buy = Opened<BuyAirportManager>();
-			Assert.True(StandInEngine.RunUntil(() => buy.buttonBuy.interactable, 10), "no price came");
+			Assert.True(StandInEngine.RunUntil(() => buy.textCash.text != "", 10), "no price came");
 			buy.BuyAirport();
 			Ok(124);
 			Ok(190);
@@ -424,7 +481,8 @@ public class AirportsTests
 			OpenAirport(0, 0);
 			g.airport_ui_manager.UpgradeAirport();
 			UpgradeAirportManager upgrade = Opened<UpgradeAirportManager>();
-			Assert.True(StandInEngine.RunUntil(() => upgrade.buttonUpgrade.interactable, 10), "no cost came");
+			// The button starts enabled: the cost is in once its text is, else the upgrade could overtake get_airport_info.
+			Assert.True(StandInEngine.RunUntil(() => upgrade.textUpgradeCost.text != "", 10), "no cost came");
 			upgrade.UpgradeAirport();
 			Ok(115);
 			Assert.True(StandInEngine.RunUntil(() => g.gl.AirportInfo[0, 0].level == 7, 10), "the airport was not upgraded");
@@ -555,13 +613,18 @@ public class AirportsTests
 	{
 		Job(() =>
 		{
-			CityInvestmentListVC list = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SubView/Investment/CityInvestmentListVC")).GetComponent<CityInvestmentListVC>();
+			// The company management screen's investment tab.
+			g.game_main_vc.Manage();
+			Opened<CompanyManagementVC>().OnTab(1);
 			StandInEngine.Frame();
+			Find<InvestmentVC>().OnCityInvestment();
+			CityInvestmentListVC list = Opened<CityInvestmentListVC>();
 			list.SelectUnit(1);
 			Opened<CityInvestmentVC>();
 			Assert.Equal(list.CurrentCityList[1], g.gl.SelectedInvestmentCityIdx);
 			Find<CityInvestmentVC>().OnClose();
 			list.OnClose();
+			g.company_management_vc.OnClose();
 		});
 	}
 }
