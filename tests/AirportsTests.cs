@@ -417,6 +417,10 @@ public class AirportsTests
 			Assert.Equal(World.Cash, g.gl.CompanyCash);
 			Assert.Equal("Blue Sky Air", Find<AirportInfoManager>().textOwner.text);
 			Back();
+			// An owned airport's name comes from the server from now on.
+			game.LogOut();
+			game.LogIn();
+			Assert.Equal(("John F. Kennedy", "JFK"), (g.gl.AirportInfo[2, 0].name, g.gl.AirportInfo[2, 0].code));
 
 			// The rival bought the next one since the company was loaded.
 			lock (World) World.Airports.First(a => a.City == 4).Own = 2;

@@ -86,12 +86,12 @@ namespace GameServer
 		public List<Airport> Airports = new List<Airport> {
 			new Airport { City = 0, Index = 0, Own = 1, Name = "Incheon", Code = "ICN", Level = 6, Runways = 3, TotalSlot = 1200, Passengers = 71000, CargoTon = 2900, SlotCost = 40, LandingCost = 12 },
 			new Airport { City = 1, Index = 0, Own = 1, Name = "Haneda", Code = "HND", Level = 6, Runways = 4, TotalSlot = 1300, Passengers = 85000, CargoTon = 1200, SlotCost = 45, LandingCost = 14 },
-			new Airport { City = 2, Index = 0, Level = 6, Runways = 4, TotalSlot = 1250, Passengers = 62000, CargoTon = 1400, SlotCost = 50, LandingCost = 15 },
+			new Airport { City = 2, Index = 0, Name = "John F. Kennedy", Code = "JFK", Level = 6, Runways = 4, TotalSlot = 1250, Passengers = 62000, CargoTon = 1400, SlotCost = 50, LandingCost = 15 },
 			new Airport { City = 3, Index = 0, Own = 2, Name = "Los Angeles", Code = "LAX", Level = 6, Runways = 4, TotalSlot = 1250, Passengers = 88000, CargoTon = 2200, SlotCost = 48, LandingCost = 15 },
-			new Airport { City = 4, Index = 0, Level = 7, Runways = 2, TotalSlot = 1300, Passengers = 80000, CargoTon = 1700, SlotCost = 60, LandingCost = 18 },
-			new Airport { City = 5, Index = 0, Level = 6, Runways = 4, TotalSlot = 1200, Passengers = 76000, CargoTon = 2100, SlotCost = 50, LandingCost = 15 },
-			new Airport { City = 6, Index = 0, Level = 5, Runways = 3, TotalSlot = 1000, Passengers = 44000, CargoTon = 500, SlotCost = 35, LandingCost = 11 },
-			new Airport { City = 7, Index = 0, Level = 6, Runways = 3, TotalSlot = 1100, Passengers = 68000, CargoTon = 2000, SlotCost = 42, LandingCost = 13 },
+			new Airport { City = 4, Index = 0, Name = "Heathrow", Code = "LHR", Level = 7, Runways = 2, TotalSlot = 1300, Passengers = 80000, CargoTon = 1700, SlotCost = 60, LandingCost = 18 },
+			new Airport { City = 5, Index = 0, Name = "Charles de Gaulle", Code = "CDG", Level = 6, Runways = 4, TotalSlot = 1200, Passengers = 76000, CargoTon = 2100, SlotCost = 50, LandingCost = 15 },
+			new Airport { City = 6, Index = 0, Name = "Kingsford Smith", Code = "SYD", Level = 5, Runways = 3, TotalSlot = 1000, Passengers = 44000, CargoTon = 500, SlotCost = 35, LandingCost = 11 },
+			new Airport { City = 7, Index = 0, Name = "Changi", Code = "SIN", Level = 6, Runways = 3, TotalSlot = 1100, Passengers = 68000, CargoTon = 2000, SlotCost = 42, LandingCost = 13 },
 			new Airport { City = 0, Index = 1, Name = "Gimpo", Code = "GMP", Level = 4, Runways = 2, TotalSlot = 600, Passengers = 24000, CargoTon = 300, SlotCost = 30, LandingCost = 9 },
 		};
 		public List<UserAirport> UserAirports = new List<UserAirport> {
