@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using Etc.Classes.Date;
 using UnityEngine;
 using Xunit;
@@ -37,13 +38,21 @@ public class StartTests
 		long server_now = long.Parse(DateTime.UtcNow.ToString("yyyyMMddHHmmss"));
 		Assert.InRange(DateFunc.getTimeInterval(gl.CurrentTime, server_now), -5, 5);
 
+		// The mail check sets the clock from the server: keep it (due when the two-minute timer reaches its offset of
+		// 100 s and more) out of this test.
+		FieldInfo mailTimer = typeof(GameManager).GetField("mail_timer", BindingFlags.NonPublic | BindingFlags.Instance);
+		mailTimer.SetValue(g.game_mgr, 0);
 		long before = gl.CurrentTime;
 		StandInEngine.Run(3.2f);
 		Assert.InRange(DateFunc.getTimeInterval(before, gl.CurrentTime), 2, 4);
 
-		// Once the turn-over time has passed, the timer asks the server for the turn within a minute.
-		gl.NextTurnOverTime = DateFunc.getTimeSince(gl.CurrentTime, -30);
-		Assert.True(StandInEngine.RunUntil(() => gl.NextTurnOverTime > gl.CurrentTime, 40), "get_turn was not asked or answered");
+		// The timer asks the server for the turn once the turn-over time and its random offset (30 to 59 s) have
+		// passed, not before: make that three seconds from now.
+		int offset = (int)typeof(GameManager).GetField("turn_over_time_offset", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(g.game_mgr);
+		long due = gl.NextTurnOverTime = DateFunc.getTimeSince(gl.CurrentTime, 3 - offset);
+		StandInEngine.Run(1);
+		Assert.Equal(due, gl.NextTurnOverTime);
+		Assert.True(StandInEngine.RunUntil(() => gl.NextTurnOverTime > gl.CurrentTime, 10), "get_turn was not asked or answered");
 	}
 
 	[Fact]

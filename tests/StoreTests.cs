@@ -53,6 +53,7 @@ public class StoreTests
 		DateTime started = World.Started;
 		int turn = gl.TurnNum;
 		long cash = World.Cash;
+		int newsTurn = PlayerPrefs.GetInt("NEWS_TURN");
 		CloseTurnSummary();
 		try
 		{
@@ -71,6 +72,10 @@ public class StoreTests
 			Assert.Equal((gl.TurnNum % 12 + 1).ToString(), turnOver.text_date[1].text);
 			Assert.Equal(4, gl.User.level);
 			Assert.True(turnOver.image_level_up[1].gameObject.activeSelf);
+			// The server's news of the new turn opens with it.
+			Assert.NotNull(GameFixture.Find<News>());
+			Assert.Equal(gl.TurnNum, PlayerPrefs.GetInt("NEWS_TURN"));
+			GameFixture.Find<News>().Close();
 
 			// Closing it sends the level-up (E28): the level and the reward reach the client and the server.
 			long clientCash = gl.CompanyCash, clientValue = gl.CompanyValue[0];
@@ -84,6 +89,7 @@ public class StoreTests
 		finally
 		{
 			lock (World) { World.Level = 5; World.Cash = cash; }
+			PlayerPrefs.SetInt("NEWS_TURN", newsTurn);
 			RestoreTurn(started);
 		}
 	}
