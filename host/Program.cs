@@ -102,6 +102,7 @@ static class Program
 		object current = field != null ? field.GetValue(target) : property?.GetValue(target);
 		if (current is InputField input) input.text = value;
 		else if (current is Toggle toggle) toggle.isOn = bool.Parse(value);
+		else if (current is Toggle[] group) for (int i = 0; i < group.Length; i++) group[i].isOn = i == int.Parse(value);
 		else if (current is Slider slider) slider.value = float.Parse(value);
 		else if (field != null) field.SetValue(target, Convert(value, field.FieldType));
 		else if (property != null) property.SetValue(target, Convert(value, property.PropertyType));
