@@ -58,6 +58,7 @@ public class StoreTests
 		try
 		{
 			lock (World) World.Level = 4;
+			PlayerPrefs.SetInt("NEWS_TURN", turn);
 			MoveTurn(1);
 			// The timer asks get_turn once the turn-over time plus its offset has passed: make that the next second
 			// (and the mail check, which sets the clock, a minute and more away).
