@@ -53,10 +53,12 @@ public class StoreTests
 		DateTime started = World.Started;
 		int turn = gl.TurnNum;
 		long cash = World.Cash;
+		int newsTurn = PlayerPrefs.GetInt("NEWS_TURN");
 		CloseTurnSummary();
 		try
 		{
 			lock (World) World.Level = 4;
+			PlayerPrefs.SetInt("NEWS_TURN", turn);
 			MoveTurn(1);
 			// The timer asks get_turn once the turn-over time plus its offset has passed: make that the next second
 			// (and the mail check, which sets the clock, a minute and more away).
@@ -71,6 +73,10 @@ public class StoreTests
 			Assert.Equal((gl.TurnNum % 12 + 1).ToString(), turnOver.text_date[1].text);
 			Assert.Equal(4, gl.User.level);
 			Assert.True(turnOver.image_level_up[1].gameObject.activeSelf);
+			// The server's news of the new turn opens with it.
+			Assert.NotNull(GameFixture.Find<News>());
+			Assert.Equal(gl.TurnNum, PlayerPrefs.GetInt("NEWS_TURN"));
+			GameFixture.Find<News>().Close();
 
 			// Closing it sends the level-up (E28): the level and the reward reach the client and the server.
 			long clientCash = gl.CompanyCash, clientValue = gl.CompanyValue[0];
@@ -84,6 +90,7 @@ public class StoreTests
 		finally
 		{
 			lock (World) { World.Level = 5; World.Cash = cash; }
+			PlayerPrefs.SetInt("NEWS_TURN", newsTurn);
 			RestoreTurn(started);
 		}
 	}
