@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Tutorial guide (SubView/TutorialVC), opened instead of the turn-over view while gl.TutorialOn.
@@ -31,15 +32,27 @@ public class Tutorial : NetworkObject
 	void Start()
 	{
 		SceneLoader.tutorialMgr = this;
+		// It leads on through the airport scene (steps 17 to 21) and ends with the game, as the main screen's objects do.
+		DontDestroyOnLoad(gameObject);
+		SceneManager.sceneLoaded += OnSceneLoaded;
 		EndIdx = findEndCity();
 		updateView();
 	}
 
 	void OnDestroy()
 	{
+		SceneManager.sceneLoaded -= OnSceneLoaded;
 		if (SceneLoader.tutorialMgr == this)
 		{
 			SceneLoader.tutorialMgr = null;
+		}
+	}
+
+	void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+	{
+		if (scene.name.Equals("Title"))
+		{
+			Destroy(gameObject);
 		}
 	}
 

@@ -277,6 +277,15 @@ public class CompaniesTests
 			Assert.True(g.gl.TutorialOn);
 			Tutorial tutorial = Open<Tutorial>(() => { });
 			Assert.Equal(13, g.gl.TutorialIdx);
+			// Steps 17 to 21 are at an airport (as MakeRoute.AirportFromMakeRoute leaves for it): the guide goes along.
+			g.gl.TutorialIdx = 17;
+			g.gl.IsAirportView = true;
+			SceneLoader.LoadAirportScene(g.gl.AirportInfo[0, 0].background_img, SubviewType.MakeRoute);
+			Assert.True(StandInEngine.RunUntil(() => g.airport_ui_manager != null && g.gl.TutorialIdx == 18, 10), "the airport did not lead the tutorial on");
+			g.gl.TutorialIdx = 21;
+			g.airport_ui_manager.Back();
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Scene == g.gl.GameMainSceneName && g.gl.TutorialIdx == 22, 10), "the return from the airport did not lead the tutorial on");
+			Assert.Same(tutorial, SceneLoader.tutorialMgr);
 			while (g.gl.TutorialOn)
 				SceneLoader.tutorialMgr.Next();
 			Assert.True(StandInEngine.RunUntil(() => GameFixture.Find<Tutorial>() == null, 10), "complete_tutorial was not applied");

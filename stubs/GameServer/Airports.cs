@@ -182,7 +182,8 @@ namespace GameServer
 				if (f[5] == "1") u.Office = 1;
 				if (f[6] == "1") u.Warehouse = 1;
 				if (endpoint == "airport/request_slot.php") {
-					int wait = slots > 0 ? SlotRequestSeconds : 1;
+					// The tutorial opens its first route right after its slot request (steps 19 to 30).
+					int wait = slots > 0 && TutorialDone == 1 ? SlotRequestSeconds : 1;
 					u.RequestSlot = slots;
 					u.RequestTime = Packed(DateTime.UtcNow.AddSeconds(wait));
 					return Reply(wait, "request_ok");

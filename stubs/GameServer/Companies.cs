@@ -66,6 +66,7 @@ namespace GameServer
 			new Alarm { Idx = 11, MsgIndex = 7, Args = new[] { 0, 0, 0 }, Age = 1 },
 			new Alarm { Idx = 12, MsgIndex = 2, Args = new[] { 0, 0, 0 }, Age = 2 },
 			new Alarm { Idx = 13, MsgIndex = 12, Args = new[] { 0, 0, 0 }, Age = 3 },
+			new Alarm { Idx = 14, MsgIndex = 10, Args = new[] { 0, 0, 0 }, Age = 4 },
 		};
 		public List<NewsItem> News = new List<NewsItem> {
 			new NewsItem { MsgIndex = 3, Args = new[] { 1, 0, 0 }, ArgStr = "Red Crane Air", Age = 0 },

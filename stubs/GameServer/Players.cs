@@ -82,6 +82,7 @@ namespace GameServer
 				CompanyName = f[0];
 				Country = int.Parse(f[1]);
 				Logo = int.Parse(f[2]);
+				TutorialDone = 0;
 				return "register_company_ok";
 			case "initial_set/select_main_hub.php":
 				// rid` city` uid` pw: the new company gets its starting cash and a first airport at its hub
@@ -95,6 +96,7 @@ namespace GameServer
 				if (!HasHub(city))
 					Airports.Add(new Airport { City = city, Index = 0, Level = 4, Runways = 2, TotalSlot = 800, Passengers = 20000, CargoTon = 500, SlotCost = 30, LandingCost = 10 });
 				UserAirports.Add(new UserAirport { City = city, Index = 0, OwnedSlot = 10, Counter = 1, Office = 1 });
+				UserCities.Add(new UserCity { City = city, Branch = 1 });
 				return "select_main_hub_ok";
 			case "account/check_account.php":
 				// 1` social id` uid` pw
@@ -148,6 +150,7 @@ namespace GameServer
 			Planes = new List<Plane>();
 			Routes = new List<Route>();
 			UserAirports = new List<UserAirport>();
+			UserCities = new List<UserCity>();
 		}
 
 		/// <summary>Makes the account with this id and password the current player (true), keeping the one before in Accounts.</summary>
@@ -168,7 +171,8 @@ namespace GameServer
 			UserId = p.UserId; Password = p.Password; Nickname = p.Nickname; SocialId = p.SocialId; Star = p.Star;
 			UserIdNum = p.UserIdNum; Channel = p.Channel; PreChannel = p.PreChannel;
 			CompanyName = p.CompanyName; MainCity = p.MainCity; Country = p.Country; Logo = p.Logo; Level = p.Level; Credit = p.Credit;
-			Cash = p.Cash; AirportValue = p.AirportValue; Planes = p.Planes; Routes = p.Routes; UserAirports = p.UserAirports;
+			Cash = p.Cash; AirportValue = p.AirportValue; Planes = p.Planes; Routes = p.Routes; UserAirports = p.UserAirports; UserCities = p.UserCities;
+			TutorialDone = p.TutorialDone;
 		}
 	}
 }
