@@ -97,6 +97,78 @@ public class CompaniesTests
 		}
 	}
 
+	/// <summary>Runs an opener of the rival view, then waits for get_other_company_data and its notice (msg 70), and leaves the view.</summary>
+	static void ViewsTheRival(Action opener)
+	{
+		g.gl.UserIDNum[1] = 0;
+		opener();
+		Assert.True(StandInEngine.RunUntil(() => g.gl.UserIDNum[1] == 2 && GameFixture.Find<MessageMgr>() != null, 10), "get_other_company_data was not applied");
+		Assert.Equal("Red Crane Air", g.gl.CompanyName[1]);
+		Assert.Equal(g.gl.MessageContent[70], GameFixture.Find<MessageMgr>().textMessage.text);
+		CloseMessageBox();
+		g.game_main_vc.showCompanyChange(false);
+	}
+
+	[Fact]
+	public void TheRivalIsViewedFromARoutesCompetitorsAnAirportsCompaniesTheAllianceAndMnA()
+	{
+		game.LogIn();
+		Global gl = g.gl;
+		PlanetManager map = SceneLoader.Pmgr;
+		try
+		{
+			// A route's competitors (RouteManagement.ViewCompetitor).
+			if (gl.CityInfoOn) map.OnTouchRouteInfoClear(0);
+			map.TouchCity(0);
+			map.TouchCity(1);
+			map.OnTouchReadyToMakeRoute(0);
+			Open<RouteManagement>(() => { }).ViewCompetitor();
+			CompetitorList competitors = Open<CompetitorList>(() => { });
+			Assert.True(StandInEngine.RunUntil(() => gl.CompetitorRouteNum[0] == 2, 10), "the competitors did not come");
+			ViewsTheRival(() => competitors.SelectView(1));
+			Assert.Null(GameFixture.Find<RouteManagement>());
+
+			// The companies at an airport: the list closes the airport scene and the main screen asks.
+			map = SceneLoader.Pmgr;
+			if (gl.CityInfoOn) map.OnTouchRouteInfoClear(0);
+			map.TouchCity(0);
+			map.OnGoAirport(Array.FindIndex(map.city_info, c => c.gameObject.activeSelf && c.CityIdx == 0) * 3);
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Scene.StartsWith("Airport") && g.airport_ui_manager != null, 10), "the airport did not open");
+			g.airport_ui_manager.CompanyList();
+			CompanyList companies = Open<CompanyList>(() => { });
+			Assert.True(StandInEngine.RunUntil(() => companies.airport_company.Count == 2, 10), "the companies did not come");
+			ViewsTheRival(() => companies.SelectView(1));
+			Assert.Equal(gl.GameMainSceneName, GameFixture.Scene);
+
+			// A member of the player's alliance.
+			world.AllianceId = gl.User.alliance_id = 1;
+			gl.AllianceMemberNum = 0;
+			g.game_main_vc.Alliance();
+			Open<AllianceManage>(() => { });
+			Assert.True(StandInEngine.RunUntil(() => gl.AllianceMemberNum > 0, 10), "the members did not come");
+			int member = Array.FindIndex(gl.AllianceMember, m => m.company_name == "Red Crane Air");
+			ViewsTheRival(() => GameFixture.Find<AllianceManage>().viewOtherCompany(member));
+			Assert.Null(GameFixture.Find<AllianceManage>());
+
+			// A company up for takeover.
+			Open<CompanyManagementVC>(g.game_main_vc.Manage).OnTab(2);
+			Assert.True(StandInEngine.RunUntil(() => g.mna_vc != null && g.mna_vc.mna_company.Count == 1, 10), "the M&A list did not come");
+			ViewsTheRival(() => g.mna_vc.OnViewCompany(0));
+			Assert.True(gl.OtherUser.is_mna_user);
+		}
+		finally
+		{
+			CloseMessageBox();
+			Close<CompanyManagementVC>();
+			Close<AllianceVC>();
+			Close<CompetitorList>();
+			Close<RouteManagement>();
+			world.AllianceId = gl.User.alliance_id = 0;
+			gl.OtherUser.is_mna_user = false;
+			g.game_main_vc.showCompanyChange(false);
+		}
+	}
+
 	[Fact]
 	public void RankingsSortGraphFinishHistoryAndMail()
 	{
