@@ -233,12 +233,26 @@ public class CompaniesTests
 
 			vc.SelectTab(0);
 			Assert.True(vc.frameAlarm.activeSelf);
+			// Each alarm's go button: a model's planes, management, fuel, and an airport, from which the alarms are returned to.
 			int planeAlarm = vc.alarm_list.FindIndex(a => a.idx == 2);
-			// The plane list's own prefab belongs to the planes area; the jump's state is set before it opens.
-			Record.Exception(() => vc.OnGoAlarm(planeAlarm));
+			vc.OnGoAlarm(planeAlarm);
 			Assert.True(gl.IsPlaneListDetailFromAlarm);
 			Assert.Equal(gl.Alarm[planeAlarm].arg[0], gl.SelectedModelIndex);
-			Close<PlaneListDetail>();
+			Open<PlaneListDetail>(() => { }).Close();
+			Open<CompanyManagementVC>(() => vc.OnGoAlarm(vc.alarm_list.FindIndex(a => a.idx == 10))).OnClose();
+			Open<FuelTradeVC>(() => vc.OnGoAlarm(vc.alarm_list.FindIndex(a => a.idx == 12))).OnTouchClose();
+			vc.OnGoAlarm(vc.alarm_list.FindIndex(a => a.idx == 7));
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Scene.StartsWith("Airport") && g.airport_ui_manager != null, 10), "the airport did not open");
+			Assert.Equal((0, 0), (gl.SelectedCityforAirport, gl.SelectedAirportforAirport));
+			g.airport_ui_manager.Back();
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Scene == gl.GameMainSceneName && GameFixture.Find<AlarmVC>() == vc, 10), "the alarms were not returned to");
+
+			var console = Console.Out;
+			var url = new System.IO.StringWriter();
+			Console.SetOut(url);
+			try { vc.OnTips(); }
+			finally { Console.SetOut(console); }
+			Assert.Contains("ato_manual_en.html", url.ToString());
 
 			int first = gl.Alarm[0].idx;
 			vc.OnDeleteAlarm(0);
@@ -258,6 +272,8 @@ public class CompaniesTests
 		finally
 		{
 			Close<PlaneListDetail>();
+			Close<CompanyManagementVC>();
+			Close<FuelTradeVC>();
 			Close<AlarmVC>();
 			world.Alarms = alarms;
 		}
@@ -394,12 +410,29 @@ public class CompaniesTests
 			Assert.Equal(world.CompanyName, card.textCompanyName.text);
 			Assert.Equal(gl.CountryName[world.Country], card.textCountry.text);
 			Assert.Equal("logo_" + world.Logo, card.imageLogo.sprite.name);
+
+			// The pickers: a chosen logo is shown; a country picked and then cancelled is put back.
+			card.SelectLogo();
+			Open<SelectCompanyLogo>(() => { });
+			Object.FindObjectsOfType(typeof(UnityEngine.UI.Button)).Cast<UnityEngine.UI.Button>().Last(b => b.name == "7").onClick.Invoke();
+			GameFixture.Find<SelectCompanyLogo>().Confirm();
+			Assert.Equal("logo_7", card.imageLogo.sprite.name);
+			card.SelectCountry();
+			Open<SelectCountryVC>(() => { });
+			Object.FindObjectsOfType(typeof(SelectCountryUnit)).Cast<SelectCountryUnit>().Last().SelectUnit();
+			Assert.NotEqual(world.Country, gl.CountryIndex[0]);
+			GameFixture.Find<SelectCountryVC>().Close();
+			Assert.Equal(world.Country, gl.CountryIndex[0]);
 			card.Close();
 		}
 		finally
 		{
 			Close<NotificationVC>();
+			Close<SelectCompanyLogo>();
+			Close<SelectCountryVC>();
 			Close<UserInfomationVC>();
+			gl.CompanyLogoIndex[0] = world.Logo;
+			gl.CountryIndex[0] = world.Country;
 			gl.PushPlane = 1;
 			PlayerPrefs.SetInt("PUSH_AIRPLANE", 1);
 		}
