@@ -97,6 +97,78 @@ public class CompaniesTests
 		}
 	}
 
+	/// <summary>Runs an opener of the rival view, then waits for get_other_company_data and its notice (msg 70), and leaves the view.</summary>
+	static void ViewsTheRival(Action opener)
+	{
+		g.gl.UserIDNum[1] = 0;
+		opener();
+		Assert.True(StandInEngine.RunUntil(() => g.gl.UserIDNum[1] == 2 && GameFixture.Find<MessageMgr>() != null, 10), "get_other_company_data was not applied");
+		Assert.Equal("Red Crane Air", g.gl.CompanyName[1]);
+		Assert.Equal(g.gl.MessageContent[70], GameFixture.Find<MessageMgr>().textMessage.text);
+		CloseMessageBox();
+		g.game_main_vc.showCompanyChange(false);
+	}
+
+	[Fact]
+	public void TheRivalIsViewedFromARoutesCompetitorsAnAirportsCompaniesTheAllianceAndMnA()
+	{
+		game.LogIn();
+		Global gl = g.gl;
+		PlanetManager map = SceneLoader.Pmgr;
+		try
+		{
+			// A route's competitors (RouteManagement.ViewCompetitor).
+			if (gl.CityInfoOn) map.OnTouchRouteInfoClear(0);
+			map.TouchCity(0);
+			map.TouchCity(1);
+			map.OnTouchReadyToMakeRoute(0);
+			Open<RouteManagement>(() => { }).ViewCompetitor();
+			CompetitorList competitors = Open<CompetitorList>(() => { });
+			Assert.True(StandInEngine.RunUntil(() => gl.CompetitorRouteNum[0] == 2, 10), "the competitors did not come");
+			ViewsTheRival(() => competitors.SelectView(1));
+			Assert.Null(GameFixture.Find<RouteManagement>());
+
+			// The companies at an airport: the list closes the airport scene and the main screen asks.
+			map = SceneLoader.Pmgr;
+			if (gl.CityInfoOn) map.OnTouchRouteInfoClear(0);
+			map.TouchCity(0);
+			map.OnGoAirport(Array.FindIndex(map.city_info, c => c.gameObject.activeSelf && c.CityIdx == 0) * 3);
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Scene.StartsWith("Airport") && g.airport_ui_manager != null, 10), "the airport did not open");
+			g.airport_ui_manager.CompanyList();
+			CompanyList companies = Open<CompanyList>(() => { });
+			Assert.True(StandInEngine.RunUntil(() => companies.airport_company.Count == 2, 10), "the companies did not come");
+			ViewsTheRival(() => companies.SelectView(1));
+			Assert.Equal(gl.GameMainSceneName, GameFixture.Scene);
+
+			// A member of the player's alliance.
+			world.AllianceId = gl.User.alliance_id = 1;
+			gl.AllianceMemberNum = 0;
+			g.game_main_vc.Alliance();
+			Open<AllianceManage>(() => { });
+			Assert.True(StandInEngine.RunUntil(() => gl.AllianceMemberNum > 0, 10), "the members did not come");
+			int member = Array.FindIndex(gl.AllianceMember, m => m.company_name == "Red Crane Air");
+			ViewsTheRival(() => GameFixture.Find<AllianceManage>().viewOtherCompany(member));
+			Assert.Null(GameFixture.Find<AllianceManage>());
+
+			// A company up for takeover.
+			Open<CompanyManagementVC>(g.game_main_vc.Manage).OnTab(2);
+			Assert.True(StandInEngine.RunUntil(() => g.mna_vc != null && g.mna_vc.mna_company.Count == 1, 10), "the M&A list did not come");
+			ViewsTheRival(() => g.mna_vc.OnViewCompany(0));
+			Assert.True(gl.OtherUser.is_mna_user);
+		}
+		finally
+		{
+			CloseMessageBox();
+			Close<CompanyManagementVC>();
+			Close<AllianceVC>();
+			Close<CompetitorList>();
+			Close<RouteManagement>();
+			world.AllianceId = gl.User.alliance_id = 0;
+			gl.OtherUser.is_mna_user = false;
+			g.game_main_vc.showCompanyChange(false);
+		}
+	}
+
 	[Fact]
 	public void RankingsSortGraphFinishHistoryAndMail()
 	{
@@ -161,12 +233,26 @@ public class CompaniesTests
 
 			vc.SelectTab(0);
 			Assert.True(vc.frameAlarm.activeSelf);
+			// Each alarm's go button: a model's planes, management, fuel, and an airport, from which the alarms are returned to.
 			int planeAlarm = vc.alarm_list.FindIndex(a => a.idx == 2);
-			// The plane list's own prefab belongs to the planes area; the jump's state is set before it opens.
-			Record.Exception(() => vc.OnGoAlarm(planeAlarm));
+			vc.OnGoAlarm(planeAlarm);
 			Assert.True(gl.IsPlaneListDetailFromAlarm);
 			Assert.Equal(gl.Alarm[planeAlarm].arg[0], gl.SelectedModelIndex);
-			Close<PlaneListDetail>();
+			Open<PlaneListDetail>(() => { }).Close();
+			Open<CompanyManagementVC>(() => vc.OnGoAlarm(vc.alarm_list.FindIndex(a => a.idx == 10))).OnClose();
+			Open<FuelTradeVC>(() => vc.OnGoAlarm(vc.alarm_list.FindIndex(a => a.idx == 12))).OnTouchClose();
+			vc.OnGoAlarm(vc.alarm_list.FindIndex(a => a.idx == 7));
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Scene.StartsWith("Airport") && g.airport_ui_manager != null, 10), "the airport did not open");
+			Assert.Equal((0, 0), (gl.SelectedCityforAirport, gl.SelectedAirportforAirport));
+			g.airport_ui_manager.Back();
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Scene == gl.GameMainSceneName && GameFixture.Find<AlarmVC>() == vc, 10), "the alarms were not returned to");
+
+			var console = Console.Out;
+			var url = new System.IO.StringWriter();
+			Console.SetOut(url);
+			try { vc.OnTips(); }
+			finally { Console.SetOut(console); }
+			Assert.Contains("ato_manual_en.html", url.ToString());
 
 			int first = gl.Alarm[0].idx;
 			vc.OnDeleteAlarm(0);
@@ -186,6 +272,8 @@ public class CompaniesTests
 		finally
 		{
 			Close<PlaneListDetail>();
+			Close<CompanyManagementVC>();
+			Close<FuelTradeVC>();
 			Close<AlarmVC>();
 			world.Alarms = alarms;
 		}
@@ -277,6 +365,15 @@ public class CompaniesTests
 			Assert.True(g.gl.TutorialOn);
 			Tutorial tutorial = Open<Tutorial>(() => { });
 			Assert.Equal(13, g.gl.TutorialIdx);
+			// Steps 17 to 21 are at an airport (as MakeRoute.AirportFromMakeRoute leaves for it): the guide goes along.
+			g.gl.TutorialIdx = 17;
+			g.gl.IsAirportView = true;
+			SceneLoader.LoadAirportScene(g.gl.AirportInfo[0, 0].background_img, SubviewType.MakeRoute);
+			Assert.True(StandInEngine.RunUntil(() => g.airport_ui_manager != null && g.gl.TutorialIdx == 18, 10), "the airport did not lead the tutorial on");
+			g.gl.TutorialIdx = 21;
+			g.airport_ui_manager.Back();
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Scene == g.gl.GameMainSceneName && g.gl.TutorialIdx == 22, 10), "the return from the airport did not lead the tutorial on");
+			Assert.Same(tutorial, SceneLoader.tutorialMgr);
 			while (g.gl.TutorialOn)
 				SceneLoader.tutorialMgr.Next();
 			Assert.True(StandInEngine.RunUntil(() => GameFixture.Find<Tutorial>() == null, 10), "complete_tutorial was not applied");
@@ -313,12 +410,29 @@ public class CompaniesTests
 			Assert.Equal(world.CompanyName, card.textCompanyName.text);
 			Assert.Equal(gl.CountryName[world.Country], card.textCountry.text);
 			Assert.Equal("logo_" + world.Logo, card.imageLogo.sprite.name);
+
+			// The pickers: a chosen logo is shown; a country picked and then cancelled is put back.
+			card.SelectLogo();
+			Open<SelectCompanyLogo>(() => { });
+			Object.FindObjectsOfType(typeof(UnityEngine.UI.Button)).Cast<UnityEngine.UI.Button>().Last(b => b.name == "7").onClick.Invoke();
+			GameFixture.Find<SelectCompanyLogo>().Confirm();
+			Assert.Equal("logo_7", card.imageLogo.sprite.name);
+			card.SelectCountry();
+			Open<SelectCountryVC>(() => { });
+			Object.FindObjectsOfType(typeof(SelectCountryUnit)).Cast<SelectCountryUnit>().Last().SelectUnit();
+			Assert.NotEqual(world.Country, gl.CountryIndex[0]);
+			GameFixture.Find<SelectCountryVC>().Close();
+			Assert.Equal(world.Country, gl.CountryIndex[0]);
 			card.Close();
 		}
 		finally
 		{
 			Close<NotificationVC>();
+			Close<SelectCompanyLogo>();
+			Close<SelectCountryVC>();
 			Close<UserInfomationVC>();
+			gl.CompanyLogoIndex[0] = world.Logo;
+			gl.CountryIndex[0] = world.Country;
 			gl.PushPlane = 1;
 			PlayerPrefs.SetInt("PUSH_AIRPLANE", 1);
 		}
