@@ -53,6 +53,7 @@ public class AlliancesTests
 		var alliances = World.Alliances.Select(Copy).ToList();
 		var memberships = World.Companies.ToDictionary(c => c, c => c.AllianceId);
 		int credit = World.Credit;
+		var mails = World.Mails.ToList();
 		lock (World) {
 			World.AllianceId = alliance_id;
 			if (master_id > 0)
@@ -72,6 +73,7 @@ public class AlliancesTests
 					c.AllianceId = memberships[c];
 				World.AllianceId = 0;
 				World.Credit = credit;
+				World.Mails = mails;
 			}
 			g.gl.User.alliance_id = 0;
 			g.gl.Credit = credit;
@@ -276,10 +278,28 @@ public class AlliancesTests
 			notice.Close();
 
 			manage.mailToMember(MemberIdx("Green Leaf Air"));
-			Assert.Equal("Leaf", Opened<SendMessageVC>().textReceiver.text);
-			GameFixture.Find<SendMessageVC>().Close();
+			SendMessageVC mail = Opened<SendMessageVC>();
+			Assert.Equal("Leaf", mail.textReceiver.text);
+			mail.inputContent.text = "Slots at Haneda?";
+			mail.Send();
+			Until(() => GameFixture.Find<MessageMgr>() != null, "the mail was not answered");
+			ShowsMessage(52);
+			CloseMessage();
+			Assert.Contains(World.Mails, m => (m.To, m.From, m.Type, m.Text) == ("Leaf", "Tester", 1, "Slots at Haneda?"));
 
+			// The member's company in the rival view, the alliance screen closed; the map goes to it and back.
+			manage.viewOtherCompany(MemberIdx("Green Leaf Air"));
+			Until(() => g.gl.UserIDNum[1] == 3 && GameFixture.Find<MessageMgr>() != null, "the member's company was not loaded");
+			ShowsMessage(70);
+			CloseMessage();
+			Assert.Equal("Green Leaf Air", g.gl.CompanyName[1]);
+			Assert.Null(g.alliance_vc);
+			g.game_main_vc.ChangeCompany();
+			Assert.Equal(1, g.gl.CompanyIndex);
+			g.game_main_vc.ChangeCompany();
+			Assert.Equal(0, g.gl.CompanyIndex);
 		} finally {
+			g.game_main_vc.showCompanyChange(false);
 			undo();
 		}
 	}
