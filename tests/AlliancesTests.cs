@@ -127,10 +127,16 @@ public class AlliancesTests
 			CloseMessage();
 			g.gl.TurnNum = turn;
 
+			// Another account of the channel is master of a third alliance.
+			lock (World) {
+				World.Accounts.Add(new World { UserIdNum = 9, Nickname = "Newbie", CompanyName = "New Wings", AllianceId = 3 });
+				World.Alliances.Add(new Alliance { Idx = 3, Name = "Blue Union", Logo = 1, MasterId = 9, Notice = "" });
+			}
 			AllianceList list = OpenList();
-			Assert.Equal(2, g.gl.AllianceNum);
+			Assert.Equal(3, g.gl.AllianceNum);
 			Assert.Equal("Red Crane Air", g.gl.Alliance[ArrayIdx("Sky Link")].master_company);
-			Assert.Equal("2", list.textJoinableAllianceNum.text);
+			Assert.Equal("New Wings", g.gl.Alliance[ArrayIdx("Blue Union")].master_company);
+			Assert.Equal("3", list.textJoinableAllianceNum.text);
 
 			g.gl.AllianceMemberNum = 0;
 			list.SelectAllianceUnit(ArrayIdx("Sky Link"));
@@ -144,6 +150,8 @@ public class AlliancesTests
 			Assert.False(GameFixture.Find<AllianceNoticeVC>().buttonChange.gameObject.activeSelf);
 		} finally {
 			g.gl.TurnNum = turn;
+			lock (World)
+				World.Accounts.Clear();
 			undo();
 		}
 	}

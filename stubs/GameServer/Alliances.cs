@@ -107,8 +107,7 @@ namespace GameServer
 			case "alliance/close_alliance.php":
 				if (own.MasterId != UserIdNum)
 					return "not_master";
-				foreach (Company c in Companies.Where(c => Math.Abs(c.AllianceId) == own.Idx))
-					c.AllianceId = 0;
+				while (Move((id, nick, alliance) => Math.Abs(alliance) == own.Idx, 0)) { }
 				Alliances.Remove(own);
 				AllianceId = 0;
 				Credit += 40;
@@ -123,19 +122,15 @@ namespace GameServer
 			case "alliance/change_alliance_notice.php":
 				own.Notice = f[0];
 				return "change_alliance_notice_ok";
-			case "alliance/approve_alliance_new_member.php": {
-				Company c = Companies.FirstOrDefault(x => x.Nickname == f[0] && x.AllianceId == -own.Idx);
-				if (c == null)
+			case "alliance/approve_alliance_new_member.php":
+				if (!Move((id, nick, alliance) => nick == f[0] && alliance == -own.Idx, f[1] == "1" ? own.Idx : 0))
 					return "no_applicant";
-				c.AllianceId = f[1] == "1" ? own.Idx : 0;
 				return "approve_alliance_new_member_ok";
-			}
 			case "alliance/ban_alliance_member.php": {
-				Company c = Companies.FirstOrDefault(x => x.UserIdNum == int.Parse(f[0]) && x.AllianceId == own.Idx);
-				if (c == null || c.UserIdNum == own.MasterId)
+				int member = int.Parse(f[0]);
+				if (member == own.MasterId || !Move((id, nick, alliance) => id == member && alliance == own.Idx, 0))
 					return "no_member";
-				c.AllianceId = 0;
-				if (own.SubMasterId == c.UserIdNum)
+				if (own.SubMasterId == member)
 					own.SubMasterId = 0;
 				return "ban_alliance_member_ok";
 			}
@@ -174,6 +169,25 @@ namespace GameServer
 			return Alliances.FirstOrDefault(a => a.Idx == idx);
 		}
 
+		/// <summary>Moves the first other company or account of the channel that matches (id, nickname, alliance id) to the alliance
+		/// `to`; false when none matches.</summary>
+		bool Move(Func<int, string, int, bool> match, int to)
+		{
+			Company c = Companies.FirstOrDefault(x => match(x.UserIdNum, x.Nickname, x.AllianceId));
+			if (c != null)
+				c.AllianceId = to;
+			World p = c != null ? null : Others().FirstOrDefault(x => match(x.UserIdNum, x.Nickname, x.AllianceId));
+			if (p != null)
+				p.AllianceId = to;
+			return c != null || p != null;
+		}
+
+		/// <summary>The other accounts with a company in this channel.</summary>
+		IEnumerable<World> Others()
+		{
+			return Accounts.Where(p => p.Channel == Channel && p.CompanyName.Length > 0);
+		}
+
 		/// <summary>A member as the member list shows it.</summary>
 		class Member
 		{
@@ -188,14 +202,21 @@ namespace GameServer
 			return Everyone().Where(m => Math.Abs(m.AllianceId) == idx).ToList();
 		}
 
-		/// <summary>The player and every company of the channel.</summary>
+		/// <summary>The player, every company and the other accounts of the channel.</summary>
 		List<Member> Everyone()
 		{
-			var all = new List<Member> { new Member { Id = UserIdNum, AllianceId = AllianceId, Company = CompanyName, Nick = Nickname, Value = CompanyValue,
-				Routes = Routes.Count, Passengers = Routes.Sum(r => r.Passengers) } };
+			var all = new List<Member> { Self() };
 			all.AddRange(Companies.Select(c => new Member { Id = c.UserIdNum, AllianceId = c.AllianceId, Company = c.CompanyName, Nick = c.Nickname,
 				Value = c.CompanyValue, Routes = c.Routes.Count, Passengers = c.Routes.Sum(r => r.Passengers) }));
+			all.AddRange(Others().Select(p => p.Self()));
 			return all;
+		}
+
+		/// <summary>The player as the member list shows it.</summary>
+		Member Self()
+		{
+			return new Member { Id = UserIdNum, AllianceId = AllianceId, Company = CompanyName, Nick = Nickname, Value = CompanyValue,
+				Routes = Routes.Count, Passengers = Routes.Sum(r => r.Passengers) };
 		}
 
 		/// <summary>Load step 5's alliances: idx, logo, master, sub master, name, members, options and language each.</summary>

@@ -133,7 +133,7 @@ namespace GameServer
 				if (!Auth(f, 3))
 					return "userinfo_mismatch";
 				// "admin" is the operator, whom the rival view's mail button writes to.
-				if (f[0] != Nickname && f[0] != "admin" && !Companies.Any(x => x.Nickname == f[0]))
+				if (f[0] != "admin" && !Players.Any(p => p.Nickname == f[0]) && !Companies.Any(x => x.Nickname == f[0]))
 					return "no_userid";
 				Mails.Add(new Mail { Idx = Mails.Count == 0 ? 1 : Mails.Max(x => x.Idx) + 1, To = f[0], From = Nickname, Type = int.Parse(f[1]), Text = f[2], Time = Now });
 				return "send_message_ok";

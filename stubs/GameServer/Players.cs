@@ -141,6 +141,7 @@ namespace GameServer
 		{
 			Channel = PreChannel = 0;
 			CompanyName = "";
+			AllianceId = 0;
 			MainCity = -1;
 			Country = Logo = 0;
 			Level = 1;
@@ -169,6 +170,7 @@ namespace GameServer
 			UserIdNum = p.UserIdNum; Channel = p.Channel; PreChannel = p.PreChannel;
 			CompanyName = p.CompanyName; MainCity = p.MainCity; Country = p.Country; Logo = p.Logo; Level = p.Level; Credit = p.Credit;
 			Cash = p.Cash; AirportValue = p.AirportValue; Planes = p.Planes; Routes = p.Routes; UserAirports = p.UserAirports;
+			AllianceId = p.AllianceId;
 		}
 	}
 }
