@@ -122,7 +122,7 @@ public class AlliancesTests
 		try {
 			g.gl.TurnNum = 119;
 			g.game_main_vc.Alliance();
-			Opened<MessageMgr>();
+			ShowsMessage(135);
 			Assert.Null(g.alliance_vc);
 			CloseMessage();
 			g.gl.TurnNum = turn;
