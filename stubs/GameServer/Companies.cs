@@ -86,7 +86,10 @@ namespace GameServer
 			case "info/get_other_company_data.php":
 				if (!Auth(f, 1))
 					return "userinfo_mismatch";
-				Company c = Companies.Find(x => x.CompanyName == f[0]);
+				// Another account of the channel is shown from its own company.
+				Company c = Companies.Find(x => x.CompanyName == f[0]) ?? Others().Where(p => p.CompanyName == f[0]).Select(p => new Company { UserIdNum = p.UserIdNum,
+					CompanyName = p.CompanyName, Level = p.Level, Logo = p.Logo, MainCity = p.MainCity, Cash = p.Cash, Planes = p.Planes, Routes = p.Routes,
+					UserAirports = p.UserAirports }).FirstOrDefault();
 				return c == null ? "no_company" : Reply(OtherCompanyData(c).ToArray());
 			case "info/allow_competitor_detail.php":
 				if (!Auth(f, 0))
