@@ -151,7 +151,7 @@ public class AlliancesTests
 		} finally {
 			g.gl.TurnNum = turn;
 			lock (World)
-				World.Accounts.Clear();
+				World.Accounts.RemoveAll(p => p.UserIdNum == 9);
 			undo();
 		}
 	}
