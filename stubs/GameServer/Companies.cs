@@ -87,7 +87,10 @@ namespace GameServer
 			case "info/get_other_company_data.php":
 				if (!Auth(f, 1))
 					return "userinfo_mismatch";
-				Company c = Companies.Find(x => x.CompanyName == f[0]);
+				// Another account of the channel is shown from its own company.
+				Company c = Companies.Find(x => x.CompanyName == f[0]) ?? Others().Where(p => p.CompanyName == f[0]).Select(p => new Company { UserIdNum = p.UserIdNum,
+					CompanyName = p.CompanyName, Level = p.Level, Logo = p.Logo, MainCity = p.MainCity, Cash = p.Cash, Planes = p.Planes, Routes = p.Routes,
+					UserAirports = p.UserAirports }).FirstOrDefault();
 				return c == null ? "no_company" : Reply(OtherCompanyData(c).ToArray());
 			case "info/allow_competitor_detail.php":
 				if (!Auth(f, 0))
@@ -134,7 +137,7 @@ namespace GameServer
 				if (!Auth(f, 3))
 					return "userinfo_mismatch";
 				// "admin" is the operator, whom the rival view's mail button writes to.
-				if (f[0] != Nickname && f[0] != "admin" && !Companies.Any(x => x.Nickname == f[0]))
+				if (f[0] != "admin" && !Players.Any(p => p.Nickname == f[0]) && !Companies.Any(x => x.Nickname == f[0]))
 					return "no_userid";
 				Mails.Add(new Mail { Idx = Mails.Count == 0 ? 1 : Mails.Max(x => x.Idx) + 1, To = f[0], From = Nickname, Type = int.Parse(f[1]), Text = f[2], Time = Now });
 				return "send_message_ok";
