@@ -19,7 +19,7 @@ public class AirportsTests
 	static T Find<T>() where T : UnityEngine.Object => GameFixture.Find<T>();
 
 	/// <summary>From the main screen: the city's panel on the map (touching the city when none shows it), then its airport's go button.</summary>
-	static void OpenAirport(int city, int airport)
+	internal static void OpenAirport(int city, int airport)
 	{
 		PlanetManager planet = Find<PlanetManager>();
 		planet.OnGoAirport(CityPanel(city) * 3 + airport);
@@ -39,7 +39,7 @@ public class AirportsTests
 		return Array.FindIndex(planet.city_info, c => c.gameObject.activeSelf && c.CityIdx == city);
 	}
 
-	static void Back()
+	internal static void Back()
 	{
 		if (g.airport_ui_manager == null) return;
 		g.airport_ui_manager.Back();

@@ -351,7 +351,7 @@ public class RoutesTests
 	}
 
 	[Fact]
-	public void MarkAFavouriteAndClearItFromTheList()
+	public void MarkAFavouriteFromTheRouteTheListAndTheAirport()
 	{
 		using Saved saved = Save();
 		RouteManagement screen = OpenFromMap(0, 1);
@@ -367,7 +367,25 @@ public class RoutesTests
 		list.TabFavorite(0, Vector2.zero);   // a marked route: the mark goes at once
 		Until(() => gl.Route[0, 0].favorite == 0, "the mark was not cleared");
 		Assert.Equal(0, World.Routes[0].Favorite);
-		NoMessageBox();
+		list.Back();
+
+		// The airport's route list: an unmarked row opens the marks, and a mark closes them.
+		AirportsTests.OpenAirport(0, 0);
+		try
+		{
+			g.airport_ui_manager.ViewRoute();
+			RouteListByAirport by_airport = Screen<RouteListByAirport>();
+			by_airport.TabFavorite(1, Vector2.zero);
+			Assert.True(by_airport.FrameRouteMarking.activeSelf);
+			int marked = gl.SelectedRoute;
+			by_airport.OnSetFavoriteMarking(3);
+			Until(() => gl.Route[0, marked].favorite == 3, "the mark was not set from the airport");
+			Assert.False(by_airport.FrameRouteMarking.activeSelf);
+			Assert.Equal(3, World.Routes.Find(r => r.Idx == gl.Route[0, marked].idx).Favorite);
+			NoMessageBox();
+			by_airport.Back();
+		}
+		finally { AirportsTests.Back(); }
 	}
 
 	[Fact]
@@ -491,5 +509,36 @@ public class RoutesTests
 		Assert.Equal("Gold class", gl.UserCabinService[2].description);
 		Assert.Equal(1, gl.UserCabinService[2].supply_goods[3]);
 		NoMessageBox();
+	}
+
+	[Fact]
+	public void EditACabinServiceSetFromInvestmentChangesTheRoutesUsingIt()
+	{
+		using Saved saved = Save();
+		lock (World)
+			World.Routes[0].CabinSet = 1;
+		game.LogOut();
+		game.LogIn();
+		int other = gl.Route[0, 1].service_satisfaction;
+		g.game_main_vc.Manage();
+		Screen<CompanyManagementVC>().OnTab(1);
+		InvestmentVC investment = Screen<InvestmentVC>();
+		investment.OnTouchSetService();
+		CabinServiceVC cabin = Screen<CabinServiceVC>();   // on set 1
+		cabin.SelectMeal(1);
+		cabin.PlusMealCount();
+		cabin.SelectGoods(2);
+		cabin.inputFieldMemo.text = "Snack";
+		cabin.InputEndMemo();
+		cabin.Confirm();
+		Until(() => GameFixture.Find<CabinServiceVC>() == null, "the set was not saved");
+		Assert.Equal(("Snack", 1), (gl.UserCabinService[1].description, gl.UserCabinService[1].meal_level));
+		Assert.Equal("Snack", investment.textSettingMemo[0].text);
+		Assert.Equal(gl.getServiceSatisfaction(0, 1, 1), gl.Route[0, 0].service_satisfaction);
+		Assert.NotEqual(70, gl.Route[0, 0].service_satisfaction);
+		Assert.Equal(other, gl.Route[0, 1].service_satisfaction);   // on another set
+		Assert.Equal("Snack", World.CabinSets[1].Memo);
+		NoMessageBox();
+		g.company_management_vc.OnClose();
 	}
 }
