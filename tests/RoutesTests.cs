@@ -237,6 +237,39 @@ public class RoutesTests
 	}
 
 	[Fact]
+	public void AnAllianceThatForbidsSharingRefusesARouteItsMemberFlies()
+	{
+		using Saved saved = Save();
+		Alliance sky = World.Alliances[0];
+		lock (World)
+		{
+			(World.AllianceId, sky.Option0) = (1, 1);   // the player joins Red Crane Air's alliance, which shares no route
+			World.Routes.RemoveAt(0);
+			World.Planes.ForEach(p => p.Route = p.Route == 1 ? -1 : p.Route);
+		}
+		try
+		{
+			game.LogOut();
+			game.LogIn();
+			PlanetManager map = SceneLoader.Pmgr;
+			map.TouchCity(0);
+			map.TouchCity(1);
+			map.OnTouchReadyToMakeRoute(0);
+			Until(() => gl.CompetitorRouteNum[0] == 1, "the competitors did not come");
+			GameFixture.Find<MakeRoute>().OpenRoute();
+			Assert.StartsWith(Msg(154), MessageText());
+			Assert.Null(GameFixture.Find<SelectPlanes>());
+			GameFixture.Find<MessageMgr>().closeMessage();
+			GameFixture.Find<MakeRoute>().Close();
+		}
+		finally
+		{
+			lock (World)
+				(World.AllianceId, sky.Option0) = (0, 0);
+		}
+	}
+
+	[Fact]
 	public void ChangePlanesScheduleAndServiceSetOfARoute()
 	{
 		using Saved saved = Save();

@@ -141,14 +141,14 @@ namespace GameServer
 			return r.Classify == classify && (r.City0 == city0 && r.City1 == city1 || r.City0 == city1 && r.City1 == city0);
 		}
 
-		/// <summary>The other companies' routes on a city pair: the count, then 21 fields each.</summary>
+		/// <summary>The other companies' routes on a city pair: the count, then 21 fields each (an applicant is in no alliance yet).</summary>
 		List<object> Competitors(int classify, int city0, int city1)
 		{
 			var r = new List<object>();
 			var found = Companies.SelectMany(c => c.Routes.Where(x => OnPair(x, classify, city0, city1)).Select(x => (c, x))).ToList();
 			r.Add(found.Count);
 			foreach (var (c, x) in found) {
-				r.AddRange(new object[] { c.CompanyName, c.Nickname, 0, x.Cs, -1, -1, 10.0f, 10.0f });
+				r.AddRange(new object[] { c.CompanyName, c.Nickname, Math.Max(c.AllianceId, 0), x.Cs, -1, -1, 10.0f, 10.0f });
 				r.AddRange(x.Planes.Select(p => (object)(c.Planes.Find(q => q.Idx == p)?.Model ?? -1)));
 				r.Add(x.Schedule);
 				r.AddRange(x.Fares.Cast<object>());
