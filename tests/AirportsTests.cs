@@ -47,7 +47,7 @@ public class AirportsTests
 	}
 
 	/// <summary>The open message box's index, once one opens.</summary>
-	static int Box()
+	internal static int Box()
 	{
 		Assert.True(StandInEngine.RunUntil(() => Find<MessageMgr>() != null, 10), "no message box");
 		return (int)typeof(MessageMgr).GetField("index", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<MessageMgr>());

@@ -96,7 +96,8 @@ public class RoutesTests
 		return Screen<MessageMgr>().textMessage.text;
 	}
 
-	static string Msg(int idx) => gl.MessageContent[idx];
+	/// <summary>The index of the message box that is up (the shipped texts leave most of this area's empty).</summary>
+	static int MessageIndex() => AirportsTests.Box();
 
 	/// <summary>No box is up: no reply was refused or misread on the way.</summary>
 	static void NoMessageBox()
@@ -232,7 +233,7 @@ public class RoutesTests
 		map.TouchCity(1);
 		map.TouchCity(7);
 		map.OnTouchReadyToMakeRoute(0);
-		Assert.StartsWith(Msg(226), MessageText());
+		Assert.Equal(226, MessageIndex());
 		Assert.Null(GameFixture.Find<MakeRoute>());
 	}
 
@@ -257,7 +258,7 @@ public class RoutesTests
 			map.OnTouchReadyToMakeRoute(0);
 			Until(() => gl.CompetitorRouteNum[0] == 1, "the competitors did not come");
 			GameFixture.Find<MakeRoute>().OpenRoute();
-			Assert.StartsWith(Msg(154), MessageText());
+			Assert.Equal(154, MessageIndex());
 			Assert.Null(GameFixture.Find<SelectPlanes>());
 			GameFixture.Find<MessageMgr>().closeMessage();
 			GameFixture.Find<MakeRoute>().Close();
@@ -318,7 +319,7 @@ public class RoutesTests
 		RouteManagement screen = OpenFromMap(0, 4);
 		int used = gl.UserAirport[4, 0].used_slot;
 		screen.CloseRoute();
-		Assert.StartsWith(Msg(34), MessageText());
+		Assert.Equal(34, MessageIndex());
 		GameFixture.PressYes();
 		Until(() => gl.RouteNum[0] == 1, "the route was not closed");
 		Assert.Equal(1, gl.Route[0, 0].idx);
@@ -326,7 +327,7 @@ public class RoutesTests
 		Assert.Equal(used - 4, gl.UserAirport[4, 0].used_slot);
 		Assert.DoesNotContain(World.Routes, r => r.Idx == 2);
 		Assert.Equal(-1, World.Planes.Find(p => p.Idx == 3).Route);
-		Assert.StartsWith(Msg(35), MessageText());
+		Assert.Equal(35, MessageIndex());
 	}
 
 	[Fact]
@@ -342,7 +343,7 @@ public class RoutesTests
 		game.LogIn();
 		Assert.Equal(4, gl.Route[0, 0].cs);
 		OpenFromMap(0, 1).CloseRoute();
-		Assert.StartsWith(Msg(129), MessageText());
+		Assert.Equal(129, MessageIndex());
 		GameFixture.PressYes();
 		Until(() => gl.Route[0, 0].cs == 0, "the code-share did not end");
 		Assert.Equal(2, gl.RouteNum[0]);
@@ -374,7 +375,7 @@ public class RoutesTests
 		Assert.Equal(("0", "1"), (choice.tag, choice.name));
 		screen.buttonChangeAirportIndex[0].onClick.Invoke();   // pressing the choice selects it
 		screen.SelectChangeAirport(2);
-		Assert.StartsWith(Msg(212), MessageText());
+		Assert.Equal(212, MessageIndex());
 		GameFixture.PressYes();
 		Until(() => gl.Route[0, 0].airport[0] == 1, "the route did not move");
 		Assert.Equal(used0 - 14, gl.UserAirport[0, 0].used_slot);
@@ -477,7 +478,7 @@ public class RoutesTests
 		Assert.Equal(1, gl.CompetitorRoute[0, 1].model[0]);
 
 		competitors.SelectCodeShare(1);
-		Assert.StartsWith(Msg(143), MessageText());
+		Assert.Equal(143, MessageIndex());
 		GameFixture.PressYes();
 		Until(() => gl.RouteNum[0] == routes + 1, "no code-share route");
 		Global.route shared = gl.Route[0, routes];
@@ -485,7 +486,7 @@ public class RoutesTests
 		Assert.Equal(new[] { 0, 1 }, shared.city);
 		GameServer.Route asked = World.Routes.Last();
 		Assert.Equal((1, 2, 101, "Red Crane Air"), (asked.Cs, asked.CsUserIdx, asked.CsRouteIdx, asked.CsCompanyName));
-		Assert.StartsWith(Msg(144), MessageText());
+		Assert.Equal(144, MessageIndex());
 
 		// A new login loads the code-share row with its partner.
 		GameFixture.PressYes();
