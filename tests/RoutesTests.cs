@@ -256,15 +256,14 @@ public class RoutesTests
 			map.TouchCity(0);
 			map.TouchCity(1);
 			map.OnTouchReadyToMakeRoute(0);
-			Until(() => gl.CompetitorRouteNum[0] == 1, "the competitors did not come");
+			Until(() => gl.CompetitorRouteNum[0] == 1 && gl.CompetitorRoute[0, 0].company_name == "Red Crane Air", "the competitors did not come");
 			GameFixture.Find<MakeRoute>().OpenRoute();
 			Assert.Equal(154, MessageIndex());
 			Assert.Null(GameFixture.Find<SelectPlanes>());
-			GameFixture.Find<MessageMgr>().closeMessage();
-			GameFixture.Find<MakeRoute>().Close();
 		}
 		finally
 		{
+			GameFixture.Find<MakeRoute>()?.Close();   // a new route's screen left open would keep gl.IsNewRoute
 			lock (World)
 				(World.AllianceId, sky.Option0) = (0, 0);
 		}
@@ -503,7 +502,7 @@ public class RoutesTests
 		int routes = World.Routes.Count;
 		OpenFromMap(0, 4).ViewCompetitor();
 		CompetitorList competitors = Screen<CompetitorList>();
-		Until(() => gl.CompetitorRouteNum[0] == 1, "the competitors did not come");   // only the player
+		Until(() => gl.CompetitorRouteNum[0] == 1 && gl.CompetitorRoute[0, 0].company_name == gl.CompanyName[0], "the competitors did not come");   // only the player
 		competitors.SelectCodeShare(0);
 		GameFixture.PressYes();
 		Until(() => MessageText().Contains("no_partner_route"), "the code-share was not refused");
