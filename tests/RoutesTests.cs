@@ -244,7 +244,7 @@ public class RoutesTests
 		Alliance sky = World.Alliances[0];
 		lock (World)
 		{
-			(World.AllianceId, sky.Option0) = (1, 1);   // the player joins Red Crane Air's alliance, which shares no route
+			(World.AllianceId, sky.Option0) = (1, 1);   // the player joins Red Crane Air's alliance, whose option 0 keeps members off each other's pairs
 			World.Routes.RemoveAt(0);
 			World.Planes.ForEach(p => p.Route = p.Route == 1 ? -1 : p.Route);
 		}
