@@ -19,7 +19,7 @@ public class AirportsTests
 	static T Find<T>() where T : UnityEngine.Object => GameFixture.Find<T>();
 
 	/// <summary>From the main screen: the city's panel on the map (touching the city when none shows it), then its airport's go button.</summary>
-	static void OpenAirport(int city, int airport)
+	internal static void OpenAirport(int city, int airport)
 	{
 		PlanetManager planet = Find<PlanetManager>();
 		planet.OnGoAirport(CityPanel(city) * 3 + airport);
@@ -59,7 +59,7 @@ public class AirportsTests
 		Assert.Equal(g.gl.AirportInfo[city, airport].name + "(" + g.gl.AirportInfo[city, airport].code + ")", Find<AirportInfoManager>().textAirportName.text);
 	}
 
-	static void Back()
+	internal static void Back()
 	{
 		if (g.airport_ui_manager == null) return;
 		g.airport_ui_manager.Back();
@@ -67,7 +67,7 @@ public class AirportsTests
 	}
 
 	/// <summary>The open message box's index, once one opens.</summary>
-	static int Box()
+	internal static int Box()
 	{
 		Assert.True(StandInEngine.RunUntil(() => Find<MessageMgr>() != null, 10), "no message box");
 		return (int)typeof(MessageMgr).GetField("index", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<MessageMgr>());

@@ -96,7 +96,8 @@ public class RoutesTests
 		return Screen<MessageMgr>().textMessage.text;
 	}
 
-	static string Msg(int idx) => gl.MessageContent[idx];
+	/// <summary>The index of the message box that is up (the shipped texts leave most of this area's empty).</summary>
+	static int MessageIndex() => AirportsTests.Box();
 
 	/// <summary>No box is up: no reply was refused or misread on the way.</summary>
 	static void NoMessageBox()
@@ -232,8 +233,40 @@ public class RoutesTests
 		map.TouchCity(1);
 		map.TouchCity(7);
 		map.OnTouchReadyToMakeRoute(0);
-		Assert.StartsWith(Msg(226), MessageText());
+		Assert.Equal(226, MessageIndex());
 		Assert.Null(GameFixture.Find<MakeRoute>());
+	}
+
+	[Fact]
+	public void AnAllianceThatForbidsSharingRefusesARouteItsMemberFlies()
+	{
+		using Saved saved = Save();
+		Alliance sky = World.Alliances[0];
+		lock (World)
+		{
+			(World.AllianceId, sky.Option0) = (1, 1);   // the player joins Red Crane Air's alliance, whose option 0 keeps members off each other's pairs
+			World.Routes.RemoveAt(0);
+			World.Planes.ForEach(p => p.Route = p.Route == 1 ? -1 : p.Route);
+		}
+		try
+		{
+			game.LogOut();
+			game.LogIn();
+			PlanetManager map = SceneLoader.Pmgr;
+			map.TouchCity(0);
+			map.TouchCity(1);
+			map.OnTouchReadyToMakeRoute(0);
+			Until(() => gl.CompetitorRouteNum[0] == 1 && gl.CompetitorRoute[0, 0].company_name == "Red Crane Air", "the competitors did not come");
+			GameFixture.Find<MakeRoute>().OpenRoute();
+			Assert.Equal(154, MessageIndex());
+			Assert.Null(GameFixture.Find<SelectPlanes>());
+		}
+		finally
+		{
+			GameFixture.Find<MakeRoute>()?.Close();   // a new route's screen left open would keep gl.IsNewRoute
+			lock (World)
+				(World.AllianceId, sky.Option0) = (0, 0);
+		}
 	}
 
 	[Fact]
@@ -285,7 +318,7 @@ public class RoutesTests
 		RouteManagement screen = OpenFromMap(0, 4);
 		int used = gl.UserAirport[4, 0].used_slot;
 		screen.CloseRoute();
-		Assert.StartsWith(Msg(34), MessageText());
+		Assert.Equal(34, MessageIndex());
 		GameFixture.PressYes();
 		Until(() => gl.RouteNum[0] == 1, "the route was not closed");
 		Assert.Equal(1, gl.Route[0, 0].idx);
@@ -293,7 +326,7 @@ public class RoutesTests
 		Assert.Equal(used - 4, gl.UserAirport[4, 0].used_slot);
 		Assert.DoesNotContain(World.Routes, r => r.Idx == 2);
 		Assert.Equal(-1, World.Planes.Find(p => p.Idx == 3).Route);
-		Assert.StartsWith(Msg(35), MessageText());
+		Assert.Equal(35, MessageIndex());
 	}
 
 	[Fact]
@@ -309,7 +342,7 @@ public class RoutesTests
 		game.LogIn();
 		Assert.Equal(4, gl.Route[0, 0].cs);
 		OpenFromMap(0, 1).CloseRoute();
-		Assert.StartsWith(Msg(129), MessageText());
+		Assert.Equal(129, MessageIndex());
 		GameFixture.PressYes();
 		Until(() => gl.Route[0, 0].cs == 0, "the code-share did not end");
 		Assert.Equal(2, gl.RouteNum[0]);
@@ -341,7 +374,7 @@ public class RoutesTests
 		Assert.Equal(("0", "1"), (choice.tag, choice.name));
 		screen.buttonChangeAirportIndex[0].onClick.Invoke();   // pressing the choice selects it
 		screen.SelectChangeAirport(2);
-		Assert.StartsWith(Msg(212), MessageText());
+		Assert.Equal(212, MessageIndex());
 		GameFixture.PressYes();
 		Until(() => gl.Route[0, 0].airport[0] == 1, "the route did not move");
 		Assert.Equal(used0 - 14, gl.UserAirport[0, 0].used_slot);
@@ -351,7 +384,7 @@ public class RoutesTests
 	}
 
 	[Fact]
-	public void MarkAFavouriteAndClearItFromTheList()
+	public void MarkAFavouriteFromTheRouteTheListAndTheAirport()
 	{
 		using Saved saved = Save();
 		RouteManagement screen = OpenFromMap(0, 1);
@@ -367,7 +400,25 @@ public class RoutesTests
 		list.TabFavorite(0, Vector2.zero);   // a marked route: the mark goes at once
 		Until(() => gl.Route[0, 0].favorite == 0, "the mark was not cleared");
 		Assert.Equal(0, World.Routes[0].Favorite);
-		NoMessageBox();
+		list.Back();
+
+		// The airport's route list: an unmarked row opens the marks, and a mark closes them.
+		AirportsTests.OpenAirport(0, 0);
+		try
+		{
+			g.airport_ui_manager.ViewRoute();
+			RouteListByAirport by_airport = Screen<RouteListByAirport>();
+			by_airport.TabFavorite(1, Vector2.zero);
+			Assert.True(by_airport.FrameRouteMarking.activeSelf);
+			int marked = gl.SelectedRoute;
+			by_airport.OnSetFavoriteMarking(3);
+			Until(() => gl.Route[0, marked].favorite == 3, "the mark was not set from the airport");
+			Assert.False(by_airport.FrameRouteMarking.activeSelf);
+			Assert.Equal(3, World.Routes.Find(r => r.Idx == gl.Route[0, marked].idx).Favorite);
+			NoMessageBox();
+			by_airport.Back();
+		}
+		finally { AirportsTests.Back(); }
 	}
 
 	[Fact]
@@ -426,7 +477,7 @@ public class RoutesTests
 		Assert.Equal(1, gl.CompetitorRoute[0, 1].model[0]);
 
 		competitors.SelectCodeShare(1);
-		Assert.StartsWith(Msg(143), MessageText());
+		Assert.Equal(143, MessageIndex());
 		GameFixture.PressYes();
 		Until(() => gl.RouteNum[0] == routes + 1, "no code-share route");
 		Global.route shared = gl.Route[0, routes];
@@ -434,7 +485,7 @@ public class RoutesTests
 		Assert.Equal(new[] { 0, 1 }, shared.city);
 		GameServer.Route asked = World.Routes.Last();
 		Assert.Equal((1, 2, 101, "Red Crane Air"), (asked.Cs, asked.CsUserIdx, asked.CsRouteIdx, asked.CsCompanyName));
-		Assert.StartsWith(Msg(144), MessageText());
+		Assert.Equal(144, MessageIndex());
 
 		// A new login loads the code-share row with its partner.
 		GameFixture.PressYes();
@@ -451,7 +502,7 @@ public class RoutesTests
 		int routes = World.Routes.Count;
 		OpenFromMap(0, 4).ViewCompetitor();
 		CompetitorList competitors = Screen<CompetitorList>();
-		Until(() => gl.CompetitorRouteNum[0] == 1, "the competitors did not come");   // only the player
+		Until(() => gl.CompetitorRouteNum[0] == 1 && gl.CompetitorRoute[0, 0].company_name == gl.CompanyName[0], "the competitors did not come");   // only the player
 		competitors.SelectCodeShare(0);
 		GameFixture.PressYes();
 		Until(() => MessageText().Contains("no_partner_route"), "the code-share was not refused");
@@ -491,5 +542,36 @@ public class RoutesTests
 		Assert.Equal("Gold class", gl.UserCabinService[2].description);
 		Assert.Equal(1, gl.UserCabinService[2].supply_goods[3]);
 		NoMessageBox();
+	}
+
+	[Fact]
+	public void EditACabinServiceSetFromInvestmentChangesTheRoutesUsingIt()
+	{
+		using Saved saved = Save();
+		lock (World)
+			World.Routes[0].CabinSet = 1;
+		game.LogOut();
+		game.LogIn();
+		int other = gl.Route[0, 1].service_satisfaction;
+		g.game_main_vc.Manage();
+		Screen<CompanyManagementVC>().OnTab(1);
+		InvestmentVC investment = Screen<InvestmentVC>();
+		investment.OnTouchSetService();
+		CabinServiceVC cabin = Screen<CabinServiceVC>();   // on set 1
+		cabin.SelectMeal(1);
+		cabin.PlusMealCount();
+		cabin.SelectGoods(2);
+		cabin.inputFieldMemo.text = "Snack";
+		cabin.InputEndMemo();
+		cabin.Confirm();
+		Until(() => GameFixture.Find<CabinServiceVC>() == null, "the set was not saved");
+		Assert.Equal(("Snack", 1), (gl.UserCabinService[1].description, gl.UserCabinService[1].meal_level));
+		Assert.Equal("Snack", investment.textSettingMemo[0].text);
+		Assert.Equal(gl.getServiceSatisfaction(0, 1, 1), gl.Route[0, 0].service_satisfaction);
+		Assert.NotEqual(70, gl.Route[0, 0].service_satisfaction);
+		Assert.Equal(other, gl.Route[0, 1].service_satisfaction);   // on another set
+		Assert.Equal("Snack", World.CabinSets[1].Memo);
+		NoMessageBox();
+		g.company_management_vc.OnClose();
 	}
 }
