@@ -74,10 +74,10 @@ namespace GameServer
 		public int[] Colors = { 0xFFFFFF, 0xC85028, 0xC85028, 0xFFFFFF, 0x303030, 0xC85028, 0xFFFFFF, 0x808080 };
 
 		public List<Plane> Planes = new List<Plane> {
-			new Plane { Idx = 1, Model = 0, Value = 86000, LifetimeLeft = 240, Satisfaction = 80, Speed = 0.785f, FlightRange = 5765, FuelEfficiency = 42.0f, Seats = new[] { 150, 12, 0 }, Pitch = new[] { 31, 42, 0 }, Route = 1 },
-			new Plane { Idx = 2, Model = 1, Value = 0, LifetimeLeft = 200, Satisfaction = 78, Speed = 0.78f, FlightRange = 6150, FuelEfficiency = 41.0f, Seats = new[] { 144, 12, 0 }, Pitch = new[] { 31, 42, 0 }, Route = 1 },
-			new Plane { Idx = 3, Model = 2, Value = 312000, LifetimeLeft = 260, Satisfaction = 85, Speed = 0.84f, FlightRange = 13650, FuelEfficiency = 37.0f, Seats = new[] { 300, 42, 8 }, Pitch = new[] { 32, 60, 80 }, Route = 2 },
-			new Plane { Idx = 4, Model = 0, Value = 84000, LifetimeLeft = 230, Satisfaction = 80, Speed = 0.785f, FlightRange = 5765, FuelEfficiency = 42.0f, Seats = new[] { 162, 0, 0 }, Pitch = new[] { 30, 0, 0 }, Route = -1 },
+			new Plane { Idx = 1, Model = 0, Value = 86000, LifetimeLeft = 240, Satisfaction = 800, Speed = 0.785f, FlightRange = 5765, FuelEfficiency = 42.0f, Seats = new[] { 150, 12, 0 }, Pitch = new[] { 31, 42, 0 }, Route = 1 },
+			new Plane { Idx = 2, Model = 1, Value = 0, LifetimeLeft = 200, Satisfaction = 780, Speed = 0.78f, FlightRange = 6150, FuelEfficiency = 41.0f, Seats = new[] { 144, 12, 0 }, Pitch = new[] { 31, 42, 0 }, Route = 1 },
+			new Plane { Idx = 3, Model = 2, Value = 312000, LifetimeLeft = 260, Satisfaction = 850, Speed = 0.84f, FlightRange = 13650, FuelEfficiency = 37.0f, Seats = new[] { 300, 42, 8 }, Pitch = new[] { 32, 60, 80 }, Route = 2 },
+			new Plane { Idx = 4, Model = 0, Value = 84000, LifetimeLeft = 230, Satisfaction = 800, Speed = 0.785f, FlightRange = 5765, FuelEfficiency = 42.0f, Seats = new[] { 162, 0, 0 }, Pitch = new[] { 30, 0, 0 }, Route = -1 },
 		};
 		public List<Route> Routes = new List<Route> {
 			new Route { Idx = 1, Classify = 0, City0 = 0, City1 = 1, Schedule = 14, Planes = new[] { 1, 2, -1, -1, -1 }, Fares = new[] { 250, 620, 0 }, Occupancy = 82, Passengers = 3900, Profit = 850, StartTurn = 540 },
@@ -113,7 +113,7 @@ namespace GameServer
 		public List<Company> Companies = new List<Company> {
 			new Company { UserIdNum = 2, UserId = "rival00002", Nickname = "Rival", CompanyName = "Red Crane Air", Country = 1, Logo = 3, Level = 4, MainCity = 1, Cash = 30000000, AllianceId = 1,
 				Planes = new List<Plane> {
-					new Plane { Idx = 101, Model = 1, Value = 90000, LifetimeLeft = 220, Satisfaction = 74, Speed = 0.78f, FlightRange = 6150, FuelEfficiency = 41.0f, Seats = new[] { 156, 12, 0 }, Pitch = new[] { 31, 40, 0 }, Route = 101 },
+					new Plane { Idx = 101, Model = 1, Value = 90000, LifetimeLeft = 220, Satisfaction = 740, Speed = 0.78f, FlightRange = 6150, FuelEfficiency = 41.0f, Seats = new[] { 156, 12, 0 }, Pitch = new[] { 31, 40, 0 }, Route = 101 },
 				},
 				Routes = new List<Route> {
 					new Route { Idx = 101, Classify = 0, City0 = 1, City1 = 0, Schedule = 10, Planes = new[] { 101, -1, -1, -1, -1 }, Fares = new[] { 240, 600, 0 }, Occupancy = 79, Passengers = 3100, Profit = 640, StartTurn = 560 },
