@@ -175,12 +175,16 @@ public class ManagementTests
 	[Fact]
 	public void FuelPlusAndFullStopAtTheTanksRoomAndTheCash()
 	{
+		// A fresh login lists the seeded alarms again, the fuel alarm among them.
+		game.LogOut();
 		game.LogIn();
 		long cash = g.gl.CompanyCash;
 		try
 		{
-			OpenManagement(1);
-			FuelTradeVC fuel = Open<FuelTradeVC>(Find<InvestmentVC>().OnTouchTrade);
+			AlarmVC alarms = Open<AlarmVC>(g.game_main_vc.Alarm);
+			Until(() => alarms.alarm_list.Any(a => a.idx == 12), "no fuel alarm");
+			alarms.SelectTab(0);
+			FuelTradeVC fuel = Open<FuelTradeVC>(() => alarms.OnGoAlarm(alarms.alarm_list.FindIndex(a => a.idx == 12)));
 			fuel.OnTouchFull();
 			fuel.OnTouchPlus();
 			// Two tanks of 80 Mℓ with 40 Mℓ held leave room for 120.
@@ -195,6 +199,9 @@ public class ManagementTests
 		}
 		finally
 		{
+			// The alarm screen hangs under the main screen's root.
+			if (Find<AlarmVC>() is AlarmVC alarms)
+				Object.Destroy(alarms.gameObject);
 			CloseAll();
 			g.gl.CompanyCash = cash;
 		}
@@ -249,12 +256,41 @@ public class ManagementTests
 		}
 	}
 
-	static MnABiddingVC OpenBidding()
+	/// <summary>The M&amp;A tab with its list loaded: Red Crane Air up for bidding.</summary>
+	static void OpenMnA()
 	{
 		OpenManagement(2);
 		Until(() => g.mna_vc != null && g.mna_vc.mna_company.Count == 1, "the M&A list did not load");
 		Assert.Equal("Red Crane Air", g.mna_vc.mna_company[0].company_name);
+	}
+
+	static MnABiddingVC OpenBidding()
+	{
+		OpenMnA();
 		return Open<MnABiddingVC>(() => g.mna_vc.OnBidCompany(0));
+	}
+
+	[Fact]
+	public void CompanyUpForBidIsViewedAsAnMnAUser()
+	{
+		game.LogIn();
+		try
+		{
+			OpenMnA();
+			g.mna_vc.OnViewCompany(0);
+			Until(() => Find<MessageMgr>() != null, "the company's data did not load");
+			Assert.Equal(g.gl.MessageContent[70], Message);
+			Assert.Equal(2, g.gl.UserIDNum[1]);
+			CloseMessage();
+			g.game_main_vc.ChangeCompany();
+			Assert.Equal(("Red Crane Air", "M&A User"), (Find<MoneyVC>().textCompanyName.text, Find<MoneyVC>().textCompanyValue.text));
+		}
+		finally
+		{
+			CloseAll();
+			g.game_main_vc.showCompanyChange(false);
+			g.gl.OtherUser.is_mna_user = false;
+		}
 	}
 
 	static void Price(MnABiddingVC bid, long price)
