@@ -479,6 +479,8 @@ public class PlanesTests
 			Find<PlaneListDetail>().RenovationAll();
 			ExpectMessage(119);
 			SetRenovation set = Find<SetRenovation>();
+			set.updateDoubleHandlesSlider(0);
+			Assert.Equal(new[] { "0%", "80%" }, new[] { set.textMinMax[0].text, set.textMinMax[1].text });
 			// Lifetime 240 up to 250 (in tenths on the slider): plane 1 only.
 			set.doubleHandlesSliderLifetime.MinValue = 24;
 			set.doubleHandlesSliderLifetime.MaxValue = 26;
