@@ -213,7 +213,7 @@ public class SelectServiceVC : NetworkObject
 		if (gl.IsNewRoute)
 			Instantiate(Resources.Load<GameObject>("SubView/MakeRoute/ScheduleFareVC"));
 		else
-			Instantiate(Resources.Load<GameObject>("SubView/MakeRoute/RouteManagementVC"));
+			Instantiate(Resources.Load<GameObject>("SubView/MakeRoute/RouteManagementVC")).transform.SetParent(SceneLoader.GameMainScene.transform);
 		Destroy(gameObject);
 	}
 

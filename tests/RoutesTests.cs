@@ -302,6 +302,9 @@ public class RoutesTests
 		Assert.Equal(route.fare[1], World.Routes[0].Fares[1]);
 
 		screen.SetService();
+		Screen<SelectServiceVC>().Back();
+		Assert.Equal(SceneLoader.GameMainScene.transform, Screen<RouteManagement>().transform.parent);
+		Screen<RouteManagement>().SetService();
 		SelectServiceVC service = Screen<SelectServiceVC>();
 		service.SelectSet(3);
 		service.Next();
