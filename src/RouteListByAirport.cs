@@ -167,7 +167,7 @@ public class RouteListByAirport : NetworkObject
 
         RouteManagement.FromView = RouteManagement.FromViewType.None;
         GameObject prefab = GameObject.Instantiate(Resources.Load("SubView/MakeRoute/RouteManagementVC") as GameObject) as GameObject;
-        prefab.transform.SetParent(SceneLoader.GameMainScene.transform);
+        prefab.transform.SetParent(this.transform.parent);
         prefab = null;
         gameObject.SetActive(false);
     }

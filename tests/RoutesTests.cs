@@ -419,6 +419,9 @@ public class RoutesTests
 			Assert.False(by_airport.FrameRouteMarking.activeSelf);
 			Assert.Equal(3, World.Routes.Find(r => r.Idx == gl.Route[0, marked].idx).Favorite);
 			NoMessageBox();
+			by_airport.TabList(0);   // the route opens over the airport, where the list was
+			Assert.Equal(by_airport.transform.parent, Screen<RouteManagement>().transform.parent);
+			GameFixture.Find<RouteManagement>().Close();
 			by_airport.Back();
 		}
 		finally { AirportsTests.Back(); }
