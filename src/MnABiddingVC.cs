@@ -257,6 +257,7 @@ public class MnABiddingVC : NetworkObject
             if (content.Equals("cancel_bid_ok"))
             {
                 gl.CompanyBid.idx = 0;
+                gl.CompanyBid.company_id = 0;
                 
                 if (g.mna_vc != null)
                     g.mna_vc.scrollView.UpdateScrollView();

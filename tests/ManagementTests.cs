@@ -324,6 +324,8 @@ public class ManagementTests
 			GameFixture.PressYes();
 			Until(() => Find<MnABiddingVC>() == null, "the cancel did not close the screen");
 			Assert.Equal((0, 0), (g.gl.CompanyBid.idx, world.BidIdx));
+			MnAUnit row = g.mna_vc.scrollView.rectTrScrollLayer.GetChild(0).GetComponent<MnAUnit>();
+			Assert.Equal((false, true), (row.iconBidding.gameObject.activeSelf, row.objBidding.activeSelf));
 		}
 		finally
 		{
