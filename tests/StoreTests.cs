@@ -415,6 +415,29 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void ALanguageWithoutTextsShowsThemBlank()
+	{
+		game.LogIn();
+		Global gl = g.gl;
+		OptionVC options = OpenOptions();
+		try
+		{
+			options.OnSelectLanguage((int)LANG.SPANISH);
+			options.OnTouchClose();
+			Assert.Equal(2, PlayerPrefs.GetInt("CHECK_LANGUAGE"));
+			Assert.Equal(("", "", ""), (gl.City[0].name, gl.MessageContent[0], g.game_main_vc.buttonOrderPlane.GetComponentInChildren<UnityEngine.UI.Text>().text));
+		}
+		finally
+		{
+			StandInEngine.Frame();
+			options = OpenOptions();
+			options.OnSelectLanguage((int)LANG.ENGLISH);
+			options.OnTouchClose();
+		}
+		Assert.Equal("Seoul", gl.City[0].name);
+	}
+
+	[Fact]
 	public void HudButtonsChangeWhichRoutesTheMapShows()
 	{
 		game.LogIn();

@@ -28,9 +28,10 @@ namespace Etc.Classes.Lang
             Strings = new Hashtable();
 
             XmlElement xRoot = xDoc.DocumentElement;
-            // Only the first element with the language tag is read. If the tag is missing, this
-            // line throws NullReferenceException.
-            XmlNodeList xList = xRoot.GetElementsByTagName(language)[0].ChildNodes;
+            // The root's own element with the language tag is read (an entry deeper down may share
+            // its name, as seat_configuration's option_2). If the tag is missing, this line throws
+            // NullReferenceException.
+            XmlNodeList xList = xRoot[language].ChildNodes;
             foreach (XmlNode xNode in xList)
             {
                 // Hashtable.Add throws on a duplicate name, so each key may appear only once per
