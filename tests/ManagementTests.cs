@@ -145,6 +145,8 @@ public class ManagementTests
 		{
 			OpenManagement(1);
 			FuelTradeVC fuel = Open<FuelTradeVC>(Find<InvestmentVC>().OnTouchTrade);
+			// 40 Mℓ held in two tanks of 80: the tank slider's wired handler shows its percentage.
+			Assert.Equal("25.0%", fuel.fuelCapacityText.text);
 			for (int i = 0; i < 10; i++) fuel.OnTouchPlus();
 			fuel.OnTouchPurchase();
 			Until(() => g.gl.HoldingFuel == 50, "the purchase was not applied");

@@ -77,20 +77,17 @@ public class PlanesTests
 		Assert.True(StandInEngine.RunUntil(done, seconds), what);
 	}
 
-	/// <summary>Frames until a message box shows message n of the message table, then presses its ok (yes) button, or closes it.</summary>
-	static void ExpectMessage(int n, bool yes = true)
+	/// <summary>Frames until a message box shows message n of the message table, then presses its ok (yes) button, which closes it.</summary>
+	static void ExpectMessage(int n)
 	{
 		Until(() => Find<MessageMgr>() != null, "no message box for msg " + n);
 		StandInEngine.Frame();
 		MessageMgr box = Find<MessageMgr>();
 		string text = g.gl.MessageContent[n];
 		Assert.StartsWith(text.Substring(0, text.IndexOf('{') < 0 ? text.Length : text.IndexOf('{')), box.textMessage.text);
-		// A plain notice's ok button is wired to closeMessage by the prefab, which the list does not do.
-		if (yes)
-			box.buttonOk.onClick.Invoke();
+		box.buttonOk.onClick.Invoke();
 		StandInEngine.Frame();
-		if (box != null)
-			box.closeMessage();
+		Assert.True(box == null, "ok left msg " + n + " open");
 		StandInEngine.Frame();
 	}
 

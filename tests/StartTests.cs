@@ -59,6 +59,12 @@ public class StartTests
 	public void LogoutReturnsToTitleAndANewLoginWorks()
 	{
 		game.LogIn();
+		// No (Cancel, which the message box wires to closing it) keeps the game, and the next question opens.
+		g.game_main_vc.Exit();
+		GameFixture.Find<MessageMgr>().buttonCancel.onClick.Invoke();
+		StandInEngine.Frame();
+		Assert.Null(GameFixture.Find<MessageMgr>());
+		Assert.Equal(g.gl.GameMainSceneName, GameFixture.Scene);
 		game.LogOut();
 		Assert.False(g.gl.IsGamePlaying);
 		game.LogIn();

@@ -77,6 +77,7 @@ namespace UnityEngine
 				bool script = t.Assembly != typeof(Component).Assembly;
 				foreach (FieldInfo f in t.GetFields(Fields))
 				{
+					if (f.IsInitOnly && f.GetValue(from) is Events.UnityEventBase e) CopyCalls(e, (Events.UnityEventBase)f.GetValue(to), map);
 					if (f.IsInitOnly || f.IsNotSerialized) continue;
 					if (script && !f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
 					object v = Copy(f.GetValue(from), map);
@@ -86,8 +87,15 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The inspector-wired calls of an event, their targets in the hierarchy remapped.</summary>
+		static void CopyCalls(Events.UnityEventBase from, Events.UnityEventBase to, Dictionary<Object, Object> map)
+		{
+			foreach (var (target, method) in from.persistent)
+				to.persistent.Add((map.TryGetValue(target, out Object m) ? m : target, method));
+		}
+
 		/// <summary>A copied value: references into the hierarchy remapped, arrays and lists copied, events fresh
-		/// (no listeners); Skip for what the inspector does not hold.</summary>
+		/// (their inspector-wired calls only); Skip for what the inspector does not hold.</summary>
 		static object Copy(object v, Dictionary<Object, Object> map)
 		{
 			if (v == null || v is string || v.GetType().IsValueType) return v;
@@ -115,7 +123,12 @@ namespace UnityEngine
 				}
 				return list;
 			}
-			if (v is Events.UnityEventBase && t.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(t);
+			if (v is Events.UnityEventBase ev && t.GetConstructor(Type.EmptyTypes) != null)
+			{
+				Events.UnityEventBase copy = (Events.UnityEventBase)Activator.CreateInstance(t);
+				CopyCalls(ev, copy, map);
+				return copy;
+			}
 			return Skip;
 		}
 	}

@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.Events (the engine is not here): UnityEvent keeps its listeners and calls
-// them in the order they were added when invoked.
+// them in the order they were added when invoked, after its persistent (inspector-wired) calls, which a
+// scene or prefab list declares and RemoveAllListeners keeps.
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -10,6 +12,7 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		internal readonly List<UnityAction> listeners = new List<UnityAction>();
+		internal readonly List<(Object target, MethodInfo method)> persistent = new List<(Object, MethodInfo)>();
 
 		public void RemoveAllListeners() { listeners.Clear(); }
 	}
@@ -18,9 +21,12 @@ namespace UnityEngine.Events
 	{
 		public void AddListener(UnityAction call) { listeners.Add(call); }
 
-		/// <summary>Calls every listener; one added or removed during the call takes effect next time.</summary>
+		/// <summary>Calls the persistent calls of live targets, then every listener; one added or removed during
+		/// the call takes effect next time.</summary>
 		public void Invoke()
 		{
+			foreach (var (target, method) in persistent.ToArray())
+				if (Object.Alive(target)) ((UnityAction)method.CreateDelegate(typeof(UnityAction), target))();
 			foreach (UnityAction call in listeners.ToArray())
 				call();
 		}

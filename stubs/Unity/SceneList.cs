@@ -2,7 +2,8 @@
 // object a line ("path #tag (inactive) : Type, Type"; "Type.field = N" or "Type.field = value"), then does the inspector's
 // part: every inspector field of a script that the list left empty gets a blank placeholder (see DESIGN.md).
 // A value for a GameObject or component field is the path of an object in the same list (the component of the
-// field's type on it); an array field takes a length or a comma list whose blank items the fill makes up.
+// field's type on it); an array field takes a length or a comma list whose blank items the fill makes up; an event
+// field (a Button's onClick) takes "Type.Method", the inspector-wired call to a script of the same list.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -68,7 +69,7 @@ namespace UnityEngine
 					listed.Add(c);
 				}
 			}
-			foreach (var (target, member, text) in values) SetValue(target, member, text, file, byPath);
+			foreach (var (target, member, text) in values) SetValue(target, member, text, file, byPath, listed);
 			List<Component> present = new List<Component>();
 			foreach (GameObject go in byPath.Values) present.AddRange(go.components);
 			for (int i = 0; i < present.Count; i++)
@@ -118,13 +119,14 @@ namespace UnityEngine
 		/// <summary>A game script (not an engine component).</summary>
 		internal static bool IsScript(Type t) => typeof(MonoBehaviour).IsAssignableFrom(t) && t.Assembly != typeof(MonoBehaviour).Assembly;
 
-		static void SetValue(Component target, string member, string text, string file, Dictionary<string, GameObject> byPath)
+		static void SetValue(Component target, string member, string text, string file, Dictionary<string, GameObject> byPath, List<Component> listed)
 		{
 			try
 			{
 				for (Type t = target.GetType(); t != null; t = t.BaseType)
 				{
 					FieldInfo f = t.GetField(member, Fields);
+					if (f != null && f.GetValue(target) is Events.UnityEventBase e) { Wire(e, text, listed); return; }
 					if (f != null) { f.SetValue(target, Parse(text, f.FieldType, byPath)); return; }
 					PropertyInfo p = t.GetProperty(member, Fields);
 					if (p != null && p.CanWrite) { p.SetValue(target, Parse(text, p.PropertyType, byPath)); return; }
@@ -135,6 +137,16 @@ namespace UnityEngine
 			{
 				Debug.LogError(file + ": bad value for " + target.GetType().Name + "." + member + ": " + e.Message);
 			}
+		}
+
+		/// <summary>An inspector-wired (persistent) call on an event: "Type.Method", a public method without
+		/// parameters of the list's last script of that type.</summary>
+		static void Wire(Events.UnityEventBase e, string text, List<Component> listed)
+		{
+			int dot = text.LastIndexOf('.');
+			Component script = dot < 0 ? null : listed.FindLast(c => c.GetType().Name == text.Substring(0, dot));
+			MethodInfo m = script?.GetType().GetMethod(text.Substring(dot + 1), BindingFlags.Public | BindingFlags.Instance, Type.EmptyTypes);
+			e.persistent.Add((script, m ?? throw new ArgumentException("no method " + text)));
 		}
 
 		/// <summary>A list value: an array length or comma list, an object path, or an int, float, bool, string or enum.</summary>

@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.UI's controls (the engine is not here): Selectable, Button, Toggle, Slider,
 // InputField, ScrollRect and Scrollbar keep their values; there is no pointer, so a button is pressed
-// by invoking its onClick, as the host and tests do. A control the code reaches into (a button's image,
-// an input field's text, a scroll view's content and scrollbar) finds that part where the editor's
-// template puts it, and a placeholder control that lacks it is given one.
+// by invoking its onClick, as the host and tests do, and a slider's new value calls its onValueChanged.
+// A control the code reaches into (a button's image, an input field's text, a scroll view's content and
+// scrollbar) finds that part where the editor's template puts it, and a placeholder control that lacks it is given one.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -71,7 +71,17 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		public float value;
+		float current;
+
+		/// <summary>Holds only the inspector-wired handler that a list declares (the code adds none).</summary>
+		public readonly UnityEvent onValueChanged = new UnityEvent();
+
+		/// <summary>A new value calls onValueChanged, as moving the slider does.</summary>
+		public float value
+		{
+			get { return current; }
+			set { if (current == value) return; current = value; onValueChanged.Invoke(); }
+		}
 	}
 
 	public class Scrollbar : Selectable { }
