@@ -4,7 +4,8 @@
 //   call Type.Method [args]   a public handler on the newest active script of that type (or a Button field, or
 //                             `Type.buttons i` for a Button array's element: a tap and its click, which selects it)
 //   click name                the newest active button of that object name (a clone the code made, such as a grid's cell)
-//   set Type.field value      an InputField's text, a Toggle, a Slider, or a plain field or property
+//   set Type.field value      an InputField's text, a Toggle, a Slider, or a plain field or property (no value: empty
+//                             text); `Type.field i` turns toggle i of a Toggle array on, `Type.field i value` sets slider i
 //   get Type.member           prints a value          show   prints the active objects with their texts
 //   wait seconds              lets frames run         quit
 //   key escape                presses the back key for one frame
@@ -46,7 +47,7 @@ static class Program
 					case "show": foreach (Transform t in Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Where(t => t.parent == null)) Show(t, ""); break;
 					case "call": Call(words[1], words.Length > 2 ? words[2].Split(' ') : new string[0]); break;
 					case "click": Object.FindObjectsOfType(typeof(Button)).Cast<Button>().Last(b => b.name == words[1]).onClick.Invoke(); break;
-					case "set": Set(words[1], words[2]); break;
+					case "set": Set(words[1], words.Length > 2 ? words[2] : ""); break;
 					case "get": Console.WriteLine(words[1] + " = " + Format(Get(words[1]))); break;
 					case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
 					default: Console.WriteLine("unknown command: " + words[0]); break;
@@ -104,6 +105,7 @@ static class Program
 		else if (current is Toggle toggle) toggle.isOn = bool.Parse(value);
 		else if (current is Toggle[] group) for (int i = 0; i < group.Length; i++) group[i].isOn = i == int.Parse(value);
 		else if (current is Slider slider) slider.value = float.Parse(value);
+		else if (current is Slider[] sliders) sliders[int.Parse(value.Split(' ')[0])].value = float.Parse(value.Split(' ')[1]);
 		else if (field != null) field.SetValue(target, Convert(value, field.FieldType));
 		else if (property != null) property.SetValue(target, Convert(value, property.PropertyType));
 		else throw new Exception("no member " + path);

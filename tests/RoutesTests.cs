@@ -309,6 +309,12 @@ public class RoutesTests
 		Assert.Equal(3, route.cabin_service_set);
 		Assert.Equal(3, World.Routes[0].CabinSet);
 		NoMessageBox();
+
+		// A new login loads the changed business fare.
+		int fare = route.fare[1];
+		game.LogOut();
+		game.LogIn();
+		Assert.Equal(fare, gl.Route[0, 0].fare[1]);
 	}
 
 	[Fact]
