@@ -396,11 +396,10 @@ public class CityInvestmentVC : NetworkObject {
 			if (content.Equals ("change_city_invest_ok")) {
 				g.gl.UserCity[g.gl.CompanyIndex, g.gl.SelectedInvestmentCityIdx].invest_level = investment_level;
 
-				// Same cost formula as setInvestment but without the cut to a multiple of 100, so
-				// the stored cost can differ slightly from the figure shown.
+				// Same cost formula as setInvestment, so the stored cost is the figure shown.
 				int tmpInvestment = (int)(g.gl.InvestmentCostPercent[investment_level] * g.gl.InvestmentConstValue * 
 				                          Mathf.Pow(g.gl.UserCity[g.gl.CompanyIndex,g.gl.SelectedInvestmentCityIdx].name_value+10f, 0.8f) * 
-				                          (g.gl.City[g.gl.SelectedInvestmentCityIdx].busi_level*2 + g.gl.City[g.gl.SelectedInvestmentCityIdx].tour_level)/100f*100f);
+				                          (g.gl.City[g.gl.SelectedInvestmentCityIdx].busi_level*2 + g.gl.City[g.gl.SelectedInvestmentCityIdx].tour_level) * 0.01f)*100;
 
 				g.gl.UserCity[g.gl.CompanyIndex, g.gl.SelectedInvestmentCityIdx].invest_cost = tmpInvestment;
 

@@ -339,7 +339,13 @@ public class AirportsTests
 			Ok(26);
 			Assert.Equal(5, g.gl.UserAirport[0, 0].counter);
 			Assert.Equal(5, World.UserAirports[0].Counter);
+			// Incheon's 18 weekly flights over what 5 counters serve, as the screen worked it out and as a new login loads it.
+			Assert.Equal(100.0 * 18 / (5 * GameServer.World.CounterFlights), g.gl.UserAirport[0, 0].counter_usage, 3);
+			float usage = g.gl.UserAirport[0, 0].counter_usage;
 			route.Close();
+			game.LogOut();
+			game.LogIn();
+			Assert.Equal(usage, g.gl.UserAirport[0, 0].counter_usage, 3);
 
 			OpenAirport(0, 0);
 
@@ -595,9 +601,11 @@ public class AirportsTests
 			Ok(227);
 			invest.OnPlus();
 			Ok(227);
+			Assert.Equal("$800K", invest.textInvestmentCost.text);
 			invest.OnConfirm();
 			Assert.True(StandInEngine.RunUntil(() => g.gl.UserCity[0, 1].invest_level == 2, 10), "the investment was not set");
-			Assert.Equal(2, World.UserCities.First(c => c.City == 1).InvestLevel);
+			Assert.Equal((2, 800), (World.UserCities.First(c => c.City == 1).InvestLevel, World.UserCities.First(c => c.City == 1).InvestCost));
+			Assert.Equal(800, g.gl.UserCity[0, 1].invest_cost);
 
 			// JFK's city has no route of the company.
 			OpenAirport(2, 0);

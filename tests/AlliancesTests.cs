@@ -54,6 +54,7 @@ public class AlliancesTests
 		var memberships = World.Companies.ToDictionary(c => c, c => c.AllianceId);
 		int credit = World.Credit;
 		var mails = World.Mails.ToList();
+		var routes = World.Routes;
 		lock (World) {
 			World.AllianceId = alliance_id;
 			if (master_id > 0)
@@ -74,6 +75,7 @@ public class AlliancesTests
 				World.AllianceId = 0;
 				World.Credit = credit;
 				World.Mails = mails;
+				World.Routes = routes;
 			}
 			g.gl.User.alliance_id = 0;
 			g.gl.Credit = credit;
@@ -110,6 +112,21 @@ public class AlliancesTests
 		game.LogIn();
 	}
 
+	/// <summary>Gives the player two code-shares with Red Crane Air: a row of its route (2) and a route shared out to it (4).</summary>
+	void AddCodeShares()
+	{
+		lock (World)
+			World.Routes = World.Routes.Concat(new[] { 2, 4 }.Select(cs => new Route { Idx = 90 + cs, City0 = 0, City1 = 5, Cs = cs, CsUserIdx = 2, CsRouteIdx = 101,
+				CsCompanyName = "Red Crane Air", Planes = new[] { -1, -1, -1, -1, -1 }, Fares = new int[3] })).ToList();
+	}
+
+	/// <summary>After the leaving: the row of the partner's route is gone, the shared route flies alone.</summary>
+	void CodeSharesDropped()
+	{
+		Assert.DoesNotContain(World.Routes, r => r.Idx == 92);
+		Assert.Equal((0, 0), (World.Routes.Find(r => r.Idx == 94).Cs, World.Routes.Find(r => r.Idx == 94).CsUserIdx));
+	}
+
 	static int ArrayIdx(string name) => Enumerable.Range(0, g.gl.AllianceNum).First(i => g.gl.Alliance[i].name == name);
 
 	static int MemberIdx(string company) => Enumerable.Range(0, g.gl.AllianceMemberNum).First(i => g.gl.AllianceMember[i].company_name == company);
@@ -129,7 +146,8 @@ public class AlliancesTests
 
 			// Another account of the channel is master of a third alliance.
 			lock (World) {
-				World.Accounts.Add(new World { UserIdNum = 9, Nickname = "Newbie", CompanyName = "New Wings", AllianceId = 3 });
+				World.Accounts.Add(new World { UserIdNum = 9, Nickname = "Newbie", CompanyName = "New Wings", AllianceId = 3,
+					Routes = new List<Route> { new Route { Idx = 1, Passengers = 6200 } } });
 				World.Alliances.Add(new Alliance { Idx = 3, Name = "Blue Union", Logo = 1, MasterId = 9, Notice = "" });
 			}
 			AllianceList list = OpenList();
@@ -137,11 +155,15 @@ public class AlliancesTests
 			Assert.Equal("Red Crane Air", g.gl.Alliance[ArrayIdx("Sky Link")].master_company);
 			Assert.Equal("New Wings", g.gl.Alliance[ArrayIdx("Blue Union")].master_company);
 			Assert.Equal("3", list.textJoinableAllianceNum.text);
+			// Ranked by passengers: 6,200 before Sky Link's 3,100.
+			Assert.Equal(new[] { "Blue Union", "Sky Link", "Ocean Union" }, Enumerable.Range(0, 3).Select(i => g.gl.Alliance[i].name));
 
 			g.gl.AllianceMemberNum = 0;
 			list.SelectAllianceUnit(ArrayIdx("Sky Link"));
 			Until(() => g.gl.AllianceMemberNum == 3, "the member list was not answered");
 			Assert.Equal(-1, g.gl.AllianceMember[MemberIdx("Gold Wing Air")].alliance_id);
+			foreach (Company c in World.Companies.Where(c => Math.Abs(c.AllianceId) == 1))
+				Assert.Equal(c.LoginTime, g.gl.AllianceMember[MemberIdx(c.CompanyName)].login_time);
 			AllianceMemberList members = Opened<AllianceMemberList>();
 			Assert.False(list.gameObject.activeSelf);
 
@@ -239,8 +261,10 @@ public class AlliancesTests
 	{
 		Action undo = Start(1, master_id: 1);
 		try {
+			AddCodeShares();
 			AllianceManage manage = OpenOwn();
 			Assert.Equal(4, g.gl.AllianceMemberNum);
+			Assert.Equal(World.LoginTime, g.gl.AllianceMember[MemberIdx("Blue Sky Air")].login_time);
 			Assert.True(manage.IsMaster);
 			int a = manage.AllianceArrayIdx;
 
@@ -274,6 +298,7 @@ public class AlliancesTests
 			GameFixture.PressYes();
 			Until(() => g.gl.AllianceMemberNum == 3, "the member was not banned");
 			Assert.Equal(0, World.Companies[0].AllianceId);
+			CodeSharesDropped();
 			CloseDetail();
 
 			manage.ShowNotice();
@@ -345,7 +370,9 @@ public class AlliancesTests
 	{
 		Action undo = Start(1);
 		try {
-			int credit = g.gl.Credit;
+			AddCodeShares();
+			LogInAgain();
+			int credit = g.gl.Credit, routes = g.gl.RouteNum[0];
 			AllianceManage manage = OpenOwn();
 			Assert.False(manage.IsMaster);
 			manage.Withdraw();
@@ -354,8 +381,16 @@ public class AlliancesTests
 			Assert.Equal(0, World.AllianceId);
 			Assert.Equal(credit + 20, g.gl.Credit);
 			Assert.Equal(credit + 20, World.Credit);
+			Assert.Equal(routes - 1, g.gl.RouteNum[0]);
+			CodeSharesDropped();
+
+			// A new login brings back neither.
+			LogInAgain();
+			Assert.Equal(routes - 1, g.gl.RouteNum[0]);
+			Assert.Equal(0, g.gl.Route[0, g.gl.getRouteArrayIndex(94)].cs);
 		} finally {
 			undo();
+			LogInAgain();
 		}
 	}
 
@@ -364,6 +399,9 @@ public class AlliancesTests
 	{
 		Action undo = Start(1, master_id: 1);
 		try {
+			// Other members' posts not yet read: the new-post mark.
+			LogInAgain();
+			Assert.True(g.gl.IsNewAlliancePost);
 			OpenOwn().ShowBoard();
 			AllianceBoardVC board = Opened<AllianceBoardVC>();
 			Until(() => board.post_list != null && board.post_list.Count == 2, "the board was not answered");
@@ -396,8 +434,17 @@ public class AlliancesTests
 			GameFixture.PressYes();
 			Until(() => board.post_list.Count == 0, "the checked posts were not deleted");
 			Assert.Empty(World.Alliances[0].Posts);
+
+			// Read since: no mark; another member's new post: the mark.
+			LogInAgain();
+			Assert.False(g.gl.IsNewAlliancePost);
+			lock (World)
+				World.Alliances[0].Posts.Add(new Post { Idx = 20, PostId = 1, UserIdx = 3, CompanyName = "Green Leaf Air", Content = "Beijing slots?", Date = 202612101200 });
+			LogInAgain();
+			Assert.True(g.gl.IsNewAlliancePost);
 		} finally {
 			undo();
+			LogInAgain();
 		}
 	}
 }

@@ -50,6 +50,9 @@ public class CompaniesTests
 		game.LogIn();
 		Global gl = g.gl;
 		int credit = gl.Credit;
+		Route route = world.Companies[0].Routes[0];
+		// Its route to Seoul's second airport (Gimpo), shared out.
+		(route.Airport1, route.Cs) = (1, 4);
 		try
 		{
 			Rank rank = Open<Rank>(g.game_main_vc.Rank);
@@ -60,6 +63,8 @@ public class CompaniesTests
 			Assert.Equal("Red Crane Air", gl.CompanyName[1]);
 			Assert.Equal(2, gl.UserIDNum[1]);
 			Assert.Equal(new[] { 1, 0 }, gl.Route[1, 0].city);
+			Assert.Equal((0, 1, 4), (gl.Route[1, 0].airport[0], gl.Route[1, 0].airport[1], gl.Route[1, 0].cs));
+			Assert.Equal(2, gl.OtherUserPromotion[1]);
 			Assert.Equal(1, gl.PlaneNum[1]);
 			Assert.Equal(101, gl.Plane[1, 0].idx);
 			Assert.Equal(1, gl.UserCity[1, 1].branch);
@@ -94,6 +99,7 @@ public class CompaniesTests
 			CloseMessageBox();
 			world.Credit = 300;
 			gl.Credit = credit;
+			(route.Airport1, route.Cs) = (0, 0);
 		}
 	}
 
@@ -179,6 +185,9 @@ public class CompaniesTests
 			Rank rank = Open<Rank>(g.game_main_vc.Rank);
 			Assert.Equal(1 + world.Companies.Count, gl.RankUserNum[0]);
 			Assert.Equal(1, RowOf(rank, 1) + 1);
+			// Each company's own alliance and stars.
+			Global.rank_unit rival = gl.UserRank[0, rank.sortArray[RowOf(rank, 2)]];
+			Assert.Equal((1, 12), (rival.alliance_id, rival.star));
 			rank.SortUnit(1);
 			Assert.Equal(1, rank.rank_category);
 

@@ -241,6 +241,13 @@ public class ManagementTests
 	[Fact]
 	public void QuestWhoseGoalIsNotMetCannotBeAccepted()
 	{
+		GameServer.World world = game.Server.World;
+		var routes = world.Routes;
+		// Five routes, but two are rows of a partner's route (code-share 1 and 2), which the route quest does not count.
+		lock (world)
+			world.Routes = routes.Concat(new[] { 4, 1, 2 }.Select(cs => new GameServer.Route { Idx = 90 + cs, City0 = 0, City1 = 5, Cs = cs, CsUserIdx = 2,
+				CsRouteIdx = 101, CsCompanyName = "Red Crane Air", Planes = new[] { -1, -1, -1, -1, -1 }, Fares = new int[3] })).ToList();
+		game.LogOut();
 		game.LogIn();
 		try
 		{
@@ -248,11 +255,21 @@ public class ManagementTests
 			// No cargo routes: 0 of 5,000 t.
 			quest.Tab(2);
 			Assert.False(quest.buttonAccept.gameObject.activeSelf);
+			quest.Tab(0);
+			Assert.False(quest.buttonAccept.gameObject.activeSelf);
+			// Sent all the same, the server counts as the screen does.
+			quest.Accept();
+			Until(() => Find<MessageMgr>() != null, "the quest was not refused");
+			Assert.Contains("not_enough_value", Message);
+			Assert.Equal(0, world.QuestComplete[0]);
 			quest.Close();
 		}
 		finally
 		{
 			CloseAll();
+			lock (world)
+				world.Routes = routes;
+			game.LogOut();
 		}
 	}
 

@@ -39,9 +39,15 @@ namespace GameServer
 		public static readonly int[] SlotExpressCredit = { 5, 10 };
 		/// <summary>Each city's side business prices, by Global.SubBusinessType: hotel, limousine, travel agency.</summary>
 		public static readonly int[] SubBusinessPrice = { 20000, 3000, 5000 };
+		/// <summary>Weekly flights one counter, and one office, serves: its usage is the flights at the airport over what the count serves.</summary>
+		public const int CounterFlights = 8, OfficeFlights = 16;
+		/// <summary>A hub city's business and tourism rates (load step 5), and the investment cost's constant (load step 1).</summary>
+		public const float BusinessRate = 8.0f, TourismRate = 6.0f, InvestmentConst = 10.0f;
+		/// <summary>The share of the investment constant each level costs, as the client's Global.InvestmentCostPercent holds it.</summary>
+		static readonly float[] InvestmentCostPercent = { 0.0f, 0.18f, 0.40f, 0.67f, 1.00f, 1.50f, 2.50f, 4.00f, 6.00f, 9.00f };
 
 		public List<UserCity> UserCities = new List<UserCity> {
-			new UserCity { City = 0, Branch = 1, NameValue = 12.5f, InvestLevel = 1 },
+			new UserCity { City = 0, Branch = 1, NameValue = 12.5f, InvestLevel = 1, InvestCost = 400 },
 			new UserCity { City = 1, NameValue = 6.0f },
 		};
 
@@ -55,6 +61,18 @@ namespace GameServer
 		{
 			return UserAirports.Concat(Companies.SelectMany(c => c.UserAirports)).Where(u => u.City == a.City && u.Index == a.Index)
 				.Sum(u => u.OwnedSlot + Math.Max(0, u.RequestSlot));
+		}
+
+		/// <summary>A facility's usage in percent: the player's flights at the airport over what count facilities serve.</summary>
+		float Usage(UserAirport a, int count, int flights)
+		{
+			return count == 0 ? 0f : 100f * UsedSlot(a) / (count * flights);
+		}
+
+		/// <summary>A city's monthly investment cost (K$) at a level, as CityInvestmentVC works it out for a hub city.</summary>
+		static int InvestmentCost(UserCity c, int level)
+		{
+			return (int)(InvestmentCostPercent[level] * InvestmentConst * (float)Math.Pow(c.NameValue + 10f, 0.8f) * ((int)BusinessRate * 2 + (int)TourismRate) * 0.01f) * 100;
 		}
 
 		/// <summary>A price to buy (and, at 90 %, to sell) an airport: cash, and credit.</summary>
@@ -276,7 +294,7 @@ namespace GameServer
 					return "no_route_in_city";
 				UserCity target = PlayerIn(invested);
 				target.InvestLevel = int.Parse(f[2]);
-				target.InvestCost = target.InvestLevel * 1000;
+				target.InvestCost = InvestmentCost(target, target.InvestLevel);
 				return "change_city_invest_ok";
 			}
 			return null;

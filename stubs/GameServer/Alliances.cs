@@ -5,10 +5,11 @@ using System.Linq;
 
 namespace GameServer
 {
-	/// <summary>Membership of a company: the alliance's idx, its negative while the application waits, 0 for none.</summary>
+	/// <summary>Membership of a company: the alliance's idx, its negative while the application waits, 0 for none; and its last login (packed time).</summary>
 	public partial class Company
 	{
 		public int AllianceId;
+		public long LoginTime;
 	}
 
 	/// <summary>An alliance of the channel; its members are the companies (and the player) whose alliance id is its idx.</summary>
@@ -17,6 +18,8 @@ namespace GameServer
 		public int Idx, Logo, MasterId, SubMasterId, SubMasterAuth, Language, Option0, OptionTurn;
 		public string Name, Notice;
 		public List<Post> Posts = new List<Post>();
+		/// <summary>The newest post idx each member had when it last read the board, by member id.</summary>
+		public Dictionary<int, long> Read = new Dictionary<int, long>();
 	}
 
 	/// <summary>A post of an alliance's board; Date is packed yyyyMMddHHmm as the board shows it.</summary>
@@ -31,6 +34,8 @@ namespace GameServer
 	{
 		/// <summary>The player's alliance: its idx, negative while applying, 0 for none.</summary>
 		public int AllianceId;
+		/// <summary>The player's last login (packed time).</summary>
+		public long LoginTime;
 
 		public List<Alliance> Alliances = new List<Alliance> {
 			new Alliance { Idx = 1, Name = "Sky Link", Logo = 2, MasterId = 2, SubMasterId = 3, SubMasterAuth = 1, Notice = "Fly together, land together.",
@@ -53,8 +58,8 @@ namespace GameServer
 			switch (endpoint) {
 			case "alliance/get_alliance_list.php":
 				var list = new List<object> { Alliances.Count };
-				foreach (Alliance a in Alliances) {
-					var members = Members(a.Idx).Where(m => m.AllianceId > 0).ToList();
+				// AllianceList ranks the alliances in the order they come: most passengers first.
+				foreach (var (a, members) in Alliances.Select(a => (a, Members(a.Idx).Where(m => m.AllianceId > 0).ToList())).OrderByDescending(x => x.Item2.Sum(m => m.Passengers))) {
 					list.AddRange(new object[] { a.Idx, a.Name, a.Logo, a.MasterId, Everyone().First(m => m.Id == a.MasterId).Company, members.Count,
 						members.Sum(m => m.Passengers), 0, a.Option0, a.OptionTurn, 0, a.Language });
 				}
@@ -68,7 +73,7 @@ namespace GameServer
 				var ranked = Everyone().OrderByDescending(m => m.Value).Select(m => m.Id).ToList();
 				var r = new List<object> { a.MasterId, a.SubMasterId, a.Notice, a.Option0, a.SubMasterAuth, a.Language, members.Count };
 				foreach (Member m in members)
-					r.AddRange(new object[] { m.Id, m.AllianceId, m.Company, m.Nick, ranked.IndexOf(m.Id) + 1, m.Value, m.Routes, m.Passengers, 0, Now });
+					r.AddRange(new object[] { m.Id, m.AllianceId, m.Company, m.Nick, ranked.IndexOf(m.Id) + 1, m.Value, m.Routes, m.Passengers, 0, m.Login });
 				r.Add("load_alliance_member_ok");
 				return Reply(r.ToArray());
 			}
@@ -97,6 +102,7 @@ namespace GameServer
 					if (own.SubMasterId == UserIdNum)
 						own.SubMasterId = 0;
 					AllianceId = 0;
+					DropCodeShares(UserIdNum);
 				}
 				return "join_alliance_ok";
 			}
@@ -132,6 +138,7 @@ namespace GameServer
 					return "no_member";
 				if (own.SubMasterId == member)
 					own.SubMasterId = 0;
+				DropCodeShares(member);
 				return "ban_alliance_member_ok";
 			}
 			case "alliance/change_member_position.php": {
@@ -146,6 +153,7 @@ namespace GameServer
 			}
 			case "alliance/get_alliance_board.php": {
 				var r = new List<object> { own.Posts.Count };
+				own.Read[UserIdNum] = own.Posts.Select(p => p.Idx).DefaultIfEmpty(0).Max();
 				foreach (Post p in own.Posts.OrderByDescending(p => p.Idx))
 					r.AddRange(new object[] { p.Idx, p.PostId, p.UserIdx, p.CompanyName, p.Content, p.Date });
 				r.Add("get_alliance_board_ok");
@@ -182,6 +190,29 @@ namespace GameServer
 			return c != null || p != null;
 		}
 
+		/// <summary>1 while another company has posted on the player's alliance board since the player last read it (load step 1, check_message).</summary>
+		int NewPost
+		{
+			get {
+				Alliance a = AllianceId > 0 ? Find(AllianceId) : null;
+				return a != null && a.Posts.Any(p => p.UserIdx != UserIdNum && p.Idx > a.Read.GetValueOrDefault(UserIdNum)) ? 1 : 0;
+			}
+		}
+
+		/// <summary>A company leaving an alliance ends its code-shares, on its own routes and on its partners', as AllianceManage and
+		/// AllianceMemberDetailVC do with the player's: a row of a partner's route (1, 2) goes, a shared route (3, 4) flies on alone.</summary>
+		void DropCodeShares(int id)
+		{
+			var owners = new List<(int, List<Route>)> { (UserIdNum, Routes) };
+			owners.AddRange(Companies.Select(c => (c.UserIdNum, c.Routes)));
+			owners.AddRange(Others().Select(p => (p.UserIdNum, p.Routes)));
+			foreach (var (owner, routes) in owners) {
+				routes.RemoveAll(r => (r.Cs == 1 || r.Cs == 2) && (owner == id || r.CsUserIdx == id));
+				foreach (Route r in routes.Where(r => (r.Cs == 3 || r.Cs == 4) && (owner == id || r.CsUserIdx == id)))
+					(r.Cs, r.CsUserIdx, r.CsRouteIdx, r.CsCompanyName) = (0, 0, 0, " ");
+			}
+		}
+
 		/// <summary>The other accounts with a company in this channel.</summary>
 		IEnumerable<World> Others()
 		{
@@ -193,7 +224,7 @@ namespace GameServer
 		{
 			public int Id, AllianceId, Routes, Passengers;
 			public string Company, Nick;
-			public long Value;
+			public long Value, Login;
 		}
 
 		/// <summary>The player and the companies in the alliance idx, applicants included.</summary>
@@ -207,7 +238,7 @@ namespace GameServer
 		{
 			var all = new List<Member> { Self() };
 			all.AddRange(Companies.Select(c => new Member { Id = c.UserIdNum, AllianceId = c.AllianceId, Company = c.CompanyName, Nick = c.Nickname,
-				Value = c.CompanyValue, Routes = c.Routes.Count, Passengers = c.Routes.Sum(r => r.Passengers) }));
+				Value = c.CompanyValue, Routes = c.Routes.Count, Passengers = c.Routes.Sum(r => r.Passengers), Login = c.LoginTime }));
 			all.AddRange(Others().Select(p => p.Self()));
 			return all;
 		}
@@ -216,7 +247,7 @@ namespace GameServer
 		Member Self()
 		{
 			return new Member { Id = UserIdNum, AllianceId = AllianceId, Company = CompanyName, Nick = Nickname, Value = CompanyValue,
-				Routes = Routes.Count, Passengers = Routes.Sum(r => r.Passengers) };
+				Routes = Routes.Count, Passengers = Routes.Sum(r => r.Passengers), Login = LoginTime };
 		}
 
 		/// <summary>Load step 5's alliances: idx, logo, master, sub master, name, members, options and language each.</summary>

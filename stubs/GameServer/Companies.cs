@@ -5,11 +5,12 @@ using System.Linq;
 
 namespace GameServer
 {
-	/// <summary>A rival's looks and figures that the rival view (get_other_company_data) carries.</summary>
+	/// <summary>A rival's looks and figures that the rival view (get_other_company_data) carries, and the stars its owner has earned.</summary>
 	public partial class Company
 	{
 		public int[] Colors = { 0xFFFFFF, 0x2850C8, 0x2850C8, 0xFFFFFF, 0x303030, 0x2850C8, 0xFFFFFF, 0x808080 };
 		public float ServiceLevel = 58.0f;
+		public int Star;
 	}
 
 	/// <summary>A mail in a mailbox: To is the receiver's nickname.</summary>
@@ -156,7 +157,7 @@ namespace GameServer
 		/// <summary>A company of the channel as the rankings list it.</summary>
 		class Ranker
 		{
-			public int IdNum, Routes, Planes, Country, Logo;
+			public int IdNum, Routes, Planes, Country, Logo, Alliance, Star;
 			public string Name, Nick;
 			public long[] Values;
 		}
@@ -165,10 +166,10 @@ namespace GameServer
 		List<Ranker> Rankers(int category)
 		{
 			var all = new List<Ranker> { new Ranker { IdNum = UserIdNum, Name = CompanyName, Nick = Nickname, Routes = Routes.Count, Planes = Planes.Count, Country = Country, Logo = Logo,
-				Values = new[] { CompanyValue, Routes.Sum(x => (long)x.Passengers), CompanyValue + Cash } } };
+				Alliance = Math.Max(AllianceId, 0), Star = Star, Values = new[] { CompanyValue, Routes.Sum(x => (long)x.Passengers), CompanyValue + Cash } } };
 			foreach (Company c in Companies)
 				all.Add(new Ranker { IdNum = c.UserIdNum, Name = c.CompanyName, Nick = c.Nickname, Routes = c.Routes.Count, Planes = c.Planes.Count, Country = c.Country, Logo = c.Logo,
-					Values = new[] { c.CompanyValue, c.Routes.Sum(x => (long)x.Passengers), c.CompanyValue + c.Cash } });
+					Alliance = Math.Max(c.AllianceId, 0), Star = c.Star, Values = new[] { c.CompanyValue, c.Routes.Sum(x => (long)x.Passengers), c.CompanyValue + c.Cash } });
 			return all.OrderByDescending(x => x.Values[category]).ToList();
 		}
 
@@ -186,7 +187,7 @@ namespace GameServer
 				r.Add(list.Count);
 				for (int n = 0; n < list.Count; n++) {
 					Ranker x = list[n];
-					r.AddRange(new object[] { x.IdNum, n + 1, x.Name, x.Nick, x.Routes, x.Planes, x.Country, x.Logo, 0, 0, x.Values[i], n + 1 });
+					r.AddRange(new object[] { x.IdNum, n + 1, x.Name, x.Nick, x.Routes, x.Planes, x.Country, x.Logo, x.Alliance, x.Star, x.Values[i], n + 1 });
 				}
 			}
 		}
@@ -215,7 +216,7 @@ namespace GameServer
 			r.AddRange(new object[] { c.ServiceLevel, c.Routes.Count, passengers, 0 });
 			r.Add(c.Routes.Count);
 			foreach (Route x in c.Routes) {
-				r.AddRange(new object[] { x.Idx, x.Classify, 0, 0, x.City0, 0, x.City1, 0 });
+				r.AddRange(new object[] { x.Idx, x.Classify, x.Cs, x.StopOver, x.City0, x.Airport0, x.City1, x.Airport1 });
 				r.AddRange(x.Planes.Cast<object>());
 				r.AddRange(x.Fares.Cast<object>());
 				r.AddRange(new object[] { x.Schedule, 0 });
@@ -232,7 +233,11 @@ namespace GameServer
 			foreach (Plane p in c.Planes)
 				r.AddRange(new object[] { p.Idx, p.Model, 0, p.Value, p.LifetimeLeft, p.Satisfaction, 0, 0, p.Speed, p.FlightRange, p.FuelEfficiency,
 					p.Seats[0], p.Seats[1], p.Seats[2], p.Pitch[0], p.Pitch[1], p.Pitch[2], 0, 0, 0, p.Route });
-			r.Add(0);
+			// The cities it promotes, with the promotion's kind.
+			var promoted = c.UserAirports.Where(a => a.Promotion > 0).GroupBy(a => a.City).ToList();
+			r.Add(promoted.Count);
+			foreach (var p in promoted)
+				r.AddRange(new object[] { p.Key, p.First().Promotion });
 			r.Add(c.UserAirports.Count);
 			foreach (UserAirport a in c.UserAirports)
 				r.AddRange(new object[] { a.City, 1, 10.0f });

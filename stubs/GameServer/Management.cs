@@ -117,7 +117,8 @@ namespace GameServer
 				if (!Auth(f, 2)) return "userinfo_mismatch";
 				int quest = int.Parse(f[0]), level = int.Parse(f[1]) - 1;
 				if (quest < 0 || quest > 2 || level < 0 || level > 4 || level != QuestComplete[quest]) return "invalid_quest";
-				int done = quest == 0 ? Routes.Count : History(quest, Turn);
+				// The route quest counts the routes the company flies or shares out (code-share kinds 0, 3 and 4), as Quest does.
+				int done = quest == 0 ? Routes.Count(r => r.Cs == 0 || r.Cs == 3 || r.Cs == 4) : History(quest, Turn);
 				if (done < QuestGoal[quest, level]) return "not_enough_value";
 				if (QuestCredit[quest, level]) Credit += QuestReward[quest, level];
 				else Cash += QuestReward[quest, level];

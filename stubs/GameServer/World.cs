@@ -112,6 +112,7 @@ namespace GameServer
 		/// <summary>The other companies of the channel: a rival flying Seoul to Tokyo too, with a presence at Incheon.</summary>
 		public List<Company> Companies = new List<Company> {
 			new Company { UserIdNum = 2, UserId = "rival00002", Nickname = "Rival", CompanyName = "Red Crane Air", Country = 1, Logo = 3, Level = 4, MainCity = 1, Cash = 30000000, AllianceId = 1,
+				Star = 12, LoginTime = Packed(DateTime.UtcNow.AddHours(-2)),
 				Planes = new List<Plane> {
 					new Plane { Idx = 101, Model = 1, Value = 90000, LifetimeLeft = 220, Satisfaction = 740, Speed = 0.78f, FlightRange = 6150, FuelEfficiency = 41.0f, Seats = new[] { 156, 12, 0 }, Pitch = new[] { 31, 40, 0 }, Route = 101 },
 				},
@@ -119,13 +120,13 @@ namespace GameServer
 					new Route { Idx = 101, Classify = 0, City0 = 1, City1 = 0, Schedule = 10, Planes = new[] { 101, -1, -1, -1, -1 }, Fares = new[] { 240, 600, 0 }, Occupancy = 79, Passengers = 3100, Profit = 640, StartTurn = 560 },
 				},
 				UserAirports = new List<UserAirport> {
-					new UserAirport { City = 1, Index = 0, OwnedSlot = 24, Counter = 2, Office = 1 },
+					new UserAirport { City = 1, Index = 0, OwnedSlot = 24, Counter = 2, Office = 1, Promotion = 2, PromotionStartTurn = 599 },
 					new UserAirport { City = 0, Index = 0, OwnedSlot = 12, Counter = 1, Office = 1 },
 				} },
 			// Members of the seeded alliances (Alliances.cs): a sub master and an applicant of Sky Link, the master of Ocean Union.
-			new Company { UserIdNum = 3, UserId = "leaf000003", Nickname = "Leaf", CompanyName = "Green Leaf Air", Country = 2, Logo = 4, Level = 3, MainCity = 2, Cash = 12000000, AllianceId = 1 },
-			new Company { UserIdNum = 4, UserId = "wing000004", Nickname = "Wing", CompanyName = "Gold Wing Air", Country = 3, Logo = 6, Level = 2, MainCity = 3, Cash = 8000000, AllianceId = -1 },
-			new Company { UserIdNum = 5, UserId = "silver0005", Nickname = "Silver", CompanyName = "Silver Jet", Country = 4, Logo = 7, Level = 4, MainCity = 5, Cash = 25000000, AllianceId = 2 },
+			new Company { UserIdNum = 3, UserId = "leaf000003", Nickname = "Leaf", CompanyName = "Green Leaf Air", Country = 2, Logo = 4, Level = 3, MainCity = 2, Cash = 12000000, AllianceId = 1, LoginTime = Packed(DateTime.UtcNow.AddDays(-1)) },
+			new Company { UserIdNum = 4, UserId = "wing000004", Nickname = "Wing", CompanyName = "Gold Wing Air", Country = 3, Logo = 6, Level = 2, MainCity = 3, Cash = 8000000, AllianceId = -1, LoginTime = Packed(DateTime.UtcNow.AddDays(-3)) },
+			new Company { UserIdNum = 5, UserId = "silver0005", Nickname = "Silver", CompanyName = "Silver Jet", Country = 4, Logo = 7, Level = 4, MainCity = 5, Cash = 25000000, AllianceId = 2, Star = 3, LoginTime = Packed(DateTime.UtcNow.AddMinutes(-30)) },
 		};
 
 		/// <summary>The turn now: one more every TurnSeconds since the server started.</summary>
@@ -154,6 +155,7 @@ namespace GameServer
 			case "login/check_login_1.php":
 				if (!Auth(f, 2) && !SwitchPlayer(f[2], f[3]))
 					return Reply(0, "no_userid");
+				LoginTime = Now;
 				if (f[0] != "0")
 					return Reply(PreChannel, PreChannel > 0 ? "login_ok_ch_hb" : "login_ok");
 				return Reply(Channel, Channel == 0 ? "login_ok" : CompanyName.Length == 0 ? "login_ok_ch" : MainCity < 0 ? "login_ok_ch_co" : "login_ok_ch_hb");
@@ -162,7 +164,7 @@ namespace GameServer
 			case "info/get_turn.php":
 				return Auth(f, 0) ? Reply(Turn, NextTurnOverTime, "get_turn_ok") : "userinfo_mismatch";
 			case "message/check_message.php":
-				return Auth(f, 0) ? Reply(NewMail, 0, Now, Version, MaintenanceTime, AllianceId, "mail_check_ok") : "userinfo_mismatch";
+				return Auth(f, 0) ? Reply(NewMail, NewPost, Now, Version, MaintenanceTime, AllianceId, "mail_check_ok") : "userinfo_mismatch";
 			}
 			string area = AnswerPlayers(endpoint, f) ?? AnswerRoutes(endpoint, f) ?? AnswerPlanes(endpoint, f) ?? AnswerAirports(endpoint, f)
 				?? AnswerManagement(endpoint, f) ?? AnswerAlliances(endpoint, f) ?? AnswerCompanies(endpoint, f) ?? AnswerStore(endpoint, f);
@@ -209,7 +211,7 @@ namespace GameServer
 		{
 			ResolveBids();
 			int turn = Turn;
-			r.AddRange(new object[] { Channel, TutorialDone, 0, UserIdNum, NewMail, 0, 1, turn, EndTurn, NextTurnOverTime, 0, Nickname, Cash, CompanyValue,
+			r.AddRange(new object[] { Channel, TutorialDone, 0, UserIdNum, NewMail, NewPost, 1, turn, EndTurn, NextTurnOverTime, 0, Nickname, Cash, CompanyValue,
 				Level, Credit, CompanyName, Country, Logo, MainCity, AllianceId, AutoChange ? 1 : 0, AutoChangePreviousLife, AutoChangeNewLife, AutoChangeNewSize });
 			r.AddRange(Colors.Select(c => (object)((c >> 16) + (c >> 8 & 0xFF) * 256 + (c & 0xFF) * 65536)));
 			// service level, invest service, salary basis, salary rate, employee rate, holding fuel, average fuel
@@ -231,7 +233,7 @@ namespace GameServer
 			// airport build turns, express credits, fuel tank/maintenance/lounge/competitor view credits,
 			// branch opening cost, routes and name value it needs, investment and name value constants
 			r.AddRange(new object[] { AirportBuildTurns, SlotExpressCredit[0], SlotExpressCredit[1], FuelTankCredit, MaintenanceCredit, LoungeCredit, 10,
-				BranchOpenCost, RouteNumForBranchOpen, 10, 1.0f, 1.0f });
+				BranchOpenCost, RouteNumForBranchOpen, 10, InvestmentConst, 1.0f });
 		}
 
 		/// <summary>Step 2: the player's airports (slots, facilities) and city branches.</summary>
@@ -239,7 +241,7 @@ namespace GameServer
 		{
 			r.Add(UserAirports.Count);
 			foreach (UserAirport a in UserAirports)
-				r.AddRange(new object[] { a.City, a.Index, a.OwnedSlot, UsedSlot(a), a.RequestSlot, a.Counter, 75.0f, a.Office, 60.0f, a.Lounge,
+				r.AddRange(new object[] { a.City, a.Index, a.OwnedSlot, UsedSlot(a), a.RequestSlot, a.Counter, Usage(a, a.Counter, CounterFlights), a.Office, Usage(a, a.Office, OfficeFlights), a.Lounge,
 					a.FuelTank, a.MntDepot, a.Warehouse, a.Hotel, a.TravelAgency, a.Limousine, 0, 0, 0, a.Promotion, a.PromotionStartTurn, a.RequestTime });
 			r.Add(UserCities.Count);
 			foreach (UserCity c in UserCities)
@@ -290,7 +292,7 @@ namespace GameServer
 			for (int i = 0; i < CityNum; i++)
 				r.AddRange(HasHub(i) ? new object[] { SubBusinessPrice[0], SubBusinessPrice[2], SubBusinessPrice[1] } : new object[] { 0, 0, 0 });
 			for (int i = 0; i < CityNum; i++)
-				r.AddRange(HasHub(i) ? new object[] { 1, i == MainCity ? 1 : 0, 8.0f, 6.0f, 1.0f } : new object[] { 0, 0, 0f, 0f, 0f });
+				r.AddRange(HasHub(i) ? new object[] { 1, i == MainCity ? 1 : 0, BusinessRate, TourismRate, 1.0f } : new object[] { 0, 0, 0f, 0f, 0f });
 			NewsAndAlarms(r);
 			AllianceData(r);
 			AddBidResult(r);
