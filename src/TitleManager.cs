@@ -17,7 +17,8 @@ public class TitleManager : NetworkObject
 
 	public Button buttonStart;
 	/// <summary>
-	/// Shown or hidden by GameManager from the check_pre_channel reply.
+	/// Shown or hidden by GameManager from the check_pre_channel reply; hidden at Start by updateView
+	/// when no id is saved, as the request is then not sent.
 	/// </summary>
 	public Button buttonPreGame;
 	public GameObject objRegisterNickname;
@@ -30,6 +31,7 @@ public class TitleManager : NetworkObject
 		// GameMainObjectManager opens the start-up subviews only when the game comes from Title.
 		gl.PrevSceneName = SceneManager.GetActiveScene().name;
 		objRegisterNickname.SetActive(false);
+		updateView();
 	}
 
 	/// <summary>

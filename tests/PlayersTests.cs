@@ -120,6 +120,12 @@ public class PlayersTests
 			Assert.True(RunUntil(() => Message == g.gl.MessageContent[232]), "a taken nickname was not refused");
 			Assert.Empty(World.Accounts);
 			Assert.Equal("", PlayerPrefs.GetString("CHECK_USER_ID"));
+
+			// Title with no saved id hides the pre-game button (no check_pre_channel is sent).
+			SceneManager.LoadScene("Title");
+			Assert.True(RunUntil(() => Find<TitleManager>() != null && Find<TitleManager>() != title));
+			StandInEngine.Frame();
+			Assert.False(Find<TitleManager>().buttonPreGame.gameObject.activeSelf);
 		}
 		finally { Restore(); }
 	}
@@ -130,9 +136,13 @@ public class PlayersTests
 		try
 		{
 			SelectChannel select = RegisterNewPlayer();
-			Assert.True(select.imageStar[2].gameObject.activeSelf);
+			// The confirmation waits for a touched channel; a star shows with its channel's button only.
+			Assert.False(select.ConfirmVC.activeSelf);
+			Assert.True(select.imageStar[2].gameObject.activeInHierarchy);
+			Assert.False(select.imageStar[3].gameObject.activeInHierarchy);
 			select.OnRightPage();
 			Assert.False(select.buttonChannel[0].gameObject.activeSelf);
+			Assert.False(select.imageStar[2].gameObject.activeInHierarchy);
 			select.OnLeftPage();
 			Assert.Equal("Ch.1", select.textChannel[0].text);
 			select.OnShowChannelInfo(1);
