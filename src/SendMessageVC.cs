@@ -4,7 +4,8 @@ using UnityEngine.UI;
 /// <summary>
 /// Mail form (SubView/Message/SendMessageVC). Openers send it SetMessageInfo with the receiver's
 /// nickname and the message type (0 normal, 1 alliance); MoneyVC marks mail written from the rival
-/// view. Send posts the text to the receiver's mailbox; an empty text is refused first.
+/// view, which names that company. Send posts the text to the receiver's mailbox; an empty text is
+/// refused first.
 /// </summary>
 public class SendMessageVC : NetworkObject
 {
@@ -36,7 +37,11 @@ public class SendMessageVC : NetworkObject
 			return;
 		}
 		gl.PlaySound_ClickButton();
-		string param = string.Join("` ", receiver, message_type, inputContent.text, gl.UserID, gl.Passwd);
+		// "` " separates the fields, so a backquote becomes a blank, as CabinServiceVC does for its memo.
+		inputContent.text = inputContent.text.Replace('`', ' ');
+		// Mail from the rival view (to the operator) names the company being viewed.
+		string text = IsFromOtherCompany ? string.Format("[{0}] {1}", gl.CompanyName[1], inputContent.text) : inputContent.text;
+		string param = string.Join("` ", receiver, message_type, text, gl.UserID, gl.Passwd);
 		RequestToServer("message/send_message.php", param, (int)REQUEST.SEND_MESSAGE, 1);
 	}
 

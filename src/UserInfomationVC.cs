@@ -4,10 +4,10 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The player's company card (SubView/Option/UserInfomationVC): nickname, company, country flag
-/// and logo. The country and logo pickers (SelectCountryVC, SelectCompanyLogo) change
-/// gl.CountryIndex[0] and gl.CompanyLogoIndex[0] and call updateView on confirm. In the
-/// RegisterCompany scene it is the registration form of a new company: Confirm registers the name,
-/// country and logo, and the main hub is chosen next.
+/// and logo; the card only shows them, as the tree holds no request to change them. In the
+/// RegisterCompany scene it is the registration form of a new company: the country and logo pickers
+/// (SelectCountryVC, SelectCompanyLogo) change gl.CountryIndex[0] and gl.CompanyLogoIndex[0] and call
+/// updateView on confirm, Confirm registers the name, country and logo, and the main hub is chosen next.
 /// </summary>
 public class UserInfomationVC : NetworkObject
 {
@@ -23,8 +23,11 @@ public class UserInfomationVC : NetworkObject
 	public Image imageFlag;
 	public Image imageLogo;
 
+	private bool is_register { get { return SceneManager.GetActiveScene().name.Equals("RegisterCompany"); } }
+
 	void Start()
 	{
+		inputCompanyName.gameObject.SetActive(is_register);
 		updateView();
 	}
 
@@ -46,6 +49,7 @@ public class UserInfomationVC : NetworkObject
 
 	public void SelectCountry()
 	{
+		if (!is_register) return;
 		gl.PlaySound_OpeningSubMenu();
 		GameObject obj = Instantiate(Resources.Load<GameObject>("SubView/Option/SelectCountryVC"));
 		obj.GetComponent<SelectCountryVC>().init(this);
@@ -53,6 +57,7 @@ public class UserInfomationVC : NetworkObject
 
 	public void SelectLogo()
 	{
+		if (!is_register) return;
 		gl.PlaySound_OpeningSubMenu();
 		GameObject obj = Instantiate(Resources.Load<GameObject>("SubView/Option/SelectCompanyLogoVC"));
 		obj.GetComponent<SelectCompanyLogo>().SetParentVC(gameObject);
@@ -60,6 +65,7 @@ public class UserInfomationVC : NetworkObject
 
 	public void Confirm()
 	{
+		if (!is_register) return;
 		string company_name = inputCompanyName.text.Trim();
 		if (company_name.Length == 0 || gl.CountryIndex[0] < 0)
 		{

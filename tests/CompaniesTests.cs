@@ -50,6 +50,7 @@ public class CompaniesTests
 		game.LogIn();
 		Global gl = g.gl;
 		int credit = gl.Credit;
+		var mails = world.Mails.ToList();
 		try
 		{
 			Rank rank = Open<Rank>(g.game_main_vc.Rank);
@@ -66,6 +67,14 @@ public class CompaniesTests
 
 			g.game_main_vc.ChangeCompany();
 			Assert.Equal(1, gl.CompanyIndex);
+
+			// The rival view's mail to the operator names the company viewed.
+			SendMessageVC notify = Open<SendMessageVC>(SceneLoader.MoneyVCmgr.OnTouchOtherCompanyNotify);
+			notify.inputContent.text = "Unfair fares.";
+			notify.Send();
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Find<SendMessageVC>() == null, 10), "send_message was not applied");
+			Assert.Equal(("admin", "[Red Crane Air] Unfair fares."), (world.Mails.Last().To, world.Mails.Last().Text));
+			CloseMessageBox();
 
 			// Too little credit: msg 58 and no request.
 			gl.Credit = World.OtherCompanyViewCredit - 1;
@@ -90,8 +99,10 @@ public class CompaniesTests
 		finally
 		{
 			Close<PlaneList>();
+			Close<SendMessageVC>();
 			g.game_main_vc.showCompanyChange(false);
 			CloseMessageBox();
+			world.Mails = mails;
 			world.Credit = 300;
 			gl.Credit = credit;
 		}
@@ -315,11 +326,12 @@ public class CompaniesTests
 			StandInEngine.Run(0.5f);
 			Assert.Equal(count, world.Mails.Count);
 
-			form.inputContent.text = "Yes, let us talk.";
+			// A backquote, which the body's "` " separator would split on, is sent as a blank.
+			form.inputContent.text = "Yes` let us talk.";
 			form.Send();
 			Assert.True(StandInEngine.RunUntil(() => GameFixture.Find<SendMessageVC>() == null, 10), "send_message was not applied");
 			Mail sent = world.Mails.Last();
-			Assert.Equal(("Rival", world.Nickname, "Yes, let us talk."), (sent.To, sent.From, sent.Text));
+			Assert.Equal(("Rival", world.Nickname, "Yes  let us talk."), (sent.To, sent.From, sent.Text));
 			box.Close();
 		}
 		finally
@@ -365,6 +377,8 @@ public class CompaniesTests
 			Assert.True(g.gl.TutorialOn);
 			Tutorial tutorial = Open<Tutorial>(() => { });
 			Assert.Equal(13, g.gl.TutorialIdx);
+			// The step's own panel is the one shown.
+			Assert.Equal(new[] { 13 }, Enumerable.Range(0, tutorial.objSteps.Length).Where(i => tutorial.objSteps[i].activeSelf));
 			// Steps 17 to 21 are at an airport (as MakeRoute.AirportFromMakeRoute leaves for it): the guide goes along.
 			g.gl.TutorialIdx = 17;
 			g.gl.IsAirportView = true;
@@ -411,18 +425,17 @@ public class CompaniesTests
 			Assert.Equal(gl.CountryName[world.Country], card.textCountry.text);
 			Assert.Equal("logo_" + world.Logo, card.imageLogo.sprite.name);
 
-			// The pickers: a chosen logo is shown; a country picked and then cancelled is put back.
+			// The card only shows the company: the pickers and the registration are the RegisterCompany scene's.
+			Assert.False(card.inputCompanyName.gameObject.activeSelf);
+			card.inputCompanyName.text = "Other Air";
 			card.SelectLogo();
-			Open<SelectCompanyLogo>(() => { });
-			Object.FindObjectsOfType(typeof(UnityEngine.UI.Button)).Cast<UnityEngine.UI.Button>().Last(b => b.name == "7").onClick.Invoke();
-			GameFixture.Find<SelectCompanyLogo>().Confirm();
-			Assert.Equal("logo_7", card.imageLogo.sprite.name);
 			card.SelectCountry();
-			Open<SelectCountryVC>(() => { });
-			Object.FindObjectsOfType(typeof(SelectCountryUnit)).Cast<SelectCountryUnit>().Last().SelectUnit();
-			Assert.NotEqual(world.Country, gl.CountryIndex[0]);
-			GameFixture.Find<SelectCountryVC>().Close();
-			Assert.Equal(world.Country, gl.CountryIndex[0]);
+			card.Confirm();
+			StandInEngine.Run(0.5f);
+			Assert.Null(GameFixture.Find<SelectCompanyLogo>());
+			Assert.Null(GameFixture.Find<SelectCountryVC>());
+			Assert.Null(GameFixture.Find<MessageMgr>());
+			Assert.Equal("Blue Sky Air", world.CompanyName);
 			card.Close();
 		}
 		finally
