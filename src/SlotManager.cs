@@ -419,7 +419,8 @@ public class SlotManager : NetworkObject {
 		
         gl.PlaySound_ClosingPage();
 		gl.IsAirportSubView = false;
-        Destroy(gameObject);
+        // The panel is the child "RequestSlots" of the screen (RequestSlotsVC), which goes with it.
+        Destroy(transform.parent.gameObject);
     }
 
 

@@ -236,10 +236,17 @@ public class AirportsTests
 			Ok(26);
 			Assert.Equal(3, g.gl.UserAirport[0, 0].request_slot);
 			Assert.True(g.gl.RemainSlotRequestSecond[0] > 0);
-			// When the HUD's countdown ends, GameManager asks request_slot_done and the slots become owned.
+			g.airport_ui_manager.Slot();
+			slots = Opened<SlotManager>();
+			Assert.Equal("3", slots.textRequestSlotNum.text);
+			// When the HUD's countdown ends, GameManager asks request_slot_done and the slots become owned; the open screen follows.
 			Assert.True(StandInEngine.RunUntil(() => g.gl.UserAirport[0, 0].owned_slot == 33, 15), "the request was not granted");
 			Ok(56);
 			Assert.Equal(33, World.UserAirports.First(u => u.City == 0 && u.Index == 0).OwnedSlot);
+			Assert.Equal("0", slots.textRequestSlotNum.text);
+			slots.Close();
+			StandInEngine.Frame();
+			Assert.Null(SceneLoader.AirportScene.transform.Find("RequestSlotsVC(Clone)"));
 		});
 	}
 
