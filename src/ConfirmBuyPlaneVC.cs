@@ -129,12 +129,24 @@ public class ConfirmBuyPlaneVC : NetworkObject
 		updateView();
 	}
 
-	/// <summary>Too little cash is refused with msg 44, too little credit with msg 58 (yes opens the store).</summary>
+	/// <summary>
+	/// An order while the pending orders fill the order slots is refused with the HUD's offer of another slot (msg 170)
+	/// or, at the most slots, as the server refuses it; too little cash with msg 44, too little credit with msg 58 (yes
+	/// opens the store).
+	/// </summary>
 	public void Confirm()
 	{
 		gl.PlaySound_ClickButton();
 		if (gl.BuyPlaneNum == 0)
 			return;
+		if (!gl.IsRenovation && gl.PlaneDeliveryTime.Count >= gl.User.order_plane_max)
+		{
+			if (gl.User.order_plane_max < 2)
+				g.game_main_vc.ExpandPlaneOrder();
+			else
+				showNetworkErrorMessage("lack_of_order_slot");
+			return;
+		}
 		if (gl.CompanyCash < total_price)
 		{
 			showMessageBox(2, 44);
@@ -158,9 +170,9 @@ public class ConfirmBuyPlaneVC : NetworkObject
 		else
 		{
 			delivery_time = DateFunc.getTimeSince(gl.CurrentTime, gl.PlaneDeliverSecondByLevel[gl.User.level]);
-			string body = string.Format("{0}` {1}` {2}` {3}` {4}` {5}` {6}` {7}` {8}` {9}` {10}` {11}", Global.GetRequestID(), gl.BuyPlaneIdx,
-				gl.BuyPlaneNum, gl.IsBuying ? 1 : 0, seats, gl.BuyPlaneEngine, gl.BuyPlaneCoating, total_price, total_credit, delivery_time,
-				gl.UserID, gl.Passwd);
+			string body = string.Format("{0}` {1}` {2}` {3}` {4}` {5}` {6}` {7}` {8}` {9}` {10}` {11}` {12}", Global.GetRequestID(), gl.BuyPlaneIdx,
+				gl.BuyPlaneNum, gl.IsBuying ? 1 : 0, seats, (int)gl.BuyPlaneSatisfaction, gl.BuyPlaneEngine, gl.BuyPlaneCoating, total_price, total_credit,
+				delivery_time, gl.UserID, gl.Passwd);
 			RequestToServer("plane/order_plane.php", body, (int)REQUEST.ORDER_PLANE, 1);
 		}
 		SetGui.SetButtonDisable(buttonConfirm);

@@ -146,11 +146,13 @@ public class PlanesTests
 			ExpectMessage(55);
 			Assert.Equal(0, p.order_status);
 			Assert.Equal(0, World.Planes.Last().OrderStatus);
+			int satisfaction = p.satisfaction;
 			game.LogOut();
 			game.LogIn();
 			Assert.Equal(planes + 1, gl.PlaneNum[0]);
 			Assert.Equal(0, gl.Plane[0, planes].order_status);
 			Assert.Equal(0, gl.Plane[0, planes].model);
+			Assert.Equal(satisfaction, gl.Plane[0, planes].satisfaction);   // kept by the server
 		});
 	}
 
@@ -221,6 +223,40 @@ public class PlanesTests
 			Assert.Equal(0, gl.Plane[0, planes].order_status);
 			Assert.Equal(0, World.Planes.Last().OrderStatus);
 			Assert.Equal(gl.Credit, World.Credit);
+		});
+	}
+
+	[Fact]
+	public void OrdersBeyondTheOrderSlotsAreRefused()
+	{
+		Run(() =>
+		{
+			Global gl = g.gl;
+			int planes = gl.PlaneNum[0];
+			OpenOrder(0, OrderPlaneVC.TAB_LEASE).Confirm();
+			Until(() => gl.PlaneNum[0] == planes + 1, "the order was not added");
+			// The one slot is taken: the next order offers another slot (msg 170), as the HUD does.
+			ConfirmBuyPlaneVC confirm = OpenOrder(1, OrderPlaneVC.TAB_LEASE);
+			confirm.Confirm();
+			ExpectMessage(170, false);
+			// An order past the client's count is refused by the server, whose slots are full too.
+			gl.User.order_plane_max = 2;
+			confirm.Confirm();
+			Until(() => Find<MessageMgr>()?.textMessage.text.Contains("[lack_of_order_slot]") == true, "the server took an order past its slots");
+			Find<MessageMgr>().closeMessage();
+			Assert.Equal(planes + 1, World.Planes.Count);
+			// With a second slot the order is taken; at the most slots, a third is refused before it is sent.
+			lock (World)
+				World.OrderPlaneMax = 2;
+			confirm.Confirm();
+			Until(() => gl.PlaneNum[0] == planes + 2, "the second order was not added");
+			OpenOrder(0, OrderPlaneVC.TAB_LEASE).Confirm();
+			Until(() => Find<MessageMgr>()?.textMessage.text.Contains("[lack_of_order_slot]") == true, "a third order was not refused");
+			Assert.Equal((planes + 2, planes + 2), (gl.PlaneNum[0], World.Planes.Count));
+			Find<MessageMgr>().closeMessage();
+			Find<ConfirmBuyPlaneVC>().Close();
+			StandInEngine.Frame();
+			g.order_plane_vc.Close();
 		});
 	}
 
@@ -479,20 +515,27 @@ public class PlanesTests
 			Find<PlaneListDetail>().RenovationAll();
 			ExpectMessage(119);
 			SetRenovation set = Find<SetRenovation>();
-			// Lifetime 240 up to 250 (in tenths on the slider): plane 1 only.
-			set.doubleHandlesSliderLifetime.MinValue = 24;
+			// Lifetime 230 up to 250 (in tenths on the slider): planes 1 and 4, of other cabins.
+			set.doubleHandlesSliderLifetime.MinValue = 23;
 			set.doubleHandlesSliderLifetime.MaxValue = 26;
 			set.updateDoubleHandlesSlider(1);
 			set.OnPlusMinusRepeat(6);
-			Assert.Equal("1", set.textTotalPlane.text);
+			Assert.Equal("2", set.textTotalPlane.text);
+			Global.plane one = gl.Plane[0, gl.PlaneArrayIndex[0][1]], four = gl.Plane[0, gl.PlaneArrayIndex[0][4]];
+			int[] seeded = { one.satisfaction, four.satisfaction };
 			set.OK();
 			long cash = gl.CompanyCash;
 			ExpectMessage(121);
 			Until(() => gl.CompanyCash < cash, "the renovation was not paid");
 			ExpectMessage(163);
 			Assert.Equal(gl.CompanyCash, World.Cash);
-			Assert.Equal(gl.TurnNum, gl.Plane[0, gl.PlaneArrayIndex[0][1]].renovated_turn);
-			Assert.Equal(new[] { 1 }, World.Planes.Where(p => p.RenovatedTurn > 0).Select(p => p.Idx));
+			Assert.Equal(gl.TurnNum, one.renovated_turn);
+			Assert.Equal(new[] { 1, 4 }, World.Planes.Where(p => p.RenovatedTurn > 0).Select(p => p.Idx));
+			// The seeded satisfactions are what the client works out for the same cabins, and the server keeps each
+			// plane's own satisfaction and half its own cost as value.
+			Assert.Equal(seeded, new[] { one.satisfaction, four.satisfaction });
+			Assert.Equal(new[] { (one.satisfaction, one.value), (four.satisfaction, four.value) },
+				World.Planes.Where(p => p.RenovatedTurn > 0).Select(p => (p.Satisfaction, p.Value)));
 			Find<PlaneListDetail>().Close();
 
 			// One plane: a new cabin through the seat configuration and the confirmation page.

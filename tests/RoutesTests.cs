@@ -223,6 +223,13 @@ public class RoutesTests
 		Assert.Equal(new[] { 1, 2 }, World.Routes.Skip(World.Routes.Count - 2).Select(r => r.StopOver));
 		NoMessageBox();
 		GameFixture.Find<EndMakeRoute>().Close();
+
+		// A new login loads the legs with the service satisfaction they showed, and no class's occupancy below 0.
+		int service = first.service_satisfaction;
+		game.LogOut();
+		game.LogIn();
+		Assert.Equal(service, gl.Route[0, routes].service_satisfaction);
+		Assert.Equal(new[] { 0, 0, 0 }, gl.Route[0, routes + 1].occupancy_class);
 	}
 
 	[Fact]
@@ -457,7 +464,9 @@ public class RoutesTests
 		Assert.Equal(gl.Route[0, 0].occupancy_class[0] + "%", Screen<RouteTrend>().textEcoPer.text);
 		GameFixture.Find<RouteTrend>().Close();
 		screen.OnProfitDetail();
-		Screen<RouteProfitDetail>().OnClose();
+		RouteProfitDetail detail = Screen<RouteProfitDetail>();
+		Assert.Equal(Currency.currency(gl.Route[0, 0].profit[0]) + "K", detail.textNetProfit.text);   // the detail adds up to the route's profit
+		detail.OnClose();
 		screen.Back();
 		Until(() => list.gameObject.activeSelf, "back did not show the list");
 		NoMessageBox();
@@ -573,5 +582,11 @@ public class RoutesTests
 		Assert.Equal("Snack", World.CabinSets[1].Memo);
 		NoMessageBox();
 		g.company_management_vc.OnClose();
+
+		// A new login loads the route's satisfaction with the changed set.
+		int shown = gl.Route[0, 0].service_satisfaction;
+		game.LogOut();
+		game.LogIn();
+		Assert.Equal(shown, gl.Route[0, 0].service_satisfaction);
 	}
 }

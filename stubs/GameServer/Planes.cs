@@ -191,13 +191,15 @@ namespace GameServer
 			case "plane/renovate_plane_multi_1.php": {
 				int model = int.Parse(f[1]), minSat = int.Parse(f[2]), maxSat = int.Parse(f[3]), minLife = int.Parse(f[4]), maxLife = int.Parse(f[5]);
 				long price = long.Parse(f[6]);
-				List<Plane> chosen = Planes.FindAll(p => (model < 0 || p.Model == model) && p.OrderStatus == 0 && p.Value > 0
+				List<Plane> chosen = Planes.FindAll(p => (model < 0 || p.Model == model) && p.OrderStatus == 0 && p.Value > 0 && ClassNum(p.Model) > 0
 					&& p.LifetimeLeft >= minLife && p.LifetimeLeft < maxLife + 10 && p.Satisfaction >= minSat && p.Satisfaction < maxSat + 10);
 				if (chosen.Count == 0 || Cash < price)
 					return "lack_of_cash";
 				Cash -= price;
 				foreach (Plane p in chosen) {
-					p.Value += (int)(price / chosen.Count / 2);
+					(int satisfaction, int cost) = CabinSatisfaction(p);
+					p.Satisfaction = satisfaction;
+					p.Value += cost / 2;
 					p.RenovatedTurn = Turn;
 				}
 				return "renovate_multi_ok";
@@ -213,8 +215,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// rid, model, count, buying (1) or leasing (0), seats×3, pitch×3, seat classes×3, engine, coating, cash
-		/// for the whole order, credit for the whole order, delivery time: the planes join the fleet as ordered.
+		/// rid, model, count, buying (1) or leasing (0), seats×3, pitch×3, seat classes×3, satisfaction, engine, coating,
+		/// cash for the whole order, credit for the whole order, delivery time: the planes join the fleet as ordered,
+		/// while the pending orders leave one of the company's order slots free.
 		/// </summary>
 		string OrderPlanes(string[] f)
 		{
@@ -224,6 +227,7 @@ namespace GameServer
 			int[] seats = { int.Parse(f[i++]), int.Parse(f[i++]), int.Parse(f[i++]) };
 			int[] pitch = { int.Parse(f[i++]), int.Parse(f[i++]), int.Parse(f[i++]) };
 			int[] classify = { int.Parse(f[i++]), int.Parse(f[i++]), int.Parse(f[i++]) };
+			int satisfaction = int.Parse(f[i++]);
 			int engine = int.Parse(f[i++]), coating = int.Parse(f[i++]);
 			long cash = long.Parse(f[i++]);
 			int credit = int.Parse(f[i++]);
@@ -235,10 +239,13 @@ namespace GameServer
 				return "lack_of_cash";
 			if (Credit < credit)
 				return "lack_of_credit";
+			DeliverDue();
+			if (Planes.Where(p => p.OrderStatus > 0 && p.DeliveryTime > 0).Select(p => p.DeliveryTime).Distinct().Count() >= OrderPlaneMax)
+				return "lack_of_order_slot";
 			Cash -= cash;
 			Credit -= credit;
 			for (int k = 0; k < count; k++) {
-				var p = new Plane { Idx = NextPlaneIdx(), Model = model, OrderStatus = 1, Value = buying ? m.Price : 0, LifetimeLeft = 2200,
+				var p = new Plane { Idx = NextPlaneIdx(), Model = model, OrderStatus = 1, Value = buying ? m.Price : 0, LifetimeLeft = 2200, Satisfaction = satisfaction,
 					Seats = (int[])seats.Clone(), Pitch = (int[])pitch.Clone(), Classify = (int[])classify.Clone(), Route = -1,
 					Engine = engine, Coating = coating, SellPrice = buying ? 0 : (int)(m.Price * 0.015f), DeliveryTime = delivery,
 					PaidCash = cash / count, PaidCredit = credit / count };
@@ -246,6 +253,38 @@ namespace GameServer
 				Planes.Add(p);
 			}
 			return "order_plane_ok";
+		}
+
+		/// <summary>A model's classes (0 for a cargo model), from Data/airplane as the client reads it.</summary>
+		static int ClassNum(int model)
+		{
+			return int.Parse(DataRow("airplane", model)[10]);
+		}
+
+		/// <summary>
+		/// A plane's satisfaction (tenths of a percent) and the cost of renewing its cabin, as the client's
+		/// PlaneListDetail.CalcPlanePriceSatisfaction works them out from the model, the cabin and the lifetime left.
+		/// </summary>
+		(int, int) CabinSatisfaction(Plane p)
+		{
+			Model m = Models.First(x => x.Idx == p.Model);
+			int classes = ClassNum(p.Model), price = 0;
+			float[] seatRatio = { 1.0f, 2.5f, 5.0f };
+			int[] minPitch = { 28, 46, 62 }, seatPrice = { 2, 23, 110 };
+			float[,] addOnPrice = { { 1.0f, 0.3f, 1.6f, 2.4f }, { 1.4f, 0.3f, 2.4f, 2.4f }, { 1.8f, 0.3f, 3.6f, 2.4f } };
+			float pitchSatisfaction = 0;
+			for (int c = 0; c < 3; c++) {
+				float pitch = (float)p.Pitch[c] / minPitch[c];
+				float ratio = classes == 1 ? (c == 0 ? 1.0f : 0.0f) : classes == 2 && c == 2 ? 0.0f : p.Seats[c] * seatRatio[c] * pitch / m.MaxPayload;
+				pitchSatisfaction += (pitch - 1.2f) * 1000.0f * ratio;
+				price += (int)(p.Seats[c] * seatPrice[c] * (p.Classify[c] % 8 * 0.4f + 1.0f));
+				for (int o = 0; o < 4; o++)
+					price += (int)(p.Seats[c] * (o == 3 ? p.Classify[c] / 64 : (p.Classify[c] % 64 >> 3 + o) & 1) * addOnPrice[c, o]);
+			}
+			float preference = m.Preference * 1000.0f / (Turn / 12.0f + 40.0f);
+			float lifetime = Math.Clamp((p.LifetimeLeft + 240.0f) / 2400.0f, 0.85f, 1.0f);
+			int cost = (int)(m.Price * 0.1f) - m.MaxPayload + price;
+			return ((int)((preference + (pitchSatisfaction + 1f) + (float)price / m.Price * 5000.0f) * lifetime), p.LifetimeLeft > 1800 ? (int)(cost * 0.4f) : cost);
 		}
 
 		/// <summary>rid, count, the planes' idx joined by ",", seats×3, pitch×3, seat classes×3, satisfaction, price: a new cabin.</summary>

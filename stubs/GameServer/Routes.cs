@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Mathf = UnityEngine.Mathf;
 
 namespace GameServer
 {
@@ -177,7 +178,7 @@ namespace GameServer
 			if (planes.Any(p => p >= 0 && !Planes.Any(q => q.Idx == p && q.Route == -1)))
 				return "plane_in_use";
 			int legs = n[6] < 0 ? 1 : 2;
-			int idx = Routes.Count == 0 ? 1 : Routes.Max(x => x.Idx) + 1;
+			int idx = NextRouteIdx();
 			for (int i = 0; i < legs; i++)
 				Routes.Add(new Route { Idx = idx + i, Classify = n[1], City0 = n[2 + i * 2], Airport0 = n[3 + i * 2], City1 = n[4 + i * 2], Airport1 = n[5 + i * 2],
 					StopOver = legs == 1 ? 0 : i + 1, Planes = (int[])planes.Clone(), Schedule = n[13], Fares = n.Skip(14 + i * 3).Take(3).ToArray(), CabinSet = n[20 + i], StartTurn = Turn });
@@ -193,9 +194,37 @@ namespace GameServer
 			Route theirs = c?.Routes.Find(x => x.Cs == 0 && OnPair(x, classify, city0, city1));
 			if (theirs == null)
 				return "no_partner_route";
-			Routes.Add(new Route { Idx = Routes.Max(x => x.Idx) + 1, Classify = classify, City0 = city0, City1 = city1, Cs = 1, CsUserIdx = c.UserIdNum,
+			Routes.Add(new Route { Idx = NextRouteIdx(), Classify = classify, City0 = city0, City1 = city1, Cs = 1, CsUserIdx = c.UserIdNum,
 				CsRouteIdx = theirs.Idx, CsCompanyName = c.CompanyName, Planes = new[] { -1, -1, -1, -1, -1 }, Fares = new int[3], StartTurn = Turn });
 			return Reply(c.UserIdNum, "request_code_share_ok");
+		}
+
+		/// <summary>One more than the last route's idx, 1 for none.</summary>
+		int NextRouteIdx()
+		{
+			return Routes.Count == 0 ? 1 : Routes.Max(x => x.Idx) + 1;
+		}
+
+		/// <summary>The km between two cities as the client's Global.GetDistance works it out from Data/city's locations.</summary>
+		static int Distance(int city0, int city1)
+		{
+			float[] a = DataRow("city", city0).Skip(2).Take(2).Select(float.Parse).ToArray(), b = DataRow("city", city1).Skip(2).Take(2).Select(float.Parse).ToArray();
+			float lon = Mathf.Abs(a[0] - b[0]) / 2.0f, lat = Mathf.Abs(a[1] - b[1]) / 2.0f;
+			float d = Mathf.Pow(Mathf.Pow(Mathf.Sin(lat), 2.0f) + Mathf.Cos(a[1]) * Mathf.Cos(b[1]) * Mathf.Pow(Mathf.Sin(lon), 2.0f), 0.5f);
+			return (int)(12756.0f * Mathf.Asin(d));
+		}
+
+		/// <summary>
+		/// A route's service satisfaction as the client's Global.getServiceSatisfaction works it out: the set's points
+		/// (15 and no meal for a set the player has not changed), less 5 a meal short of the distance's level, against its target.
+		/// </summary>
+		int ServiceSatisfaction(Route x)
+		{
+			int dist = Distance(x.City0, x.City1), level = dist <= 5000 ? 1 : dist <= 10000 ? 2 : 3;
+			float target = dist <= 5000 ? 55.0f : dist <= 10000 ? 97.0f : 122.0f;
+			CabinSets.TryGetValue(x.CabinSet, out CabinSet set);
+			int discount = Mathf.Max(0, level - (set?.MealCount ?? 0));
+			return Mathf.Clamp((int)(((set?.Point ?? 15) - discount * 5) / target * 100.0f), 0, 100);
 		}
 
 		/// <summary>Load step 1's cabin-service sets: the count, then 10 fields each.</summary>

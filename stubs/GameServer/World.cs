@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 
 namespace GameServer
@@ -73,11 +74,12 @@ namespace GameServer
 		public float[] FuelPrices = { 612.5f, 598.0f };
 		public int[] Colors = { 0xFFFFFF, 0xC85028, 0xC85028, 0xFFFFFF, 0x303030, 0xC85028, 0xFFFFFF, 0x808080 };
 
+		/// <summary>The player's fleet: each satisfaction is what the client's formula (CabinSatisfaction) gives its cabin at the start turn.</summary>
 		public List<Plane> Planes = new List<Plane> {
-			new Plane { Idx = 1, Model = 0, Value = 86000, LifetimeLeft = 240, Satisfaction = 800, Speed = 0.785f, FlightRange = 5765, FuelEfficiency = 42.0f, Seats = new[] { 150, 12, 0 }, Pitch = new[] { 31, 42, 0 }, Route = 1 },
-			new Plane { Idx = 2, Model = 1, Value = 0, LifetimeLeft = 200, Satisfaction = 780, Speed = 0.78f, FlightRange = 6150, FuelEfficiency = 41.0f, Seats = new[] { 144, 12, 0 }, Pitch = new[] { 31, 42, 0 }, Route = 1 },
-			new Plane { Idx = 3, Model = 2, Value = 312000, LifetimeLeft = 260, Satisfaction = 850, Speed = 0.84f, FlightRange = 13650, FuelEfficiency = 37.0f, Seats = new[] { 300, 42, 8 }, Pitch = new[] { 32, 60, 80 }, Route = 2 },
-			new Plane { Idx = 4, Model = 0, Value = 84000, LifetimeLeft = 230, Satisfaction = 800, Speed = 0.785f, FlightRange = 5765, FuelEfficiency = 42.0f, Seats = new[] { 162, 0, 0 }, Pitch = new[] { 30, 0, 0 }, Route = -1 },
+			new Plane { Idx = 1, Model = 0, Value = 86000, LifetimeLeft = 240, Satisfaction = 202, Speed = 0.785f, FlightRange = 5765, FuelEfficiency = 42.0f, Seats = new[] { 150, 12, 0 }, Pitch = new[] { 31, 42, 0 }, Route = 1 },
+			new Plane { Idx = 2, Model = 1, Value = 0, LifetimeLeft = 200, Satisfaction = 210, Speed = 0.78f, FlightRange = 6150, FuelEfficiency = 41.0f, Seats = new[] { 144, 12, 0 }, Pitch = new[] { 31, 42, 0 }, Route = 1 },
+			new Plane { Idx = 3, Model = 2, Value = 312000, LifetimeLeft = 260, Satisfaction = 367, Speed = 0.84f, FlightRange = 13650, FuelEfficiency = 37.0f, Seats = new[] { 300, 42, 8 }, Pitch = new[] { 32, 60, 80 }, Route = 2 },
+			new Plane { Idx = 4, Model = 0, Value = 84000, LifetimeLeft = 230, Satisfaction = 196, Speed = 0.785f, FlightRange = 5765, FuelEfficiency = 42.0f, Seats = new[] { 162, 0, 0 }, Pitch = new[] { 30, 0, 0 }, Route = -1 },
 		};
 		public List<Route> Routes = new List<Route> {
 			new Route { Idx = 1, Classify = 0, City0 = 0, City1 = 1, Schedule = 14, Planes = new[] { 1, 2, -1, -1, -1 }, Fares = new[] { 250, 620, 0 }, Occupancy = 82, Passengers = 3900, Profit = 850, StartTurn = 540 },
@@ -139,6 +141,12 @@ namespace GameServer
 		public static long Packed(DateTime t) { return long.Parse(t.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture)); }
 
 		public static long Now { get { return Packed(DateTime.UtcNow); } }
+
+		/// <summary>A row of one of the game's data files (Resources/Data), split on tabs.</summary>
+		public static string[] DataRow(string file, int row)
+		{
+			return File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Resources", "Data", file + ".txt")).ElementAt(row).Split('\t');
+		}
 
 		/// <summary>
 		/// Answers one request: endpoint is the trailing "dir/file.php", f the decoded body split on "` ".
@@ -269,11 +277,14 @@ namespace GameServer
 				r.AddRange(x.Fares.Cast<object>());
 				r.AddRange(new object[] { x.Schedule, x.CabinSet });
 				r.AddRange(x.Fares.Cast<object>());
-				r.AddRange(new object[] { x.Schedule, x.CabinSet, 70, 75 });
-				// fare and additional income, personnel, depreciation, flight, slot, fuel, maintenance expenses
+				r.AddRange(new object[] { x.Schedule, x.CabinSet, ServiceSatisfaction(x), 75 });
+				// fare and additional income, personnel, depreciation, flight, slot, fuel, maintenance expenses: the fare
+				// income is what leaves the route's profit
 				int income = x.Profit * 3;
-				r.AddRange(new object[] { income, income / 20, income / 6, income / 8, income / 5, x.Schedule * 3, income / 6, income / 12 });
-				object[] occupancy = { x.Occupancy, x.Fares[1] > 0 ? x.Occupancy - 15 : 0, x.Fares[2] > 0 ? x.Occupancy - 25 : 0 };
+				int[] expenses = { income / 6, income / 8, income / 5, x.Schedule * 3, income / 6, income / 12 };
+				r.AddRange(new object[] { x.Profit + expenses.Sum() - income / 20, income / 20 });
+				r.AddRange(expenses.Cast<object>());
+				object[] occupancy = { x.Occupancy, x.Fares[1] > 0 ? Math.Max(0, x.Occupancy - 15) : 0, x.Fares[2] > 0 ? Math.Max(0, x.Occupancy - 25) : 0 };
 				r.AddRange(occupancy);
 				r.AddRange(occupancy);
 				r.AddRange(Enumerable.Repeat((object)x.Occupancy, 13));
