@@ -582,7 +582,9 @@ public class AirportsTests
 		{
 			PlanetManager planet = Find<PlanetManager>();
 			planet.OnInvestCity(CityPanel(1));
-			Opened<CityInvestmentVC>().OnBranchOpen();
+			// Tokyo is a hub city: its branch button is on.
+			Assert.True(Opened<CityInvestmentVC>().buttonBranch.enabled);
+			Find<CityInvestmentVC>().OnBranchOpen();
 			Ok(219);
 			Assert.True(StandInEngine.RunUntil(() => g.gl.UserCity[0, 1].branch == 1, 10), "the branch did not open");
 			Assert.Equal(50000000 - 100000, g.gl.CompanyCash);
@@ -590,11 +592,8 @@ public class AirportsTests
 
 			planet.OnInvestCity(CityPanel(1));
 			CityInvestmentVC invest = Opened<CityInvestmentVC>();
-			// Tokyo is no hub city: raising its level asks first.
 			invest.OnPlus();
-			Ok(227);
 			invest.OnPlus();
-			Ok(227);
 			invest.OnConfirm();
 			Assert.True(StandInEngine.RunUntil(() => g.gl.UserCity[0, 1].invest_level == 2, 10), "the investment was not set");
 			Assert.Equal(2, World.UserCities.First(c => c.City == 1).InvestLevel);
@@ -604,7 +603,6 @@ public class AirportsTests
 			g.airport_ui_manager._CityInfoManager.OnCityInvestment();
 			invest = Opened<CityInvestmentVC>();
 			invest.OnPlus();
-			Ok(227);
 			invest.OnConfirm();
 			Ok(223);
 			Assert.DoesNotContain(World.UserCities, c => c.City == 2);

@@ -313,6 +313,45 @@ public class AlliancesTests
 	}
 
 	[Fact]
+	public void SkyLinksMasterOnASecondDeviceApprovesThePlayerAndClearsTheBoard()
+	{
+		Action undo = Start(-1);
+		string id = World.UserId, pw = World.Password;
+		try {
+			// Red Crane Air's owner logs in (the second account) as Sky Link's master.
+			game.LogInAs("rival00002", "secret0002");
+			AllianceManage manage = OpenOwn();
+			Assert.True(manage.IsMaster);
+			Assert.Equal(-1, g.gl.AllianceMember[MemberIdx("Blue Sky Air")].alliance_id);
+			manage.selectMember(MemberIdx("Blue Sky Air"));
+			Opened<AllianceMemberDetailVC>().Approve();
+			GameFixture.PressYes();
+			Until(() => g.gl.AllianceMember[MemberIdx("Blue Sky Air")].alliance_id == 1, "the application was not approved");
+			CloseDetail();
+
+			manage.ShowBoard();
+			AllianceBoardVC board = Opened<AllianceBoardVC>();
+			Until(() => board.post_list != null && board.post_list.Count == 2, "the board was not answered");
+			board.SelectPost(1);
+			Assert.Equal("Welcome to Sky Link.", Opened<AlliancePostVC>().textContent.text);
+			GameFixture.Find<AlliancePostVC>().Close();
+			StandInEngine.Frame();
+			board.DeletePost(1);
+			GameFixture.PressYes();
+			Until(() => board.post_list.Count == 1, "the post was not deleted");
+			Assert.Single(World.Alliances[0].Posts);
+
+			// The first device again: the player is a member.
+			game.LogInAs(id, pw);
+			Assert.Equal(1, g.gl.User.alliance_id);
+		} finally {
+			if (World.UserId != id)
+				game.LogInAs(id, pw);
+			undo();
+		}
+	}
+
+	[Fact]
 	public void AMasterAloneDisbandsTheAlliance()
 	{
 		Action undo = Start(0);

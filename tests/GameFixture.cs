@@ -60,6 +60,17 @@ public sealed class GameFixture : IDisposable
 		StandInEngine.Frame();
 	}
 
+	/// <summary>Logs out and in with another account, as a device that saved that account's id does.</summary>
+	public void LogInAs(string id, string pw)
+	{
+		LogOut();
+		g.gl.UserID = id;
+		g.gl.Passwd = pw;
+		PlayerPrefs.SetString("CHECK_USER_ID", id);
+		PlayerPrefs.SetString("CHECK_USER_PW", pw);
+		LogIn();
+	}
+
 	/// <summary>The open message box's ok/yes button.</summary>
 	public static void PressYes()
 	{

@@ -1,16 +1,18 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 using World = GameServer.World;
 
-/// <summary>A new player: registration, channel, company, main hub; the Google Play link; withdrawal; the back key.</summary>
+/// <summary>A new player: registration, channel, company, main hub; the Google Play link; the back key (the withdrawal: StoreTests' end turn).</summary>
 [Collection("game")]
 public class PlayersTests
 {
 	readonly GameFixture game;
 	readonly string seededId, seededPw;
 	readonly bool wasInMain;
+	readonly List<World> accounts;
 
 	public PlayersTests(GameFixture game)
 	{
@@ -18,6 +20,7 @@ public class PlayersTests
 		seededId = World.UserId;
 		seededPw = World.Password;
 		wasInMain = GameFixture.Scene == g.gl.GameMainSceneName;
+		accounts = World.Accounts.ToList();
 	}
 
 	World World => game.Server.World;
@@ -60,7 +63,7 @@ public class PlayersTests
 		return Find<UserInfomationVC>();
 	}
 
-	/// <summary>Back where the test began (Title or the main screen) with the seeded player current and saved, and no other account.</summary>
+	/// <summary>Back where the test began (Title or the main screen) with the seeded player current and saved, and no new account.</summary>
 	void Restore()
 	{
 		if (Find<MessageMgr>() != null)
@@ -77,7 +80,7 @@ public class PlayersTests
 		Find<TitleManager>().objRegisterNickname.SetActive(false);
 		if (World.UserId != seededId)
 			World.SwitchPlayer(seededId, seededPw);
-		World.Accounts.Clear();
+		World.Accounts.RemoveAll(p => !accounts.Contains(p));
 		g.gl.UserID = seededId;
 		g.gl.Passwd = seededPw;
 		PlayerPrefs.SetString("CHECK_USER_ID", seededId);
@@ -118,7 +121,13 @@ public class PlayersTests
 			title.inputNickname.text = "Tester";
 			title.OnRegisterNickname();
 			Assert.True(RunUntil(() => Message == g.gl.MessageContent[232]), "a taken nickname was not refused");
-			Assert.Empty(World.Accounts);
+			Find<MessageMgr>().closeMessage();
+			StandInEngine.Frame();
+			// A seeded company holds its nickname too.
+			title.inputNickname.text = "Leaf";
+			title.OnRegisterNickname();
+			Assert.True(RunUntil(() => Message == g.gl.MessageContent[232]), "a seeded company's nickname was not refused");
+			Assert.Equal(accounts, World.Accounts);
 			Assert.Equal("", PlayerPrefs.GetString("CHECK_USER_ID"));
 		}
 		finally { Restore(); }
@@ -135,6 +144,9 @@ public class PlayersTests
 			Assert.False(select.buttonChannel[0].gameObject.activeSelf);
 			select.OnLeftPage();
 			Assert.Equal("Ch.1", select.textChannel[0].text);
+			// Each channel plays at the world's turn; Ch.1 counts the seeded player and the four seeded companies.
+			Assert.Equal($"{1960 + World.Turn / 12}.{World.Turn % 12 + 1}", select.textDate[1].text);
+			Assert.Equal("5", select.textUserNum[0].text);
 			select.OnShowChannelInfo(1);
 			Assert.Equal("Ch.2", select.textSelectedChannel.text);
 			select.OnConfirmCancel();
@@ -227,10 +239,11 @@ public class PlayersTests
 	[InlineData(1, "SelectMainHub_2D", "GameMain_2D")]
 	public void MainHubLoadsTheNewCompanyIntoTheMainScreen(int mapType, string hubScene, string mainScene)
 	{
-		int airports = World.Airports.Count;
+		int airports = World.Airports.Count, credit = World.Credit;
 		var map = (g.gl.MapType, g.gl.GameMainSceneName);
 		try
 		{
+			lock (World) World.Credit = 260;
 			UserInfomationVC form = JoinChannel();
 			(g.gl.MapType, g.gl.GameMainSceneName) = (mapType, mainScene);
 			g.gl.CountryIndex[0] = 5;
@@ -251,16 +264,23 @@ public class PlayersTests
 			Assert.Equal(World.Cash, g.gl.CompanyCash);
 			Assert.Equal(10, g.gl.UserAirport[6, 0].owned_slot);
 			Assert.True(World.Airports.Any(a => a.City == 6));
+			// A new account's own fresh values, not the seeded player's (260 credit, 40 of fuel, 2 cards).
+			Assert.Equal((300, 0f, 0), (g.gl.Credit, g.gl.HoldingFuel, g.gl.PromotionCard));
 
 			// The same class is the player's card in the game.
 			g.game_main_vc.UserInfomation();
 			StandInEngine.Frame();
 			Assert.Equal("New Wings", Find<UserInfomationVC>().textCompanyName.text);
 			Find<UserInfomationVC>().Close();
+
+			// The seeded player's own are kept.
+			game.LogInAs(seededId, seededPw);
+			Assert.Equal((260, 40f, 2), (g.gl.Credit, g.gl.HoldingFuel, g.gl.PromotionCard));
 		}
 		finally
 		{
 			World.Airports.RemoveRange(airports, World.Airports.Count - airports);
+			World.Players.First(p => p.UserId == seededId).Credit = credit;
 			(g.gl.MapType, g.gl.GameMainSceneName) = map;
 			Restore();
 		}
@@ -333,42 +353,11 @@ public class PlayersTests
 			Find<CopySocialAccount>().Cancel();
 			Assert.True(RunUntil(() => GameFixture.Scene == g.gl.GameMainSceneName && g.game_main_vc != null), "no login after keeping the account");
 			Assert.Equal("", World.SocialId);
-			Assert.Equal("gp-other", World.Accounts.Single().SocialId);
+			Assert.Equal("gp-other", World.Accounts.Single(p => p.UserId == "other00001").SocialId);
 		}
 		finally
 		{
 			Global.SocialID = "";
-			Restore();
-		}
-	}
-
-	[Fact]
-	public void WithdrawingAtTheGameEndLeavesTheChannel()
-	{
-		var saved = new World();
-		saved.CopyPlayer(World);
-		try
-		{
-			game.LogIn();
-			g.gl.IsEndTurn = true;
-			g.gl.IsEnding = false;
-			g.game_main_vc.disableButtonForEnding();
-			Assert.True(g.game_main_vc.buttonWithdraw.gameObject.activeSelf);
-			g.game_main_vc.WithdrawFromChannel();
-			GameFixture.PressYes();
-			Assert.True(RunUntil(() => Message == g.gl.MessageContent[117]), "no remove_ok");
-			Assert.Equal(-1, PlayerPrefs.GetInt("SAVE_CH"));
-			Assert.Equal(0, World.Channel);
-			GameFixture.PressYes();
-			Assert.True(RunUntil(() => GameFixture.Scene == "Title" && Find<TitleManager>() != null), "no logout");
-			StandInEngine.Frame();
-
-			Find<TitleManager>().OnStart();
-			Assert.True(RunUntil(() => GameFixture.Scene == "SelectChannel"), "the next login did not answer login_ok");
-		}
-		finally
-		{
-			World.CopyPlayer(saved);
 			Restore();
 		}
 	}

@@ -467,32 +467,67 @@ public class RoutesTests
 	public void CompetitorsOfARouteAndACodeShareWithTheRival()
 	{
 		using Saved saved = Save();
-		int routes = gl.RouteNum[0];
 		OpenFromMap(0, 1).ViewCompetitor();
-		CompetitorList competitors = Screen<CompetitorList>();
+		Screen<CompetitorList>();
 		Until(() => gl.CompetitorRouteNum[0] == 2, "the competitors did not come");
 		Assert.Equal(gl.CompanyName[0], gl.CompetitorRoute[0, 0].company_name);
 		Assert.Equal("Red Crane Air", gl.CompetitorRoute[0, 1].company_name);
 		Assert.Equal(10, gl.CompetitorRoute[0, 1].schedule);
 		Assert.Equal(1, gl.CompetitorRoute[0, 1].model[0]);
 
-		competitors.SelectCodeShare(1);
-		Assert.Equal(143, MessageIndex());
-		GameFixture.PressYes();
-		Until(() => gl.RouteNum[0] == routes + 1, "no code-share route");
-		Global.route shared = gl.Route[0, routes];
-		Assert.Equal((1, 2), (shared.cs, shared.cs_user_idx));
-		Assert.Equal(new[] { 0, 1 }, shared.city);
-		GameServer.Route asked = World.Routes.Last();
-		Assert.Equal((1, 2, 101, "Red Crane Air"), (asked.Cs, asked.CsUserIdx, asked.CsRouteIdx, asked.CsCompanyName));
-		Assert.Equal(144, MessageIndex());
+		// A member of Sky Link, with its Seoul-Tokyo route closed, plans it anew: the row of Red Crane Air, Sky Link's
+		// master, offers the code-share.
+		GameServer.Route theirs = World.Companies[0].Routes[0];
+		string id = World.UserId, pw = World.Password;
+		try
+		{
+			lock (World)
+			{
+				World.AllianceId = 1;
+				World.Routes.RemoveAll(r => r.Idx == 1);
+				World.Planes.ForEach(p => p.Route = p.Route == 1 ? -1 : p.Route);
+			}
+			game.LogOut();
+			game.LogIn();
+			int routes = gl.RouteNum[0];
+			PlanetManager map = SceneLoader.Pmgr;
+			map.TouchCity(0);
+			map.TouchCity(1);
+			map.OnTouchReadyToMakeRoute(0);
+			Screen<MakeRoute>().ViewCompetitor(0);
+			Screen<CompetitorList>();
+			Until(() => gl.CompetitorRouteNum[0] == 1, "the competitors did not come");
+			CompetitorListUnit row = UnityEngine.Object.FindObjectsOfType(typeof(CompetitorListUnit)).Cast<CompetitorListUnit>().Single(u => u.textCompany.text == "Red Crane Air");
+			Assert.True(row.buttonCodeShare.gameObject.activeSelf);
+			row.RequestCodeShare();
+			Assert.Equal(143, MessageIndex());
+			GameFixture.PressYes();
+			Until(() => gl.RouteNum[0] == routes + 1, "no code-share route");
+			Global.route shared = gl.Route[0, routes];
+			Assert.Equal((1, 2), (shared.cs, shared.cs_user_idx));
+			Assert.Equal(new[] { 0, 1 }, shared.city);
+			GameServer.Route asked = World.Routes.Last();
+			Assert.Equal((1, 2, 101, "Red Crane Air"), (asked.Cs, asked.CsUserIdx, asked.CsRouteIdx, asked.CsCompanyName));
+			Assert.Equal(144, MessageIndex());
 
-		// A new login loads the code-share row with its partner.
-		GameFixture.PressYes();
-		game.LogOut();
-		game.LogIn();
-		Assert.Equal(routes + 1, gl.RouteNum[0]);
-		Assert.Equal("Red Crane Air", gl.Route[0, routes].cs_company_name);
+			// A new login loads the code-share row with its partner; the master's account sees its route shared out.
+			GameFixture.PressYes();
+			game.LogOut();
+			game.LogIn();
+			Assert.Equal(routes + 1, gl.RouteNum[0]);
+			Assert.Equal("Red Crane Air", gl.Route[0, routes].cs_company_name);
+			game.LogInAs("rival00002", "secret0002");
+			Assert.Equal(("Red Crane Air", 4, 1), (gl.CompanyName[0], gl.Route[0, 0].cs, gl.Route[0, 0].cs_user_idx));
+		}
+		finally
+		{
+			game.LogInAs(id, pw);
+			lock (World)
+			{
+				World.AllianceId = 0;
+				(theirs.Cs, theirs.CsUserIdx, theirs.CsRouteIdx, theirs.CsCompanyName) = (0, 0, 0, " ");
+			}
+		}
 	}
 
 	[Fact]

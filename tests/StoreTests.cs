@@ -200,6 +200,9 @@ public class StoreTests
 			Assert.Equal(credit, gl.Credit);
 			store.OnTabFrame(0);
 			Assert.True(store.frameInApp[0].activeSelf);
+			// The store's product info lists the prices, and the buy buttons are on.
+			Assert.Equal("$12.00", store.textCost[2].text);
+			Assert.True(store.buttonBuys[2].enabled);
 
 			// The billing stand-in answers "not paid": a cancelled purchase, nothing credited.
 			store.OnBuyCredit(2);
@@ -450,12 +453,14 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void TheEndTurnLeadsThroughTheGameCompleteAndTheEndingBackToTheMainScreen()
+	public void TheEndTurnLeadsThroughTheGameCompleteAndTheEndingToTheWithdrawal()
 	{
 		game.LogIn();
 		Global gl = g.gl;
 		DateTime started = World.Started;
-		int endTurn = World.EndTurn, checkEnding = PlayerPrefs.GetInt("CHECK_ENDING");
+		int endTurn = World.EndTurn, checkEnding = PlayerPrefs.GetInt("CHECK_ENDING"), channel = PlayerPrefs.GetInt("SAVE_CH");
+		var saved = new GameServer.World();
+		saved.CopyPlayer(World);
 		CloseTurnSummary();
 		try
 		{
@@ -488,11 +493,32 @@ public class StoreTests
 				"Next did not return to the main scene");
 			Assert.False(gl.IsEnding);
 			Assert.True(gl.IsEndTurn);
+
+			// The game over, the main screen offers the withdrawal (job 8): the company leaves the channel.
+			Assert.True(g.game_main_vc.buttonWithdraw.gameObject.activeSelf);
+			g.game_main_vc.WithdrawFromChannel();
+			GameFixture.PressYes();
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Find<MessageMgr>()?.textMessage.text == gl.MessageContent[117], 10), "no remove_ok");
+			Assert.Equal(-1, PlayerPrefs.GetInt("SAVE_CH"));
+			Assert.Equal(0, World.Channel);
+			GameFixture.PressYes();
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Scene == "Title" && GameFixture.Find<TitleManager>() != null, 10), "no logout");
+			StandInEngine.Frame();
+			GameFixture.Find<TitleManager>().OnStart();
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Scene == "SelectChannel", 10), "the next login did not answer login_ok");
 		}
 		finally
 		{
-			lock (World) World.EndTurn = endTurn;
+			lock (World) { World.EndTurn = endTurn; World.CopyPlayer(saved); }
 			PlayerPrefs.SetInt("CHECK_ENDING", checkEnding);
+			PlayerPrefs.SetInt("SAVE_CH", channel);
+			if (GameFixture.Scene == "SelectChannel")
+			{
+				gl.DataReInit();
+				UnityEngine.SceneManagement.SceneManager.LoadScene("Title");
+				StandInEngine.RunUntil(() => GameFixture.Scene == "Title" && GameFixture.Find<TitleManager>() != null, 10);
+				StandInEngine.Frame();
+			}
 			RestoreTurn(started);
 		}
 	}

@@ -185,7 +185,7 @@ namespace GameServer
 		/// <summary>The other accounts with a company in this channel.</summary>
 		IEnumerable<World> Others()
 		{
-			return Accounts.Where(p => p.Channel == Channel && p.CompanyName.Length > 0);
+			return Accounts.Where(p => p.Channel == Channel && p.CompanyName.Length > 0 && !Companies.Contains(p.Own));
 		}
 
 		/// <summary>A member as the member list shows it.</summary>

@@ -21,7 +21,7 @@ namespace GameServer
 		/// <summary>The company up for M&A bidding (its UserIdNum), the lowest bid and the turn the bidding ends (0 = none listed).</summary>
 		public int MnaCompany = 2, MnaBidEndTurn = 603;
 		public long MnaMinBid = 20000000;
-		/// <summary>The player's bid on it (0 = none), and the result load step 5 sends once the bidding has ended.</summary>
+		/// <summary>The player's bid on it (0 = none), and the result load step 5 sends once the bidding has ended (each account its own).</summary>
 		public int BidIdx;
 		public long BidPrice;
 		public object[] BidResult;
@@ -55,17 +55,20 @@ namespace GameServer
 
 		Company MnaListed { get { return MnaBidEndTurn > 0 ? Companies.FirstOrDefault(c => c.UserIdNum == MnaCompany) : null; } }
 
-		/// <summary>Once the bidding has ended: the player, the only bidder, wins with a bid at or over the minimum.</summary>
+		/// <summary>Once the bidding has ended: of the accounts' bids (each at or over the minimum), the highest wins.</summary>
 		void ResolveBids()
 		{
 			Company c = MnaListed;
 			if (c == null || Turn < MnaBidEndTurn) return;
-			if (BidIdx > 0) {
-				Cash -= BidPrice;
-				MnaUserIdx = c.UserIdNum;
-				BidResult = new object[] { BidIdx, c.CompanyName, BidPrice, 1, 1, CompanyName, BidPrice };
+			List<World> bidders = Players.Where(p => p.BidIdx > 0).OrderByDescending(p => p.BidPrice).ToList();
+			foreach (World p in bidders) {
+				p.BidResult = new object[] { p.BidIdx, c.CompanyName, p.BidPrice, p == bidders[0] ? 1 : 2, bidders.Count, bidders[0].CompanyName, bidders[0].BidPrice };
+				p.BidIdx = 0;
 			}
-			BidIdx = 0;
+			if (bidders.Count > 0) {
+				bidders[0].Cash -= bidders[0].BidPrice;
+				bidders[0].MnaUserIdx = c.UserIdNum;
+			}
 			MnaBidEndTurn = 0;
 		}
 

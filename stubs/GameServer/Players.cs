@@ -5,10 +5,10 @@ using System.Linq;
 
 namespace GameServer
 {
-	/// <summary>A channel (game world) a player may join; a star channel takes only players with 10 or more stars.</summary>
+	/// <summary>A channel (game world) a player may join; a star channel takes only players with 10 or more stars. Each plays at the world's turn.</summary>
 	public class GameChannel
 	{
-		public int Idx, Turn;
+		public int Idx;
 		public bool Star;
 	}
 
@@ -20,15 +20,41 @@ namespace GameServer
 
 		/// <summary>
 		/// The other accounts of the server. Each is a World that only holds that player's own fields (CopyPlayer); the
-		/// world's own fields hold the current player's, and a login with another account's id switches them over.
+		/// world's own fields hold the current player's, and a login or request with another account's id switches them over.
 		/// </summary>
 		public List<World> Accounts = new List<World>();
 
+		/// <summary>The seeded company this account runs (Red Crane Air for its owner), else null. While the account plays, the
+		/// company is out of Companies and the world's fields hold its figures; they go back to it when another account plays.</summary>
+		public Company Own;
+
+		/// <summary>The seeded channel, where the other companies (Companies) play.</summary>
+		const int SeededChannel = 1;
+
 		public List<GameChannel> Channels = new List<GameChannel> {
-			new GameChannel { Idx = 1, Turn = 600 },
-			new GameChannel { Idx = 2, Turn = 12 },
-			new GameChannel { Idx = 3, Turn = 0, Star = true },
+			new GameChannel { Idx = 1 },
+			new GameChannel { Idx = 2 },
+			new GameChannel { Idx = 3, Star = true },
 		};
+
+		/// <summary>The seeded world; Red Crane Air's owner is its second account.</summary>
+		public World()
+		{
+			Accounts.Add(new World(Companies[0], "secret0002"));
+		}
+
+		/// <summary>An account with a new player's own fresh values; with a seeded company, that company's owner in the seeded channel.</summary>
+		World(Company own, string password)
+		{
+			Password = password;
+			LeaveChannel();
+			if (own == null)
+				return;
+			Own = own;
+			Channel = SeededChannel;
+			UserCities.Add(new UserCity { City = own.MainCity, Branch = 1 });
+			TakeOver(own);
+		}
 
 		/// <summary>The current player and the other accounts.</summary>
 		public IEnumerable<World> Players { get { return Accounts.Prepend(this); } }
@@ -42,16 +68,13 @@ namespace GameServer
 			switch (endpoint) {
 			case "login/register_user.php":
 				// nickname` social id ("" for none)
-				if (Players.Any(p => p.Nickname == f[0]))
+				if (Players.Any(p => p.Nickname == f[0]) || Companies.Any(c => c.Nickname == f[0]))
 					return "existing_nickname";
-				player = (World)MemberwiseClone();
+				player = new World(null, new string(Enumerable.Range(0, 10).Select(i => (char)('a' + random.Next(26))).ToArray()));
 				player.UserId = "user" + random.Next(1000000).ToString("D6");
-				player.Password = new string(Enumerable.Range(0, 10).Select(i => (char)('a' + random.Next(26))).ToArray());
 				player.Nickname = f[0];
 				player.UserIdNum = Players.Select(p => p.UserIdNum).Concat(Companies.Select(c => c.UserIdNum)).Max() + 1;
-				player.Star = 0;
 				player.SocialId = f.Length > 1 ? f[1] : "";
-				player.LeaveChannel();
 				Accounts.Add(player);
 				return Reply(player.UserId, player.Password, "register_user_ok");
 			case "initial_set/channel_info.php":
@@ -60,7 +83,7 @@ namespace GameServer
 					return "userinfo_mismatch";
 				var r = new List<object> { Channels.Count };
 				foreach (GameChannel c in Channels)
-					r.AddRange(new object[] { c.Idx, Players.Count(p => p.Channel == c.Idx), c.Idx == Channel ? Turn : c.Turn, c.Star ? 1 : 0 });
+					r.AddRange(new object[] { c.Idx, Players.Count(p => p.Channel == c.Idx && !Companies.Contains(p.Own)) + (c.Idx == SeededChannel ? Companies.Count : 0), Turn, c.Star ? 1 : 0 });
 				r.Add(Star);
 				r.Add("get_channel_info_ok");
 				return Reply(r.ToArray());
@@ -152,6 +175,13 @@ namespace GameServer
 			Routes = new List<Route>();
 			UserAirports = new List<UserAirport>();
 			UserCities = new List<UserCity>();
+			HoldingFuel = AveFuelPrice = 0;
+			QuestComplete = new int[10];
+			MnaUserIdx = BidIdx = PromotionCard = 0;
+			BidPrice = 0;
+			BidResult = null;
+			CabinSets = new SortedDictionary<int, CabinSet>();
+			Own = null;
 		}
 
 		/// <summary>Makes the account with this id and password the current player (true), keeping the one before in Accounts.</summary>
@@ -162,18 +192,42 @@ namespace GameServer
 				return false;
 			Accounts.Remove(player);
 			Accounts.Add((World)MemberwiseClone());
+			if (Own != null)
+				HandBack(Own);
 			CopyPlayer(player);
+			if (Own != null)
+				TakeOver(Own);
 			return true;
 		}
 
-		/// <summary>Takes over a player's own fields: the account, the company and what it owns.</summary>
+		/// <summary>The seeded company's figures and what it owns become the player's, and it leaves Companies.</summary>
+		void TakeOver(Company c)
+		{
+			Companies.Remove(c);
+			(UserIdNum, UserId, Nickname, CompanyName, Country, Logo, MainCity) = (c.UserIdNum, c.UserId, c.Nickname, c.CompanyName, c.Country, c.Logo, c.MainCity);
+			(Level, Cash, AirportValue, AllianceId, Colors, Planes, Routes, UserAirports) = (c.Level, c.Cash, 0, c.AllianceId, c.Colors, c.Planes, c.Routes, c.UserAirports);
+		}
+
+		/// <summary>The player's figures go back to its seeded company, which is listed in Companies again.</summary>
+		void HandBack(Company c)
+		{
+			(c.Level, c.Cash, c.AllianceId, c.Planes, c.Routes, c.UserAirports) = (Level, Cash, AllianceId, Planes, Routes, UserAirports);
+			Companies.Insert(Companies.Count(x => x.UserIdNum < c.UserIdNum), c);
+		}
+
+		/// <summary>Takes over a player's own fields: the account, the company, what it owns and its settings.</summary>
 		public void CopyPlayer(World p)
 		{
 			UserId = p.UserId; Password = p.Password; Nickname = p.Nickname; SocialId = p.SocialId; Star = p.Star;
 			UserIdNum = p.UserIdNum; Channel = p.Channel; PreChannel = p.PreChannel;
 			CompanyName = p.CompanyName; MainCity = p.MainCity; Country = p.Country; Logo = p.Logo; Level = p.Level; Credit = p.Credit;
 			Cash = p.Cash; AirportValue = p.AirportValue; Planes = p.Planes; Routes = p.Routes; UserAirports = p.UserAirports; UserCities = p.UserCities;
-			TutorialDone = p.TutorialDone; AllianceId = p.AllianceId;
+			TutorialDone = p.TutorialDone; AllianceId = p.AllianceId; Own = p.Own; Colors = p.Colors; CabinSets = p.CabinSets;
+			SalaryBasis = p.SalaryBasis; SalaryRate = p.SalaryRate; EmployeeRate = p.EmployeeRate; InvestService = p.InvestService;
+			HoldingFuel = p.HoldingFuel; AveFuelPrice = p.AveFuelPrice; QuestComplete = p.QuestComplete; PromotionCard = p.PromotionCard;
+			MnaUserIdx = p.MnaUserIdx; BidIdx = p.BidIdx; BidPrice = p.BidPrice; BidResult = p.BidResult;
+			AutoChange = p.AutoChange; AutoChangePreviousLife = p.AutoChangePreviousLife; AutoChangeNewLife = p.AutoChangeNewLife; AutoChangeNewSize = p.AutoChangeNewSize;
+			OrderPlaneMax = p.OrderPlaneMax; RequestSlotMax = p.RequestSlotMax; Package = p.Package; InAppSum = p.InAppSum; Exchanged = p.Exchanged; ExchangeTurn = p.ExchangeTurn;
 		}
 	}
 }

@@ -186,7 +186,7 @@ namespace GameServer
 			return Reply(idx, "open_route_ok");
 		}
 
-		/// <summary>Asks a company that flies the pair to share its route: the player gets a route row in state 1.</summary>
+		/// <summary>Asks a company that flies the pair to share its route: the player gets a route row in state 1, the partner's route state 4.</summary>
 		string RequestCodeShare(string partner, int city0, int city1, int classify)
 		{
 			Company c = Companies.Find(x => x.CompanyName == partner);
@@ -195,6 +195,8 @@ namespace GameServer
 				return "no_partner_route";
 			Routes.Add(new Route { Idx = Routes.Max(x => x.Idx) + 1, Classify = classify, City0 = city0, City1 = city1, Cs = 1, CsUserIdx = c.UserIdNum,
 				CsRouteIdx = theirs.Idx, CsCompanyName = c.CompanyName, Planes = new[] { -1, -1, -1, -1, -1 }, Fares = new int[3], StartTurn = Turn });
+			// The partner's side: its route is shared out to the player.
+			(theirs.Cs, theirs.CsUserIdx, theirs.CsRouteIdx, theirs.CsCompanyName) = (4, UserIdNum, Routes.Last().Idx, CompanyName);
 			return Reply(c.UserIdNum, "request_code_share_ok");
 		}
 

@@ -84,7 +84,14 @@ namespace GameServer
 		public static void Main(string[] args)
 		{
 			int port = args.Length > 0 ? int.Parse(args[0]) : 8286;
-			Start(port);
+			World world = Start(port).World;
+			// The turn length in seconds and the turns to the game's end: after the port, else TURN_SECONDS and END_TURNS.
+			string seconds = args.Length > 1 ? args[1] : Environment.GetEnvironmentVariable("TURN_SECONDS");
+			string turns = args.Length > 2 ? args[2] : Environment.GetEnvironmentVariable("END_TURNS");
+			if (!string.IsNullOrEmpty(seconds))
+				world.TurnSeconds = int.Parse(seconds);
+			if (!string.IsNullOrEmpty(turns))
+				world.EndTurn = world.StartTurn + int.Parse(turns);
 			Console.WriteLine("listening on http://127.0.0.1:{0}/", port);
 			// Runs until killed; stdin is not read, so it also runs in the background with none.
 			new ManualResetEvent(false).WaitOne();

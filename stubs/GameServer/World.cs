@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace GameServer
 {
@@ -146,6 +147,10 @@ namespace GameServer
 		/// </summary>
 		public string Answer(string endpoint, string[] f)
 		{
+			// A request with another account's id and password (a second device) makes that account the current player.
+			World sender = Sends(f, this) ? null : Accounts.Find(p => Sends(f, p));
+			if (sender != null)
+				SwitchPlayer(sender.UserId, sender.Password);
 			switch (endpoint) {
 			case "login/check_version_1.php":
 				return Reply(Version, MaintenanceTime);
@@ -183,6 +188,13 @@ namespace GameServer
 			}
 			r.Add("load_ok");
 			return Reply(r.ToArray());
+		}
+
+		/// <summary>True when the fields (split on "` " or the store's "`§") carry the player's id followed by its password.</summary>
+		static bool Sends(string[] f, World p)
+		{
+			string[] t = Regex.Split(string.Join("` ", f), "` |`§");
+			return Enumerable.Range(1, t.Length - 1).Any(i => t[i - 1] == p.UserId && t[i] == p.Password);
 		}
 
 		bool Auth(string[] f, int at)
@@ -283,14 +295,14 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>Step 5: the time, every city's prices and rates (only the hubs' cities exist), news, notices and alarms; the alliances; an M&amp;A bid result once the bidding has ended.</summary>
+		/// <summary>Step 5: the time, every city's prices and rates (only the hubs' cities exist, each a hub), news, notices and alarms; the alliances; an M&amp;A bid result once the bidding has ended.</summary>
 		void UserData5(List<object> r)
 		{
 			r.Add(Now);
 			for (int i = 0; i < CityNum; i++)
 				r.AddRange(HasHub(i) ? new object[] { SubBusinessPrice[0], SubBusinessPrice[2], SubBusinessPrice[1] } : new object[] { 0, 0, 0 });
 			for (int i = 0; i < CityNum; i++)
-				r.AddRange(HasHub(i) ? new object[] { 1, i == MainCity ? 1 : 0, 8.0f, 6.0f, 1.0f } : new object[] { 0, 0, 0f, 0f, 0f });
+				r.AddRange(HasHub(i) ? new object[] { 1, 1, 8.0f, 6.0f, 1.0f } : new object[] { 0, 0, 0f, 0f, 0f });
 			NewsAndAlarms(r);
 			AllianceData(r);
 			AddBidResult(r);

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's Android bridge (the engine is not here): there is no Android device and
 // no Java side, so objects construct fine, calls do nothing and static fields read as stand-in objects.
-// The one exception is the store billing the activity would reach: a stand-in that answers "not paid" (see Billing).
+// The one exception is the store billing the activity would reach: a stand-in that lists the prices and answers "not paid" (see Billing).
 namespace UnityEngine
 {
 	public class AndroidJavaObject
@@ -37,13 +37,16 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Stand-in for the store billing that the activity's javaInAppInfo/javaInAppPurchase reach: there is no store,
-	/// so product info fails and every purchase answers "not paid" (unityInAppPurchaseFail, as a cancelled one).
+	/// Stand-in for the store billing that the activity's javaInAppInfo/javaInAppPurchase reach: product info answers
+	/// the items' prices, and every purchase answers "not paid" (unityInAppPurchaseFail, as a cancelled one).
 	/// Only a test's own call to PayOnce makes the next purchase pay: the plug-in's unityInAppPurchase callback
 	/// with the signature, signed data and payload it was given. Nothing public can set it.
 	/// </summary>
 	static class Billing
 	{
+		/// <summary>The store's prices of the five credit items, as its product info lists them after the result code 0.</summary>
+		static readonly string[] Prices = { "$3.00", "$6.00", "$12.00", "$30.00", "$60.00" };
+
 		static string paid;
 
 		/// <summary>The next purchase (only that one) calls back paid with these values.</summary>
@@ -58,7 +61,7 @@ namespace UnityEngine
 			GameObject store = methodName.StartsWith("javaInApp") ? GameObject.Find("InAppVC") : null;
 			if (store == null) return;
 			if (methodName == "javaInAppInfo")
-				store.SendMessage("unityInAppInfoFail", SendMessageOptions.DontRequireReceiver);
+				store.SendMessage("unityInAppInfo", "0`§" + string.Join("`§", Prices), SendMessageOptions.DontRequireReceiver);
 			else if (methodName == "javaInAppPurchase" && paid == null)
 				store.SendMessage("unityInAppPurchaseFail", SendMessageOptions.DontRequireReceiver);
 			else if (methodName == "javaInAppPurchase")
