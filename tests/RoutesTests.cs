@@ -515,9 +515,11 @@ public class RoutesTests
 			map.TouchCity(0);
 			map.TouchCity(1);
 			map.OnTouchReadyToMakeRoute(0);
-			Screen<MakeRoute>().ViewCompetitor(0);
-			Screen<CompetitorList>();
+			MakeRoute make = Screen<MakeRoute>();
+			// The new route's screen asks for the competitors; its list shows what came.
 			Until(() => gl.CompetitorRouteNum[0] == 1, "the competitors did not come");
+			make.ViewCompetitor(0);
+			Screen<CompetitorList>();
 			CompetitorListUnit row = UnityEngine.Object.FindObjectsOfType(typeof(CompetitorListUnit)).Cast<CompetitorListUnit>().Single(u => u.textCompany.text == "Red Crane Air");
 			Assert.True(row.buttonCodeShare.gameObject.activeSelf);
 			row.RequestCodeShare();
