@@ -265,7 +265,8 @@ public class ConfirmBuyPlaneVC : NetworkObject
 					gl.Plane[0, i].seat_pitch[c] = gl.BuyPlanePitch[c];
 					gl.Plane[0, i].seat_classify[c] = gl.BuyPlaneSeat[c];
 				}
-				gl.Plane[0, i].satisfaction = (int)gl.BuyPlaneSatisfaction;
+				// Each plane takes its own lifetime factor, as PlaneListDetail's bulk renovation does.
+				gl.Plane[0, i].satisfaction = (int)(gl.BuyPlaneSatisfaction * Mathf.Clamp((gl.Plane[0, i].lifetime_left + 240.0f) / 2400.0f, 0.85f, 1.0f));
 				gl.Plane[0, i].value += (int)(total_price / renovated.Count / 2);
 				gl.Plane[0, i].renovated_turn = gl.TurnNum;
 			}

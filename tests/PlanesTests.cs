@@ -272,6 +272,7 @@ public class PlanesTests
 			int listing = -1;
 			Until(() => (listing = Array.FindIndex(list.usedPlane ?? new Global.used_plane[0], u => u.idx == 103)) >= 0, "the used planes were not listed");
 			Assert.Equal("Red Crane Air", list.usedPlane[listing].company);
+			Assert.Equal(gl.Plane[0, gl.PlaneArrayIndex[0][3]].satisfaction, list.usedPlane[listing].satisfaction);   // plane 3's cabin and lifetime factor
 			list.TabList(listing);
 			StandInEngine.Frame();
 			Assert.Null(g.order_plane_vc);
@@ -552,7 +553,9 @@ public class PlanesTests
 			Assert.Equal(7, first);
 			Assert.Equal(first, w.Seats[2]);
 			Assert.Equal(first, gl.Plane[0, gl.SelectedPlaneIndex].seat_num[2]);
-			Assert.Equal((int)gl.BuyPlaneSatisfaction, w.Satisfaction);
+			// Lifetime 260 takes the lifetime factor's floor (0.85); the server works it out as for a bulk renovation.
+			Assert.Equal((int)(gl.BuyPlaneSatisfaction * 0.85f), gl.Plane[0, gl.SelectedPlaneIndex].satisfaction);
+			Assert.Equal(gl.Plane[0, gl.SelectedPlaneIndex].satisfaction, w.Satisfaction);
 			Assert.Equal(gl.CompanyCash, World.Cash);
 		});
 	}

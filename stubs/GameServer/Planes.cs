@@ -22,10 +22,10 @@ namespace GameServer
 		public int AutoChangePreviousLife = 120, AutoChangeNewLife = 2200, AutoChangeNewSize = 0;
 		public int OrderPlaneMax = 1;
 
-		/// <summary>Planes other companies have put on the used market (Seller is the company's UserIdNum).</summary>
+		/// <summary>Planes other companies have put on the used market (Seller is the company's UserIdNum); each satisfaction is what CabinSatisfaction gives its cabin at the start turn.</summary>
 		public List<Plane> Market = new List<Plane> {
-			new Plane { Seller = 2, Idx = 102, Model = 0, OrderStatus = -12, Value = 60000, LifetimeLeft = 900, Satisfaction = 640, Speed = 0.785f, FlightRange = 5765, FuelEfficiency = 42.0f, Seats = new[] { 162, 0, 0 }, Pitch = new[] { 30, 0, 0 }, Route = -1, SellPrice = 45000 },
-			new Plane { Seller = 2, Idx = 103, Model = 2, OrderStatus = -12, Value = 210000, LifetimeLeft = 1500, Satisfaction = 700, Engine = 1, Speed = 0.84f, FlightRange = 15015, FuelEfficiency = 40.7f, Seats = new[] { 300, 42, 8 }, Pitch = new[] { 32, 60, 80 }, Route = -1, SellPrice = 170000 },
+			new Plane { Seller = 2, Idx = 102, Model = 0, OrderStatus = -12, Value = 60000, LifetimeLeft = 900, Satisfaction = 196, Speed = 0.785f, FlightRange = 5765, FuelEfficiency = 42.0f, Seats = new[] { 162, 0, 0 }, Pitch = new[] { 30, 0, 0 }, Route = -1, SellPrice = 45000 },
+			new Plane { Seller = 2, Idx = 103, Model = 2, OrderStatus = -12, Value = 210000, LifetimeLeft = 1500, Satisfaction = 367, Engine = 1, Speed = 0.84f, FlightRange = 15015, FuelEfficiency = 40.7f, Seats = new[] { 300, 42, 8 }, Pitch = new[] { 32, 60, 80 }, Route = -1, SellPrice = 170000 },
 		};
 
 		/// <summary>Every listing of the market: the other companies' and the player's own listed planes.</summary>
@@ -287,7 +287,7 @@ namespace GameServer
 			return ((int)((preference + (pitchSatisfaction + 1f) + (float)price / m.Price * 5000.0f) * lifetime), p.LifetimeLeft > 1800 ? (int)(cost * 0.4f) : cost);
 		}
 
-		/// <summary>rid, count, the planes' idx joined by ",", seats×3, pitch×3, seat classes×3, satisfaction, price: a new cabin.</summary>
+		/// <summary>rid, count, the planes' idx joined by ",", seats×3, pitch×3, seat classes×3, satisfaction, price: a new cabin, each plane at its own lifetime's satisfaction.</summary>
 		string Renovate(string[] f)
 		{
 			List<int> ids = f[2].Split(',').Select(int.Parse).ToList();
@@ -304,7 +304,7 @@ namespace GameServer
 					p.Pitch[c] = int.Parse(f[6 + c]);
 					p.Classify[c] = int.Parse(f[9 + c]);
 				}
-				p.Satisfaction = int.Parse(f[12]);
+				p.Satisfaction = CabinSatisfaction(p).Item1;
 				p.Value += (int)(price / chosen.Count / 2);
 				p.RenovatedTurn = Turn;
 			}
