@@ -345,6 +345,7 @@ public class AlliancesTests
 		try {
 			// Red Crane Air's owner logs in (the second account) as Sky Link's master.
 			game.LogInAs("rival00002", "secret0002");
+			long login = World.LoginTime;
 			AllianceManage manage = OpenOwn();
 			Assert.True(manage.IsMaster);
 			Assert.Equal(-1, g.gl.AllianceMember[MemberIdx("Blue Sky Air")].alliance_id);
@@ -366,9 +367,11 @@ public class AlliancesTests
 			Until(() => board.post_list.Count == 1, "the post was not deleted");
 			Assert.Single(World.Alliances[0].Posts);
 
-			// The first device again: the player is a member.
+			// The first device again: the player is a member, and Red Crane Air shows its owner's login.
 			game.LogInAs(id, pw);
 			Assert.Equal(1, g.gl.User.alliance_id);
+			OpenOwn();
+			Assert.Equal(login, g.gl.AllianceMember[MemberIdx("Red Crane Air")].login_time);
 		} finally {
 			if (World.UserId != id)
 				game.LogInAs(id, pw);

@@ -100,6 +100,11 @@ public class CompaniesTests
 
 			g.game_main_vc.ChangeCompany();
 			Assert.Equal(0, gl.CompanyIndex);
+			// Paid for the rest of the turn: a new login keeps it.
+			Close<PlaneList>();
+			game.LogOut();
+			game.LogIn();
+			Assert.True(gl.IsCompetitorDetail);
 		}
 		finally
 		{
@@ -109,6 +114,7 @@ public class CompaniesTests
 			CloseMessageBox();
 			world.Mails = mails;
 			world.Credit = 300;
+			world.CompetitorDetailTurn = 0;
 			gl.Credit = credit;
 			(route.Airport1, route.Cs) = (0, 0);
 		}
@@ -191,6 +197,7 @@ public class CompaniesTests
 	{
 		game.LogIn();
 		Global gl = g.gl;
+		string id = world.UserId, pw = world.Password;
 		try
 		{
 			Rank rank = Open<Rank>(g.game_main_vc.Rank);
@@ -226,6 +233,11 @@ public class CompaniesTests
 			StandInEngine.Frame();
 			Assert.Null(g.rank_vc);
 			Assert.Null(GameFixture.Find<Rank>());
+
+			// On Red Crane Air's device Blue Sky Air ranks too, and its own row carries its stars.
+			game.LogInAs("rival00002", "secret0002");
+			var rows = Enumerable.Range(0, g.gl.RankUserNum[0]).Select(i => g.gl.UserRank[0, i]).ToList();
+			Assert.Equal((1, 12), (rows.Count(r => r.idx == 1), rows.Single(r => r.idx == 2).star));
 		}
 		finally
 		{
@@ -233,6 +245,8 @@ public class CompaniesTests
 			Close<FinishHistoryVC>();
 			Close<SendMessageVC>();
 			Close<Rank>();
+			if (world.UserId != id)
+				game.LogInAs(id, pw);
 		}
 	}
 

@@ -56,6 +56,8 @@ namespace GameServer
 	{
 		/// <summary>The credit a paid look at a rival's lists costs, as load step 1 sends it (OtherCompanyViewCredit).</summary>
 		public const int OtherCompanyViewCredit = 10;
+		/// <summary>The turn the player last paid for that look; load step 1 allows it for the rest of that turn.</summary>
+		public int CompetitorDetailTurn;
 
 		/// <summary>0 while the player has not finished the tutorial (load step 1).</summary>
 		public int TutorialDone = 1;
@@ -99,6 +101,7 @@ namespace GameServer
 				if (Credit < OtherCompanyViewCredit)
 					return "lack_of_credit";
 				Credit -= OtherCompanyViewCredit;
+				CompetitorDetailTurn = Turn;
 				return Reply(OtherCompanyViewCredit, "allow_competitor_detail_ok");
 			case "info/get_finish_history.php":
 				if (!Auth(f, 0))
@@ -162,11 +165,11 @@ namespace GameServer
 			public long[] Values;
 		}
 
-		/// <summary>The player and the other companies, best first in a rank category (0 value, 1 passengers, 2 assets).</summary>
+		/// <summary>The player, the other accounts of the channel and the other companies, best first in a rank category (0 value, 1 passengers, 2 assets).</summary>
 		List<Ranker> Rankers(int category)
 		{
-			var all = new List<Ranker> { new Ranker { IdNum = UserIdNum, Name = CompanyName, Nick = Nickname, Routes = Routes.Count, Planes = Planes.Count, Country = Country, Logo = Logo,
-				Alliance = Math.Max(AllianceId, 0), Star = Star, Values = new[] { CompanyValue, Routes.Sum(x => (long)x.Passengers), CompanyValue + Cash } } };
+			var all = Others().Prepend(this).Select(p => new Ranker { IdNum = p.UserIdNum, Name = p.CompanyName, Nick = p.Nickname, Routes = p.Routes.Count, Planes = p.Planes.Count,
+				Country = p.Country, Logo = p.Logo, Alliance = Math.Max(p.AllianceId, 0), Star = p.Star, Values = new[] { p.CompanyValue, p.Routes.Sum(x => (long)x.Passengers), p.CompanyValue + p.Cash } }).ToList();
 			foreach (Company c in Companies)
 				all.Add(new Ranker { IdNum = c.UserIdNum, Name = c.CompanyName, Nick = c.Nickname, Routes = c.Routes.Count, Planes = c.Planes.Count, Country = c.Country, Logo = c.Logo,
 					Alliance = Math.Max(c.AllianceId, 0), Star = c.Star, Values = new[] { c.CompanyValue, c.Routes.Sum(x => (long)x.Passengers), c.CompanyValue + c.Cash } });

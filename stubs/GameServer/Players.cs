@@ -205,13 +205,13 @@ namespace GameServer
 		{
 			Companies.Remove(c);
 			(UserIdNum, UserId, Nickname, CompanyName, Country, Logo, MainCity) = (c.UserIdNum, c.UserId, c.Nickname, c.CompanyName, c.Country, c.Logo, c.MainCity);
-			(Level, Cash, AirportValue, AllianceId, Colors, Planes, Routes, UserAirports) = (c.Level, c.Cash, 0, c.AllianceId, c.Colors, c.Planes, c.Routes, c.UserAirports);
+			(Level, Cash, AirportValue, AllianceId, Colors, Planes, Routes, UserAirports, Star) = (c.Level, c.Cash, 0, c.AllianceId, c.Colors, c.Planes, c.Routes, c.UserAirports, c.Star);
 		}
 
 		/// <summary>The player's figures go back to its seeded company, which is listed in Companies again.</summary>
 		void HandBack(Company c)
 		{
-			(c.Level, c.Cash, c.AllianceId, c.Planes, c.Routes, c.UserAirports) = (Level, Cash, AllianceId, Planes, Routes, UserAirports);
+			(c.Level, c.Cash, c.AllianceId, c.Planes, c.Routes, c.UserAirports, c.LoginTime) = (Level, Cash, AllianceId, Planes, Routes, UserAirports, LoginTime);
 			Companies.Insert(Companies.Count(x => x.UserIdNum < c.UserIdNum), c);
 		}
 
@@ -228,6 +228,7 @@ namespace GameServer
 			MnaUserIdx = p.MnaUserIdx; BidIdx = p.BidIdx; BidPrice = p.BidPrice; BidResult = p.BidResult;
 			AutoChange = p.AutoChange; AutoChangePreviousLife = p.AutoChangePreviousLife; AutoChangeNewLife = p.AutoChangeNewLife; AutoChangeNewSize = p.AutoChangeNewSize;
 			OrderPlaneMax = p.OrderPlaneMax; RequestSlotMax = p.RequestSlotMax; Package = p.Package; InAppSum = p.InAppSum; Exchanged = p.Exchanged; ExchangeTurn = p.ExchangeTurn;
+			LoginTime = p.LoginTime; CompetitorDetailTurn = p.CompetitorDetailTurn;
 		}
 	}
 }

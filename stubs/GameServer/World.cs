@@ -231,7 +231,7 @@ namespace GameServer
 		{
 			ResolveBids();
 			int turn = Turn;
-			r.AddRange(new object[] { Channel, TutorialDone, 0, UserIdNum, NewMail, NewPost, 1, turn, EndTurn, NextTurnOverTime, 0, Nickname, Cash, CompanyValue,
+			r.AddRange(new object[] { Channel, TutorialDone, CompetitorDetailTurn == turn ? 1 : 0, UserIdNum, NewMail, NewPost, 1, turn, EndTurn, NextTurnOverTime, 0, Nickname, Cash, CompanyValue,
 				Level, Credit, CompanyName, Country, Logo, MainCity, AllianceId, AutoChange ? 1 : 0, AutoChangePreviousLife, AutoChangeNewLife, AutoChangeNewSize });
 			r.AddRange(Colors.Select(c => (object)((c >> 16) + (c >> 8 & 0xFF) * 256 + (c & 0xFF) * 65536)));
 			// service level, invest service, salary basis, salary rate, employee rate, holding fuel, average fuel
