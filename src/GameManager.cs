@@ -470,6 +470,8 @@ public class GameManager : NetworkObject
             yield return new WaitForSeconds(0.01f);
         }
 
+        checkPreChannel();
+
         if (type == LOGOUT_TYPE.APP_UPDATE)
         {
             showMessageBox(3, 14, message_add, false);
@@ -848,6 +850,7 @@ public class GameManager : NetworkObject
         }
         else if (request_idx == (int)REQUEST.CHECK_PRE_CHANNEL)
         {
+            gl.IsPreChannel = content.Equals("yes_pre_channel");
             GameObject obj = GameObject.Find("TitleVC");
             if (obj != null)
             {

@@ -215,6 +215,8 @@ public class Global : MonoBehaviour
 
 	public int IsPreGame;
 
+	public bool IsPreChannel;
+
 	public bool CheckRequestSlot;
 
 	public bool IsOrdering;

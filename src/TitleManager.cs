@@ -17,8 +17,8 @@ public class TitleManager : NetworkObject
 
 	public Button buttonStart;
 	/// <summary>
-	/// Shown or hidden by GameManager from the check_pre_channel reply; hidden at Start by updateView
-	/// when no id is saved, as the request is then not sent.
+	/// Shown or hidden by GameManager from the check_pre_channel reply (kept in gl.IsPreChannel for a
+	/// reply that came while the logo showed); hidden at Start by updateView when no id is saved.
 	/// </summary>
 	public Button buttonPreGame;
 	public GameObject objRegisterNickname;
@@ -31,6 +31,7 @@ public class TitleManager : NetworkObject
 		// GameMainObjectManager opens the start-up subviews only when the game comes from Title.
 		gl.PrevSceneName = SceneManager.GetActiveScene().name;
 		objRegisterNickname.SetActive(false);
+		buttonPreGame.gameObject.SetActive(gl.IsPreChannel);
 		updateView();
 	}
 

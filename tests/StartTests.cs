@@ -65,10 +65,19 @@ public class StartTests
 		StandInEngine.Frame();
 		Assert.Null(GameFixture.Find<MessageMgr>());
 		Assert.Equal(g.gl.GameMainSceneName, GameFixture.Scene);
-		game.LogOut();
+		// The title asks check_pre_channel again and shows the pre-game button only on yes_pre_channel.
+		game.Server.World.PreChannel = 2;
+		try
+		{
+			game.LogOut();
+			Assert.True(StandInEngine.RunUntil(() => GameFixture.Find<TitleManager>().buttonPreGame.gameObject.activeSelf, 5));
+		}
+		finally { game.Server.World.PreChannel = 0; }
 		Assert.False(g.gl.IsGamePlaying);
 		game.LogIn();
 		Assert.Equal(50000000, g.gl.CompanyCash);
+		game.LogOut();
+		Assert.True(StandInEngine.RunUntil(() => !GameFixture.Find<TitleManager>().buttonPreGame.gameObject.activeSelf, 5));
 	}
 
 	[Fact]
