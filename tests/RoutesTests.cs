@@ -424,6 +424,7 @@ public class RoutesTests
 		{
 			g.airport_ui_manager.ViewRoute();
 			RouteListByAirport by_airport = Screen<RouteListByAirport>();
+			Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(RouteListByAirportUnit)).Length);   // Seoul's two routes
 			by_airport.TabFavorite(1, Vector2.zero);
 			Assert.True(by_airport.FrameRouteMarking.activeSelf);
 			int marked = gl.SelectedRoute;
@@ -447,6 +448,7 @@ public class RoutesTests
 		g.game_main_vc.RouteList();
 		RouteList list = Screen<RouteList>();
 		Assert.Equal(2, list.TotalItemNum);
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(RouteListUnit)).Length);   // no template row
 		Assert.Equal("2 Routes", list.textRouteNum.text);
 		list.OnSelectRouteListType(5);   // favourites: none yet
 		Assert.Equal(0, list.TotalItemNum);
@@ -495,6 +497,7 @@ public class RoutesTests
 		Assert.Equal("Red Crane Air", gl.CompetitorRoute[0, 1].company_name);
 		Assert.Equal(10, gl.CompetitorRoute[0, 1].schedule);
 		Assert.Equal(1, gl.CompetitorRoute[0, 1].model[0]);
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(CompetitorListUnit)).Length);
 
 		// A member of Sky Link, with its Seoul-Tokyo route closed, plans it anew: the row of Red Crane Air, Sky Link's
 		// master, offers the code-share.
