@@ -595,8 +595,9 @@ public class AirportsTests
 		{
 			PlanetManager planet = Find<PlanetManager>();
 			planet.OnInvestCity(CityPanel(1));
-			// Tokyo is a hub city: its branch button is on.
+			// Tokyo is a hub city: its branch button is on, and "Not a hub" is hidden with its frame.
 			Assert.True(Opened<CityInvestmentVC>().buttonBranch.enabled);
+			Assert.False(Find<CityInvestmentVC>().textNonHub.gameObject.activeInHierarchy);
 			Find<CityInvestmentVC>().OnBranchOpen();
 			Ok(219);
 			Assert.True(StandInEngine.RunUntil(() => g.gl.UserCity[0, 1].branch == 1, 10), "the branch did not open");
