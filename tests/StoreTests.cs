@@ -517,6 +517,13 @@ public class StoreTests
 			Assert.False(gl.IsEnding);
 			Assert.True(gl.IsEndTurn);
 
+			// The end turn is the last: a turn later the game asks again and loads no newer one, so the summary does not come back.
+			MoveTurn(1);
+			StandInEngine.Pause(true);
+			StandInEngine.Pause(false);
+			Assert.False(StandInEngine.RunUntil(() => SceneLoader.iTurnOverVC != null, 5), "a turn after the end was loaded");
+			Assert.Equal(World.EndTurn, gl.TurnNum);
+
 			// The game over, the main screen offers the withdrawal (job 8): the company leaves the channel.
 			Assert.True(g.game_main_vc.buttonWithdraw.gameObject.activeSelf);
 			g.game_main_vc.WithdrawFromChannel();

@@ -132,8 +132,8 @@ namespace GameServer
 			new Company { UserIdNum = 5, UserId = "silver0005", Nickname = "Silver", CompanyName = "Silver Jet", Country = 4, Logo = 7, Level = 4, MainCity = 5, Cash = 25000000, AllianceId = 2, Star = 3, LoginTime = Packed(DateTime.UtcNow.AddMinutes(-30)) },
 		};
 
-		/// <summary>The turn now: one more every TurnSeconds since the server started.</summary>
-		public int Turn { get { return StartTurn + (int)((DateTime.UtcNow - Started).TotalSeconds / TurnSeconds); } }
+		/// <summary>The turn now: one more every TurnSeconds since the server started, until the game's last, EndTurn.</summary>
+		public int Turn { get { return Math.Min(EndTurn, StartTurn + (int)((DateTime.UtcNow - Started).TotalSeconds / TurnSeconds)); } }
 
 		public long NextTurnOverTime { get { return Packed(Started.AddSeconds((Turn - StartTurn + 1) * TurnSeconds)); } }
 
