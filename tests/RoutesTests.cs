@@ -511,21 +511,25 @@ public class RoutesTests
 			game.LogOut();
 			game.LogIn();
 			int routes = gl.RouteNum[0];
-			PlanetManager map = SceneLoader.Pmgr;
-			map.TouchCity(0);
-			map.TouchCity(1);
-			map.OnTouchReadyToMakeRoute(0);
-			MakeRoute make = Screen<MakeRoute>();
-			// The new route's screen asks for the competitors; its list shows what came.
-			Until(() => gl.CompetitorRouteNum[0] == 1, "the competitors did not come");
-			make.ViewCompetitor(0);
-			Screen<CompetitorList>();
-			CompetitorListUnit row = UnityEngine.Object.FindObjectsOfType(typeof(CompetitorListUnit)).Cast<CompetitorListUnit>().Single(u => u.textCompany.text == "Red Crane Air");
-			Assert.True(row.buttonCodeShare.gameObject.activeSelf);
-			row.RequestCodeShare();
-			Assert.Equal(143, MessageIndex());
-			GameFixture.PressYes();
-			Until(() => gl.RouteNum[0] == routes + 1, "no code-share route");
+			void Request()
+			{
+				PlanetManager map = SceneLoader.Pmgr;
+				map.TouchCity(0);
+				map.TouchCity(1);
+				map.OnTouchReadyToMakeRoute(0);
+				MakeRoute make = Screen<MakeRoute>();
+				// The new route's screen asks for the competitors; its list shows what came.
+				Until(() => gl.CompetitorRouteNum[0] == 1, "the competitors did not come");
+				make.ViewCompetitor(0);
+				Screen<CompetitorList>();
+				CompetitorListUnit row = UnityEngine.Object.FindObjectsOfType(typeof(CompetitorListUnit)).Cast<CompetitorListUnit>().Single(u => u.textCompany.text == "Red Crane Air");
+				Assert.True(row.buttonCodeShare.gameObject.activeSelf);
+				row.RequestCodeShare();
+				Assert.Equal(143, MessageIndex());
+				GameFixture.PressYes();
+				Until(() => gl.RouteNum[0] == routes + 1, "no code-share route");
+			}
+			Request();
 			Global.route shared = gl.Route[0, routes];
 			Assert.Equal((1, 2), (shared.cs, shared.cs_user_idx));
 			Assert.Equal(new[] { 0, 1 }, shared.city);
@@ -541,6 +545,20 @@ public class RoutesTests
 			Assert.Equal("Red Crane Air", gl.Route[0, routes].cs_company_name);
 			game.LogInAs("rival00002", "secret0002");
 			Assert.Equal(("Red Crane Air", 4, 1), (gl.CompanyName[0], gl.Route[0, 0].cs, gl.Route[0, 0].cs_user_idx));
+
+			// The master ends the code-share: the player's row of it goes too. Asked again, the player closes its row: the
+			// master's route is no longer shared out.
+			OpenFromMap(0, 1).CloseRoute();
+			GameFixture.PressYes();
+			Until(() => gl.Route[0, 0].cs == 0, "the code-share did not end");
+			game.LogInAs(id, pw);
+			Assert.Equal(routes, gl.RouteNum[0]);
+			Request();
+			GameFixture.PressYes();
+			OpenFromMap(0, 1).CloseRoute();
+			GameFixture.PressYes();
+			Until(() => gl.RouteNum[0] == routes, "the request was not closed");
+			Assert.Equal((0, 0), (theirs.Cs, theirs.CsUserIdx));
 		}
 		finally
 		{

@@ -87,8 +87,9 @@ namespace GameServer
 			case "route/close_route.php":
 				if (route == null)
 					return "no_route";
+				EndCodeShare(route);
 				if (route.Cs == 4) {
-					route.Cs = 0;
+					(route.Cs, route.CsUserIdx, route.CsRouteIdx, route.CsCompanyName) = (0, 0, 0, " ");
 					return "close_route_ok";
 				}
 				foreach (Route leg in Legs(route)) {
@@ -199,6 +200,17 @@ namespace GameServer
 			// The partner's side: its route is shared out to the player.
 			(theirs.Cs, theirs.CsUserIdx, theirs.CsRouteIdx, theirs.CsCompanyName) = (4, UserIdNum, Routes.Last().Idx, CompanyName);
 			return Reply(c.UserIdNum, "request_code_share_ok");
+		}
+
+		/// <summary>The partner's side of a code-share the player ends on this route, as DropCodeShares ends it: the partner's row
+		/// of the player's route (1, 2) goes, the partner's route shared out to the player (3, 4) flies on alone.</summary>
+		void EndCodeShare(Route route)
+		{
+			foreach (List<Route> routes in Companies.Select(c => c.Routes).Concat(Others().Select(p => p.Routes))) {
+				routes.RemoveAll(r => (r.Cs == 1 || r.Cs == 2) && r.CsUserIdx == UserIdNum && r.CsRouteIdx == route.Idx);
+				foreach (Route r in routes.Where(r => (r.Cs == 3 || r.Cs == 4) && r.CsUserIdx == UserIdNum && r.CsRouteIdx == route.Idx))
+					(r.Cs, r.CsUserIdx, r.CsRouteIdx, r.CsCompanyName) = (0, 0, 0, " ");
+			}
 		}
 
 		/// <summary>One more than the last route's idx, 1 for none.</summary>
