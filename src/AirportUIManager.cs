@@ -406,10 +406,9 @@ public class AirportUIManager : BaseObject
 			}
 			else
 			{
-				// Unlike the slot, counter and office gauges, this fill is set to fillgauge
-				// directly rather than 1 - fillgauge.
+				// Like the slot, counter and office gauges, this fill is set to 1 - fillgauge.
 				float fillgauge = 0.89f - (0.89f - 0.11f) * (Mathf.InverseLerp(0f, 1f, gl.HoldingFuel / (80 * totalFuelTank)));
-				imageTankPer.fillAmount = fillgauge;
+				imageTankPer.fillAmount = 1f - fillgauge;
 
 				textTankPer.text = string.Format("{0:f1}", (gl.HoldingFuel / (80 * totalFuelTank) * 100f));
 			}

@@ -136,6 +136,8 @@ public class AirportsTests
 			Assert.Equal("Incheon(ICN)", info.textAirportName.text);
 			Assert.Equal("/ 1200", info.textTotalSlot.text);
 			Assert.Equal("Blue Sky Air", info.textOwner.text);
+			// The fuel tank gauge fills with the fuel held, as the slot, counter and office gauges fill with their usage.
+			Assert.Equal(0.11 + 0.78 * World.HoldingFuel / (80 * World.UserAirports.Sum(a => a.FuelTank)), g.airport_ui_manager.imageTankPer.fillAmount, 3);
 		}
 		finally { Back(); }
 		Assert.Null(g.airport_ui_manager);
