@@ -69,6 +69,8 @@ public class AlarmVC : NetworkObject {
     /// </summary>
     public class alarm_unit {
         public int idx;
+        // Position of this alarm in gl.Alarm.
+        public int src;
         public string msg;
         public int date;
     }
@@ -89,15 +91,15 @@ public class AlarmVC : NetworkObject {
     
 
     /// <summary>
-    /// Switches on the message kind of the displayed alarm. The arguments, however, are read from
-    /// gl.Alarm at the same position, which assumes both lists share one order.
+    /// Switches on the message kind of the displayed alarm. The arguments are read from gl.Alarm
+    /// at the position stored in that alarm.
     /// </summary>
     public void goAlarm(int idx) {
 
         switch (alarm_list[idx].idx) {
             case 2:
                 // 기종 (실시간 운행)
-                gl.SelectedModelIndex = gl.Alarm[idx].arg[0];
+                gl.SelectedModelIndex = gl.Alarm[alarm_list[idx].src].arg[0];
                 gl.SavePlaneListSortBy = 4;
                 gl.SavePlaneListSortUp = true;
                 gl.IsPlaneListDetailFromAlarm = true;
@@ -110,8 +112,8 @@ public class AlarmVC : NetworkObject {
                 Debug.Log("인덱스 " + idx + "번, 공항 카운터 부족");
                 g.game_main_vc.updateInstantButton();
 
-                gl.SelectedCityforAirport = gl.Alarm[idx].arg[0];
-                gl.SelectedAirportforAirport = gl.Alarm[idx].arg[1];
+                gl.SelectedCityforAirport = gl.Alarm[alarm_list[idx].src].arg[0];
+                gl.SelectedAirportforAirport = gl.Alarm[alarm_list[idx].src].arg[1];
                 gl.IsAirportView = true;
 
                 // Registers this view with the main scene before the airport scene loads.
@@ -124,8 +126,8 @@ public class AlarmVC : NetworkObject {
                 Debug.Log("인덱스 " + idx + "번, 공항 오피스 부족");
                 g.game_main_vc.updateInstantButton();
 
-                gl.SelectedCityforAirport = gl.Alarm[idx].arg[0];
-                gl.SelectedAirportforAirport = gl.Alarm[idx].arg[1];
+                gl.SelectedCityforAirport = gl.Alarm[alarm_list[idx].src].arg[0];
+                gl.SelectedAirportforAirport = gl.Alarm[alarm_list[idx].src].arg[1];
                 gl.IsAirportView = true;
 
                 SceneLoader.GameMainScene.SetGameMainObject(gameObject);
@@ -162,9 +164,9 @@ public class AlarmVC : NetworkObject {
         Debug.Log("Alarm Delete " + idx);
 
         selected_alarm = idx;
-        // Fields are separated by a backtick and a space. The first field is the alarm's message
-        // kind taken from gl.Alarm, not a list position.
-        string sendMsg = gl.Alarm[selected_alarm].idx.ToString() + "` " + gl.UserID + "` " + gl.Passwd;
+        // Fields are separated by a backtick and a space. The first field is the picked alarm's id
+        // taken from gl.Alarm, not a list position.
+        string sendMsg = gl.Alarm[alarm_list[selected_alarm].src].idx.ToString() + "` " + gl.UserID + "` " + gl.Passwd;
         RequestToServer("info/remove_alarm.php", sendMsg, (int)REQUEST.REMOVE_ALARM, 1);
 
     }
@@ -216,15 +218,16 @@ public class AlarmVC : NetworkObject {
         }
 
         // 턴 종료 중에는 운행 정보 메시지를 제거한다.
+        alarm_list = new List<alarm_unit>();
         if ( gl.IsEndTurn ) {
             return;
         }
-        alarm_list = new List<alarm_unit>();
         alarm_item_num = gl.AlarmNum;
 
         for (i = 0; i < alarm_item_num; i++) {
             alarm_unit alarm = new alarm_unit();
             alarm.idx = gl.Alarm[i].msg_index;
+            alarm.src = i;
             // Turn counts months from January 1960. For example, turn 62 gives (1960+5)*100 +
             // (62%12+1) = 196503.
             alarm.date = (1960 + (gl.Alarm[i].turn / 12)) * 100 + (gl.Alarm[i].turn % 12 + 1);
@@ -450,8 +453,7 @@ public class AlarmVC : NetworkObject {
             tabBtn[1].GetComponent<LeftSideButton>().select();
             tabBtn[0].interactable = true;
             tabBtn[1].interactable = false;
-            // Stores the time of the first announcement as last seen. This throws if there are no
-            // announcements.
+            // Stores the time of the first announcement as last seen.
             PlayerPrefs.SetString("ANNOUNCE_TIME", gl.AnnounceTime[0] + "");
             gl.IsNewAnnounce = false;
             scrollViewNotice.SetItemOrder(GetOrder());
@@ -495,7 +497,7 @@ public class AlarmVC : NetworkObject {
     protected override void ResponseFromServer(string content, int request_idx) {
         if (request_idx == (int)REQUEST.REMOVE_ALARM) {
             if (content.Equals("remove_alarm_ok")) {
-                // -1 means every alarm was removed. Otherwise the same position is removed from
+                // -1 means every alarm was removed. Otherwise the selected alarm is removed from
                 // both alarm_list and gl.Alarm.
                 if(selected_alarm == -1) {
                     alarm_list.Clear();
@@ -503,10 +505,12 @@ public class AlarmVC : NetworkObject {
                     gl.Alarm.Clear();
                     gl.AlarmNum = 0;
                 } else {
+                    int src = alarm_list[selected_alarm].src;
                     alarm_list.RemoveAt(selected_alarm);
                     alarm_item_num--;
-                    gl.Alarm.RemoveAt(selected_alarm);
+                    gl.Alarm.RemoveAt(src);
                     gl.AlarmNum--;
+                    foreach (alarm_unit a in alarm_list) { if (a.src > src) { a.src--; } }
                 }
                 scrollViewAlarm.SetItemOrder(GetOrder());
             } else {

@@ -314,6 +314,52 @@ public class CompaniesTests
 	}
 
 	[Fact]
+	public void AlarmsReceivedOldestFirstAreOpenedAndDeletedAsShownAndTheTurnEndOpensTheNotices()
+	{
+		game.LogIn();
+		Global gl = g.gl;
+		var alarms = world.Alarms.ToList();
+		var received = gl.Alarm;
+		(bool newAlarm, bool newAnnounce) = (gl.IsNewAlarm, gl.IsNewAnnounce);
+		try
+		{
+			// Alarms received oldest first, the plane alarm naming model 1: the list shows them newest first.
+			gl.Alarm = alarms.OrderByDescending(a => a.Age).Select(a => new Global.alarm { idx = a.Idx, msg_index = a.MsgIndex,
+				arg = a.MsgIndex == 2 ? new[] { 1, 0, 0 } : (int[])a.Args.Clone(), turn = gl.TurnNum - a.Age }).ToList();
+			gl.AlarmNum = alarms.Count;
+			AlarmVC vc = Open<AlarmVC>(g.game_main_vc.Alarm);
+			Assert.True(StandInEngine.RunUntil(() => vc.alarm_list != null && vc.alarm_list.Count == alarms.Count, 3), "the alarms were not listed");
+			vc.SelectTab(0);
+			vc.OnGoAlarm(vc.alarm_list.FindIndex(a => a.idx == 2));
+			Assert.Equal(1, gl.SelectedModelIndex);
+			Open<PlaneListDetail>(() => { }).Close();
+
+			int shown = vc.alarm_list[0].idx;
+			vc.OnDeleteAlarm(0);
+			Assert.True(StandInEngine.RunUntil(() => gl.AlarmNum == alarms.Count - 1, 10), "remove_alarm was not applied");
+			Assert.DoesNotContain(world.Alarms, a => a.MsgIndex == shown);
+			Assert.DoesNotContain(gl.Alarm, a => a.msg_index == shown);
+			vc.OnTouchClose();
+			StandInEngine.Frame();
+
+			// While the turn ends, the view opens on the notices.
+			gl.IsEndTurn = true;
+			vc = Open<AlarmVC>(g.game_main_vc.Alarm);
+			Assert.True(StandInEngine.RunUntil(() => !vc.frameAlarm.activeSelf && vc.frameNotice.activeSelf, 3), "the notices did not open");
+		}
+		finally
+		{
+			gl.IsEndTurn = false;
+			Close<PlaneListDetail>();
+			Close<AlarmVC>();
+			world.Alarms = alarms;
+			gl.Alarm = received;
+			gl.AlarmNum = received.Count;
+			(gl.IsNewAlarm, gl.IsNewAnnounce) = (newAlarm, newAnnounce);
+		}
+	}
+
+	[Fact]
 	public void MailIsFlaggedReadRepliedToAndSent()
 	{
 		game.LogIn();
