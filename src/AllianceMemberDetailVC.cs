@@ -466,6 +466,7 @@ public class AllianceMemberDetailVC : NetworkObject
 				// A pending member has a negative alliance_id; flipping the sign marks them as
 				// joined.
 				gl.AllianceMember[member_idx].alliance_id *= -1;
+				gl.Alliance[alliance_array_idx].member_num++;
 
 				showDelayMessageBox(MESSAGE_TYPE.ServerSentence, 137); // 가입신청을 승인하였습니다.
 				alliance_manage.updateAllView();
@@ -515,7 +516,8 @@ public class AllianceMemberDetailVC : NetworkObject
 				for(int i = 0; i < gl.RouteNum[0]; i++)
 				{
 					// C/S 스케쥴중이라면 다른 테이블들에도 값을 삭제시켜준다.
-					if(gl.Route[0, i].cs == 2 || gl.Route[0, i].cs == 4)
+					if((gl.Route[0, i].cs == 2 || gl.Route[0, i].cs == 4)
+						&& gl.Route[0, i].cs_user_idx == gl.AllianceMember[member_idx].idx)
 					{
 						if(gl.Route[0, i].schedule > 0)
 						{

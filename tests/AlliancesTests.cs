@@ -337,6 +337,40 @@ public class AlliancesTests
 		}
 	}
 
+	/// <summary>An approval counts the new member; a ban leaves a scheduled code-share with another member counted.</summary>
+	[Fact]
+	public void TheMastersApprovalAndBanKeepTheCounts()
+	{
+		Action undo = Start(1, master_id: 1);
+		try {
+			lock (World)
+				World.Routes = World.Routes.Append(new Route { Idx = 96, City0 = 0, City1 = 5, Cs = 4, CsUserIdx = 3, CsRouteIdx = 103, Schedule = 7,
+					CsCompanyName = "Green Leaf Air", Planes = new[] { -1, -1, -1, -1, -1 }, Fares = new int[3] }).ToList();
+			LogInAgain();
+			int companies = g.gl.RouteSumOrg[0, 5].company_num[0];
+			AllianceManage manage = OpenOwn();
+			int a = manage.AllianceArrayIdx, members = g.gl.Alliance[a].member_num;
+
+			manage.selectMember(MemberIdx("Gold Wing Air"));
+			Opened<AllianceMemberDetailVC>().Approve();
+			GameFixture.PressYes();
+			Until(() => g.gl.AllianceMember[MemberIdx("Gold Wing Air")].alliance_id == 1, "the applicant was not approved");
+			Assert.Equal(members + 1, g.gl.Alliance[a].member_num);
+			CloseDetail();
+
+			manage.selectMember(MemberIdx("Red Crane Air"));
+			Opened<AllianceMemberDetailVC>().Ban();
+			GameFixture.PressYes();
+			Until(() => g.gl.AllianceMemberNum == 3, "the member was not banned");
+			Assert.Equal(members, g.gl.Alliance[a].member_num);
+			Assert.Equal(companies, g.gl.RouteSumOrg[0, 5].company_num[0]);
+			CloseDetail();
+		} finally {
+			undo();
+			LogInAgain();
+		}
+	}
+
 	[Fact]
 	public void SkyLinksMasterOnASecondDeviceApprovesThePlayerAndClearsTheBoard()
 	{
