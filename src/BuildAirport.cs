@@ -184,7 +184,7 @@ public class BuildAirport : NetworkObject
         if (message_index == 108)
         {
             string arg = string.Format("{0}` {1}` {2}` {3}` {4}` {5}` {6}",
-                 Global.GetRequestID(), gl.SelectedCityforAirport, gl.SelectedAirportforAirport, this.airport_name.textComponent.text, this.airport_code.textComponent.text, gl.UserID, gl.Passwd);
+                 Global.GetRequestID(), gl.SelectedCityforAirport, gl.SelectedAirportforAirport, this.airport_name.text, this.airport_code.text, gl.UserID, gl.Passwd);
 
             RequestToServer("airport/build_airport.php", arg, (int)REQUEST.BUILD_AIRPORT, 1);
 
@@ -210,8 +210,8 @@ public class BuildAirport : NetworkObject
                 gl.AirportInfo[gl.SelectedCityforAirport, gl.SelectedAirportforAirport].own = gl.UserIDNum[0];
                 gl.AirportInfo[gl.SelectedCityforAirport, gl.SelectedAirportforAirport].level = -2;
                 gl.AirportInfo[gl.SelectedCityforAirport, gl.SelectedAirportforAirport].owner = gl.CompanyName[0];
-                gl.AirportInfo[gl.SelectedCityforAirport, gl.SelectedAirportforAirport].name = this.airport_name.textComponent.text;
-                gl.AirportInfo[gl.SelectedCityforAirport, gl.SelectedAirportforAirport].code = this.airport_code.textComponent.text;
+                gl.AirportInfo[gl.SelectedCityforAirport, gl.SelectedAirportforAirport].name = this.airport_name.text;
+                gl.AirportInfo[gl.SelectedCityforAirport, gl.SelectedAirportforAirport].code = this.airport_code.text;
                 gl.AirportBuildCityIdx = gl.SelectedCityforAirport;
                 gl.AirportBuildAirportIdx = gl.SelectedAirportforAirport;
 
