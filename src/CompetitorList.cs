@@ -215,7 +215,7 @@ public class CompetitorList : NetworkObject
         if (message_index == 143)
         {
             string add_string = string.Format("{0}` {1}` {2}` {3}` {4}` {5}",
-                gl.CompetitorRoute[0, codeshare_idx].company_name,
+                gl.CompetitorRoute[gl.MakeRouteIdx, codeshare_idx].company_name,
                 gl.CityForRoute[0],
                 gl.CityForRoute[1],
                 gl.IsCargo,
@@ -259,14 +259,14 @@ public class CompetitorList : NetworkObject
                     
                     if (gl.UserAirport[gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0], gl.Route[gl.CompanyIndex, gl.SelectedRoute].airport[0]].promotion > 0
                         && gl.UserAirport[gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0], gl.Route[gl.CompanyIndex, gl.SelectedRoute].airport[0]].promotion_start_turn < gl.TurnNum
-                        && gl.UserAirport[gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0], gl.Route[gl.CompanyIndex, gl.SelectedRoute].airport[0]].promotion_start_turn >= gl.TurnNum + 3)
+                        && gl.UserAirport[gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0], gl.Route[gl.CompanyIndex, gl.SelectedRoute].airport[0]].promotion_start_turn >= gl.TurnNum - 3)
                     {
                         gl.CompetitorRoute[gl.MakeRouteIdx, 0].promotion_city[0] = gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0];
                     }
 
                     if (gl.UserAirport[gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1], gl.Route[gl.CompanyIndex, gl.SelectedRoute].airport[1]].promotion > 0
                         && gl.UserAirport[gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1], gl.Route[gl.CompanyIndex, gl.SelectedRoute].airport[1]].promotion_start_turn < gl.TurnNum
-                        && gl.UserAirport[gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1], gl.Route[gl.CompanyIndex, gl.SelectedRoute].airport[1]].promotion_start_turn >= gl.TurnNum + 3)
+                        && gl.UserAirport[gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1], gl.Route[gl.CompanyIndex, gl.SelectedRoute].airport[1]].promotion_start_turn >= gl.TurnNum - 3)
                     {
                         gl.CompetitorRoute[gl.MakeRouteIdx, 0].promotion_city[1] = gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1];
                     }
@@ -346,7 +346,7 @@ public class CompetitorList : NetworkObject
                     }                    
                 }
 
-                if (gl.CompanyIndex == 0 && gl.Route[gl.CompanyIndex, gl.SelectedRoute].cs == 2)
+                if (gl.CompanyIndex == 0 && !gl.IsNewRoute && gl.Route[gl.CompanyIndex, gl.SelectedRoute].cs == 2)
                 {
                     int cs_company = int.Parse(values[idx++]);
 
@@ -370,22 +370,26 @@ public class CompetitorList : NetworkObject
                     }
                 }
 
-                if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].cs == 2)
+                if (!gl.IsNewRoute && gl.Route[gl.CompanyIndex, gl.SelectedRoute].cs == 2)
                 {
                     org_comp_num -= gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule;
                 }
                 
-                gl.RouteSum[gl.CompanyIndex, gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0], gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1]].company_num[gl.IsCargo] = gl.CompetitorRouteNum[gl.MakeRouteIdx];
-                gl.RouteSum[gl.CompanyIndex, gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1], gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0]].company_num[gl.IsCargo] = gl.CompetitorRouteNum[gl.MakeRouteIdx];
-                gl.RouteSum[gl.CompanyIndex, gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0], gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1]].schedule_num[gl.IsCargo] = org_comp_num;
-                gl.RouteSum[gl.CompanyIndex, gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1], gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0]].schedule_num[gl.IsCargo] = org_comp_num;
+                int route_city0 = gl.IsNewRoute ? gl.CityForRoute[0] : gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0];
+                int route_city1 = gl.IsNewRoute ? gl.CityForRoute[1] : gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1];
+                int own_schedule = gl.IsNewRoute ? 0 : gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule;
+
+                gl.RouteSum[gl.CompanyIndex, route_city0, route_city1].company_num[gl.IsCargo] = gl.CompetitorRouteNum[gl.MakeRouteIdx];
+                gl.RouteSum[gl.CompanyIndex, route_city1, route_city0].company_num[gl.IsCargo] = gl.CompetitorRouteNum[gl.MakeRouteIdx];
+                gl.RouteSum[gl.CompanyIndex, route_city0, route_city1].schedule_num[gl.IsCargo] = org_comp_num;
+                gl.RouteSum[gl.CompanyIndex, route_city1, route_city0].schedule_num[gl.IsCargo] = org_comp_num;
 
                 gl.CompetitorRouteNum[gl.MakeRouteIdx] += start_num;
 
-                gl.RouteSumOrg[gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0], gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1]].company_num[gl.IsCargo] = gl.CompetitorRouteNum[gl.MakeRouteIdx];
-                gl.RouteSumOrg[gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1], gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0]].company_num[gl.IsCargo] = gl.CompetitorRouteNum[gl.MakeRouteIdx];
-                gl.RouteSumOrg[gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0], gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1]].schedule_num[gl.IsCargo] = org_comp_num + gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule;
-                gl.RouteSumOrg[gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1], gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0]].schedule_num[gl.IsCargo] = org_comp_num + gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule;
+                gl.RouteSumOrg[route_city0, route_city1].company_num[gl.IsCargo] = gl.CompetitorRouteNum[gl.MakeRouteIdx];
+                gl.RouteSumOrg[route_city1, route_city0].company_num[gl.IsCargo] = gl.CompetitorRouteNum[gl.MakeRouteIdx];
+                gl.RouteSumOrg[route_city0, route_city1].schedule_num[gl.IsCargo] = org_comp_num + own_schedule;
+                gl.RouteSumOrg[route_city1, route_city0].schedule_num[gl.IsCargo] = org_comp_num + own_schedule;
 
                 
                 Canvas root_canvas = this.transform.root.GetComponent<Canvas>();
