@@ -190,8 +190,8 @@ public class CompetitorListUnit : ScrollViewUnit
 		// the two never show together. The rows are updated in the order shown, so activeSelf here
 		// reflects the checks just above.
 		if ( !buttonCodeShare.gameObject.activeSelf ) {
-			if ( main_idx == 0 ) {
-				// Row 0 reads promotions from the player's airports at both route ends. When only
+			if ( main_idx == 0 && !gl.IsNewRoute ) {
+				// On an existing route, row 0 reads promotions from the player's airports at both route ends. When only
 				// one end has a promotion, that city's name is shown, and when both do, "All" is
 				// shown.
 				if ( gl.UserAirport[gl.Route[0, gl.SelectedRoute].city[0], 0].promotion > 0 || gl.UserAirport[gl.Route[0, gl.SelectedRoute].city[1], 0].promotion > 0 ) {

@@ -588,6 +588,43 @@ public class RoutesTests
 		Assert.Equal(routes, World.Routes.Count);
 	}
 
+	/// <summary>A new route's first row is a competitor: it shows that company's promotions, not the player's at the route seen before.</summary>
+	[Fact]
+	public void ANewRoutesFirstCompetitorShowsNoneOfThePlayersPromotions()
+	{
+		using Saved saved = Save();
+		UserAirport at4 = World.UserAirports.Find(a => a.City == 4);
+		try
+		{
+			lock (World)
+			{
+				(at4.Promotion, at4.PromotionStartTurn) = (1, World.Turn);
+				World.Routes.RemoveAll(r => r.Idx == 1);
+				World.Planes.ForEach(p => p.Route = p.Route == 1 ? -1 : p.Route);
+			}
+			game.LogOut();
+			game.LogIn();
+			OpenFromMap(0, 4).Back();
+			PlanetManager map = SceneLoader.Pmgr;
+			map.TouchCity(0);
+			map.TouchCity(1);
+			map.OnTouchReadyToMakeRoute(0);
+			MakeRoute make = Screen<MakeRoute>();
+			Until(() => gl.CompetitorRouteNum[0] == 1, "the competitors did not come");
+			make.ViewCompetitor(0);
+			Screen<CompetitorList>();
+			CompetitorListUnit row = GameFixture.Find<CompetitorListUnit>();
+			Assert.Equal("Red Crane Air", row.textCompany.text);
+			Assert.False(row.buttonPromo.gameObject.activeSelf);
+			GameFixture.Find<CompetitorList>().Back();
+			Screen<MakeRoute>().Close();
+		}
+		finally
+		{
+			lock (World) (at4.Promotion, at4.PromotionStartTurn) = (0, -120);
+		}
+	}
+
 	[Fact]
 	public void EditACabinServiceSetFromARoutesService()
 	{
