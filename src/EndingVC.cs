@@ -120,13 +120,13 @@ public class EndingVC : MonoBehaviour {
 		endingCameraAngle[7] = new Vector3(-8, -1, 0);
 
 		endingCameraPos[8] = new Vector3(8f, 2f, -75f);
-		endingCameraAngle[10] = new Vector3(-30, 50, 0);
+		endingCameraAngle[8] = new Vector3(-30, 50, 0);
 
 		endingCameraPos[9] = new Vector3(15f, 4f, -22f);
 		endingCameraAngle[9] = new Vector3(-27, 86, 0);
 
 		endingCameraPos[10] = new Vector3(-50f, 50f, -45f);
-		endingCameraAngle[8] = new Vector3(60, 90, 0);
+		endingCameraAngle[10] = new Vector3(60, 90, 0);
 
 		endingCameraPos[11] = new Vector3(0f, 0f, -25f);
 		endingCameraAngle[11] = new Vector3(0, 130, 0);
