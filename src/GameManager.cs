@@ -580,7 +580,7 @@ public class GameManager : NetworkObject
             }
             g.game_main_vc.closeSubButtonGroup();
             g.game_main_vc.disableButtonForEnding();
-            SceneLoader.MoneyVCmgr.disableButtonForEnding();
+            if (SceneLoader.MoneyVCmgr != null) SceneLoader.MoneyVCmgr.disableButtonForEnding();
         }
         if (!gl.TutorialOn)
         {
