@@ -207,15 +207,15 @@ public class GraphManager : MonoBehaviour {
 
 
 				
-			// The minimum starts at values[0], which may be -1. Negatives never replace it, so it
-			// stays -1 only when the first month has no valid rank. A maximum of -1 means no month
-			// was valid.
+			// The minimum starts at values[0], which may be -1. Any valid rank replaces a negative
+			// minimum, so it stays -1 only when no month has a valid rank. A maximum of -1 means no
+			// month was valid.
 			long minimum = values[0];
 			long maximum = -1;
 
 			for(int i=0; i<60; i++){
 				long temp = values[i];
-				if (minimum > temp && temp >= 0)
+				if ((minimum > temp || minimum < 0) && temp >= 0)
 					minimum = temp;
 				if (maximum < temp && temp >= 0)
 					maximum = temp;
@@ -241,7 +241,7 @@ public class GraphManager : MonoBehaviour {
 
 			for(int i=0; i<60; i++){
 				long temp = values[i];
-				if (minimum > temp && temp >= 0)
+				if ((minimum > temp || minimum < 0) && temp >= 0)
 					minimum = temp;
 				if (maximum < temp && temp >= 0)
 					maximum = temp;
@@ -638,8 +638,8 @@ public class GraphManager : MonoBehaviour {
 					line_points.Add (new Vector2 (0, y_grid_height - i * y_grid_offset));
 					line_points.Add (new Vector2 (yGridWidth, y_grid_height - i * y_grid_offset));
 				} else {
-					line_points.Add (new Vector2 (0, y_grid_height - (y_grid_gap + i * y_grid_offset)));
-					line_points.Add (new Vector2 (yGridWidth, y_grid_height - (y_grid_gap + i * y_grid_offset)));
+					line_points.Add (new Vector2 (0, graph_frame_height - (y_grid_gap + i * y_grid_offset)));
+					line_points.Add (new Vector2 (yGridWidth, graph_frame_height - (y_grid_gap + i * y_grid_offset)));
 				}
 			} else {
 				if (is_float_type) {
@@ -770,7 +770,7 @@ public class GraphManager : MonoBehaviour {
 					}
 				} else {
 					if ((g.gl.GraphIndex != 5 && g.gl.GraphIndex != 6) || ((g.gl.GraphIndex == 5 || g.gl.GraphIndex == 6) && values[i] >= 0)) { // 랭크 그래프 불필요 값 제외시키기
-						line_points.Add (new Vector2 (x_grid_gap + i * x_grid_offset, y_grid_height - (y_grid_gap + value_offset * (values [i] - y_grid_min_value))));
+						line_points.Add (new Vector2 (x_grid_gap + i * x_grid_offset, graph_frame_height - (y_grid_gap + value_offset * (values [i] - y_grid_min_value))));
 					}
 				}
 			} else {
@@ -791,9 +791,9 @@ public class GraphManager : MonoBehaviour {
 			}
 		}
 
-		// LineType.Discrete joins the points in pairs, so the line is split into separate
-		// segments, not one continuous polyline.
-		VectorLine line = new VectorLine("graph point", line_points, null, line_width, LineType.Discrete);
+		// LineType.Continuous joins each point to the next, so the values form one continuous
+		// polyline.
+		VectorLine line = new VectorLine("graph point", line_points, null, line_width, LineType.Continuous);
 		line.SetColor (_line_color);
 		line.rectTransform.SetParent(_RectGraphFrame.transform);
 		line.rectTransform.localScale = Vector2.one;

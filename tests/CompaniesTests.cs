@@ -251,6 +251,29 @@ public class CompaniesTests
 	}
 
 	[Fact]
+	public void OwnRankGraphLeavesAnUnrankedNewestMonthOutOfItsAxis()
+	{
+		game.LogIn();
+		Global gl = g.gl;
+		int newest = gl.UserHistory[0, 5, 0];
+		try
+		{
+			Rank rank = Open<Rank>(g.game_main_vc.Rank);
+			rank.SortUnit(1);
+			// Rank 0 is no rank: the month is not drawn, and the axis starts at the best rank of the others, not below 1.
+			gl.UserHistory[0, 5, 0] = 0;
+			rank.SelectUserRankGraph(RowOf(rank, 1));
+			Assert.Equal("1", GameObject.Find("y grid 0").GetComponent<UnityEngine.UI.Text>().text);
+		}
+		finally
+		{
+			gl.UserHistory[0, 5, 0] = newest;
+			Close<RankGraphVC>();
+			Close<Rank>();
+		}
+	}
+
+	[Fact]
 	public void AlarmsAreOpenedAndDeletedAndTheNoticesTabSavesTheTime()
 	{
 		game.LogIn();
