@@ -142,7 +142,7 @@ public class FuelTradeVC : NetworkObject
         {
             // The history array puts the newest price at index 0. It is copied in reverse, so the
             // graph runs from oldest on the left to newest at GraphDataNum - 1.
-            gl.GraphData[0, GraphDataNum - 1 - i] = (long)gl.FuelPriceHistory[i];
+            gl.GraphData[0, GraphDataNum - 1 - i] = (long)(gl.FuelPriceHistory[i] * 1000);
         }
 		
         int dataNum = GraphDataNum;
@@ -157,9 +157,9 @@ public class FuelTradeVC : NetworkObject
         {
             for (int j = 0; j < 4; j++)
             {
-                // Shifts the real points down to index 0 and scales them by 1000. All 4 GraphData
-                // rows are shifted, not only row 0.
-                gl.GraphData[j, i] = gl.GraphData[j, i + GraphDataNum - dataNum] * 1000;
+                // Shifts the real points down to index 0. All 4 GraphData rows are shifted, not
+                // only row 0.
+                gl.GraphData[j, i] = gl.GraphData[j, i + GraphDataNum - dataNum];
             }
         }
 

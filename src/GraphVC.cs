@@ -55,7 +55,7 @@ public class GraphVC : MonoBehaviour {
 			}
 			else if (SceneLoader.gl.GraphIndex == 4) { // Fuel Price
 				// Fuel price is multiplied by 1000 as a float and then cast to long.
-				SceneLoader.gl.GraphData [0, GraphDataNum - 1 - i] = (long)SceneLoader.gl.FuelPriceHistory [i]*1000;
+				SceneLoader.gl.GraphData [0, GraphDataNum - 1 - i] = (long)(SceneLoader.gl.FuelPriceHistory [i]*1000);
 			}
 			else if (SceneLoader.gl.GraphIndex == 5) { // Traffc
 				// Indexes 5 and 6 read the same row, chosen as 4 plus the current rank category.
