@@ -166,7 +166,7 @@ public class InvestmentVC : NetworkObject
 		// 노선의 운영대수
 		for (int i = 0; i < gl.RouteNum[gl.CompanyIndex]; i++)
 			for (int j = 0; j < 5; j++)
-				if (gl.Route[0, i].plane_idx[j] != -1)
+				if (gl.Route[gl.CompanyIndex, i].plane_idx[j] != -1)
 				{
 					int Idx2 = gl.getPlaneArrayIndex(gl.Route[gl.CompanyIndex, i].plane_idx[j]);
 
