@@ -1113,10 +1113,14 @@ public class MapManager2D : MonoBehaviour, ICameraManager, IMapManager
         else if (gl.City[idx].hub > 0) { city_symbols[idx].type = CityDotPointer2D.Type.Hub; }
         else { city_symbols[idx].type = CityDotPointer2D.Type.Common; }
         // Red is set only when all three airports' slots are fully used. Otherwise the color is
-        // left unchanged.
+        // white.
         if (gl.AirportInfo[idx, 0].total_slot <= gl.AirportInfo[idx, 0].used_slot && gl.AirportInfo[idx, 1].total_slot <= gl.AirportInfo[idx, 1].used_slot && gl.AirportInfo[idx, 2].total_slot <= gl.AirportInfo[idx, 2].used_slot)
         {
             city_symbols[idx].color = gl.Red;
+        }
+        else
+        {
+            city_symbols[idx].color = Color.white;
         }
     }
 

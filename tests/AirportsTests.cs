@@ -647,4 +647,42 @@ public class AirportsTests
 			g.company_management_vc.OnClose();
 		});
 	}
+
+	/// <summary>On the flat map a city whose airports are all full shows its dot red; after a slot frees up, the turn-over's
+	/// reload shows it plain again.</summary>
+	[Fact]
+	public void AFullCitysDotTurnsPlainOnceASlotFrees()
+	{
+		GameServer.Airport heathrow = World.Airports.Single(a => a.City == 4);
+		int total = heathrow.TotalSlot;
+		var map = (g.gl.MapType, g.gl.GameMainSceneName);
+		Color Dot()
+		{
+			object symbol = ((Array)typeof(MapManager2D).GetField("city_symbols", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SceneLoader.Mmgr)).GetValue(4);
+			return (Color)symbol.GetType().GetField("color").GetValue(symbol);
+		}
+		try
+		{
+			lock (World) heathrow.TotalSlot = World.UserAirports.Single(u => u.City == 4).OwnedSlot;
+			game.LogOut();
+			(g.gl.MapType, g.gl.GameMainSceneName) = (1, "GameMain_2D");
+			game.LogIn();
+			Assert.True(SceneLoader.Mmgr is MapManager2D);
+			Assert.Equal(g.gl.Red, Dot());
+
+			lock (World) heathrow.TotalSlot = total;
+			g.game_mgr.GetComponent<Login>().startRequestLoadUserData(true);
+			Assert.True(StandInEngine.RunUntil(() => g.gl.AirportInfo[4, 0].total_slot == total, 10), "the reload did not come");
+			StandInEngine.Frame();
+			Assert.Equal(Color.white, Dot());
+		}
+		finally
+		{
+			lock (World) heathrow.TotalSlot = total;
+			Find<TurnOverVC>()?.OnTouchDestroy();
+			game.LogOut();
+			(g.gl.MapType, g.gl.GameMainSceneName) = map;
+			game.LogIn();
+		}
+	}
 }
