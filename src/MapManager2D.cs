@@ -973,7 +973,7 @@ public class MapManager2D : MonoBehaviour, ICameraManager, IMapManager
     {
         if (gl == null || route_ary_idx == null || route_ary_idx.Count <= 0) { return; }
         // Only a route of the currently shown category (passenger or cargo) triggers a redraw.
-        if (gl.Route[0, route_ary_idx[0]].classify != gl.ShowCargoRoute) { return; }
+        if (gl.Route[gl.CompanyIndex, route_ary_idx[0]].classify != gl.ShowCargoRoute) { return; }
         VectorLine.Destroy(ref temp_make_route);
         temp_make_route = null;
         ReDrawLine();

@@ -512,7 +512,7 @@ public class MapManager3D : MonoBehaviour, IMapManager {
         if (gl == null || route_ary_idx == null || route_ary_idx.Count <= 0)	return;
         // Only the first route's classification is checked. The new arcs continue the existing
         // user lines and counter, without a full redraw.
-        if (gl.Route[0,route_ary_idx[0]].classify != gl.ShowCargoRoute)	return;
+        if (gl.Route[gl.CompanyIndex,route_ary_idx[0]].classify != gl.ShowCargoRoute)	return;
 
         // Temp arcs are removed first, stop-over leg before main, since the stop-over removal
         // indexes element 1.
@@ -526,7 +526,7 @@ public class MapManager3D : MonoBehaviour, IMapManager {
             line_color = USER_CARGO_COLOR;
         }
         for (int a = 0; a < route_ary_idx.Count; ++a) {
-            InitCurve (user_route, line_color, gl.Route [0, route_ary_idx[a]].city [0], gl.Route [0, route_ary_idx[a]].city [1], user_line_count.ToString (), LINE_CATEGORY.USER_ROUTE);
+            InitCurve (user_route, line_color, gl.Route [gl.CompanyIndex, route_ary_idx[a]].city [0], gl.Route [gl.CompanyIndex, route_ary_idx[a]].city [1], user_line_count.ToString (), LINE_CATEGORY.USER_ROUTE);
         }
         for (int a = 0; a < user_route.Count; ++a) {
             user_route [a].Draw3D ();
