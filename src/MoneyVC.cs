@@ -34,6 +34,7 @@ public class MoneyVC : BaseObject
     public Button[] money_vc_button;
 
     private static int awake_count = 0;
+    private bool is_duplicate = false;
     private long vc_change_frame = 20;
     private long past_cash, past_value;
     private int past_credit;
@@ -48,6 +49,7 @@ public class MoneyVC : BaseObject
         // stays the only one.
         if(awake_count > 0)
         {
+            is_duplicate = true;
             Destroy(gameObject.transform.parent.gameObject);
         }
         else
@@ -63,6 +65,11 @@ public class MoneyVC : BaseObject
 	// Use this for initialization
 	void Start ()
     {
+        // A copy that is about to be destroyed must not replace the kept bar.
+        if (is_duplicate)
+        {
+            return;
+        }
         // Registered before the gl check, so the loader can reach the bar even before globals
         // exist.
         SceneLoader.MoneyVCmgr = this;
