@@ -603,7 +603,7 @@ public class OptionVC : BaseObject
 
                 if (gl.DistanceUnits == 0)
                 {
-                    if (int.TryParse(textDistance.text.Replace("mile", string.Empty), out distance) == true)
+                    if (int.TryParse(textDistance.text.Replace("mile", string.Empty).Replace("mi", string.Empty), out distance) == true)
                     {
                         // 0.6213712 miles per km; for example, 100 miles / 0.6213712 gives 161 km.
                         textDistance.text = Currency.currency(Mathf.RoundToInt(distance / 0.6213712f)) + "km";
