@@ -65,13 +65,14 @@ public class PlaneRotate : MonoBehaviour {
 				OnPointerUp ();
 				return;
 			}
-			touch_pos = Input.GetTouch (0).position;
+			touch_pos = Input.touchCount > 0 ? Input.GetTouch (0).position : (Vector2)Input.mousePosition;
 			touch_vec = touch_pos - past_touch_pos;
 
 			rotatePlane (touch_vec);
 				
-			if (Input.GetTouch (0).deltaPosition.x != 0) {
-				if (Input.GetTouch (0).deltaPosition.x > 0) {
+			float delta_x = Input.touchCount > 0 ? Input.GetTouch (0).deltaPosition.x : touch_vec.x;
+			if (delta_x != 0) {
+				if (delta_x > 0) {
 					axis_x = 0.01f;
 				} else {
 					axis_x = -0.01f;
@@ -157,7 +158,7 @@ public class PlaneRotate : MonoBehaviour {
 
 		StopCoroutine ("SetNormalSpeed");
 		isHandle = true;
-		past_touch_pos = new Vector2(Input.GetTouch (0).position.x, Input.GetTouch (0).position.y);
+		past_touch_pos = Input.touchCount > 0 ? new Vector2(Input.GetTouch (0).position.x, Input.GetTouch (0).position.y) : (Vector2)Input.mousePosition;
 	}
 
 	public void OnPointerUp()

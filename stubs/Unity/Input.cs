@@ -20,6 +20,8 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button) { return false; }
 
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
+
 		static KeyCode pressed;
 		static int pressedFrame = -1;
 
