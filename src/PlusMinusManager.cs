@@ -118,9 +118,8 @@ public class PlusMinusManager : MonoBehaviour
     IEnumerator OnMinus()
     {
         Debug.Log("Minus");
-        while (_isButtonTouchState)
+        do
         {
-            yield return new WaitForSeconds(0.1f);
             if (_changeValue > _minimumValue)
             {
                 _changeValue -= _changeUnit;
@@ -131,15 +130,15 @@ public class PlusMinusManager : MonoBehaviour
                 }
                 updateUI();
             }
-        }
+            yield return new WaitForSeconds(0.1f);
+        } while (_isButtonTouchState);
     }
 
     IEnumerator OnPlus()
     {
         Debug.Log("Plus");
-        while (_isButtonTouchState)
+        do
         {
-            yield return new WaitForSeconds(0.1f);
             if (_changeValue < _maximumValue)
             {
                 _changeValue += _changeUnit;
@@ -150,7 +149,8 @@ public class PlusMinusManager : MonoBehaviour
                 }
                 updateUI();
             }
-        }
+            yield return new WaitForSeconds(0.1f);
+        } while (_isButtonTouchState);
     }
 
     private void updateUI()
