@@ -1001,8 +1001,8 @@ public class Login : NetworkObject {
 
                 gl.IsNewQuestComplete = false;
                 int route_count = 0;
-                // The loop bound uses CompanyIndex, but the entries read are from company 0.
-                for (int i = 0; i < gl.RouteNum[gl.CompanyIndex]; i++)
+                // The loop bound and the entries read both come from company 0.
+                for (int i = 0; i < gl.RouteNum[0]; i++)
                 {
                     if (gl.Route[0, i].cs == 0 ||
                         gl.Route[0, i].cs == 3 ||

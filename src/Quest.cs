@@ -84,9 +84,8 @@ public class Quest : NetworkObject
 		
 		current_num[0]	= 0;
 		// Route count covers only entries whose cs is 0, 3 or 4, so other code-share kinds do not
-		// count toward the route quest. The loop bound comes from CompanyIndex, while rows are
-		// read from company 0.
-		for ( int i=0; i<gl.RouteNum[gl.CompanyIndex]; i++ ) {
+		// count toward the route quest. The loop bound and the rows both come from company 0.
+		for ( int i=0; i<gl.RouteNum[0]; i++ ) {
 			if ( gl.Route[0, i].cs == 0 || gl.Route[0, i].cs == 3 || gl.Route[0, i].cs == 4 ) {
 				++current_num[0];
 			}

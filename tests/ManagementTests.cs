@@ -303,6 +303,11 @@ public class ManagementTests
 			CloseMessage();
 			g.game_main_vc.ChangeCompany();
 			Assert.Equal(("Red Crane Air", "M&A User"), (Find<MoneyVC>().textCompanyName.text, Find<MoneyVC>().textCompanyValue.text));
+			// The route quest counts the player's two routes while the other company's one is shown.
+			Quest quest = Open<Quest>(g.game_main_vc.Quest);
+			quest.Tab(0);
+			Assert.StartsWith("<color=#ef1b4dff>2</color>", quest.textObjectiveCount.text);
+			quest.Close();
 		}
 		finally
 		{
