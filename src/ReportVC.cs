@@ -271,8 +271,8 @@ public class ReportVC : BaseObject
                     if (lately_report_quarter <= 20)
                     {
                         // A quarter counts only while its whole three-month slice, shifted by
-                        // gap_month, still starts inside the 60-month history.
-                        if (i + 1 < lately_report_quarter && (i + 1) * 3 + gap_month < 60)
+                        // gap_month, still fits inside the 60-month history.
+                        if (i + 1 < lately_report_quarter && (i + 2) * 3 + gap_month <= 60)
                         {
                             total_date_idx++;
                         }
@@ -1483,7 +1483,7 @@ public class ReportVC : BaseObject
             {
                 if (lately_report_quarter <= 20)
                 {
-                    if (idx_quarter + 1 < lately_report_quarter && (idx_quarter + 1) * 3 + gap_month < 60)
+                    if (idx_quarter + 1 < lately_report_quarter && (idx_quarter + 2) * 3 + gap_month <= 60)
                     {
                         idx_quarter++;
                     }

@@ -454,4 +454,36 @@ public class ManagementTests
 			CloseAll();
 		}
 	}
+
+	[Fact]
+	public void OldestQuarterAtTurn61AndTheFuelGraphsKeepThePricesDecimals()
+	{
+		game.LogIn();
+		int turn = g.gl.TurnNum;
+		try
+		{
+			// At turn 61 the oldest whole quarter ends on history month 59 (turn 61 skips one month).
+			g.gl.TurnNum = 61;
+			ReportVC report = Open<ReportVC>(g.game_main_vc.Report);
+			report.selectTab(1);
+			report.OnChangeReportType();
+			for (int i = 0; i < 20; i++) report.OnPreviousReport();
+			Assert.Equal("1960.2/4", report.reportDateFinancial.text);
+
+			// 612.5 K$ a Mℓ is charted as 612,500.
+			GraphVC graph = Open<GraphVC>(() => report.OnTouchGraph(4));
+			StandInEngine.Run(0.1f);
+			Assert.Equal(612500, g.gl.GraphData[0, 1]);
+			graph.OnTouchClose();
+			report.OnTouchClose();
+			OpenManagement(1);
+			Open<FuelTradeVC>(Find<InvestmentVC>().OnTouchTrade);
+			Assert.Equal(612500, g.gl.GraphData[0, 1]);
+		}
+		finally
+		{
+			CloseAll();
+			g.gl.TurnNum = turn;
+		}
+	}
 }
