@@ -384,7 +384,7 @@ public class RouteList: NetworkObject {
             for (int i = 1; i < total_item_num; i++) //stopover 조정.
             {
                 int temp = 0;
-                if (gl.Route[gl.CompanyIndex, route[i]].stop_over == 2)
+                if (gl.Route[gl.CompanyIndex, route[i]].stop_over == 2 && route[i - 1] == route[i] - 1)
                 {
                     temp = gl.ItemOrder[i]; //현재것
                     // The second leg ranked earlier, so it takes the first leg's position and the
@@ -559,9 +559,9 @@ public class RouteList: NetworkObject {
             {
                 for (int i = 0; i < total_item_num; i++)
                 {
-                    if (gl.Route[gl.CompanyIndex, route[i]].stop_over == 1)
+                    if (gl.Route[gl.CompanyIndex, route[i]].stop_over == 1 && i + 1 < total_item_num && route[i + 1] == route[i] + 1)
                         gl.ItemOrder[i] -= 1;
-                    else if (gl.Route[gl.CompanyIndex, route[i]].stop_over == 2)
+                    else if (gl.Route[gl.CompanyIndex, route[i]].stop_over == 2 && i > 0 && route[i - 1] == route[i] - 1)
                         gl.ItemOrder[i] += 1;
                 }
             }
