@@ -260,12 +260,12 @@ public class RouteListByAirport : NetworkObject
             }
 
             // Keeps the two legs of a stop-over route next to each other. A leg with stop_over 2
-            // is moved to the rank just after the entry before it, and the ranks in between shift
-            // by one so they stay a permutation.
+            // is moved to the rank just after the entry before it when that is its first leg, and
+            // the ranks in between shift by one so they stay a permutation.
             for (int i = 1; i < total_item_num; i++)
             {
                 int k = 0;
-                if (gl.Route[gl.CompanyIndex, route[i]].stop_over == 2)
+                if (gl.Route[gl.CompanyIndex, route[i]].stop_over == 2 && route[i - 1] == route[i] - 1)
                 {
                     k = gl.ItemOrder[i];
                     // The second leg ranked earlier than its neighbour: it takes the neighbour's
@@ -436,9 +436,9 @@ public class RouteListByAirport : NetworkObject
             {
                 for (int i = 0; i < total_item_num; i++)
                 {
-                    if (gl.Route[gl.CompanyIndex, route[i]].stop_over == 1)
+                    if (gl.Route[gl.CompanyIndex, route[i]].stop_over == 1 && i + 1 < total_item_num && route[i + 1] == route[i] + 1)
                         gl.ItemOrder[i]--;
-                    else if (gl.Route[gl.CompanyIndex, route[i]].stop_over == 2)
+                    else if (gl.Route[gl.CompanyIndex, route[i]].stop_over == 2 && i > 0 && route[i - 1] == route[i] - 1)
                         gl.ItemOrder[i]++;
                 }
             }
