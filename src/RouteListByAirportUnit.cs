@@ -170,10 +170,10 @@ public class RouteListByAirportUnit : ScrollViewUnit {
 
 		// Get basic fare
 		int fare_base = gl.GetBasicFare(gl.Route[gl.CompanyIndex, route_list_by_airport.route[main_idx]].city[0], gl.Route[gl.CompanyIndex, route_list_by_airport.route[main_idx]].city[1], gl.IsCargo);
-		// Reads gl.Plane at company 0, not gl.CompanyIndex, so for the other company the model
-		// check looks at the player's plane array. Model 106 multiplies the base fare by 2.5, e.g.
+		// Reads gl.Plane at gl.CompanyIndex, the company whose routes are shown, for the model
+		// check. Model 106 multiplies the base fare by 2.5, e.g.
 		// 400 becomes 1000.
-		if (gl.Route[gl.CompanyIndex, route_list_by_airport.route[main_idx]].plane_idx[0] > 0 && gl.Plane[0, gl.getPlaneArrayIndex(gl.Route[gl.CompanyIndex, route_list_by_airport.route[main_idx]].plane_idx[0])].model == 106) {
+		if (gl.Route[gl.CompanyIndex, route_list_by_airport.route[main_idx]].plane_idx[0] > 0 && gl.Plane[gl.CompanyIndex, gl.getPlaneArrayIndex(gl.Route[gl.CompanyIndex, route_list_by_airport.route[main_idx]].plane_idx[0])].model == 106) {
 			fare_base = (int)(fare_base * 2.5f);
 		}
 
