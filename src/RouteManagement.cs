@@ -935,7 +935,7 @@ public class RouteManagement : NetworkObject
 		}
 		
 		int basicFare = gl.GetBasicFare(gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0], gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1], gl.Route[gl.CompanyIndex, gl.SelectedRoute].classify);
-		if( gl.Route[gl.CompanyIndex, gl.SelectedRoute].plane_idx[0] > 0 && gl.Plane[0, gl.getPlaneArrayIndex(gl.Route[gl.CompanyIndex, gl.SelectedRoute].plane_idx[0]) ].model == 106 ) basicFare = (int)(basicFare*2.5f);
+		if( gl.Route[gl.CompanyIndex, gl.SelectedRoute].plane_idx[0] > 0 && gl.Plane[gl.CompanyIndex, gl.getPlaneArrayIndex(gl.Route[gl.CompanyIndex, gl.SelectedRoute].plane_idx[0]) ].model == 106 ) basicFare = (int)(basicFare*2.5f);
 		// Shows each fare as a multiple of its class base; 1.00 means the base fare. Business base
 		// is 2.5 times economy and first is 5 times.
 		float ecofarerate = (float)gl.Route[gl.CompanyIndex, gl.SelectedRoute].fare[0]/(float)basicFare;
