@@ -51,6 +51,7 @@ public class SeatDetail : BaseObject
     int pre_seat_type;
     bool[] pre_seat_option = new bool[Option_Max];
     int pre_seat_pitch;
+    int base_plane_price;
 
     protected override void Awake()
     {
@@ -139,6 +140,7 @@ public class SeatDetail : BaseObject
         // The snapshot is taken after the clearing above, so Cancel restores the cleared option
         // flags, not the older ones.
         pre_seat_pitch = gl.BuyPlanePitch[gl.SelectedClass];
+        base_plane_price = gl.BuyPlanePrice;
         pre_seat_type = gl.BuyPlaneSeatType[gl.SelectedClass];
         for (int i = 0; i < Option_Max; i++)
         {
@@ -315,14 +317,14 @@ public class SeatDetail : BaseObject
         float buy_plane_seat_price = gl.SeatPrice[gl.SelectedClass] * (gl.BuyPlaneSeatType[gl.SelectedClass]*0.4f + 1);
         textSeatPriceValue.text = string.Format("$ {0:0.0}K /seat", buy_plane_seat_price);
 
-        // This recomputes gl.BuyPlanePrice from its current value on every updateView call,
-        // including every pitch and option change.
+        // This recomputes gl.BuyPlanePrice from the price captured when the panel opened on every
+        // updateView call, including every pitch and option change.
         if (gl.IsRenovation)
         {
             if (gl.IsSelectSeatFromPlaneDetail)
             {
                 if (gl.Plane[0, gl.SelectedPlaneIndex].lifetime_left > 30 * 60)
-                    gl.BuyPlanePrice = (int)(gl.BuyPlanePrice * 0.4f);
+                    gl.BuyPlanePrice = (int)(base_plane_price * 0.4f);
             }
             else
             {
@@ -335,9 +337,9 @@ public class SeatDetail : BaseObject
                     if (gl.Plane[0, i].model == gl.SelectedModelIndex && gl.Plane[0, i].order_status == 0 && gl.checkRenovationPlane(i))
                     {
                         if (gl.Plane[0, i].lifetime_left > 30 * 60)
-                            buy_plane_price += (int)(gl.BuyPlanePrice * 0.4f);
+                            buy_plane_price += (int)(base_plane_price * 0.4f);
                         else
-                            buy_plane_price += gl.BuyPlanePrice;
+                            buy_plane_price += base_plane_price;
                     }
                 }
 

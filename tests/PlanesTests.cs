@@ -561,6 +561,25 @@ public class PlanesTests
 	}
 
 	[Fact]
+	public void RenovationCabinPriceIsDiscountedOnceHoweverOftenAClassIsEdited()
+	{
+		Run(() =>
+		{
+			Global gl = g.gl;
+			// A young plane: more than 1800 of lifetime left pays 40 % of the cabin's price.
+			gl.Plane[0, gl.PlaneArrayIndex[0][3]].lifetime_left = 2000;
+			OpenFleetPlane(3).Renovate();
+			StandInEngine.Frame();
+			int price = gl.BuyPlanePrice;
+			Find<SeatConfiguration>().SelectClass(0);
+			Find<SeatDetail>().SelectOption(0);
+			Find<SeatDetail>().SelectOption(0);
+			// Once, however often the panel refreshes: not 40 % of 40 % of 40 %.
+			Assert.Equal((int)(price * 0.4f), gl.BuyPlanePrice);
+		});
+	}
+
+	[Fact]
 	public void AutoReplaceSettingsAreSavedAndLoaded()
 	{
 		Run(() =>
