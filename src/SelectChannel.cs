@@ -260,7 +260,8 @@ public class SelectChannel : NetworkObject {
             if ( result[result.Length - 1].Equals( "get_channel_info_ok" ) )
             {
                 int before_total_channel        = total_channel;
-                total_channel                   += int.Parse( result[pos++] );
+                int reported_channel            = int.Parse( result[pos++] );
+                total_channel                   += reported_channel;
                 if ( total_channel > MaxChannelShowNum )
                 {
                     total_channel               = MaxChannelShowNum;
@@ -273,6 +274,7 @@ public class SelectChannel : NetworkObject {
                     channel_info[i].star_ch     = int.Parse( result[pos++] );
                 }
 
+                pos                             += ( before_total_channel + reported_channel - total_channel ) * 4;
                 user_star                       = int.Parse( result[pos++] );
 
                 updateView();
