@@ -30,11 +30,14 @@ public class SelectCompanyLogo : BaseObject
 
     private int start_main_idx;
 
+    private int original_logo_idx;
+
     private float scroll_view_height;
 
     // Use this for initialization
     void Start()
     {
+        original_logo_idx = gl.CompanyLogoIndex[0];
         buttonLogo = new Button[unit_num * column_num];
         imageLogo = new Image[unit_num * column_num];
         rectTrLogo = new RectTransform[unit_num * column_num];
@@ -102,6 +105,7 @@ public class SelectCompanyLogo : BaseObject
     public void Close()
     {
         gl.PlaySound_BackButton();
+        gl.CompanyLogoIndex[0] = original_logo_idx;
         Destroy(gameObject);
     }
 

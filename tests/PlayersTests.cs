@@ -224,6 +224,27 @@ public class PlayersTests
 	}
 
 	[Fact]
+	public void ALogoPickClosedUnconfirmedIsNotRegistered()
+	{
+		try
+		{
+			UserInfomationVC form = JoinChannel();
+			form.SelectLogo();
+			StandInEngine.Frame();
+			Object.FindObjectsOfType(typeof(UnityEngine.UI.Button)).Cast<UnityEngine.UI.Button>().Last(b => b.name == "3").onClick.Invoke();
+			Find<SelectCompanyLogo>().Close();
+			StandInEngine.Frame();
+
+			g.gl.CountryIndex[0] = 5;
+			form.inputCompanyName.text = "New Wings";
+			form.Confirm();
+			Assert.True(RunUntil(() => GameFixture.Scene == "SelectMainHub_3D"), "no main hub choice");
+			Assert.Equal(-1, World.Logo);
+		}
+		finally { Restore(); }
+	}
+
+	[Fact]
 	public void EmptyOrTakenCompanyNameIsRefused()
 	{
 		try
