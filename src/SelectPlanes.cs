@@ -191,6 +191,7 @@ public class SelectPlanes : NetworkObject
             // gl.SelectedPlanes is kept instead of being cleared.
             if (gl.MakeRouteChanged[0]) {
                 check_plane = true;
+                selected_concorde = gl.SelectedPlanes[0] >= 0 && gl.Plane[0, gl.SelectedPlanes[0]].model == 106;
             }
             else {
                 gl.SelectedPlaneNum = 0;
@@ -936,6 +937,9 @@ public class SelectPlanes : NetworkObject
                 if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].stop_over == 1) {
                     stopover_sub_index = gl.SelectedRoute + 1;
                 }
+                else if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].stop_over == 2) {
+                    stopover_sub_index = gl.SelectedRoute - 1;
+                }
 
                 // Planes from the old assignment are released first, so any plane that was dropped
                 // ends up with route_idx -1. The newly selected planes are then reattached.
@@ -954,16 +958,16 @@ public class SelectPlanes : NetworkObject
                         gl.Plane[gl.CompanyIndex, gl.SelectedPlanes[i]].route_idx
                             = gl.Route[gl.CompanyIndex, gl.SelectedRoute].idx;
 
-                        // Both legs of a stopover route share the same planes, so the second leg
-                        // at SelectedRoute+1 is updated along with the first.
-                        if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].stop_over == 1) {
+                        // Both legs of a stopover route share the same planes, so the other leg
+                        // at stopover_sub_index is updated along with the selected one.
+                        if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].stop_over != 0) {
                             gl.Route[gl.CompanyIndex, stopover_sub_index].plane_idx[i]
                                 = gl.Plane[gl.CompanyIndex, gl.SelectedPlanes[i]].idx;
                         }
                     }
                     else {
                         gl.Route[gl.CompanyIndex, gl.SelectedRoute].plane_idx[i] = -1;
-                        if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].stop_over == 1) {
+                        if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].stop_over != 0) {
                             gl.Route[gl.CompanyIndex, stopover_sub_index].plane_idx[i] = -1;
                         }
                     }
@@ -976,7 +980,7 @@ public class SelectPlanes : NetworkObject
                 // Total Schedule
                 if (changed_schedule != gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule) {
                     int total_subroute_num = 1;
-                    if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].stop_over == 1) {
+                    if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].stop_over != 0) {
                         total_subroute_num = 2;
                     }
 
@@ -1016,14 +1020,16 @@ public class SelectPlanes : NetworkObject
                             += (changed_schedule - previous_schedule);
                     }
                     // airport slot 변경
-                    gl.UserAirport[gl.CityForRoute[0], gl.AirportForRoute[0]].used_slot
+                    gl.UserAirport[gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0],
+                        gl.Route[gl.CompanyIndex, gl.SelectedRoute].airport[0]].used_slot
                         -= gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule - changed_schedule;
-                    gl.UserAirport[gl.CityForRoute[1], gl.AirportForRoute[1]].used_slot
+                    gl.UserAirport[gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1],
+                        gl.Route[gl.CompanyIndex, gl.SelectedRoute].airport[1]].used_slot
                         -= gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule - changed_schedule;
                     // 항로 정보 변경
                     gl.Route[gl.CompanyIndex, gl.SelectedRoute].schedule = changed_schedule;
-                    if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].stop_over == 1) {
-                        // The second leg's airports are adjusted using that leg's own old schedule
+                    if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].stop_over != 0) {
+                        // The other leg's airports are adjusted using that leg's own old schedule
                         // before it is overwritten as well.
                         gl.UserAirport[gl.Route[gl.CompanyIndex, stopover_sub_index].city[0],
                             gl.Route[gl.CompanyIndex, stopover_sub_index].airport[0]].used_slot

@@ -327,6 +327,74 @@ public class RoutesTests
 		Assert.Equal(fare, gl.Route[0, 0].fare[1]);
 	}
 
+	/// <summary>Sorts a route list by city name, each way: every row keeps a place of its own, in the names' order.</summary>
+	static void SortByCity(Action<int> sort, int[] route)
+	{
+		for (int k = 0; k < 2; k++)
+		{
+			sort(1);
+			Assert.Equal(new[] { 0, 1 }, gl.ItemOrder.Take(2).OrderBy(p => p));
+			int[] shown = Enumerable.Range(0, 2).OrderBy(i => gl.ItemOrder[i]).Select(i => gl.Route[0, route[i]].idx).ToArray();
+			Assert.Equal(gl.RouteListSortUp ? new[] { 1, 4 } : new[] { 4, 1 }, shown);   // Seoul - Tokyo, London - Seoul
+		}
+	}
+
+	[Fact]
+	public void AStopOversSecondLegListedAloneAndGivenPlanes()
+	{
+		using Saved saved = Save();
+		// Singapore - London - Seoul with no planes yet, and the long-range plane freed: Seoul's routes and the
+		// favourites hold its second leg without the first.
+		lock (World)
+		{
+			World.Routes.RemoveAll(r => r.Idx == 2);
+			World.Planes.Find(p => p.Idx == 3).Route = -1;
+			World.Routes[0].Favorite = 1;
+			World.Routes.Add(new GameServer.Route { Idx = 3, City0 = 7, City1 = 4, StopOver = 1, Planes = new[] { -1, -1, -1, -1, -1 }, Fares = new int[3] });
+			World.Routes.Add(new GameServer.Route { Idx = 4, City0 = 4, City1 = 0, StopOver = 2, Favorite = 1, Planes = new[] { -1, -1, -1, -1, -1 }, Fares = new int[3] });
+		}
+		game.LogOut();
+		game.LogIn();
+		(int sort_by, bool sort_up) = (gl.SaveRouteListSortBy, gl.SaveRouteListSortUp);
+		try
+		{
+			AirportsTests.OpenAirport(0, 0);
+			g.airport_ui_manager.ViewRoute();
+			SortByCity(Screen<RouteListByAirport>().SortItem, GameFixture.Find<RouteListByAirport>().route);
+			AirportsTests.Back();
+
+			g.game_main_vc.RouteList();
+			RouteList list = Screen<RouteList>();
+			list.OnSelectRouteListType(5);
+			SortByCity(list.SortItem, list.route);
+			list.TabList(1);
+			RouteManagement screen = Screen<RouteManagement>();
+			Assert.Equal(2, gl.SelectedRoute);
+			screen.SetAirplanes();
+			SelectPlanes planes = Screen<SelectPlanes>();
+			planes.CheckPlane(0);
+			planes.OnConfirm();
+			Screen<RouteManagement>();
+			// Both legs fly the plane at one schedule, as the server keeps them, and take their slots at all three stops.
+			int schedule = gl.Route[0, 2].schedule;
+			Assert.InRange(schedule, 1, 10);
+			Assert.Equal(new[] { 3, -1, -1, -1, -1 }, gl.Route[0, 1].plane_idx);
+			Assert.Equal(schedule, gl.Route[0, 1].schedule);
+			Assert.Equal(new[] { 3, -1, -1, -1, -1 }, World.Routes.Find(r => r.Idx == 3).Planes);
+			int[] used = { gl.UserAirport[0, 0].used_slot, gl.UserAirport[4, 0].used_slot, gl.UserAirport[7, 0].used_slot };
+			NoMessageBox();
+			game.LogOut();
+			game.LogIn();
+			Assert.Equal(used, new[] { gl.UserAirport[0, 0].used_slot, gl.UserAirport[4, 0].used_slot, gl.UserAirport[7, 0].used_slot });
+		}
+		finally
+		{
+			AirportsTests.Back();
+			(gl.SaveRouteListType, gl.RouteListType) = (0, 0);
+			(gl.SaveRouteListSortBy, gl.SaveRouteListSortUp) = (sort_by, sort_up);
+		}
+	}
+
 	[Fact]
 	public void CloseARouteFreesItsPlanesAndSlots()
 	{
