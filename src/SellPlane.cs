@@ -201,7 +201,7 @@ public class SellPlane : NetworkObject
                             }
 
                             // Shifts later planes and their orders left over the removed slot.
-                            for (int j = i; j < gl.PlaneNum[0]; j++)
+                            for (int j = i; j < gl.PlaneNum[0] - 1; j++)
                             {
                                 gl.CopyPlaneData(j, j + 1);
                                 gl.ItemOrder[j] = gl.ItemOrder[j + 1];
