@@ -102,7 +102,7 @@ public class SetParkingAirplaneManager : MonoBehaviour {
                 }
                 else if (g.gl.UserRank[0, company_idx].logo_idx >= 0)
                 {
-                    logo_material.SetTexture("_MainTex", Resources.Load<Sprite>("Sprite/Logo/logo_" + g.gl.UserRank[0, company_idx - 1].logo_idx.ToString()).texture);
+                    logo_material.SetTexture("_MainTex", Resources.Load<Sprite>("Sprite/Logo/logo_" + g.gl.UserRank[0, company_idx].logo_idx.ToString()).texture);
                     logo_material.color = Color.white;
                 }
             }
