@@ -161,7 +161,7 @@ public class SetRenovation : NetworkObject
 
         // SelectedModelIndex -1 counts planes of every model. Otherwise only that model counts,
         // and in both cases order_status must be 0 and checkRenovationPlane must pass.
-        for (int i = 0; i < gl.PlaneNum[0]; i++)
+        for (int i = 0; i < gl.PlaneNum[gl.CompanyIndex]; i++)
         {
             if (gl.SelectedModelIndex == -1)
             {
@@ -259,7 +259,7 @@ public class SetRenovation : NetworkObject
 
 
         // Planes above 1800 lifetime left are charged 40% of the computed price, truncated.
-        if (gl.Plane[0, plane_idx].lifetime_left > 1800)
+        if (gl.Plane[gl.CompanyIndex, plane_idx].lifetime_left > 1800)
         {
             value = (int)(value * 0.4f);
         }
