@@ -35,8 +35,9 @@ public class SlotRequestButton : MonoBehaviour {
 
     public void updateRemainingTime(int remaining_time) {
         textRemainingTime.text = get_timer.getRemainTimer(remaining_time);
-        // Fill runs from 0.89 at the full level time down to 0.11 at zero, e.g. half the time left
-        // gives 0.89 - 0.39 = 0.5; InverseLerp clamps out-of-range times.
+        // Fill runs from 0.11 at the full level time up to 0.89 at zero, as the plane order and
+        // airport build timers fill, e.g. half the time left gives 0.89 - 0.39 = 0.5; InverseLerp
+        // clamps out-of-range times.
         float fill_rate = 0.89f - 0.78f * Mathf.InverseLerp(0, SceneLoader.gl.SlotRequestSecondByLevel[SceneLoader.gl.User.level], remaining_time);
         imageRemainingTime.fillAmount = fill_rate;
     }
