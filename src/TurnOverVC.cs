@@ -188,7 +188,8 @@ public class TurnOverVC : NetworkObject {
 			} else {
 				imageVIP.gameObject.SetActive (false);
 			}
-			imageVIP.GetComponent<RectTransform> ().sizeDelta = new Vector2 (imageVIP.GetComponentInChildren<Text> ().preferredWidth + 40, imageVIP.GetComponent<RectTransform> ().sizeDelta.y);
+			if (imageVIP.gameObject.activeSelf)
+				imageVIP.GetComponent<RectTransform> ().sizeDelta = new Vector2 (imageVIP.GetComponentInChildren<Text> ().preferredWidth + 40, imageVIP.GetComponent<RectTransform> ().sizeDelta.y);
 
 			turn_calender.rectTransform.anchoredPosition = new Vector2 (0, -7);
 			rectLeftTurnBg.pivot = new Vector2 (0.5f, 0.5f);
