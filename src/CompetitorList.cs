@@ -318,7 +318,7 @@ public class CompetitorList : NetworkObject
                     }
                     for (int j = 0; j < 2; j++)
                     {
-                        gl.CompetitorRoute[gl.MakeRouteIdx, start_num + i].name_value[j] = float.Parse(values[idx++]);
+                        gl.CompetitorRoute[gl.MakeRouteIdx, start_num + i].name_value[j] = float.Parse(values[idx++], System.Globalization.CultureInfo.InvariantCulture);
                     }
                     for (int j = 0; j < 5; j++)
                     {

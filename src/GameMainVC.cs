@@ -1643,7 +1643,7 @@ public class GameMainVC : NetworkObject
                     gl.CompanyPlaneColor[1, i, 2] = color_value / 65536 % 256;
                 }
 
-                gl.ServiceLevel[1] = float.Parse(split_data[idx++]);
+                gl.ServiceLevel[1] = float.Parse(split_data[idx++], System.Globalization.CultureInfo.InvariantCulture);
                 gl.OtherUser.route_num = int.Parse(split_data[idx++]);
                 gl.OtherUser.passenger_num = int.Parse(split_data[idx++]);
                 gl.OtherUser.cargo_ton = int.Parse(split_data[idx++]);
@@ -1743,9 +1743,9 @@ public class GameMainVC : NetworkObject
                     gl.Plane[1, i].satisfaction = int.Parse(split_data[idx++]);
                     gl.Plane[1, i].engine = int.Parse(split_data[idx++]);
                     gl.Plane[1, i].coating = int.Parse(split_data[idx++]);
-                    gl.Plane[1, i].speed = float.Parse(split_data[idx++]);
+                    gl.Plane[1, i].speed = float.Parse(split_data[idx++], System.Globalization.CultureInfo.InvariantCulture);
                     gl.Plane[1, i].flight_range = int.Parse(split_data[idx++]);
-                    gl.Plane[1, i].fuel_efficiency = float.Parse(split_data[idx++]);
+                    gl.Plane[1, i].fuel_efficiency = float.Parse(split_data[idx++], System.Globalization.CultureInfo.InvariantCulture);
 
                     for (int j = 0; j < 3; j++)
                     {
@@ -1788,7 +1788,7 @@ public class GameMainVC : NetworkObject
                 {
                     int index = int.Parse(split_data[idx++]);
                     gl.UserCity[1, index].branch = int.Parse(split_data[idx++]);
-                    gl.UserCity[1, index].name_value = float.Parse(split_data[idx++]);
+                    gl.UserCity[1, index].name_value = float.Parse(split_data[idx++], System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 int user_history_count = int.Parse(split_data[idx++]);

@@ -1238,11 +1238,11 @@ public class Global : MonoBehaviour
 			// Skips the second column, which is not read.
 			index++;
 
-			City[i].location[0] = float.Parse(sData[index++]);
-			City[i].location[1] = float.Parse(sData[index++]);
+			City[i].location[0] = float.Parse(sData[index++], System.Globalization.CultureInfo.InvariantCulture);
+			City[i].location[1] = float.Parse(sData[index++], System.Globalization.CultureInfo.InvariantCulture);
 
-			City[i].position[0] = float.Parse(sData[index++]);
-			City[i].position[1] = float.Parse(sData[index++]);
+			City[i].position[0] = float.Parse(sData[index++], System.Globalization.CultureInfo.InvariantCulture);
+			City[i].position[1] = float.Parse(sData[index++], System.Globalization.CultureInfo.InvariantCulture);
 
 			AirportInfo[i, (int)AIRPORT.HUB].background_img = int.Parse(sData[index++]);
 			AirportInfo[i, (int)AIRPORT.HUB].owner = sData[index++];
@@ -1510,15 +1510,15 @@ public class Global : MonoBehaviour
 			PlaneInfo[i].time_prod_end = int.Parse(sData[index++]);
 			PlaneInfo[i].price = int.Parse(sData[index++]);
 			PlaneInfo[i].leasing = int.Parse(sData[index++]) > 0 ? true : false;
-			PlaneInfo[i].fuel_efficiency = float.Parse(sData[index++]);
+			PlaneInfo[i].fuel_efficiency = float.Parse(sData[index++], System.Globalization.CultureInfo.InvariantCulture);
 			PlaneInfo[i].max_payload = int.Parse(sData[index++]);
 			PlaneInfo[i].classnum = int.Parse(sData[index++]);
 			PlaneInfo[i].engine_num = int.Parse(sData[index++]);
 			PlaneInfo[i].flight_range = int.Parse(sData[index++]);
-			PlaneInfo[i].speed = float.Parse(sData[index++]);
-			PlaneInfo[i].wing_span = float.Parse(sData[index++]);
-			PlaneInfo[i].length = float.Parse(sData[index++]);
-			PlaneInfo[i].height = float.Parse(sData[index++]);
+			PlaneInfo[i].speed = float.Parse(sData[index++], System.Globalization.CultureInfo.InvariantCulture);
+			PlaneInfo[i].wing_span = float.Parse(sData[index++], System.Globalization.CultureInfo.InvariantCulture);
+			PlaneInfo[i].length = float.Parse(sData[index++], System.Globalization.CultureInfo.InvariantCulture);
+			PlaneInfo[i].height = float.Parse(sData[index++], System.Globalization.CultureInfo.InvariantCulture);
 
 			// Crew size: payload / 3 when classnum is 0, otherwise payload / 15, using integer
 			// division. For example, a payload of 180 gives 60 or 12.

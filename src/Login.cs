@@ -150,12 +150,12 @@ public class Login : NetworkObject {
 					gl.CompanyPlaneColor [0, i, 1] = (idx2 / 256) % 256;
 					gl.CompanyPlaneColor [0, i, 2] = (idx2 / 65536) % 256;
 				}
-				gl.ServiceLevel[0] = float.Parse(data[idx++]);
+				gl.ServiceLevel[0] = float.Parse(data[idx++], System.Globalization.CultureInfo.InvariantCulture);
 				gl.InvestService = int.Parse (data[idx++]);
 				gl.User.salary_basis = int.Parse (data[idx++]);
 				gl.SalaryRate = int.Parse (data[idx++]);
 				gl.EmployeeRate = int.Parse (data[idx++]);
-				gl.HoldingFuel = float.Parse (data[idx++]);
+				gl.HoldingFuel = float.Parse (data[idx++], System.Globalization.CultureInfo.InvariantCulture);
 				gl.AveFuelPrice = int.Parse (data[idx++]);
 				gl.User.fuel_exp_save = int.Parse (data[idx++]);
 				gl.User.maintenance_exp_save = int.Parse (data[idx++]);
@@ -184,8 +184,8 @@ public class Login : NetworkObject {
 					gl.ValueAverageHistory [i] = int.Parse (data [idx++]);
 					gl.PassengerAverageHistory [i] = int.Parse (data [idx++]);
 					gl.CargoAverageHistory [i] = int.Parse (data [idx++]);
-                    gl.TravelerHistory[i] = float.Parse(data[idx++]);
-					gl.FuelPriceHistory [i] = float.Parse (data [idx++]);
+                    gl.TravelerHistory[i] = float.Parse(data[idx++], System.Globalization.CultureInfo.InvariantCulture);
+					gl.FuelPriceHistory [i] = float.Parse (data [idx++], System.Globalization.CultureInfo.InvariantCulture);
 				}
 				for (int i = histNum; i < 60; i++) {
 					gl.ValueAverageHistory [i] = 0;
@@ -275,8 +275,8 @@ public class Login : NetworkObject {
 				gl.BranchOpenCost = int.Parse (data [idx++]);
 				gl.RouteNumForBranchOpen = int.Parse (data [idx++]);
 				gl.NameValueForBranchOpen = int.Parse (data [idx++]);
-				gl.InvestmentConstValue = float.Parse (data [idx++]);
-				gl.NameValueConstValue = float.Parse (data [idx++]);
+				gl.InvestmentConstValue = float.Parse (data [idx++], System.Globalization.CultureInfo.InvariantCulture);
+				gl.NameValueConstValue = float.Parse (data [idx++], System.Globalization.CultureInfo.InvariantCulture);
 			} else if (req_idx == REQUEST.LOAD_USER_DATA_2) {
 				for (int i = 0; i < 487; i++) {
 					for (int j = 0; j < 3; j++) {
@@ -323,9 +323,9 @@ public class Login : NetworkObject {
 					gl.UserAirport [user_airport_city_idx, user_airport_airport_idx].used_slot = int.Parse (data[idx++]);
 					gl.UserAirport [user_airport_city_idx, user_airport_airport_idx].request_slot = int.Parse (data[idx++]);
 					gl.UserAirport [user_airport_city_idx, user_airport_airport_idx].counter = int.Parse (data[idx++]);
-					gl.UserAirport [user_airport_city_idx, user_airport_airport_idx].counter_usage = float.Parse (data[idx++]);
+					gl.UserAirport [user_airport_city_idx, user_airport_airport_idx].counter_usage = float.Parse (data[idx++], System.Globalization.CultureInfo.InvariantCulture);
 					gl.UserAirport [user_airport_city_idx, user_airport_airport_idx].office = int.Parse (data[idx++]);
-					gl.UserAirport [user_airport_city_idx, user_airport_airport_idx].office_usage = float.Parse (data[idx++]);
+					gl.UserAirport [user_airport_city_idx, user_airport_airport_idx].office_usage = float.Parse (data[idx++], System.Globalization.CultureInfo.InvariantCulture);
 					gl.UserAirport [user_airport_city_idx, user_airport_airport_idx].lounge = int.Parse (data[idx++]);
 					gl.UserAirport [user_airport_city_idx, user_airport_airport_idx].fuel_tank = int.Parse (data[idx++]);
 					gl.UserAirport [user_airport_city_idx, user_airport_airport_idx].mnt_depot = int.Parse (data[idx++]);
@@ -364,7 +364,7 @@ public class Login : NetworkObject {
 				for (int i = 0; i < user_city_num; i++) {
 					int user_city_city_idx = int.Parse (data[idx++]);
 					gl.UserCity[0, user_city_city_idx].branch = int.Parse (data[idx++]);
-					gl.UserCity[0, user_city_city_idx].name_value = float.Parse (data[idx++]);
+					gl.UserCity[0, user_city_city_idx].name_value = float.Parse (data[idx++], System.Globalization.CultureInfo.InvariantCulture);
 					gl.UserCity[0, user_city_city_idx].invest_level = int.Parse (data[idx++]);
 					gl.UserCity[0, user_city_city_idx].branch_exp = int.Parse (data[idx++]);
 					gl.UserCity[0, user_city_city_idx].invest_cost = int.Parse (data[idx++]);
@@ -390,9 +390,9 @@ public class Login : NetworkObject {
 					gl.Plane[0, i].satisfaction = int.Parse(data[idx++]);
 					gl.Plane[0, i].engine = int.Parse(data[idx++]);
 					gl.Plane[0, i].coating = int.Parse(data[idx++]);
-					gl.Plane[0, i].speed = float.Parse(data[idx++]);
+					gl.Plane[0, i].speed = float.Parse(data[idx++], System.Globalization.CultureInfo.InvariantCulture);
 					gl.Plane[0, i].flight_range = int.Parse(data[idx++]);
-					gl.Plane[0, i].fuel_efficiency = float.Parse(data[idx++]);
+					gl.Plane[0, i].fuel_efficiency = float.Parse(data[idx++], System.Globalization.CultureInfo.InvariantCulture);
 					for (int j = 0; j < 3; j++) {
 						gl.Plane[0, i].seat_num[j] = int.Parse(data[idx++]);
 					}
@@ -508,9 +508,9 @@ public class Login : NetworkObject {
 				for (int i = 0; i < 487; i++) {
 					gl.City [i].exist = int.Parse (data [idx++]);
 					gl.City [i].hub = int.Parse (data [idx++]);
-					float busi_rate = float.Parse (data [idx++]);
-					float tour_rate = float.Parse (data [idx++]);
-					float nav_rate = float.Parse (data [idx++]);
+					float busi_rate = float.Parse (data [idx++], System.Globalization.CultureInfo.InvariantCulture);
+					float tour_rate = float.Parse (data [idx++], System.Globalization.CultureInfo.InvariantCulture);
+					float nav_rate = float.Parse (data [idx++], System.Globalization.CultureInfo.InvariantCulture);
 					// The business and tourism levels are scaled by nav_rate and then truncated.
 					// Example: 2.5 * 1.5 = 3.75 becomes 3.
 					gl.City [i].busi_level = (int)(busi_rate * nav_rate);
@@ -693,8 +693,8 @@ public class Login : NetworkObject {
 					gl.PlaneInfo[model_idx].leasing = int.Parse(data [idx++]) > 0 ? true : false;
 					gl.PlaneInfo[model_idx].max_payload = int.Parse(data [idx++]);
 					gl.PlaneInfo[model_idx].flight_range = int.Parse(data [idx++]);
-					gl.PlaneInfo[model_idx].speed = float.Parse(data [idx++]);
-					gl.PlaneInfo[model_idx].fuel_efficiency = float.Parse(data [idx++]);
+					gl.PlaneInfo[model_idx].speed = float.Parse(data [idx++], System.Globalization.CultureInfo.InvariantCulture);
+					gl.PlaneInfo[model_idx].fuel_efficiency = float.Parse(data [idx++], System.Globalization.CultureInfo.InvariantCulture);
 					gl.PlaneInfo[model_idx].preference = int.Parse(data [idx++]);
 				}
 

@@ -741,7 +741,7 @@ public class MakeRoute : NetworkObject
 
                     for (int j = 0; j < 2; j++)
                     {
-                        gl.CompetitorRoute [0, i].name_value [j] = float.Parse(content_list [idx++]);
+                        gl.CompetitorRoute [0, i].name_value [j] = float.Parse(content_list [idx++], System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     for (int j = 0; j < 5; j++)
@@ -820,7 +820,7 @@ public class MakeRoute : NetworkObject
 
                         for (int j = 0; j < 2; j++)
                         {
-                            gl.CompetitorRoute[k, i].name_value[j] = float.Parse(content_list[idx++]);
+                            gl.CompetitorRoute[k, i].name_value[j] = float.Parse(content_list[idx++], System.Globalization.CultureInfo.InvariantCulture);
                         }
 
                         for (int j = 0; j < 5; j++)

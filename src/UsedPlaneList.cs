@@ -321,9 +321,9 @@ public class UsedPlaneList : NetworkObject
 					usedPlane[i].satisfaction = int.Parse(data[idx_tmp++]);
 					usedPlane[i].engine = int.Parse(data[idx_tmp++]);
 					usedPlane[i].coating = int.Parse(data[idx_tmp++]);
-					usedPlane[i].speed = float.Parse(data[idx_tmp++]);
+					usedPlane[i].speed = float.Parse(data[idx_tmp++], System.Globalization.CultureInfo.InvariantCulture);
 					usedPlane[i].flight_range = int.Parse(data[idx_tmp++]);
-					usedPlane[i].fuel_efficiency = float.Parse(data[idx_tmp++]);
+					usedPlane[i].fuel_efficiency = float.Parse(data[idx_tmp++], System.Globalization.CultureInfo.InvariantCulture);
 					for (int j = 0; j < 3; j++)
 					{
 						usedPlane[i].seat_num[j] = int.Parse(data[idx_tmp++]);

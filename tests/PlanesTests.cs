@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -267,10 +268,18 @@ public class PlanesTests
 			g.game_main_vc.OrderPlane();
 			Until(() => g.order_plane_vc != null, "the plane shop did not open");
 			StandInEngine.Frame();
-			g.order_plane_vc.SelectTab(OrderPlaneVC.TAB_USED);
-			UsedPlaneList list = Find<UsedPlaneList>();
+			// On a device whose locale writes decimals with a comma, the server's decimals are read as it writes them.
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			UsedPlaneList list;
 			int listing = -1;
-			Until(() => (listing = Array.FindIndex(list.usedPlane ?? new Global.used_plane[0], u => u.idx == 103)) >= 0, "the used planes were not listed");
+			try
+			{
+				g.order_plane_vc.SelectTab(OrderPlaneVC.TAB_USED);
+				list = Find<UsedPlaneList>();
+				Until(() => (listing = Array.FindIndex(list.usedPlane ?? new Global.used_plane[0], u => u.idx == 103)) >= 0, "the used planes were not listed");
+			}
+			finally { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
+			Assert.Equal((0.84f, 40.7f), (list.usedPlane[listing].speed, list.usedPlane[listing].fuel_efficiency));
 			Assert.Equal("Red Crane Air", list.usedPlane[listing].company);
 			Assert.Equal(gl.Plane[0, gl.PlaneArrayIndex[0][3]].satisfaction, list.usedPlane[listing].satisfaction);   // plane 3's cabin and lifetime factor
 			list.TabList(listing);
