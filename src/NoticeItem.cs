@@ -27,7 +27,7 @@ public class NoticeItem : ScrollViewUnit
         this.main_idx = _main_idx;
 
         //날짜 표시 형식을 다른 나라(또는 UTC 기준) 타임스템프값으로 변환(+9) 후에 올바른 연,월,일 표시.
-        long t = alarm_vc.notice_list[(int)_main_idx].time;
+        long t = alarm_vc.notice_list[_main_idx].time;
         // The time is packed as yyyyMMddHHmm. For example, 202403151230 becomes 2024-03-15 12:30,
         // with seconds set to 0.
         DateTime src_time = new DateTime((int)(t/10000000000),(int)(t% 10000000000 / 100000000), (int)(t % 100000000 / 1000000),(int)(t % 1000000 / 10000),0, 0);
@@ -55,7 +55,7 @@ public class NoticeItem : ScrollViewUnit
             newMark.enabled = false;
         }
 
-        noticeTitle.text = alarm_vc.notice_list[(int)_main_idx].title;
-        noticeMsg.text = alarm_vc.notice_list[(int)_main_idx].msg;
+        noticeTitle.text = alarm_vc.notice_list[_main_idx].title;
+        noticeMsg.text = alarm_vc.notice_list[_main_idx].msg;
     }
 }
