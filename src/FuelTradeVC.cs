@@ -175,7 +175,7 @@ public class FuelTradeVC : NetworkObject
         fuelStorageCapacity.text = Currency.currency(80 * total_oil_storage) + " Mℓ";
         // With no tanks this divides by zero. Float division then gives NaN or Infinity rather
         // than throwing.
-        fuelCapacity.value = (float)gl.HoldingFuel / (80 * total_oil_storage);
+        fuelCapacity.value = gl.HoldingFuel / (80 * total_oil_storage);
         fuelAveragePrice.text = "$" + Currency.currencyL(gl.AveFuelPrice) + "/Mℓ ";
         currentWholesalePrice.text = CustomCurrency("$ ", gl.FuelPriceHistory[0] * discountRate, "K/Mℓ");
         // SelectTab returns at once when now_tab is unchanged, so this call has no effect here.
