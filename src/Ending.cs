@@ -445,7 +445,7 @@ public class Ending : MonoBehaviour
 		// Scroll distance measured from where the first row starts, one screen below the origin;
 		// move_index counts rows scrolled past.
 		float diff_y = +(begin_drag_position.y - screenSizeHeight) + cur_pos.y;
-		float move_index = (float)diff_y / scroll_item_distance;
+		float move_index = diff_y / scroll_item_distance;
 
 		// Recycles only after the top row is more than one row out of view, and stops once the
 		// pool already reaches the last route.
