@@ -282,8 +282,8 @@ public class RouteListUnit : ScrollViewUnit
 		// Ratios of fare to base fare, with business against 2.5x base and economy against 5x
 		// base. For example, with base 200 and fares 600/1000/1500 the display is 3.00/2.00/1.50.
 		float mag_f = (float)fare_f / (float)basic_fare;
-		float mag_j = (fare_j / (float)(basic_fare * 2.5f));
-		float mag_y = (fare_y / (float)(basic_fare * 5.0f));
+		float mag_j = (fare_j / (basic_fare * 2.5f));
+		float mag_y = (fare_y / (basic_fare * 5.0f));
 
 		// ‰^’À—¿
 		if (route_list.FareType == 1)
