@@ -939,7 +939,7 @@ public class RouteManagement : NetworkObject
 		// Shows each fare as a multiple of its class base; 1.00 means the base fare. Business base
 		// is 2.5 times economy and first is 5 times.
 		float ecofarerate = (float)gl.Route[gl.CompanyIndex, gl.SelectedRoute].fare[0]/(float)basicFare;
-		float bizfarerate = (float)gl.Route[gl.CompanyIndex, gl.SelectedRoute].fare[1]/(float)(basicFare*2.5f);
+		float bizfarerate = (float)gl.Route[gl.CompanyIndex, gl.SelectedRoute].fare[1]/(basicFare*2.5f);
 		float firstfarerate = (float)gl.Route[gl.CompanyIndex, gl.SelectedRoute].fare[2]/(float)(basicFare*5);
 		
 		if( gl.Route[gl.CompanyIndex, gl.SelectedRoute].classify == 0 )
@@ -1800,7 +1800,7 @@ public class RouteManagement : NetworkObject
 				int isCargo = gl.Route[0, r_idx[0]].classify;
 
 				// AlarmText 수정
-				for( int i=(int)gl.AlarmNum-1; i >=0 ; i-- )
+				for( int i=gl.AlarmNum-1; i >=0 ; i-- )
 				{
 					if( gl.Alarm[i].msg_index == 17 && gl.Alarm[i].arg[0] == gl.Route[0,r_idx[0]].idx )
 					{	
