@@ -323,8 +323,8 @@ public class PlaneDetail : NetworkObject
 			
 			// lifetime_left counts ten units per month, so 120 is a year. For example, 135 shows
 			// as 1 year and 1 month (135/120 = 1, 135/10 = 13, 13 % 12 = 1).
-			lifetime_left_year_ordered = (int)(lifetime_left_ordered/120);
-			lifetime_left_month_ordered = (int)(lifetime_left_ordered/10)%12;
+			lifetime_left_year_ordered = lifetime_left_ordered/120;
+			lifetime_left_month_ordered = (lifetime_left_ordered/10)%12;
 
 			string lifetime_left_string;
 			lifetime_left_string = "";
@@ -473,8 +473,8 @@ public class PlaneDetail : NetworkObject
 			
 			// Same layout as the used-plane case: 120 units make a year and 10 make a month. A
 			// negative value is shown as a minus sign in front of its absolute value.
-			lifetime_left_year = (int)(lifetime_left/120);
-			lifetime_left_month = (int)(lifetime_left/10)%12;
+			lifetime_left_year = lifetime_left/120;
+			lifetime_left_month = (lifetime_left/10)%12;
 
 			string lifetime_left_string;
 			lifetime_left_string = "";
