@@ -178,7 +178,7 @@ public class GameManager : NetworkObject
 
             if (gl.CurrentTime >= gl.NextTurnOverTime)
             {
-                long diff_seconds = (long)DateFunc.getTimeInterval(gl.CurrentTime, gl.NextTurnOverTime) + turn_over_time_offset;
+                long diff_seconds = DateFunc.getTimeInterval(gl.CurrentTime, gl.NextTurnOverTime) + turn_over_time_offset;
 
                 if (diff_seconds == 0 || (diff_seconds < 0 && (-diff_seconds) % 60 == 0))
                 {
