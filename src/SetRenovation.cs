@@ -229,7 +229,7 @@ public class SetRenovation : NetworkObject
         for (int i = 0; i < 3; i++)
         {
             // 각 좌석이 가격에서 차지하는 비율 계산
-            ratio[i] = (float)(seatNum[i] * gl.SeatRatio[i] * ((float)seatPitch[i] / (float)gl.MinSeatPitch[i]) / gl.PlaneInfo[gl.Plane[gl.CompanyIndex, plane_idx].model].max_payload);
+            ratio[i] = seatNum[i] * gl.SeatRatio[i] * ((float)seatPitch[i] / (float)gl.MinSeatPitch[i]) / gl.PlaneInfo[gl.Plane[gl.CompanyIndex, plane_idx].model].max_payload;
         }
         if (gl.PlaneInfo[gl.Plane[gl.CompanyIndex, plane_idx].model].classnum == 1)
         {
