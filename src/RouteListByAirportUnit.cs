@@ -186,8 +186,8 @@ public class RouteListByAirportUnit : ScrollViewUnit {
 		// gives 1000/500 = 2.00. If the base is 0, the result is Infinity or NaN instead of an
 		// exception.
 		float ff0 = (float)fare0/(float)fare_base;
-		float ff1 = (float)fare1/(float)(fare_base*2.5f);
-		float ff2 = (float)fare2/(float)(fare_base*5f);
+		float ff1 = (float)fare1/(fare_base*2.5f);
+		float ff2 = (float)fare2/(fare_base*5f);
 		if (route_list_by_airport.FareType == 1) {
 			// Fare in numeric value
 			if (gl.IsCargo == 1) {
