@@ -112,7 +112,7 @@ public class AllianceManage : NetworkObject
 
 		textNotice.SetTextWithEllipsis(gl.Alliance[alliance_array_idx].notice);
 
-		int language = (int)gl.Alliance[alliance_array_idx].language;
+		int language = gl.Alliance[alliance_array_idx].language;
 		buttonShowLanguageGroup.GetComponentInChildren<Text>().text = gl.LanguageText[language];
 
 		if (IsMaster)
@@ -155,7 +155,7 @@ public class AllianceManage : NetworkObject
 			{
 				// The current language button is made non-interactive so it cannot be sent as a
 				// change.
-				if (i == (int)gl.Alliance[alliance_array_idx].language)
+				if (i == gl.Alliance[alliance_array_idx].language)
 				{
 					buttonLanguage[i].GetComponentInChildren<Text>().color = ImageColor._White;
 					buttonLanguage[i].interactable = false;
