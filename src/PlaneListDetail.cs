@@ -324,7 +324,7 @@ public class PlaneListDetail : NetworkObject
         }
 
         for (int class_loop = 0; class_loop < Global.MAX_CLASS; class_loop++) {
-            pitch_ratio[class_loop] = (float)per_class_seat_num[class_loop] * (float)gl.SeatRatio[class_loop] * ((float)per_class_seat_pitch[class_loop] / (float)gl.MinSeatPitch[class_loop]) / (float)gl.PlaneInfo[gl.Plane[gl.CompanyIndex, plane_idx].model].max_payload;
+            pitch_ratio[class_loop] = (float)per_class_seat_num[class_loop] * gl.SeatRatio[class_loop] * ((float)per_class_seat_pitch[class_loop] / (float)gl.MinSeatPitch[class_loop]) / (float)gl.PlaneInfo[gl.Plane[gl.CompanyIndex, plane_idx].model].max_payload;
         }
         if (gl.PlaneInfo[gl.Plane[gl.CompanyIndex, plane_idx].model].classnum == 1) {
             pitch_ratio[0] = 1.0f;
