@@ -56,7 +56,7 @@ public static class SceneLoader {
             time_of_day = 24 + time_of_day;
         }
         int timezone;
-        timezone = g.gl.City[(int)g.gl.SelectedCityforAirport].location[0] * Mathf.Rad2Deg > Mathf.PI ? -1 * (int)(((2f / Mathf.PI) - g.gl.City[(int)g.gl.SelectedCityforAirport].location[0]*Mathf.Rad2Deg) / 15) : (int)(g.gl.City[(int)g.gl.SelectedCityforAirport].location[0] * Mathf.Rad2Deg / 15);
+        timezone = g.gl.City[g.gl.SelectedCityforAirport].location[0] * Mathf.Rad2Deg > Mathf.PI ? -1 * (int)(((2f / Mathf.PI) - g.gl.City[g.gl.SelectedCityforAirport].location[0]*Mathf.Rad2Deg) / 15) : (int)(g.gl.City[g.gl.SelectedCityforAirport].location[0] * Mathf.Rad2Deg / 15);
 
 
         time_of_day += timezone;
