@@ -95,7 +95,7 @@ public class CompetitorListUnit : ScrollViewUnit
 			// Model 106 raises the basic fare by 2.5 times, so its fares are compared against a
 			// higher base. A basic fare of 200 becomes 500. The check is skipped when model[0] is
 			// 0 or negative.
-			if ( gl.CompetitorRoute[gl.MakeRouteIdx, main_idx].model[0] == 106 ) {
+			if ( gl.CompetitorRoute[gl.MakeRouteIdx, main_idx].model[0] == GameConstants.Concorde_Idx ) {
 				basic_fare	= (int)( basic_fare * 2.5f );
 			}
 		}

@@ -173,7 +173,7 @@ public class RouteListByAirportUnit : ScrollViewUnit {
 		// Reads gl.Plane at gl.CompanyIndex, the company whose routes are shown, for the model
 		// check. Model 106 multiplies the base fare by 2.5, e.g.
 		// 400 becomes 1000.
-		if (gl.Route[gl.CompanyIndex, route_list_by_airport.route[main_idx]].plane_idx[0] > 0 && gl.Plane[gl.CompanyIndex, gl.getPlaneArrayIndex(gl.Route[gl.CompanyIndex, route_list_by_airport.route[main_idx]].plane_idx[0])].model == 106) {
+		if (gl.Route[gl.CompanyIndex, route_list_by_airport.route[main_idx]].plane_idx[0] > 0 && gl.Plane[gl.CompanyIndex, gl.getPlaneArrayIndex(gl.Route[gl.CompanyIndex, route_list_by_airport.route[main_idx]].plane_idx[0])].model == GameConstants.Concorde_Idx) {
 			fare_base = (int)(fare_base * 2.5f);
 		}
 

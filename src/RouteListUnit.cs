@@ -271,7 +271,7 @@ public class RouteListUnit : ScrollViewUnit
 		int basic_fare = gl.GetBasicFare(gl.Route[gl.CompanyIndex, route_list.route[main_idx]].city[0], gl.Route[gl.CompanyIndex, route_list.route[main_idx]].city[1], gl.IsCargo);
 		// Reads gl.Plane with gl.CompanyIndex, like the other plane
 		// lookups. For model 106 the base fare is scaled by 2.5, e.g. 400 becomes 1000.
-		if (gl.Route[gl.CompanyIndex, route_list.route[main_idx]].plane_idx[0] > 0 && gl.Plane[gl.CompanyIndex, gl.getPlaneArrayIndex(gl.Route[gl.CompanyIndex, route_list.route[main_idx]].plane_idx[0])].model == 106)
+		if (gl.Route[gl.CompanyIndex, route_list.route[main_idx]].plane_idx[0] > 0 && gl.Plane[gl.CompanyIndex, gl.getPlaneArrayIndex(gl.Route[gl.CompanyIndex, route_list.route[main_idx]].plane_idx[0])].model == GameConstants.Concorde_Idx)
 		{
 			basic_fare = (int)(basic_fare * 2.5f);
 		}

@@ -202,7 +202,7 @@ public class RouteManagement : NetworkObject
 					gl.SelectedPlanes[i] = gl.getPlaneArrayIndex(gl.Route[0, gl.SelectedRoute].plane_idx[i]);
 					// Model 106 is flagged here; the fare code gives this model a 2.5 times base
 					// fare.
-					if( gl.Plane[0, gl.SelectedPlanes[i]].model == 106 ) selected_concorde = true;
+					if( gl.Plane[0, gl.SelectedPlanes[i]].model == GameConstants.Concorde_Idx ) selected_concorde = true;
 					gl.SelectedPlaneNum++;
 				}
 				else
@@ -356,7 +356,7 @@ public class RouteManagement : NetworkObject
 		if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].cs != 2) 
 		{
 			int basic_fare = gl.GetBasicFare (gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0], gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1], gl.Route[gl.CompanyIndex, gl.SelectedRoute].classify);
-			if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].plane_idx [0] > 0 && gl.Plane [gl.CompanyIndex, gl.getPlaneArrayIndex (gl.Route [gl.CompanyIndex, gl.SelectedRoute].plane_idx [0])].model == 106) 
+			if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].plane_idx [0] > 0 && gl.Plane [gl.CompanyIndex, gl.getPlaneArrayIndex (gl.Route [gl.CompanyIndex, gl.SelectedRoute].plane_idx [0])].model == GameConstants.Concorde_Idx) 
 			{
 				// Model 106 in the first slot raises the base fare by 2.5 times, and the clamp
 				// limits below follow from it.
@@ -935,7 +935,7 @@ public class RouteManagement : NetworkObject
 		}
 		
 		int basicFare = gl.GetBasicFare(gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0], gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1], gl.Route[gl.CompanyIndex, gl.SelectedRoute].classify);
-		if( gl.Route[gl.CompanyIndex, gl.SelectedRoute].plane_idx[0] > 0 && gl.Plane[gl.CompanyIndex, gl.getPlaneArrayIndex(gl.Route[gl.CompanyIndex, gl.SelectedRoute].plane_idx[0]) ].model == 106 ) basicFare = (int)(basicFare*2.5f);
+		if( gl.Route[gl.CompanyIndex, gl.SelectedRoute].plane_idx[0] > 0 && gl.Plane[gl.CompanyIndex, gl.getPlaneArrayIndex(gl.Route[gl.CompanyIndex, gl.SelectedRoute].plane_idx[0]) ].model == GameConstants.Concorde_Idx ) basicFare = (int)(basicFare*2.5f);
 		// Shows each fare as a multiple of its class base; 1.00 means the base fare. Business base
 		// is 2.5 times economy and first is 5 times.
 		float ecofarerate = (float)gl.Route[gl.CompanyIndex, gl.SelectedRoute].fare[0]/(float)basicFare;

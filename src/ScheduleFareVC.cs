@@ -135,7 +135,7 @@ public class ScheduleFareVC : NetworkObject
 	int BasicFare(int l)
 	{
 		int basic_fare = gl.GetBasicFare(gl.CityForRoute[l], gl.CityForRoute[l + 1], gl.IsCargo);
-		if (gl.SelectedPlanes[0] >= 0 && gl.Plane[0, gl.SelectedPlanes[0]].model == 106)
+		if (gl.SelectedPlanes[0] >= 0 && gl.Plane[0, gl.SelectedPlanes[0]].model == GameConstants.Concorde_Idx)
 			basic_fare = (int)(basic_fare * 2.5f);
 		return basic_fare;
 	}

@@ -127,7 +127,7 @@ public class SelectPlanes : NetworkObject
                     gl.SelectedPlanes[i] = gl.getPlaneArrayIndex(gl.Route[0, gl.SelectedRoute].plane_idx[i]);
                     // Model 106 is handled as the supersonic type. A route that already has one
                     // starts in supersonic mode, so other planes cannot be mixed in.
-                    if (gl.Plane[0, gl.SelectedPlanes[i]].model == 106)
+                    if (gl.Plane[0, gl.SelectedPlanes[i]].model == GameConstants.Concorde_Idx)
                         selected_concorde = true;
                     ++gl.SelectedPlaneNum;
                 }
@@ -191,7 +191,7 @@ public class SelectPlanes : NetworkObject
             // gl.SelectedPlanes is kept instead of being cleared.
             if (gl.MakeRouteChanged[0]) {
                 check_plane = true;
-                selected_concorde = gl.SelectedPlanes[0] >= 0 && gl.Plane[0, gl.SelectedPlanes[0]].model == 106;
+                selected_concorde = gl.SelectedPlanes[0] >= 0 && gl.Plane[0, gl.SelectedPlanes[0]].model == GameConstants.Concorde_Idx;
             }
             else {
                 gl.SelectedPlaneNum = 0;
@@ -570,7 +570,7 @@ public class SelectPlanes : NetworkObject
                 // Concorde 항공기를 선택한 경우
                 //---------------------------------------------
                 if (!selected_concorde) {
-                    if (gl.Plane[0, available_plane_list[touched_idx]].model == 106) {
+                    if (gl.Plane[0, available_plane_list[touched_idx]].model == GameConstants.Concorde_Idx) {
                         if (gl.SelectedPlaneNum != 0) {
                             showMessageBox(
                                 message_group: 1,
@@ -591,7 +591,7 @@ public class SelectPlanes : NetworkObject
                 // Concorde 항공기가 아닌 항공기를 선택한 경우
                 //---------------------------------------------
                 else {
-                    if (gl.Plane[0, available_plane_list[touched_idx]].model != 106) {
+                    if (gl.Plane[0, available_plane_list[touched_idx]].model != GameConstants.Concorde_Idx) {
                         if (gl.SelectedPlaneNum != 0) {
                             showMessageBox(
                                 message_group: 1,
@@ -758,7 +758,7 @@ public class SelectPlanes : NetworkObject
         );
         // When the supersonic model leads the selection, the base fare is multiplied by 2.5. For
         // example, 400 becomes 1000.
-        if (gl.SelectedPlanes[0] >= 0 && gl.Plane[0, gl.SelectedPlanes[0]].model == 106) {
+        if (gl.SelectedPlanes[0] >= 0 && gl.Plane[0, gl.SelectedPlanes[0]].model == GameConstants.Concorde_Idx) {
             basic_fare = (int)(basic_fare*2.5f);
         }
         for (int i = 0; i < 3; i++) {

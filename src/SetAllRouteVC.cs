@@ -64,7 +64,7 @@ public class SetAllRouteVC : NetworkObject
 		{
 			Global.route route = gl.Route[0, routes[r]];
 			int basic_fare = gl.GetBasicFare(route.city[0], route.city[1], route.classify);
-			if (route.plane_idx[0] > 0 && gl.Plane[0, gl.getPlaneArrayIndex(route.plane_idx[0])].model == 106)
+			if (route.plane_idx[0] > 0 && gl.Plane[0, gl.getPlaneArrayIndex(route.plane_idx[0])].model == GameConstants.Concorde_Idx)
 				basic_fare = (int)(basic_fare * 2.5f);
 			send_data += "` " + route.idx;
 			for (int i = 0; i < 3; i++)
