@@ -981,18 +981,18 @@ public class Login : NetworkObject {
                     if (gl.PlaneInfo[i].time_production <= gl.TurnNum && 
                         gl.PlaneInfo[i].time_prod_end > gl.TurnNum && 
                         gl.PlaneInfo[i].classnum > 0 && 
-                        i != 106 &&
-						i != 112 &&
-						i != 113 &&
-						i != 114 &&
-						i != 115 &&
-						i != 118 &&
-						i != 127 &&
-						i != 149 &&
-						i != 131 &&
-						i != 153 &&
-						i != 154 &&
-						i != 155)
+                        i != GameConstants.Concorde_Idx &&
+						i != GameConstants.PlaneModelIdx.DASH8_100 &&
+						i != GameConstants.PlaneModelIdx.DASH8_200 &&
+						i != GameConstants.PlaneModelIdx.DASH8_300 &&
+						i != GameConstants.PlaneModelIdx.DASH8_400 &&
+						i != GameConstants.PlaneModelIdx.IL_18D &&
+						i != GameConstants.PlaneModelIdx.IL_114 &&
+						i != GameConstants.PlaneModelIdx.L_1049G &&
+						i != GameConstants.PlaneModelIdx.TU_114 &&
+						i != GameConstants.PlaneModelIdx.AN_24 &&
+						i != GameConstants.PlaneModelIdx.AN_70 &&
+						i != GameConstants.PlaneModelIdx.AN_225)
                     {
                         gl.CurrentRunningPlaneModelIdx[gl.CurrentRunningPlaneModelNum] = i;
                         gl.CurrentRunningPlaneModelNum++;
