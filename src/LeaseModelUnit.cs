@@ -44,7 +44,7 @@ public class LeaseModelUnit : MonoBehaviour {
 
 		// The stopover icon needs range of at least 7500 km, compared before any mile conversion,
 		// and at least one cabin class.
-		if (gl.PlaneInfo [model].flight_range >= 7500 && gl.PlaneInfo[model].classnum > 0) {
+		if (gl.PlaneInfo [model].flight_range >= GameConstants.StopOverPlaneFlightRange && gl.PlaneInfo[model].classnum > 0) {
 			imageStopOver.enabled = true;
 		} else {
 			imageStopOver.enabled = false;

@@ -198,7 +198,7 @@ public class MakeRoute : NetworkObject
             int Distance2 = gl.GetDistance(gl.CityForRoute[1], gl.CityForRoute[2]);
 
             // 7500 minimun airworthiness
-            Distance = Mathf.Max(Distance, Distance2, 7500);
+            Distance = Mathf.Max(Distance, Distance2, GameConstants.StopOverPlaneFlightRange);
         }
 
         for(int i=0; i<gl.PlaneNum[0]; i++)

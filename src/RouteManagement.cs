@@ -297,7 +297,7 @@ public class RouteManagement : NetworkObject
 			{
 				
 				// Stop-over routes also need a model whose listed range is at least 7500.
-				if( gl.CityForRoute[2] > -1 && gl.PlaneInfo[gl.Plane[0, i].model].flight_range < 7500 ) continue;
+				if( gl.CityForRoute[2] > -1 && gl.PlaneInfo[gl.Plane[0, i].model].flight_range < GameConstants.StopOverPlaneFlightRange ) continue;
 				
 				if( gl.PlaneInfo[gl.Plane[0, i].model].classnum > 0 )// 승객기 
 				{

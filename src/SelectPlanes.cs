@@ -253,7 +253,7 @@ public class SelectPlanes : NetworkObject
             }
             // A stopover route also needs the model's base range to be at least 7500, on top of
             // the plane's own range covering the longest leg.
-            if (gl.CityForRoute[2] > -1 && gl.PlaneInfo[gl.Plane[0, i].model].flight_range < 7500) {
+            if (gl.CityForRoute[2] > -1 && gl.PlaneInfo[gl.Plane[0, i].model].flight_range < GameConstants.StopOverPlaneFlightRange) {
                 continue;
             }
 

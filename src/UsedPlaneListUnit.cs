@@ -77,7 +77,7 @@ public class UsedPlaneListUnit : ScrollViewUnit
 		}
 
 		// Stopover icon only for passenger planes with a range of 7500 or more.
-		if (g.gl.PlaneInfo[used_plane_list_vc.usedPlane[main_idx].model].flight_range >= 7500
+		if (g.gl.PlaneInfo[used_plane_list_vc.usedPlane[main_idx].model].flight_range >= GameConstants.StopOverPlaneFlightRange
 		 && g.gl.PlaneInfo[used_plane_list_vc.usedPlane[main_idx].model].classnum > 0)
 		{
 			imageStopOver.enabled = true;
