@@ -94,7 +94,7 @@ public class ConfirmBuyPlaneVC : NetworkObject
 		if (gl.IsRenovation)
 		{
 			foreach (int i in renovated)
-				total_price += gl.Plane[0, i].lifetime_left > 1800 ? (int)(gl.BuyPlanePrice * 0.4f) : gl.BuyPlanePrice;
+				total_price += gl.Plane[0, i].lifetime_left > GameConstants.RenovationLatelyPlaneLifeTime ? (int)(gl.BuyPlanePrice * 0.4f) : gl.BuyPlanePrice;
 		}
 		else
 		{

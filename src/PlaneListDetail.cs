@@ -359,7 +359,7 @@ public class PlaneListDetail : NetworkObject
         }
         plane_satisfaction = (satisfaction_preference + satisfaction_pitch + satisfaction_detail) * lifetime_factor;
 
-        if (gl.Plane[0, plane_idx].lifetime_left > 1800) {
+        if (gl.Plane[0, plane_idx].lifetime_left > GameConstants.RenovationLatelyPlaneLifeTime) {
             refurbishment = (int)(refurbishment * 0.4f);
         }
         renovation_cost = refurbishment;

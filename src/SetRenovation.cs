@@ -259,7 +259,7 @@ public class SetRenovation : NetworkObject
 
 
         // Planes above 1800 lifetime left are charged 40% of the computed price, truncated.
-        if (gl.Plane[gl.CompanyIndex, plane_idx].lifetime_left > 1800)
+        if (gl.Plane[gl.CompanyIndex, plane_idx].lifetime_left > GameConstants.RenovationLatelyPlaneLifeTime)
         {
             value = (int)(value * 0.4f);
         }
