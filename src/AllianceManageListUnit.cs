@@ -68,7 +68,7 @@ public class AllianceManageListUnit : ScrollViewUnit
 			imageRank.sprite = g.alliance_vc.spriteRank[gl.AllianceMember[main_idx].rank-1];
 			textRank.text = string.Empty;
 		}
-		else if (gl.AllianceMember[main_idx].rank < 30000)
+		else if (gl.AllianceMember[main_idx].rank < CommonConst._RE_RANK_OVER_NUM)
 		{
 			imageRank.enabled = false;
 			textRank.text = gl.AllianceMember[main_idx].rank.ToString();

@@ -198,7 +198,7 @@ public class GraphManager : MonoBehaviour {
 			// back.
 			for(int i=0; i<60; i++){
 				if (gl.UserHistory[0, 4+g.rank_vc.rank_category, i] == 0 || 
-					gl.UserHistory[0,4+g.rank_vc.rank_category, i] > 30000){
+					gl.UserHistory[0,4+g.rank_vc.rank_category, i] > CommonConst._RE_RANK_OVER_NUM){
 					values[i] = -1;
 				}else{
 					values[i] = gl.UserHistory[0,4+g.rank_vc.rank_category, i]-1;
@@ -228,7 +228,7 @@ public class GraphManager : MonoBehaviour {
 		else if (SceneLoader.gl.GraphIndex == 6)
 		{
 			for(int i=0; i<60; i++){
-				if (g.rank_vc.selectedUserRankGraph[i] == 0 || g.rank_vc.selectedUserRankGraph[i] > 30000){
+				if (g.rank_vc.selectedUserRankGraph[i] == 0 || g.rank_vc.selectedUserRankGraph[i] > CommonConst._RE_RANK_OVER_NUM){
 					values[i] = -1;
 				}else{
 					values[i] = g.rank_vc.selectedUserRankGraph[i]-1;

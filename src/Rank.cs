@@ -183,7 +183,7 @@ public class Rank : NetworkObject
 		updateText();
 		
 		// Values above 30000 mean no rank exists, which shows as "-".
-		if (gl.UserHistory[0, 4+rank_category, 0] > 30000)
+		if (gl.UserHistory[0, 4+rank_category, 0] > CommonConst._RE_RANK_OVER_NUM)
 		{
 			textMyRank.text = "-";
 			textMyRankUpDown.color = ImageColor._Gray;

@@ -48,7 +48,7 @@ public class RankUnit : ScrollViewUnit {
         int user_idx = rank_vc.sortArray[main_idx];
 
         // Entries ranked 30000 or above are hidden rather than drawn.
-        if (gl.UserRank[rank_vc.rank_category, user_idx].rank < 30000) {
+        if (gl.UserRank[rank_vc.rank_category, user_idx].rank < CommonConst._RE_RANK_OVER_NUM) {
 
             gameObject.SetActive (true);
 
