@@ -23,7 +23,7 @@ public class PlaneAnimationManager : MonoBehaviour {
 		// NightPlane component.
 		int plane_idx = UnityEngine.Random.Range(0, g.gl.CurrentRunningPlaneModelNum);
 		GameObject obj;
-		if(g.gl.CityTime == 0|| PlayerPrefs.GetInt("NIGHT_BLEND", 1) == 0) //낮일때만 나옴
+		if(g.gl.CityTime == GameConstants.CityTime.Day|| PlayerPrefs.GetInt("NIGHT_BLEND", 1) == 0) //낮일때만 나옴
         {
 			obj = Instantiate(Resources.Load<GameObject>("AirplaneNew/Prefab/" + g.gl.PlaneInfo[g.gl.CurrentRunningPlaneModelIdx[plane_idx]].name));
         }

@@ -73,11 +73,11 @@ public static class SceneLoader {
         // CityTime 0 means day, from hour 6 up to 17. CityTime 1 means night.
         if (time_of_day >= 6 && time_of_day < 18)
         {
-            g.gl.CityTime = 0;
+            g.gl.CityTime = GameConstants.CityTime.Day;
         }
         else if (time_of_day < 6 || time_of_day >= 18)
         {
-            g.gl.CityTime = 1;
+            g.gl.CityTime = GameConstants.CityTime.Night;
         }
 
 
@@ -87,7 +87,7 @@ public static class SceneLoader {
         {
             SceneManager.LoadScene("AirportNight");
         }
-        else if (g.gl.CityTime == 0 || PlayerPrefs.GetInt("NIGHT_BLEND", 1) == 0)
+        else if (g.gl.CityTime == GameConstants.CityTime.Day || PlayerPrefs.GetInt("NIGHT_BLEND", 1) == 0)
         {
             SceneManager.LoadScene("Airport");
         }
