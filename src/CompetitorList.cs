@@ -33,7 +33,7 @@ public class CompetitorList : NetworkObject
     // Use this for initialization
     void Start()
     {
-        if (gl.IsCargo == 0)
+        if (gl.IsCargo == GameConstants.Passenger)
         {
             imageClass.sprite = spritePassenger;
         }

@@ -1035,7 +1035,7 @@ public class GameMainVC : NetworkObject
 		gl.ShowCargoRoute++;
 		if (gl.ShowCargoRoute >= 3)
 		{
-			gl.ShowCargoRoute = 0;
+			gl.ShowCargoRoute = GameConstants.Passenger;
 		}
 		imageRouteClassify.sprite = spriteRouteClassify[gl.ShowCargoRoute];
 		Resources.UnloadUnusedAssets();

@@ -103,7 +103,7 @@ public class MakeRoute : NetworkObject
             make_route_unit[i].textSlot.text = lang_mgr.getString("available_slot");
             make_route_unit[i].textOffice.text = lang_mgr.getString("office");
 
-            if (gl.IsCargo == 0) make_route_unit[i].textCounter.text = lang_mgr.getString("counter");
+            if (gl.IsCargo == GameConstants.Passenger) make_route_unit[i].textCounter.text = lang_mgr.getString("counter");
             else make_route_unit[i].textCounter.text = lang_mgr.getString("cargo_storage");
         }
         
@@ -325,7 +325,7 @@ public class MakeRoute : NetworkObject
             }
 
             // Counter status
-            if (gl.IsCargo == 0) // passanger
+            if (gl.IsCargo == GameConstants.Passenger) // passanger
             {
                 make_route_unit[i].imageCounterIcon.sprite = spriteCounter;
 
@@ -588,7 +588,7 @@ public class MakeRoute : NetworkObject
         if ((0 <= gl.AirportInfo[gl.SelectedCityforAirport, gl.SelectedAirportforAirport].level) && // Conditions on which slots of the airport are opened (1)
             (gl.City[gl.SelectedCityforAirport].exist == 1)) // Conditions on which slots of the airport are opened (2)
         {
-            if (gl.IsCargo == 0) // Passenger
+            if (gl.IsCargo == GameConstants.Passenger) // Passenger
             {
                 Instantiate<GameObject>(Resources.Load<GameObject>("SubView/AirportScene/RequestSubVC"));
             }

@@ -706,8 +706,8 @@ public class MapManager2D : MonoBehaviour, ICameraManager, IMapManager
             // When ShowCargoRoute is 2 or more, no routes are drawn.
             if (gl.ShowCargoRoute >= 2) { return; }
             Color _draw_color = Color.black;
-            if (gl.ShowCargoRoute == 0) { _draw_color = USER_PASSENGER_COLOR; }
-            else if (gl.ShowCargoRoute == 1) { _draw_color = USER_CARGO_COLOR; }
+            if (gl.ShowCargoRoute == GameConstants.Passenger) { _draw_color = USER_PASSENGER_COLOR; }
+            else if (gl.ShowCargoRoute == GameConstants.Cargo) { _draw_color = USER_CARGO_COLOR; }
 
             List<Vector2> route_points = new List<Vector2>();
             // The user's own routes are limited to 2000, and those with cs 1 are skipped.
@@ -737,8 +737,8 @@ public class MapManager2D : MonoBehaviour, ICameraManager, IMapManager
     {
         if (gl.ShowCargoRoute == 2) { return; }
         Color _draw_color = Color.black;
-        if (gl.ShowCargoRoute == 0) { _draw_color = OTHER_PASSENGER_COLOR; }
-        else if (gl.ShowCargoRoute == 1) { _draw_color = OTHER_CARGO_COLOR; }
+        if (gl.ShowCargoRoute == GameConstants.Passenger) { _draw_color = OTHER_PASSENGER_COLOR; }
+        else if (gl.ShowCargoRoute == GameConstants.Cargo) { _draw_color = OTHER_CARGO_COLOR; }
         List<Vector2> route_points = new List<Vector2>();
         other_line_count = 0;
         for (int i = 0; i < 486; i++)
@@ -1000,8 +1000,8 @@ public class MapManager2D : MonoBehaviour, ICameraManager, IMapManager
         if (gl.ShowCargoRoute >= 2) { return; }
 
         Color _draw_color = Color.black;
-        if (gl.ShowCargoRoute == 0) { _draw_color = USER_PASSENGER_COLOR; }
-        else if (gl.ShowCargoRoute == 1) { _draw_color = USER_CARGO_COLOR; }
+        if (gl.ShowCargoRoute == GameConstants.Passenger) { _draw_color = USER_PASSENGER_COLOR; }
+        else if (gl.ShowCargoRoute == GameConstants.Cargo) { _draw_color = USER_CARGO_COLOR; }
         int _touch_line_count = 0;
         List<Vector2> route_points = new List<Vector2>();
         for (int i = 0; i < gl.RouteNum[gl.CompanyIndex]; i++)
@@ -1016,8 +1016,8 @@ public class MapManager2D : MonoBehaviour, ICameraManager, IMapManager
         if (_touch_line_count > 0) { InitLine(out city_touch_route, LINE_CATEGORY.CITY_USER_ROUTE, route_points.ToArray(), _draw_color); }
 
         _draw_color = Color.black;
-        if (gl.ShowCargoRoute == 0) { _draw_color = OTHER_PASSENGER_COLOR; }
-        else if (gl.ShowCargoRoute == 1) { _draw_color = OTHER_CARGO_COLOR; }
+        if (gl.ShowCargoRoute == GameConstants.Passenger) { _draw_color = OTHER_PASSENGER_COLOR; }
+        else if (gl.ShowCargoRoute == GameConstants.Cargo) { _draw_color = OTHER_CARGO_COLOR; }
         _touch_line_count = 0;
         route_points.Clear();
         // RouteSum is stored only with the lower index first, so the pairs above and below idx are

@@ -255,9 +255,9 @@ public class MapManager3D : MonoBehaviour, IMapManager {
     private void InitOtherRoute(int line_total_max) {
         if (gl.ShowCargoRoute == 2)	return;
         Color line_color = Color.black;
-        if (gl.ShowCargoRoute == 0) {
+        if (gl.ShowCargoRoute == GameConstants.Passenger) {
             line_color = OTHER_PASSENGER_COLOR;
-        } else if (gl.ShowCargoRoute == 1) {
+        } else if (gl.ShowCargoRoute == GameConstants.Cargo) {
             line_color = OTHER_CARGO_COLOR;
         }
         // Only pairs with a < b are visited, so each city pair is drawn once. Both loops stop as

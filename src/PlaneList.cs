@@ -152,7 +152,7 @@ public class PlaneList : NetworkObject {
 
             // Passenger mode keeps models with classnum above 0. Cargo mode keeps only those with
             // classnum 0.
-            if((gl.PlaneInfo[gl.Plane[gl.CompanyIndex,idx2].model].classnum > 0 && gl.IsCargo == 0) || (gl.PlaneInfo[gl.Plane[gl.CompanyIndex,idx2].model].classnum == 0 && gl.IsCargo == 1)){
+            if((gl.PlaneInfo[gl.Plane[gl.CompanyIndex,idx2].model].classnum > 0 && gl.IsCargo == GameConstants.Passenger) || (gl.PlaneInfo[gl.Plane[gl.CompanyIndex,idx2].model].classnum == 0 && gl.IsCargo == GameConstants.Cargo)){
 
                 // Rows come out sorted by model. A model already seen reuses its row; otherwise
                 // idx stays at total_item_num and opens a new row.
@@ -245,13 +245,13 @@ public class PlaneList : NetworkObject {
 
     public void UpdateView(){
 
-        if(gl.IsCargo == 0){
+        if(gl.IsCargo == GameConstants.Passenger){
             buttonPassenger.GetComponent<LeftSideButton>().select();
             buttonCargo.GetComponent<LeftSideButton>().deselect();
 
             textTitle.text = lang_mgr.getString("airplane_inventory")+" - "+lang_mgr.getString("cargo_type_0");
         }
-        else if(gl.IsCargo == 1){
+        else if(gl.IsCargo == GameConstants.Cargo){
             buttonPassenger.GetComponent<LeftSideButton>().deselect();
             buttonCargo.GetComponent<LeftSideButton>().select();
 
@@ -269,7 +269,7 @@ public class PlaneList : NetworkObject {
     public void Passenger() {
         gl.PlaySound_ClickButton();
 
-        gl.IsCargo = 0;
+        gl.IsCargo = GameConstants.Passenger;
         
             
 
@@ -284,7 +284,7 @@ public class PlaneList : NetworkObject {
     public void Cargo() {
         gl.PlaySound_ClickButton();
 
-        gl.IsCargo = 1;
+        gl.IsCargo = GameConstants.Cargo;
         
 
         GetData();

@@ -93,7 +93,7 @@ public class PlaneListDetail : NetworkObject
             }
         } else {
             buttonRenovationAll.transform.Find("Text").GetComponent<Text>().text = lang_mgr.getString("renovation_all");
-            if (gl.IsEndTurn || total_item_num == 0 || gl.CompanyIndex == 1 || gl.IsCargo == 1) {
+            if (gl.IsEndTurn || total_item_num == 0 || gl.CompanyIndex == 1 || gl.IsCargo == GameConstants.Cargo) {
                 buttonRenovationAll.gameObject.SetActive(false);
             }
         }
@@ -105,7 +105,7 @@ public class PlaneListDetail : NetworkObject
         total_item_num = 0;
         if (gl.IsAllPlaneDetail)  {   ///< All Plane View
             for (int model_loop = 0; model_loop < gl.PlaneNum[gl.CompanyIndex]; model_loop++) {
-                if ((gl.PlaneInfo[gl.Plane[gl.CompanyIndex, model_loop].model].classnum > 0 && gl.IsCargo == 0) || (gl.PlaneInfo[gl.Plane[gl.CompanyIndex, model_loop].model].classnum == 0 && gl.IsCargo == 1)) {
+                if ((gl.PlaneInfo[gl.Plane[gl.CompanyIndex, model_loop].model].classnum > 0 && gl.IsCargo == GameConstants.Passenger) || (gl.PlaneInfo[gl.Plane[gl.CompanyIndex, model_loop].model].classnum == 0 && gl.IsCargo == GameConstants.Cargo)) {
                     planeArray[total_item_num] = model_loop;
                     total_item_num++;
                 }
@@ -152,7 +152,7 @@ public class PlaneListDetail : NetworkObject
     void GetPlaneIndex()
     {
         for (int model_loop = 0; model_loop < gl.PlaneNum[gl.CompanyIndex]; model_loop++) {
-            if ((gl.IsAllPlaneDetail && ((gl.PlaneInfo[gl.Plane[gl.CompanyIndex, model_loop].model].classnum > 0 && gl.IsCargo == 0) || (gl.PlaneInfo[gl.Plane[gl.CompanyIndex, model_loop].model].classnum == 0 && gl.IsCargo == 1))) || gl.Plane[gl.CompanyIndex, model_loop].model == gl.SelectedModelIndex) {
+            if ((gl.IsAllPlaneDetail && ((gl.PlaneInfo[gl.Plane[gl.CompanyIndex, model_loop].model].classnum > 0 && gl.IsCargo == GameConstants.Passenger) || (gl.PlaneInfo[gl.Plane[gl.CompanyIndex, model_loop].model].classnum == 0 && gl.IsCargo == GameConstants.Cargo))) || gl.Plane[gl.CompanyIndex, model_loop].model == gl.SelectedModelIndex) {
                 gl.SelectedPlaneIndex = model_loop;
                 break;
             }
@@ -179,7 +179,7 @@ public class PlaneListDetail : NetworkObject
                     for (int next_unit_no = unit_no + 1; next_unit_no < total_item_num; next_unit_no++) {
                         int plane_model1_idx = gl.Plane[gl.CompanyIndex, planeArray[unit_no]].model;
                         int plane_model2_idx = gl.Plane[gl.CompanyIndex, planeArray[next_unit_no]].model;
-                        if ((gl.PlaneInfo[plane_model1_idx].classnum > 0 && gl.PlaneInfo[plane_model2_idx].classnum > 0 && gl.IsCargo == 0) || (gl.PlaneInfo[plane_model1_idx].classnum == 0 && gl.PlaneInfo[plane_model2_idx].classnum == 0 && gl.IsCargo == 1)) {
+                        if ((gl.PlaneInfo[plane_model1_idx].classnum > 0 && gl.PlaneInfo[plane_model2_idx].classnum > 0 && gl.IsCargo == GameConstants.Passenger) || (gl.PlaneInfo[plane_model1_idx].classnum == 0 && gl.PlaneInfo[plane_model2_idx].classnum == 0 && gl.IsCargo == GameConstants.Cargo)) {
                             if (string.CompareOrdinal(gl.PlaneInfo[plane_model1_idx].name, gl.PlaneInfo[plane_model2_idx].name) > 0) {
                                 gl.ItemOrder[unit_no]++;
                             } else {

@@ -914,7 +914,7 @@ public class PlanetManager : NetworkObject
                     gl.PlaySound_OpeningPage();
                     gl.CityForRoute[0] = start_route; gl.CityForRoute[1] = end_route; gl.CityForRoute[2] = so_route;
                     gl.AirportForRoute[0] = start_airport_idx; gl.AirportForRoute[1] = end_airport_idx; gl.AirportForRoute[2] = so_airport_idx;
-                    gl.IsCargo = 0;
+                    gl.IsCargo = GameConstants.Passenger;
                     gl.MakeRouteIdx = 0;
 
                     // Either leg already existing as a passenger route blocks the stopover. These

@@ -594,13 +594,13 @@ public class RouteList: NetworkObject {
     public void Passenger()
     {
         gl.PlaySound_ClickButton();
-        gl.IsCargo = 0;
+        gl.IsCargo = GameConstants.Passenger;
         ReInit();
     }
     public void Cargo()
     {
         gl.PlaySound_ClickButton();
-        gl.IsCargo = 1;
+        gl.IsCargo = GameConstants.Cargo;
         ReInit();
     }
 
@@ -704,7 +704,7 @@ public class RouteList: NetworkObject {
         // buttonSort[4] is the demand sort (5). Its icon follows passenger or cargo.
         buttonSort[4].transform.Find("Image").GetComponent<Image>().sprite = spriteClassify[gl.IsCargo];
 
-        if (gl.IsCargo == 0)
+        if (gl.IsCargo == GameConstants.Passenger)
         {
             buttonPassenger.GetComponent<LeftSideButton>().select();
             buttonCargo.GetComponent<LeftSideButton>().deselect();

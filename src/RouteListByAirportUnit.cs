@@ -190,7 +190,7 @@ public class RouteListByAirportUnit : ScrollViewUnit {
 		float ff2 = (float)fare2/(fare_base*5f);
 		if (route_list_by_airport.FareType == 1) {
 			// Fare in numeric value
-			if (gl.IsCargo == 1) {
+			if (gl.IsCargo == GameConstants.Cargo) {
 				// Cargo
 				if (ff0 == 0) {
 					textFare.text = "-";
@@ -205,7 +205,7 @@ public class RouteListByAirportUnit : ScrollViewUnit {
 			}
 		} else {
 			// Fare in absolute value
-			if (gl.IsCargo == 1) {
+			if (gl.IsCargo == GameConstants.Cargo) {
 				// Cargo
 				if (ff0 == 0) {
 					textFare.text = "-";

@@ -289,7 +289,7 @@ public class RouteListUnit : ScrollViewUnit
 		if (route_list.FareType == 1)
 		{
 			// ½”
-			if (gl.IsCargo == 1)
+			if (gl.IsCargo == GameConstants.Cargo)
 			{
 				// A zero ratio means the fare is 0, which is shown as "-". A basic_fare of 0 would
 				// give NaN or infinity instead of 0, so that case is not caught here.
@@ -311,7 +311,7 @@ public class RouteListUnit : ScrollViewUnit
 				textFare.text = str_f + str_j + str_y;
 			}
 		}
-		else if (gl.IsCargo == 1)
+		else if (gl.IsCargo == GameConstants.Cargo)
 		{
 			// ŠÛ‚ß‚½‹àŠz
 			if (mag_f == 0)

@@ -44,7 +44,7 @@ public class RouteProfitDetail : BaseObject
         this.textIncomeText.text = lang.getString("income");
         // Only IsCargo equal to 1 switches the label to cargo income, and any other value keeps
         // the passenger wording.
-        if (gl.IsCargo == 1)
+        if (gl.IsCargo == GameConstants.Cargo)
         {
             this.textFareIncomeText.text = lang.getString("cargoincome");
         }

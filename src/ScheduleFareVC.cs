@@ -144,8 +144,8 @@ public class ScheduleFareVC : NetworkObject
 	{
 		for (int i = 0; i < 3; i++)
 		{
-			bool offered = i == 0 && gl.IsCargo == 1;
-			for (int j = 0; j < 5 && !offered && gl.IsCargo == 0; j++)
+			bool offered = i == 0 && gl.IsCargo == GameConstants.Cargo;
+			for (int j = 0; j < 5 && !offered && gl.IsCargo == GameConstants.Passenger; j++)
 				offered = gl.SelectedPlanes[j] >= 0 && gl.Plane[0, gl.SelectedPlanes[j]].seat_num[i] > 0;
 			low_fare[l, i] = offered ? (int)(BasicFare(l) * class_rate[i] * 0.6f) : 0;
 			high_fare[l, i] = offered ? (int)(BasicFare(l) * class_rate[i] * 1.4f) : 0;

@@ -371,7 +371,7 @@ public class SelectPlanes : NetworkObject
         }
 
         // 특정 요소 숨기기
-        if (gl.IsCargo == 1) // gl.IS_CARGO
+        if (gl.IsCargo == GameConstants.Cargo) // gl.IS_CARGO
         {
             imagePayload.sprite = spritePayload[1];
             imageEconomy.gameObject.SetActive(false);
@@ -467,7 +467,7 @@ public class SelectPlanes : NetworkObject
             textSatisfactionValue.text = (gl.Plane[0, available_plane_list[idx]].satisfaction / 10) + "%";
             textFuelEfficiencyValue.text = "" + string.Format("{0:0.0}", gl.Plane[0, available_plane_list[idx]].fuel_efficiency);
 
-            if (gl.IsCargo == 0) // gl.IS_PASSENGER
+            if (gl.IsCargo == GameConstants.Passenger) // gl.IS_PASSENGER
             {
                 int total_seat = gl.Plane[0, available_plane_list[idx]].seat_num[0] +
                                  gl.Plane[0, available_plane_list[idx]].seat_num[1] +
