@@ -49,12 +49,12 @@ public class EndMakeRoute : NetworkObject
             size = new Vector2(190, 40);
         }
 
-        string[] hound = new string[] { "¹", "²", "³" };
+        string[] superscript = new string[] { "¹", "²", "³" };
 
         for (int i = 0; i <= (gl.CityForRoute[2] == -1 ? 1 : 2); i++)
         {
             rectTrCityBg[i].sizeDelta = size;
-            textCity[i].text = gl.City[gl.CityForRoute[i]].name + hound[gl.AirportForRoute[i]];
+            textCity[i].text = gl.City[gl.CityForRoute[i]].name + superscript[gl.AirportForRoute[i]];
         }
     }
 
