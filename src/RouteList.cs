@@ -93,12 +93,12 @@ public class RouteList: NetworkObject {
         g.route_list_vc = this;
         // For an MNA user on company 1, list types 1 and 2 are reset to 0 because UpdateView
         // disables those two buttons for that user.
-        if (gl.SaveRouteListType == 1 || gl.SaveRouteListType == 2)
+        if (gl.SaveRouteListType == GameConstants.RouteListType.Competition || gl.SaveRouteListType == GameConstants.RouteListType.Monopoly)
         {
             if (gl.OtherUser.is_mna_user && gl.CompanyIndex == 1) //MNA 유저가 추가항공사 선택시
             {
-                gl.SaveRouteListType = 0;
-                gl.RouteListType = 0;    
+                gl.SaveRouteListType = GameConstants.RouteListType.All;
+                gl.RouteListType = GameConstants.RouteListType.All;    
             }    
         }
         lang_mgr = new Etc.Classes.Lang.Lang("language", "routelist_" + gl.Language);
@@ -190,19 +190,19 @@ public class RouteList: NetworkObject {
                     // List types: 1 and 2 split by Demand0/Demand1 and cs, 3 is cs 2 or 4, 4 is
                     // stopover legs, 5 is favourites. In type 3, routes with cs 2 are also counted
                     // in codeshare_slave_num, which UpdateView compares with the list size.
-                    if (gl.RouteListType == 0 || //전체
-                        (gl.RouteListType == 1 && (Demand0 > 1 || (Demand0 == 0 && Demand1 > 0))) || // 단독운항 취항지
-                        (gl.RouteListType == 1 && Demand0 == 1 && (gl.Route[gl.CompanyIndex, r].cs == 0 || gl.Route[gl.CompanyIndex, r].cs == 3)) || //경합 취항지
-                        (gl.RouteListType == 2 && Demand0 == 0 && Demand1 == 0) || //미 운항 취항지
-                        (gl.RouteListType == 2 && Demand0 == 1 && (gl.Route[gl.CompanyIndex, r].cs == 1 || gl.Route[gl.CompanyIndex, r].cs == 2 || gl.Route[gl.CompanyIndex, r].cs == 4)) ||//잠재 취항지
-                        (gl.RouteListType == 3 && (gl.Route[gl.CompanyIndex, r].cs == 2 || gl.Route[gl.CompanyIndex, r].cs == 4)) ||//합배 취항지
-                        (gl.RouteListType == 4 && gl.Route[gl.CompanyIndex, r].stop_over > 0) ||
-                        (gl.RouteListType == 5 && gl.Route[gl.CompanyIndex, r].favorite > 0))
+                    if (gl.RouteListType == GameConstants.RouteListType.All || //전체
+                        (gl.RouteListType == GameConstants.RouteListType.Competition && (Demand0 > 1 || (Demand0 == 0 && Demand1 > 0))) || // 단독운항 취항지
+                        (gl.RouteListType == GameConstants.RouteListType.Competition && Demand0 == 1 && (gl.Route[gl.CompanyIndex, r].cs == 0 || gl.Route[gl.CompanyIndex, r].cs == 3)) || //경합 취항지
+                        (gl.RouteListType == GameConstants.RouteListType.Monopoly && Demand0 == 0 && Demand1 == 0) || //미 운항 취항지
+                        (gl.RouteListType == GameConstants.RouteListType.Monopoly && Demand0 == 1 && (gl.Route[gl.CompanyIndex, r].cs == 1 || gl.Route[gl.CompanyIndex, r].cs == 2 || gl.Route[gl.CompanyIndex, r].cs == 4)) ||//잠재 취항지
+                        (gl.RouteListType == GameConstants.RouteListType.Codeshare && (gl.Route[gl.CompanyIndex, r].cs == 2 || gl.Route[gl.CompanyIndex, r].cs == 4)) ||//합배 취항지
+                        (gl.RouteListType == GameConstants.RouteListType.Stopover && gl.Route[gl.CompanyIndex, r].stop_over > 0) ||
+                        (gl.RouteListType == GameConstants.RouteListType.Favorite && gl.Route[gl.CompanyIndex, r].favorite > 0))
                     {
                         route[total_item_num] = r;
                         total_item_num++;
 
-                        if (gl.RouteListType == 3)
+                        if (gl.RouteListType == GameConstants.RouteListType.Codeshare)
                         {
                             if (gl.Route[gl.CompanyIndex, r].cs == 2)
                             {
@@ -217,19 +217,19 @@ public class RouteList: NetworkObject {
                     if ((c0 == gl.SelectedCityforAirport && a0 == gl.SelectedAirportforAirport)
                         || (c1 == gl.SelectedCityforAirport && a1 == gl.SelectedAirportforAirport))
                     {
-                        if (gl.RouteListType == 0 || //전체
-                            (gl.RouteListType == 1 && (Demand0 > 1 || (Demand0 == 0 && Demand1 > 0))) || // 단독운항 취항지
-                            (gl.RouteListType == 1 && Demand0 == 1 && (gl.Route[gl.CompanyIndex, r].cs == 0 || gl.Route[gl.CompanyIndex, r].cs == 3)) || //경합 취항지
-                            (gl.RouteListType == 2 && Demand0 == 0 && Demand1 == 0) || //미 운항 취항지
-                            (gl.RouteListType == 2 && Demand0 == 1 && (gl.Route[gl.CompanyIndex, r].cs == 1 || gl.Route[gl.CompanyIndex, r].cs == 2 || gl.Route[gl.CompanyIndex, r].cs == 4)) ||//잠재 취항지
-                            (gl.RouteListType == 3 && (gl.Route[gl.CompanyIndex, r].cs == 2 || gl.Route[gl.CompanyIndex, r].cs == 4)) ||//합배 취항지
-                            (gl.RouteListType == 4 && gl.Route[gl.CompanyIndex, r].stop_over > 0) ||
-                            (gl.RouteListType == 5 && gl.Route[gl.CompanyIndex, r].favorite > 0))
+                        if (gl.RouteListType == GameConstants.RouteListType.All || //전체
+                            (gl.RouteListType == GameConstants.RouteListType.Competition && (Demand0 > 1 || (Demand0 == 0 && Demand1 > 0))) || // 단독운항 취항지
+                            (gl.RouteListType == GameConstants.RouteListType.Competition && Demand0 == 1 && (gl.Route[gl.CompanyIndex, r].cs == 0 || gl.Route[gl.CompanyIndex, r].cs == 3)) || //경합 취항지
+                            (gl.RouteListType == GameConstants.RouteListType.Monopoly && Demand0 == 0 && Demand1 == 0) || //미 운항 취항지
+                            (gl.RouteListType == GameConstants.RouteListType.Monopoly && Demand0 == 1 && (gl.Route[gl.CompanyIndex, r].cs == 1 || gl.Route[gl.CompanyIndex, r].cs == 2 || gl.Route[gl.CompanyIndex, r].cs == 4)) ||//잠재 취항지
+                            (gl.RouteListType == GameConstants.RouteListType.Codeshare && (gl.Route[gl.CompanyIndex, r].cs == 2 || gl.Route[gl.CompanyIndex, r].cs == 4)) ||//합배 취항지
+                            (gl.RouteListType == GameConstants.RouteListType.Stopover && gl.Route[gl.CompanyIndex, r].stop_over > 0) ||
+                            (gl.RouteListType == GameConstants.RouteListType.Favorite && gl.Route[gl.CompanyIndex, r].favorite > 0))
                         {
                             route[total_item_num] = r;
                             total_item_num++;
 
-                            if (gl.RouteListType == 3)
+                            if (gl.RouteListType == GameConstants.RouteListType.Codeshare)
                             {
                                 if (gl.Route[gl.CompanyIndex, r].cs == 2)
                                 {

@@ -455,11 +455,11 @@ public class RouteManagement : NetworkObject
 
 				if( !gl.IsRouteListFromAirport )
 				{
-					if( gl.RouteListType == 0 
-					   || (gl.RouteListType == 1 && (company_num > 1 || (company_num == 0 && company_num2 > 0 ) ) ) || (gl.RouteListType == 1 && company_num == 1 && (gl.Route[gl.CompanyIndex, i].cs == 0 || gl.Route[gl.CompanyIndex, i].cs == 3) )
-					   || (gl.RouteListType == 2 && company_num == 0 && company_num2 == 0) || (gl.RouteListType == 2 && company_num == 1 && (gl.Route[gl.CompanyIndex, i].cs == 1 || gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4) )
-					   || (gl.RouteListType == 3 && (gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4) )
-					   || (gl.RouteListType == 4 && gl.Route[gl.CompanyIndex, i].stop_over > 0) || (gl.RouteListType == 5 && gl.Route[gl.CompanyIndex, i].favorite > 0 ) ) 
+					if( gl.RouteListType == GameConstants.RouteListType.All 
+					   || (gl.RouteListType == GameConstants.RouteListType.Competition && (company_num > 1 || (company_num == 0 && company_num2 > 0 ) ) ) || (gl.RouteListType == GameConstants.RouteListType.Competition && company_num == 1 && (gl.Route[gl.CompanyIndex, i].cs == 0 || gl.Route[gl.CompanyIndex, i].cs == 3) )
+					   || (gl.RouteListType == GameConstants.RouteListType.Monopoly && company_num == 0 && company_num2 == 0) || (gl.RouteListType == GameConstants.RouteListType.Monopoly && company_num == 1 && (gl.Route[gl.CompanyIndex, i].cs == 1 || gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4) )
+					   || (gl.RouteListType == GameConstants.RouteListType.Codeshare && (gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4) )
+					   || (gl.RouteListType == GameConstants.RouteListType.Stopover && gl.Route[gl.CompanyIndex, i].stop_over > 0) || (gl.RouteListType == GameConstants.RouteListType.Favorite && gl.Route[gl.CompanyIndex, i].favorite > 0 ) ) 
 					{
 						route[total_item_num] = i;
 						total_item_num++;
@@ -471,11 +471,11 @@ public class RouteManagement : NetworkObject
 					// and airport are listed.
 					if( ( city0 == gl.SelectedCityforAirport && airport0 == gl.SelectedAirportforAirport) || city1 == gl.SelectedCityforAirport && airport1 == gl.SelectedAirportforAirport )
 					{
-						if( gl.RouteListType == 0 
-					   		|| (gl.RouteListType == 1 && (company_num > 1 || (company_num == 0 && company_num2 > 0 ) ) ) || (gl.RouteListType == 1 && company_num == 1 && (gl.Route[gl.CompanyIndex, i].cs == 0 || gl.Route[gl.CompanyIndex, i].cs == 3) )
-					   		|| (gl.RouteListType == 2 && company_num == 0 && company_num2 == 0) || (gl.RouteListType == 2 && company_num == 1 && (gl.Route[gl.CompanyIndex, i].cs == 1 || gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4) )
-					   		|| (gl.RouteListType == 3 && (gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4) )
-					   		|| (gl.RouteListType == 4 && gl.Route[gl.CompanyIndex, i].stop_over > 0) || (gl.RouteListType == 5 && gl.Route[gl.CompanyIndex, i].favorite > 0 ) ) 
+						if( gl.RouteListType == GameConstants.RouteListType.All 
+					   		|| (gl.RouteListType == GameConstants.RouteListType.Competition && (company_num > 1 || (company_num == 0 && company_num2 > 0 ) ) ) || (gl.RouteListType == GameConstants.RouteListType.Competition && company_num == 1 && (gl.Route[gl.CompanyIndex, i].cs == 0 || gl.Route[gl.CompanyIndex, i].cs == 3) )
+					   		|| (gl.RouteListType == GameConstants.RouteListType.Monopoly && company_num == 0 && company_num2 == 0) || (gl.RouteListType == GameConstants.RouteListType.Monopoly && company_num == 1 && (gl.Route[gl.CompanyIndex, i].cs == 1 || gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4) )
+					   		|| (gl.RouteListType == GameConstants.RouteListType.Codeshare && (gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4) )
+					   		|| (gl.RouteListType == GameConstants.RouteListType.Stopover && gl.Route[gl.CompanyIndex, i].stop_over > 0) || (gl.RouteListType == GameConstants.RouteListType.Favorite && gl.Route[gl.CompanyIndex, i].favorite > 0 ) ) 
 						{
 							route[total_item_num] = i;
 							total_item_num++;
