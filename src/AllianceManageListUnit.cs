@@ -62,7 +62,7 @@ public class AllianceManageListUnit : ScrollViewUnit
 		textNickname.text = gl.AllianceMember[main_idx].nick_name;
 		// Ranks 1 to 3 use sprites indexed rank-1, so a rank of 0 or below would index out of
 		// range.
-		if (gl.AllianceMember[main_idx].rank <= 3)
+		if (gl.AllianceMember[main_idx].rank <= CommonConst._AL_TOP_RANK)
 		{
 			imageRank.enabled = true;
 			imageRank.sprite = g.alliance_vc.spriteRank[gl.AllianceMember[main_idx].rank-1];
