@@ -262,7 +262,7 @@ public class AllianceManage : NetworkObject
 		else if (message_index == 158)
 		{
             int[] option = new int[3];
-            option[0] = 1-gl.Alliance[alliance_array_idx].option[0];	// open to same route(1) or close(0)
+            option[0] = 1-gl.Alliance[alliance_array_idx].option[0];	// closed to same route(1) or open(0)
             // After a change the option stays locked for 60 turns; ChangeAllowSameRoute compares
             // gl.TurnNum against this value.
             option[1] = gl.TurnNum+60;									// change remain turn

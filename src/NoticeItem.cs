@@ -28,8 +28,8 @@ public class NoticeItem : ScrollViewUnit
 
         //날짜 표시 형식을 다른 나라(또는 UTC 기준) 타임스템프값으로 변환(+9) 후에 올바른 연,월,일 표시.
         long t = alarm_vc.notice_list[_main_idx].time;
-        // The time is packed as yyyyMMddHHmm. For example, 202403151230 becomes 2024-03-15 12:30,
-        // with seconds set to 0.
+        // The time is packed as yyyyMMddHHmmss. For example, 20240315123045 becomes 2024-03-15 12:00,
+        // with minutes and seconds set to 0.
         DateTime src_time = new DateTime((int)(t/10000000000),(int)(t% 10000000000 / 100000000), (int)(t % 100000000 / 1000000),(int)(t % 1000000 / 10000),0, 0);
         // The value is treated as UTC+9: subtract 9 h, then convert to device local time.
         // ToLocalTime reads the unspecified-kind DateTime as UTC.
