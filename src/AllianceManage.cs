@@ -112,7 +112,7 @@ public class AllianceManage : NetworkObject
 
 		textNotice.SetTextWithEllipsis(gl.Alliance[alliance_array_idx].notice);
 
-		int language = (int)gl.Alliance[alliance_array_idx].language;
+		int language = gl.Alliance[alliance_array_idx].language;
 		buttonShowLanguageGroup.GetComponentInChildren<Text>().text = gl.LanguageText[language];
 
 		if (IsMaster)
@@ -155,7 +155,7 @@ public class AllianceManage : NetworkObject
 			{
 				// The current language button is made non-interactive so it cannot be sent as a
 				// change.
-				if (i == (int)gl.Alliance[alliance_array_idx].language)
+				if (i == gl.Alliance[alliance_array_idx].language)
 				{
 					buttonLanguage[i].GetComponentInChildren<Text>().color = ImageColor._White;
 					buttonLanguage[i].interactable = false;
@@ -262,7 +262,7 @@ public class AllianceManage : NetworkObject
 		else if (message_index == 158)
 		{
             int[] option = new int[3];
-            option[0] = 1-gl.Alliance[alliance_array_idx].option[0];	// open to same route(1) or close(0)
+            option[0] = 1-gl.Alliance[alliance_array_idx].option[0];	// closed to same route(1) or open(0)
             // After a change the option stays locked for 60 turns; ChangeAllowSameRoute compares
             // gl.TurnNum against this value.
             option[1] = gl.TurnNum+60;									// change remain turn

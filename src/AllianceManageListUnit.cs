@@ -62,13 +62,13 @@ public class AllianceManageListUnit : ScrollViewUnit
 		textNickname.text = gl.AllianceMember[main_idx].nick_name;
 		// Ranks 1 to 3 use sprites indexed rank-1, so a rank of 0 or below would index out of
 		// range.
-		if (gl.AllianceMember[main_idx].rank <= 3)
+		if (gl.AllianceMember[main_idx].rank <= CommonConst._AL_TOP_RANK)
 		{
 			imageRank.enabled = true;
 			imageRank.sprite = g.alliance_vc.spriteRank[gl.AllianceMember[main_idx].rank-1];
 			textRank.text = string.Empty;
 		}
-		else if (gl.AllianceMember[main_idx].rank < 30000)
+		else if (gl.AllianceMember[main_idx].rank < CommonConst._RE_RANK_OVER_NUM)
 		{
 			imageRank.enabled = false;
 			textRank.text = gl.AllianceMember[main_idx].rank.ToString();

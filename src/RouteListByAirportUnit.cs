@@ -173,7 +173,7 @@ public class RouteListByAirportUnit : ScrollViewUnit {
 		// Reads gl.Plane at gl.CompanyIndex, the company whose routes are shown, for the model
 		// check. Model 106 multiplies the base fare by 2.5, e.g.
 		// 400 becomes 1000.
-		if (gl.Route[gl.CompanyIndex, route_list_by_airport.route[main_idx]].plane_idx[0] > 0 && gl.Plane[gl.CompanyIndex, gl.getPlaneArrayIndex(gl.Route[gl.CompanyIndex, route_list_by_airport.route[main_idx]].plane_idx[0])].model == 106) {
+		if (gl.Route[gl.CompanyIndex, route_list_by_airport.route[main_idx]].plane_idx[0] > 0 && gl.Plane[gl.CompanyIndex, gl.getPlaneArrayIndex(gl.Route[gl.CompanyIndex, route_list_by_airport.route[main_idx]].plane_idx[0])].model == GameConstants.Concorde_Idx) {
 			fare_base = (int)(fare_base * 2.5f);
 		}
 
@@ -186,11 +186,11 @@ public class RouteListByAirportUnit : ScrollViewUnit {
 		// gives 1000/500 = 2.00. If the base is 0, the result is Infinity or NaN instead of an
 		// exception.
 		float ff0 = (float)fare0/(float)fare_base;
-		float ff1 = (float)fare1/(float)(fare_base*2.5f);
-		float ff2 = (float)fare2/(float)(fare_base*5f);
+		float ff1 = (float)fare1/(fare_base*2.5f);
+		float ff2 = (float)fare2/(fare_base*5f);
 		if (route_list_by_airport.FareType == 1) {
 			// Fare in numeric value
-			if (gl.IsCargo == 1) {
+			if (gl.IsCargo == GameConstants.Cargo) {
 				// Cargo
 				if (ff0 == 0) {
 					textFare.text = "-";
@@ -205,7 +205,7 @@ public class RouteListByAirportUnit : ScrollViewUnit {
 			}
 		} else {
 			// Fare in absolute value
-			if (gl.IsCargo == 1) {
+			if (gl.IsCargo == GameConstants.Cargo) {
 				// Cargo
 				if (ff0 == 0) {
 					textFare.text = "-";

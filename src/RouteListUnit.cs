@@ -271,7 +271,7 @@ public class RouteListUnit : ScrollViewUnit
 		int basic_fare = gl.GetBasicFare(gl.Route[gl.CompanyIndex, route_list.route[main_idx]].city[0], gl.Route[gl.CompanyIndex, route_list.route[main_idx]].city[1], gl.IsCargo);
 		// Reads gl.Plane with gl.CompanyIndex, like the other plane
 		// lookups. For model 106 the base fare is scaled by 2.5, e.g. 400 becomes 1000.
-		if (gl.Route[gl.CompanyIndex, route_list.route[main_idx]].plane_idx[0] > 0 && gl.Plane[gl.CompanyIndex, gl.getPlaneArrayIndex(gl.Route[gl.CompanyIndex, route_list.route[main_idx]].plane_idx[0])].model == 106)
+		if (gl.Route[gl.CompanyIndex, route_list.route[main_idx]].plane_idx[0] > 0 && gl.Plane[gl.CompanyIndex, gl.getPlaneArrayIndex(gl.Route[gl.CompanyIndex, route_list.route[main_idx]].plane_idx[0])].model == GameConstants.Concorde_Idx)
 		{
 			basic_fare = (int)(basic_fare * 2.5f);
 		}
@@ -282,14 +282,14 @@ public class RouteListUnit : ScrollViewUnit
 		// Ratios of fare to base fare, with business against 2.5x base and economy against 5x
 		// base. For example, with base 200 and fares 600/1000/1500 the display is 3.00/2.00/1.50.
 		float mag_f = (float)fare_f / (float)basic_fare;
-		float mag_j = (fare_j / (float)(basic_fare * 2.5f));
-		float mag_y = (fare_y / (float)(basic_fare * 5.0f));
+		float mag_j = (fare_j / (basic_fare * 2.5f));
+		float mag_y = (fare_y / (basic_fare * 5.0f));
 
 		// ‰^’À—¿
 		if (route_list.FareType == 1)
 		{
 			// ½”
-			if (gl.IsCargo == 1)
+			if (gl.IsCargo == GameConstants.Cargo)
 			{
 				// A zero ratio means the fare is 0, which is shown as "-". A basic_fare of 0 would
 				// give NaN or infinity instead of 0, so that case is not caught here.
@@ -311,7 +311,7 @@ public class RouteListUnit : ScrollViewUnit
 				textFare.text = str_f + str_j + str_y;
 			}
 		}
-		else if (gl.IsCargo == 1)
+		else if (gl.IsCargo == GameConstants.Cargo)
 		{
 			// ŠÛ‚ß‚½‹àŠz
 			if (mag_f == 0)

@@ -202,7 +202,7 @@ public class RouteManagement : NetworkObject
 					gl.SelectedPlanes[i] = gl.getPlaneArrayIndex(gl.Route[0, gl.SelectedRoute].plane_idx[i]);
 					// Model 106 is flagged here; the fare code gives this model a 2.5 times base
 					// fare.
-					if( gl.Plane[0, gl.SelectedPlanes[i]].model == 106 ) selected_concorde = true;
+					if( gl.Plane[0, gl.SelectedPlanes[i]].model == GameConstants.Concorde_Idx ) selected_concorde = true;
 					gl.SelectedPlaneNum++;
 				}
 				else
@@ -297,7 +297,7 @@ public class RouteManagement : NetworkObject
 			{
 				
 				// Stop-over routes also need a model whose listed range is at least 7500.
-				if( gl.CityForRoute[2] > -1 && gl.PlaneInfo[gl.Plane[0, i].model].flight_range < 7500 ) continue;
+				if( gl.CityForRoute[2] > -1 && gl.PlaneInfo[gl.Plane[0, i].model].flight_range < GameConstants.StopOverPlaneFlightRange ) continue;
 				
 				if( gl.PlaneInfo[gl.Plane[0, i].model].classnum > 0 )// 승객기 
 				{
@@ -356,7 +356,7 @@ public class RouteManagement : NetworkObject
 		if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].cs != 2) 
 		{
 			int basic_fare = gl.GetBasicFare (gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0], gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1], gl.Route[gl.CompanyIndex, gl.SelectedRoute].classify);
-			if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].plane_idx [0] > 0 && gl.Plane [gl.CompanyIndex, gl.getPlaneArrayIndex (gl.Route [gl.CompanyIndex, gl.SelectedRoute].plane_idx [0])].model == 106) 
+			if (gl.Route[gl.CompanyIndex, gl.SelectedRoute].plane_idx [0] > 0 && gl.Plane [gl.CompanyIndex, gl.getPlaneArrayIndex (gl.Route [gl.CompanyIndex, gl.SelectedRoute].plane_idx [0])].model == GameConstants.Concorde_Idx) 
 			{
 				// Model 106 in the first slot raises the base fare by 2.5 times, and the clamp
 				// limits below follow from it.
@@ -455,11 +455,11 @@ public class RouteManagement : NetworkObject
 
 				if( !gl.IsRouteListFromAirport )
 				{
-					if( gl.RouteListType == 0 
-					   || (gl.RouteListType == 1 && (company_num > 1 || (company_num == 0 && company_num2 > 0 ) ) ) || (gl.RouteListType == 1 && company_num == 1 && (gl.Route[gl.CompanyIndex, i].cs == 0 || gl.Route[gl.CompanyIndex, i].cs == 3) )
-					   || (gl.RouteListType == 2 && company_num == 0 && company_num2 == 0) || (gl.RouteListType == 2 && company_num == 1 && (gl.Route[gl.CompanyIndex, i].cs == 1 || gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4) )
-					   || (gl.RouteListType == 3 && (gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4) )
-					   || (gl.RouteListType == 4 && gl.Route[gl.CompanyIndex, i].stop_over > 0) || (gl.RouteListType == 5 && gl.Route[gl.CompanyIndex, i].favorite > 0 ) ) 
+					if( gl.RouteListType == GameConstants.RouteListType.All 
+					   || (gl.RouteListType == GameConstants.RouteListType.Competition && (company_num > 1 || (company_num == 0 && company_num2 > 0 ) ) ) || (gl.RouteListType == GameConstants.RouteListType.Competition && company_num == 1 && (gl.Route[gl.CompanyIndex, i].cs == 0 || gl.Route[gl.CompanyIndex, i].cs == 3) )
+					   || (gl.RouteListType == GameConstants.RouteListType.Monopoly && company_num == 0 && company_num2 == 0) || (gl.RouteListType == GameConstants.RouteListType.Monopoly && company_num == 1 && (gl.Route[gl.CompanyIndex, i].cs == 1 || gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4) )
+					   || (gl.RouteListType == GameConstants.RouteListType.Codeshare && (gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4) )
+					   || (gl.RouteListType == GameConstants.RouteListType.Stopover && gl.Route[gl.CompanyIndex, i].stop_over > 0) || (gl.RouteListType == GameConstants.RouteListType.Favorite && gl.Route[gl.CompanyIndex, i].favorite > 0 ) ) 
 					{
 						route[total_item_num] = i;
 						total_item_num++;
@@ -471,11 +471,11 @@ public class RouteManagement : NetworkObject
 					// and airport are listed.
 					if( ( city0 == gl.SelectedCityforAirport && airport0 == gl.SelectedAirportforAirport) || city1 == gl.SelectedCityforAirport && airport1 == gl.SelectedAirportforAirport )
 					{
-						if( gl.RouteListType == 0 
-					   		|| (gl.RouteListType == 1 && (company_num > 1 || (company_num == 0 && company_num2 > 0 ) ) ) || (gl.RouteListType == 1 && company_num == 1 && (gl.Route[gl.CompanyIndex, i].cs == 0 || gl.Route[gl.CompanyIndex, i].cs == 3) )
-					   		|| (gl.RouteListType == 2 && company_num == 0 && company_num2 == 0) || (gl.RouteListType == 2 && company_num == 1 && (gl.Route[gl.CompanyIndex, i].cs == 1 || gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4) )
-					   		|| (gl.RouteListType == 3 && (gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4) )
-					   		|| (gl.RouteListType == 4 && gl.Route[gl.CompanyIndex, i].stop_over > 0) || (gl.RouteListType == 5 && gl.Route[gl.CompanyIndex, i].favorite > 0 ) ) 
+						if( gl.RouteListType == GameConstants.RouteListType.All 
+					   		|| (gl.RouteListType == GameConstants.RouteListType.Competition && (company_num > 1 || (company_num == 0 && company_num2 > 0 ) ) ) || (gl.RouteListType == GameConstants.RouteListType.Competition && company_num == 1 && (gl.Route[gl.CompanyIndex, i].cs == 0 || gl.Route[gl.CompanyIndex, i].cs == 3) )
+					   		|| (gl.RouteListType == GameConstants.RouteListType.Monopoly && company_num == 0 && company_num2 == 0) || (gl.RouteListType == GameConstants.RouteListType.Monopoly && company_num == 1 && (gl.Route[gl.CompanyIndex, i].cs == 1 || gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4) )
+					   		|| (gl.RouteListType == GameConstants.RouteListType.Codeshare && (gl.Route[gl.CompanyIndex, i].cs == 2 || gl.Route[gl.CompanyIndex, i].cs == 4) )
+					   		|| (gl.RouteListType == GameConstants.RouteListType.Stopover && gl.Route[gl.CompanyIndex, i].stop_over > 0) || (gl.RouteListType == GameConstants.RouteListType.Favorite && gl.Route[gl.CompanyIndex, i].favorite > 0 ) ) 
 						{
 							route[total_item_num] = i;
 							total_item_num++;
@@ -935,11 +935,11 @@ public class RouteManagement : NetworkObject
 		}
 		
 		int basicFare = gl.GetBasicFare(gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[0], gl.Route[gl.CompanyIndex, gl.SelectedRoute].city[1], gl.Route[gl.CompanyIndex, gl.SelectedRoute].classify);
-		if( gl.Route[gl.CompanyIndex, gl.SelectedRoute].plane_idx[0] > 0 && gl.Plane[gl.CompanyIndex, gl.getPlaneArrayIndex(gl.Route[gl.CompanyIndex, gl.SelectedRoute].plane_idx[0]) ].model == 106 ) basicFare = (int)(basicFare*2.5f);
+		if( gl.Route[gl.CompanyIndex, gl.SelectedRoute].plane_idx[0] > 0 && gl.Plane[gl.CompanyIndex, gl.getPlaneArrayIndex(gl.Route[gl.CompanyIndex, gl.SelectedRoute].plane_idx[0]) ].model == GameConstants.Concorde_Idx ) basicFare = (int)(basicFare*2.5f);
 		// Shows each fare as a multiple of its class base; 1.00 means the base fare. Business base
 		// is 2.5 times economy and first is 5 times.
 		float ecofarerate = (float)gl.Route[gl.CompanyIndex, gl.SelectedRoute].fare[0]/(float)basicFare;
-		float bizfarerate = (float)gl.Route[gl.CompanyIndex, gl.SelectedRoute].fare[1]/(float)(basicFare*2.5f);
+		float bizfarerate = (float)gl.Route[gl.CompanyIndex, gl.SelectedRoute].fare[1]/(basicFare*2.5f);
 		float firstfarerate = (float)gl.Route[gl.CompanyIndex, gl.SelectedRoute].fare[2]/(float)(basicFare*5);
 		
 		if( gl.Route[gl.CompanyIndex, gl.SelectedRoute].classify == 0 )
@@ -1800,7 +1800,7 @@ public class RouteManagement : NetworkObject
 				int isCargo = gl.Route[0, r_idx[0]].classify;
 
 				// AlarmText 수정
-				for( int i=(int)gl.AlarmNum-1; i >=0 ; i-- )
+				for( int i=gl.AlarmNum-1; i >=0 ; i-- )
 				{
 					if( gl.Alarm[i].msg_index == 17 && gl.Alarm[i].arg[0] == gl.Route[0,r_idx[0]].idx )
 					{	
