@@ -90,6 +90,20 @@ public class RoutesTests
 		StandInEngine.Frame();
 	}
 
+	/// <summary>From the map: a new route between cities 0 and 1, then the list of its competitors.</summary>
+	static void ViewNewRouteCompetitors()
+	{
+		PlanetManager map = SceneLoader.Pmgr;
+		map.TouchCity(0);
+		map.TouchCity(1);
+		map.OnTouchReadyToMakeRoute(0);
+		MakeRoute make = Screen<MakeRoute>();
+		// The new route's screen asks for the competitors; its list shows what came.
+		Until(() => g.gl.CompetitorRouteNum[0] == 1, "the competitors did not come");
+		make.ViewCompetitor(0);
+		Screen<CompetitorList>();
+	}
+
 	/// <summary>The message box that is up, by its text.</summary>
 	static string MessageText()
 	{
@@ -584,15 +598,7 @@ public class RoutesTests
 			int routes = gl.RouteNum[0];
 			void Request()
 			{
-				PlanetManager map = SceneLoader.Pmgr;
-				map.TouchCity(0);
-				map.TouchCity(1);
-				map.OnTouchReadyToMakeRoute(0);
-				MakeRoute make = Screen<MakeRoute>();
-				// The new route's screen asks for the competitors; its list shows what came.
-				Until(() => gl.CompetitorRouteNum[0] == 1, "the competitors did not come");
-				make.ViewCompetitor(0);
-				Screen<CompetitorList>();
+				ViewNewRouteCompetitors();
 				CompetitorListUnit row = UnityEngine.Object.FindObjectsOfType(typeof(CompetitorListUnit)).Cast<CompetitorListUnit>().Single(u => u.textCompany.text == "Red Crane Air");
 				Assert.True(row.buttonCodeShare.gameObject.activeSelf);
 				row.RequestCodeShare();
@@ -673,14 +679,7 @@ public class RoutesTests
 			game.LogOut();
 			game.LogIn();
 			OpenFromMap(0, 4).Back();
-			PlanetManager map = SceneLoader.Pmgr;
-			map.TouchCity(0);
-			map.TouchCity(1);
-			map.OnTouchReadyToMakeRoute(0);
-			MakeRoute make = Screen<MakeRoute>();
-			Until(() => gl.CompetitorRouteNum[0] == 1, "the competitors did not come");
-			make.ViewCompetitor(0);
-			Screen<CompetitorList>();
+			ViewNewRouteCompetitors();
 			CompetitorListUnit row = GameFixture.Find<CompetitorListUnit>();
 			Assert.Equal("Red Crane Air", row.textCompany.text);
 			Assert.False(row.buttonPromo.gameObject.activeSelf);
