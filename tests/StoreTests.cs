@@ -200,7 +200,9 @@ public class StoreTests
 			Assert.Equal(credit, gl.Credit);
 			store.OnTabFrame(0);
 			Assert.True(store.frameInApp[0].activeSelf);
-			// The store's product info lists the prices, and the buy buttons are on.
+			// The store's product info lists the prices, and the buy buttons are on. The billing answers it apart from
+			// get_cash_credit, which OpenStore waited for: wait for it too.
+			StandInEngine.RunUntil(() => store.textCost[2].text != "", 5);
 			Assert.Equal("$12.00", store.textCost[2].text);
 			Assert.True(store.buttonBuys[2].enabled);
 
