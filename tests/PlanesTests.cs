@@ -124,6 +124,10 @@ public class PlanesTests
 			Global gl = g.gl;
 			int planes = gl.PlaneNum[0], level = gl.User.level, seconds = gl.PlaneDeliverSecondByLevel[level];
 			gl.PlaneDeliverSecondByLevel[level] = 3;
+			// The mail check (due when the two-minute timer reaches its offset, so in a full run only) sets the clock from
+			// the server: mid-order it takes seconds off the countdown or sets order_done before the server's delivery
+			// time. Keep it out of this test.
+			typeof(GameManager).GetField("mail_timer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(g.game_mgr, 0);
 			try
 			{
 				OpenOrder(0, OrderPlaneVC.TAB_BUY).Confirm();
