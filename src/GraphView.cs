@@ -177,18 +177,23 @@ public class GraphView : MonoBehaviour {
         labelYLabel.rectTransform.position = new Vector2(frame_DrawOriginX, frame_DrawOriginYMax - (40f * hratio));
         labelYLabel.rectTransform.anchoredPosition = new Vector2(labelYLabel.rectTransform.anchoredPosition.x, labelYLabel.rectTransform.anchoredPosition.y + (30f));
 
+        // Old lines are destroyed here rather than after drawing, so a redraw replaces them.
+        VectorLine.Destroy(line_list);
+        line_list.Clear();
+
         Vector2[] arr = new Vector2[2];
-        frame_width = frame_width * average_ratio;
+        // Scaled into a local, so a redraw does not scale the stored width again.
+        float scaled_frame_width = frame_width * average_ratio;
         // Keeps the scaled width at least one pixel on small screens.
-        frame_width = Mathf.Clamp(frame_width, 1f, frame_width);
+        scaled_frame_width = Mathf.Clamp(scaled_frame_width, 1f, scaled_frame_width);
         arr[0] = new Vector2(frame_DrawOriginX, frame_DrawOriginYMax);
         arr[1] = new Vector2(frame_DrawOriginX, frame_DrawOriginYMin);
-        line_list.Add(new VectorLine("Frame Line X", new List<Vector2>(arr), null, frame_width, LineType.Continuous));
+        line_list.Add(new VectorLine("Frame Line X", new List<Vector2>(arr), null, scaled_frame_width, LineType.Continuous));
         line_list[0].SetColor(frame_color);
 
         arr[0] = new Vector2(frame_DrawOriginX, graphOrigin_Y);
         arr[1] = new Vector2(frame_DrawOriginXMax + (5f * wratio), graphOrigin_Y);
-        line_list.Add(new VectorLine("Frame Line Y", new List<Vector2>(arr), null, frame_width, LineType.Continuous));
+        line_list.Add(new VectorLine("Frame Line Y", new List<Vector2>(arr), null, scaled_frame_width, LineType.Continuous));
         line_list[1].SetColor(frame_color);
 
         int label_grid_draw_count = 0;
@@ -277,8 +282,8 @@ public class GraphView : MonoBehaviour {
             }
         }
 
-        line_width = line_width * average_ratio;
-        line_width = Mathf.Clamp(line_width, 1f, line_width);
+        float scaled_line_width = line_width * average_ratio;
+        scaled_line_width = Mathf.Clamp(scaled_line_width, 1f, scaled_line_width);
         // Colours are chosen by the absolute row index, not the offset from start_array_idx. A
         // single series always uses line_color.
         for (int i = start_array_idx; i < start_array_idx + lines; i++) {
@@ -308,18 +313,16 @@ public class GraphView : MonoBehaviour {
             for (int j = 1; j < x_points; j++) {
                 arr[1] = new Vector2(frame_DrawOriginX + x_gap * (j + 1), graphOrigin_Y + (gl.GraphData[i, j] / (float)y_grid_max_value) * y_gap_factor);
                 // Each segment is its own VectorLine coloured with the series colour.
-                line_list.Add(new VectorLine("Graph Line", new List<Vector2>(arr), null, line_width, LineType.Continuous));
+                line_list.Add(new VectorLine("Graph Line", new List<Vector2>(arr), null, scaled_line_width, LineType.Continuous));
                 line_list[line_list.Count - 1].SetColor(temp_line);
                 arr[0] = arr[1];
             } //for 점
         }
 
-        // Lines are drawn and then dropped from the list, so each call starts with an empty
-        // line_list.
+        // Lines are drawn and kept in line_list until the next call destroys them.
         for (int i = 0; i < line_list.Count; i++) {
             line_list[i].Draw();
         }
-        line_list.Clear();
 
         // Keeps the Vectrosity canvas sorted behind canvases with a higher sorting order.
         if (VectorLine.canvas.sortingOrder != -5) {
