@@ -100,8 +100,12 @@ public class GraphVC : MonoBehaviour {
         else if (SceneLoader.gl.GraphIndex == 3) {
             graph_name = lang_mgr.getString ("worldtraveler");
         }
-        else  {
+        else if (SceneLoader.gl.GraphIndex == 4) {
             graph_name = lang_mgr.getString ("fuelprice");
+        }
+        else  {
+            // Indexes 5 and 6 chart a rank history, titled as RankGraphVC titles the same indexes.
+            graph_name = lang_mgr.getString ("rank");
         }
 
         graphTitle.text = graph_name + " " + lang_mgr.getString ("title");
